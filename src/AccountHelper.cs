@@ -5,16 +5,11 @@ using Facebook.Unity;
 using SimpleJson;
 using I2.Loc;
 using UnityEngine.SocialPlatforms;
-using Security;
 using UnityEngine.Networking;
 using System.Linq;
 
 using UnityEngine.SceneManagement;
-using Store;
-using PaymentManager;
-using U2.Common;
 using U2;
-using AppsFlyerSDK;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames;
 

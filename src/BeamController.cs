@@ -1,7 +1,7 @@
 using UnityEngine;
 using VallaNex;
 
-public class BeamController : VallaNex.ActionBehaviour 
+public class BeamController : ActionBehaviour 
 {
 	public static BeamController Instance;
     public bool IsOpen { get; private set; }

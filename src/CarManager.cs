@@ -4,7 +4,6 @@ using System.Text;
 using UnityEngine;
 using System.Linq;
 using UnityEngine.EventSystems;
-using Facebook.MiniJSON;
 using DG.Tweening;
 using UnityEngine.UI;
 

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using I2.Loc;
 using VallaNex;
+using Action = System.Action;
 using System;
 using System.Collections;
 using System.Collections.Generic;

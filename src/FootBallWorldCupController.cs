@@ -4,19 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
-using U3D_Render;
-using com.tvd12.u3d.fbcloud.c2s;
 using I2.Loc;
 using Object = UnityEngine.Object;
 using CyvaVik;
 using ZalreTra;
-using com.tvd12.u3d.fbcloud;
-using CM_Push;
-using ShareGUI;
-using RenderAsset;
-using RenderInterface;
-using Render;
-using U3DAction;
 using UnityEngine.Purchasing;
 /// <summary>
 /// Shows a limited-time car offer with a live countdown, a struck-through price at twice the store

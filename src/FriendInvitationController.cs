@@ -11,16 +11,7 @@ using System.Net.NetworkInformation;
 using I2.Loc;
 using System.Timers;
 
-using ShareGUI;
-using RenderPipeline;
-using RenderAsset;
-using U3D_Render;
-using U3D_Render.CameraObj;
 
-using RenderInterface;
-using Render;
-using U3DAction;
-using UnityEngine.AI;
 
 /// <summary>
 /// Friend invitation panel that slides open and closed and switches between friend, team and

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using CyvaVik;
 using ZalreTra;
 using I2.Loc;
-using Render;
 
 /// <summary>
 /// List of incoming friend requests, with a button to ignore them all and a toggle that refuses new

@@ -4,7 +4,6 @@ using System.Linq;
 using CyvaVik;
 using ZalreTra;
 using System;
-using Render;
 
 /// <summary>
 /// Base list for one friend type that tracks presence: newly shown players are subscribed and

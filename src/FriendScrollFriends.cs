@@ -10,7 +10,6 @@ using CyvaVik;
 using System.Collections;
 using ZalreTra;
 using System;
-using Render;
 
 public class FriendScrollFriends : FriendScrollBase
 {

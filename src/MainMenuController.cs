@@ -1,4 +1,3 @@
-using Crasheye;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using VallaNex;
+using Action = System.Action;
 using I2.Loc;
 using TMPro;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Plays the intro, then the loop, on one source. Music and car sounds are muted when the app goes

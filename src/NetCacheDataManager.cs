@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using SimpleJson;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// Holds the in-memory player profile and answers local economy requests against it; readJson loads

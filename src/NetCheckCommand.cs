@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Backend;
+using static Backend;
 using SimpleJson;
 
 public class NetCheckCommand :Singleton<NetCheckCommand>

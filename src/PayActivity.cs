@@ -1,4 +1,3 @@
-using LocalModels.Bean;
 using SimpleJson;
 using System.Collections.Generic;
 using U2;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using Facebook.Unity;
-using U2.LevelData;
 using SimpleJson;
 
 /// <summary>

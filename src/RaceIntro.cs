@@ -1,6 +1,7 @@
 using System;
 using I2.Loc;
 using VallaNex;
+using Action = System.Action;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using I2.Loc;
 using VallaNex;
+using Action = System.Action;
 using UnityEngine;
 
 /// <summary>

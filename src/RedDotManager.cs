@@ -1,4 +1,3 @@
-using Prime31;
 using SimpleJson;
 using System;
 using System.Collections.Generic;

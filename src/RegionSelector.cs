@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 using System.Text;
 using SimpleJson;
-using Prime31;
 
 public class RegionSelector : MonoBehaviour {
 	/// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine.UI;
-using SettingsManager;
+using static SettingsManager;
 
 
 /// <summary>

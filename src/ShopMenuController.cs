@@ -1,5 +1,3 @@
-using DiskData;
-using Distribution;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

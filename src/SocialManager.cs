@@ -1,4 +1,3 @@
-using U2Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

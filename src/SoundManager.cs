@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using U2Core;
-using UnityEngine.Audio;
 public class SoundManager : MonoBehaviour
 {
     [Serializable]

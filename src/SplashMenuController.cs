@@ -1,7 +1,6 @@
 using DG.Tweening;
 using I2.Loc;
 using U2;
-using U2.Net.Service;
 using ZalreTra;
 using UnityEngine;
 using UnityEngine.UI;

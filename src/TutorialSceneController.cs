@@ -2,7 +2,7 @@ using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using UnityEngine;
 using VallaNex;
-using VallaNex.Easing;
+using static VallaNex.Easing;
 
 /// <summary>
 /// Tutorial scene driver that persists across scene loads, destroys itself on any non-Tutorial

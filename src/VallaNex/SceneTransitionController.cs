@@ -2,7 +2,7 @@ namespace VallaNex
 {
 	using UnityEngine;
 	using System;
-	using VallaNex.Easing;
+	using static VallaNex.Easing;
 	using UnityEngine.UI;
 
 	/// <summary>
@@ -38,7 +38,7 @@ namespace VallaNex
             actionHandler.UseUnscaledTime = true;
 		}
 
-		public void SceneTransitionIn(Action callBack)
+		public void SceneTransitionIn(System.Action callBack)
         {
             // Clearing queued actions stops a running fade-out from disabling the overlay mid
             // fade-in.
@@ -62,7 +62,7 @@ namespace VallaNex
         /// <summary>
         /// Does nothing, and never invokes the callback, unless a fade-in left the camera enabled.
         /// </summary>
-        public void SceneTransitionOut(Action callBack)
+        public void SceneTransitionOut(System.Action callBack)
         {
             
             if (camera.enabled)

@@ -1,6 +1,4 @@
-using Magnet.Client;
 using SimpleJson;
-using U2Core;
 using UnityEngine;
 namespace ZalreTra
 {

@@ -1,5 +1,4 @@
 using I2.Loc;
-using Magnet;
 using SocialConfig = CyvaVik.SocialConfig;
 using SocialClient = CyvaVik.SocialClient;
 using System;

@@ -1,5 +1,4 @@
 using I2.Loc;
-using U2Core;
 namespace ZalreTra
 {
     public class SocialState

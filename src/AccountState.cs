@@ -1,0 +1,13 @@
+// GENERATED SKELETON (game) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public enum AccountState
+{
+    Banned,
+    HotFix,
+    InOverdue,
+    InSwitched,
+    InUse,
+    Normal
+}

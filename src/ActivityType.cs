@@ -1,0 +1,12 @@
+// GENERATED SKELETON (game) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public enum ActivityType
+{
+    FootBallWorldCup,
+    None,
+    Pay,
+    SignIn,
+    SpecialOffer
+}

@@ -1,0 +1,8 @@
+// GENERATED SKELETON (game UI) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public partial class ButtonSettingsController : UnityEngine.MonoBehaviour
+{
+
+}

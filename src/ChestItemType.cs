@@ -1,0 +1,11 @@
+// GENERATED SKELETON (game) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public enum ChestItemType
+{
+    GOLD,
+    PART,
+    PREMIUM,
+    SKIN
+}

@@ -1,0 +1,8 @@
+// GENERATED SKELETON (game analytics) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public static partial class InfocMoneyName
+{
+    public const int GOLD = 0;
+}

@@ -1,0 +1,46 @@
+// GENERATED SKELETON (game) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public enum MenuState
+{
+    ACCOUNT_SELECT,
+    AD,
+    CAREER,
+    CAREER_PAGE,
+    CAR_BUILD,
+    CAR_UNLOCK,
+    CHEST_UPGRADES,
+    CLAN_MENU,
+    CLAN_PROFILE_MENU,
+    CREATE_ROOM,
+    CUSTOMRACE_LOBBY,
+    DAILY_CHALLENGE,
+    DECORATE,
+    EMPTY,
+    FRIEND,
+    GARAGE,
+    JOIN_CREATE,
+    LEADERBOARDS,
+    LEAGUES,
+    MAINMENU,
+    MATCHMAKING,
+    MESSAGES,
+    MULTI,
+    NONE,
+    OPTIONS,
+    PAINT,
+    PROFILE,
+    RACE_SETTINGS,
+    REQUEST_MENU,
+    REWARDS,
+    SHOP,
+    SIGNIN,
+    SINGLE,
+    SINGLE_RACE,
+    SINGLE_RACE_OPTIONS,
+    TIME_TRIAL,
+    TOP_PLAYERS,
+    TRACK_SELECT,
+    UPGRADE
+}

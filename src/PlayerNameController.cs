@@ -1,0 +1,9 @@
+// GENERATED SKELETON (game UI) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public partial class PlayerNameController : UnityEngine.MonoBehaviour
+{
+    public virtual void onHideNoConnectIcon() { }
+    public virtual void onShowNoConnectIcon() { }
+}

@@ -1,0 +1,14 @@
+// GENERATED SKELETON (game social) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public enum SocialEventType
+{
+    FriendMsg,
+    Friends,
+    Invite,
+    Lately,
+    Recommended,
+    StatusChange,
+    Team
+}

@@ -1,0 +1,10 @@
+// GENERATED SKELETON (game) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public enum SocialNoticeType
+{
+    AddFriend,
+    FriendRequest,
+    InviteJoinRoom
+}

@@ -1,0 +1,8 @@
+// GENERATED SKELETON (game) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public enum SpecialOfferStatus
+{
+    Purchased
+}

@@ -1,0 +1,8 @@
+// GENERATED SKELETON (game UI popup) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public partial class WaitForServerPopup : UnityEngine.MonoBehaviour
+{
+    public UnityEngine.UI.Text text;
+}

@@ -1,0 +1,10 @@
+// GENERATED SKELETON (game ads) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+public enum adsVedioEntranceAction
+{
+    EntranceAction_Click,
+    EntranceAction_None,
+    EntranceAction_Show
+}

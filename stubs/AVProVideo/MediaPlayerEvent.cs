@@ -1,0 +1,18 @@
+// GENERATED SKELETON (AVPro Video (RenderHeads.Media.AVProVideo)) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+namespace RenderHeads.Media.AVProVideo
+{
+    public partial class MediaPlayerEvent
+    {
+
+        public enum EventType
+        {
+            Error,
+            FinishedPlaying,
+            FirstFrameReady
+        }
+    }
+}
+

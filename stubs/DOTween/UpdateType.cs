@@ -1,0 +1,12 @@
+// GENERATED SKELETON (DOTween (DG.Tweening)) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+namespace DG.Tweening
+{
+    public enum UpdateType
+    {
+        Normal
+    }
+}
+

@@ -1,0 +1,12 @@
+// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+namespace Facebook.Unity
+{
+    public partial interface IResult
+    {
+
+    }
+}
+

@@ -1,0 +1,12 @@
+// GENERATED SKELETON (UnityEngine.AudioModule) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+namespace UnityEngine
+{
+    public sealed partial class AudioListener : UnityEngine.AudioBehaviour
+    {
+
+    }
+}
+

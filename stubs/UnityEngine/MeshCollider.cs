@@ -1,0 +1,12 @@
+// GENERATED SKELETON (UnityEngine.PhysicsModule) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+namespace UnityEngine
+{
+    public partial class MeshCollider : UnityEngine.Collider
+    {
+        public UnityEngine.Mesh sharedMesh { get; set; }
+    }
+}
+

@@ -1,0 +1,13 @@
+// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+namespace UnityEngine.Purchasing
+{
+    public partial class ProductMetadata
+    {
+        public decimal localizedPrice { get; set; }
+        public string localizedPriceString { get; set; }
+    }
+}
+

@@ -1,0 +1,13 @@
+// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+using System;
+using System.Collections;
+using System.Collections.Generic;
+namespace UnityEngine
+{
+    public partial struct Resolution
+    {
+        public int height { get; set; }
+        public int width { get; set; }
+    }
+}
+
