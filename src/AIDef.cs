@@ -1,10 +1,9 @@
-// GENERATED SKELETON (game data) -- to be replaced
+// Difficulty settings of one AI opponent: how it boosts, steers, catches up and how upgraded its car is.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class AIDef
+
+[Serializable]
+public class AIDef
 {
-    public AIDef() { }
     public float boostUsage;
     public float difficulty;
     public float looseSteering;

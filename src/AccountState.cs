@@ -1,13 +1,10 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// State of the logged-in account as the backend reports it; anything but Normal forces a popup and a return to init.
 public enum AccountState
 {
-    Banned,
-    HotFix,
-    InOverdue,
-    InSwitched,
+    Normal = 0,
     InUse,
-    Normal
+    InSwitched,
+    InOverdue,
+    Banned,
+    HotFix
 }

@@ -1,11 +1,8 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// State of an activity reward, as sent in the activity data "status" field.
 public enum ActivityStatus
 {
-    CanReceive,
-    Finished,
-    NotReceive,
-    Running
+    Running = 0,
+    NotReceive = 1,
+    CanReceive = 2,
+    Finished = 3
 }

@@ -1,12 +1,9 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Kinds of server-driven activities; the number is the "type" the activity data carries.
 public enum ActivityType
 {
-    FootBallWorldCup,
-    None,
-    Pay,
-    SignIn,
-    SpecialOffer
+    None = 0,
+    SignIn = 1,
+    SpecialOffer = 2,
+    Pay = 3,
+    FootBallWorldCup = 4
 }

@@ -1,8 +1,5 @@
-// GENERATED SKELETON (game ads) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Where an interstitial ad request came from (value of the interstitial analytics "offer_source").
 public enum AdsInterstSource
 {
-    None
+    None = 0
 }

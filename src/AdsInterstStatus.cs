@@ -1,8 +1,5 @@
-// GENERATED SKELETON (game ads) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Outcome of an interstitial ad request (value of the interstitial analytics "offer_status").
 public enum AdsInterstStatus
 {
-    None
+    None = 0
 }

@@ -1,12 +1,10 @@
-// GENERATED SKELETON (game data) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class AtlasCarDef
+// One car drawn into the skin atlas: its renderers, skin name, ghost flag and whether its UVs need remapping.
+using UnityEngine;
+
+public class AtlasCarDef
 {
-    public AtlasCarDef() { }
     public bool ghost;
-    public UnityEngine.MeshRenderer[] renderers;
+    public MeshRenderer[] renderers;
     public string skinName;
     public bool uvDirty;
 }

@@ -1,11 +1,9 @@
-// GENERATED SKELETON (game data) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class AtlasSkin
+// One skin placed in the skin atlas: its rectangle in the atlas and the skin object rendered there.
+using UnityEngine;
+
+public class AtlasSkin
 {
-    public AtlasSkin() { }
-    public UnityEngine.Vector2 pos;
-    public UnityEngine.Vector2 size;
-    public UnityEngine.GameObject skinInstance;
+    public Vector2 pos;
+    public Vector2 size;
+    public GameObject skinInstance;
 }

@@ -734,7 +734,7 @@ public class CarAIController : MonoBehaviour {
 
         int byteOffset = 0;
         
-        MultiplayerCar.CompressedVector pos = MultiplayerCar.CompressedVector.DeSerialize(PosBuffer, ref byteOffset);
+        Vector3 pos = MultiplayerCar.CompressedVector.DeSerialize(PosBuffer, ref byteOffset);
         posinfo.pos = MultiplayerCar.CompressedVector.GetWorldPosition(pos);
 
         byteOffset = 0;
@@ -742,7 +742,7 @@ public class CarAIController : MonoBehaviour {
         byteOffset = 0;
         posinfo.rot = Quaternion.Euler(rot);
 
-        MultiplayerCar.CompressedVector Velocity = MultiplayerCar.CompressedVector.DeSerialize(vel, ref byteOffset);
+        Vector3 Velocity = MultiplayerCar.CompressedVector.DeSerialize(vel, ref byteOffset);
         posinfo.velocity = MultiplayerCar.CompressedVector.GetWorldVelocity(Velocity);
 
 

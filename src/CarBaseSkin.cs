@@ -1,8 +1,11 @@
-// GENERATED SKELETON (game car) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CarBaseSkin : UnityEngine.MonoBehaviour
+// Applies a paint job's colours to the car body material.
+using UnityEngine;
+
+public class CarBaseSkin : MonoBehaviour
 {
-    public virtual void SetSkin(CarSkinDef a0) { }
+    public void SetSkin(CarSkinDef skin)
+    {
+        foreach (var r in GetComponentsInChildren<MeshRenderer>())
+            if (r.material != null) r.material.color = skin.baseColor;
+    }
 }

@@ -282,7 +282,7 @@ public class CarInputController : MonoBehaviour
                 bool flag = true;
                 // Boost is blocked before the race reaches RUNNING; with no Race instance it is
                 // always allowed.
-                if (null != Race.Instance && Race.Instance.RaceState < RaceState.RUNNING)
+                if (null != Race.Instance && Race.Instance.RaceState < Race.State.STARTED)
                 {
                     flag = false;
                 }

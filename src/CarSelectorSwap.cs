@@ -1,17 +1,100 @@
-// GENERATED SKELETON (game garage) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CarSelectorSwap : UnityEngine.MonoBehaviour
+// Garage car carousel: shows one car's garage model at a time, steps through all cars, previews paint jobs, switches the garage between its owned and locked menus and makes an owned car the selected one.
+using UnityEngine;
+
+public class CarSelectorSwap : MonoBehaviour
 {
-    public virtual GarageCar GetCurGarageCar() { return default; }
-    public virtual CarInfo GetSelectedCar() { return default; }
-    public virtual void OnNextButton() { }
-    public virtual void OnPreviousButton() { }
-    public virtual void SelectCar(int a0) { }
-    public virtual void TrySelectCar() { }
-    public virtual void UpdateCarMenu(int a0) { }
-    public virtual void UpdateCurrent() { }
-    public virtual void UpdateSkin() { }
-    public virtual void UpdateSkin(CarSkinDef a0) { }
+    public GarageController garage;
+    public Transform carRoot;
+
+    int _index = -1;
+    string _shownCar;
+    GameObject _model;
+    GarageCar _car;
+
+    int Index { get { return _index >= 0 ? _index : CarManager.Instance.GetPreviousCarID(); } }
+
+    public GarageCar GetCurGarageCar()
+    {
+        return _car;
+    }
+
+    // The car on show, owned or not.
+    public CarInfo GetSelectedCar()
+    {
+        return CarManager.Instance.GetCar(Index);
+    }
+
+    public void OnNextButton()
+    {
+        int count = CarManager.Instance.CarCount;
+        SelectCar((Index + 1) % count);
+        UpdateCarMenu(_index);
+    }
+
+    public void OnPreviousButton()
+    {
+        int count = CarManager.Instance.CarCount;
+        SelectCar((Index - 1 + count) % count);
+        UpdateCarMenu(_index);
+    }
+
+    public void SelectCar(int id)
+    {
+        _index = Mathf.Clamp(id, 0, CarManager.Instance.CarCount - 1);
+        CarInfo car = GetSelectedCar();
+        CarManager.Instance.SetPreviousCar(car.prefabName);
+        ShowCar(car);
+    }
+
+    // Shows car id and opens the garage's normal menu for an owned car, its unlock menu otherwise.
+    public void UpdateCarMenu(int id)
+    {
+        if (id != _index || _model == null) SelectCar(id);
+        if (garage == null) return;
+        if (CarManager.Instance.IsCarUnlocked(GetSelectedCar().prefabName)) garage.SetNormalMenu();
+        else garage.SetLockMenu();
+    }
+
+    public void UpdateCurrent()
+    {
+        UpdateCarMenu(Index);
+        UpdateSkin();
+    }
+
+    // An owned car on show becomes the car the player races with.
+    public void TrySelectCar()
+    {
+        CarInfo car = GetSelectedCar();
+        if (car == null || !CarManager.Instance.IsCarUnlocked(car.prefabName)) return;
+        CarManager.Instance.SetSelectCar(car);
+        MyPlayer.Me.CarName = car.prefabName;
+        MyPlayer.Me.CarSkin = car.GetSelectedSkin().uniqueID;
+        MyPlayer.Me.Upgrades = CarManager.Instance.GetUpgrades(car.prefabName);
+    }
+
+    public void UpdateSkin()
+    {
+        CarInfo car = GetSelectedCar();
+        if (car != null) UpdateSkin(car.GetSelectedSkin());
+    }
+
+    public void UpdateSkin(CarSkinDef skin)
+    {
+        CarPreviewController.Paint(_model, skin);
+    }
+
+    void ShowCar(CarInfo car)
+    {
+        if (car == null || (_model != null && _shownCar == car.prefabName)) return;
+        if (_model != null) Destroy(_model);
+        _car = null;
+        _shownCar = car.prefabName;
+        _model = BundleLoadManager.Instance.LoadPrefab(car.PrefabGarage, false);
+        if (_model == null) return;
+        _model.transform.SetParent(carRoot != null ? carRoot : transform, false);
+        _model.transform.localPosition = Vector3.zero;
+        _model.transform.localRotation = Quaternion.identity;
+        _car = _model.GetComponent<GarageCar>();
+        UpdateSkin();
+    }
 }

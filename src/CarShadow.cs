@@ -1,8 +1,14 @@
-// GENERATED SKELETON (game car) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CarShadow : UnityEngine.MonoBehaviour
+// The blob shadow under a car, faded with the car.
+using UnityEngine;
+
+public class CarShadow : MonoBehaviour
 {
-    public virtual void SetAlpha(float a0) { }
+    public void SetAlpha(float a)
+    {
+        var r = GetComponent<MeshRenderer>();
+        if (r == null || r.material == null) return;
+        Color c = r.material.color;
+        c.a = a;
+        r.material.color = c;
+    }
 }

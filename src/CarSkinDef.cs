@@ -1,15 +1,16 @@
-// GENERATED SKELETON (game data) -- to be replaced
+// One paint job of a car: id, name, colours, pattern, price and sale category.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CarSkinDef
+using UnityEngine;
+
+[Serializable]
+public class CarSkinDef
 {
-    public UnityEngine.Color baseColor;
+    public string uniqueID;
+    public string friendlyName;
     public CarInfo car;
     public GameDefine.SaleCategory category;
-    public string friendlyName;
-    public UnityEngine.Color patternColor;
-    public UnityEngine.Sprite patternSprite;
     public int price;
-    public string uniqueID;
+    public Color baseColor = Color.white;
+    public Color patternColor = Color.white;
+    public Sprite patternSprite;
 }

@@ -1,8 +1,9 @@
-// GENERATED SKELETON (game car) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CarSoundsShared : UnityEngine.MonoBehaviour
-{
+// Sounds shared by every car (impacts and landings), on the car's base object.
+using UnityEngine;
 
+public class CarSoundsShared : MonoBehaviour
+{
+    public AudioClip carHit;
+    public AudioClip worldHit;
+    public AudioClip landingHit;
 }

@@ -1,8 +1,7 @@
-// GENERATED SKELETON (game data (assigned to DecorateBase in CarDecorateController.cs:325)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CarTireMarkDef : DecorateBase
-{
+// A drift-mark decoration: the trail left by the rear tires while drifting.
+using UnityEngine;
 
+public class CarTireMarkDef : DecorateBase
+{
+    public ParticleSystem tireParticle;
 }

@@ -1,8 +1,11 @@
-// GENERATED SKELETON (game car) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CarVisibilityHelper : UnityEngine.MonoBehaviour
+// Tells whether a car model is on screen (its renderer is visible).
+using UnityEngine;
+
+public class CarVisibilityHelper : MonoBehaviour
 {
-    public virtual bool IsVisible() { return default; }
+    public bool IsVisible()
+    {
+        var r = GetComponent<Renderer>();
+        return r == null || r.isVisible;
+    }
 }

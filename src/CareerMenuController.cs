@@ -200,7 +200,7 @@ public class CareerMenuController : BaseMenuController
 
     public void StartCareer()
     {
-        SceneTransitionController.Instance.SceneTransitionIn(delegate
+        VallaNex.SceneTransitionController.Instance.SceneTransitionIn(delegate
 		{
             // Career starts from the track with id 0 when one exists.
             TrackDef trackDef = LevelManager.Instance.GetTrackByTrackId(0);

@@ -163,7 +163,7 @@ public class CareerPageMenuController : BaseMenuController
 	public void OnRaceButton() 
 	{
         MenuTutorialController.Instance.OnSetTutorialCareerFinish();
-		SceneTransitionController.Instance.SceneTransitionIn(() => GameManager.GrandPrix(CareerMenuController.careerTrack));
+		VallaNex.SceneTransitionController.Instance.SceneTransitionIn(() => GameManager.GrandPrix(CareerMenuController.careerTrack));
 		MenuStateController.Instance.CloseCurrent(() =>  { });
 
         bool isReqInterket = PriviFenSDKUtils.Instance.isRequestInterstitalBeforeRace(); Debug.Log("devtester : 云端下发 是否在进游戏的时候拉插屏 " + isReqInterket);

@@ -1,8 +1,7 @@
-// GENERATED SKELETON (game race) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class Checkpoint : UnityEngine.MonoBehaviour
-{
+// A checkpoint gate of the track; a car passes it by coming within radius of it (lap counting: LapCheck).
+using UnityEngine;
 
+public class Checkpoint : MonoBehaviour
+{
+    public float radius = 15f;
 }

@@ -1,13 +1,13 @@
-// GENERATED SKELETON (game: type of ChestHelper.Chest (synthetic name - the real type name is not visible in the sources)) -- to be replaced
-using System;
-using System.Collections;
+// The chest being opened: where it came from, its look, its rewards and how it is being upgraded.
 using System.Collections.Generic;
-public partial class ChestHelperChest
+
+public class ChestHelperChest
 {
-    public List<dynamic> chestItems;
+    public int index;
     public string chestSource;
+    public ChestType type;
+    public int startCount;
     public bool isUpgraded;
     public bool isVideoUpgrade;
-    public int startCount;
-    public ChestType type;
+    public List<ChestItem> chestItems = new List<ChestItem>();
 }

@@ -1,13 +1,10 @@
-// GENERATED SKELETON (game data) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class ChestItem
+// One reward inside an opened chest (coins, diamonds, a car part or a skin); a duplicate part carries what it is sold for.
+public class ChestItem
 {
-    public string carName;
-    public dynamic duplicateValue;
-    public bool isNew;
-    public ChestItem toSellItem;
     public ChestItemType type;
     public int value;
+    public string carName;
+    public bool isNew = true;
+    public int duplicateValue;
+    public ChestItem toSellItem;
 }

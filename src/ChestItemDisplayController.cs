@@ -108,7 +108,7 @@ public class ChestItemDisplayController : MonoBehaviour {
 	/// <summary>
 	/// bIsShowX2 controls whether angleRoot is visible on the card.
 	/// </summary>
-	public void ShowCurrency(string name, int add, CurrencyManager.CurrencyType type, bool bIsShowX2)
+	public void ShowCurrency(string name, int add, CurrencyManager.CurrencyType type, bool bIsShowX2 = false)
 	{
         //背景特效隐藏
 

@@ -1,11 +1,8 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// What one reward item inside an opened chest is.
 public enum ChestItemType
 {
     GOLD,
-    PART,
     PREMIUM,
+    PART,
     SKIN
 }

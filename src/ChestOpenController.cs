@@ -2,6 +2,7 @@ using DG.Tweening;
 using I2.Loc;
 using VallaNex;
 using Action = System.Action;
+using static VallaNex.Easing;
 using System;
 using System.Collections;
 using System.Collections.Generic;

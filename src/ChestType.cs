@@ -1,9 +1,6 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Chest look shown when opening: a sack (career/race) or a bonus chest.
 public enum ChestType
 {
-    BONUS,
-    SACK
+    SACK,
+    BONUS
 }

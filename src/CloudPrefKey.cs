@@ -1,7 +1,4 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Keys of shared cloud settings that are named in code rather than as strings.
 public enum CloudPrefKey
 {
     bundlepack1_coins,

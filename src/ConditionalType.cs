@@ -1,7 +1,4 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// How several conditions combine: all of them or any of them.
 public enum ConditionalType
 {
     And,

@@ -1,11 +1,8 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Who drives a car: the AI, a gamepad, the keyboard or touch buttons.
 public enum ControlType
 {
     AI,
-    Gamepad,
+    Touch,
     Keyboard,
-    Touch
+    Gamepad
 }

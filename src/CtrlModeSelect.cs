@@ -1,8 +1,5 @@
-// GENERATED SKELETON (game input) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class CtrlModeSelect
+// The developer choice between touch and keyboard steering for the player's car.
+public static class CtrlModeSelect
 {
-    public static bool isTouch;
+    public static bool isTouch = true;
 }

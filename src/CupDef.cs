@@ -1,10 +1,10 @@
-// GENERATED SKELETON (game data) -- to be replaced
-using System;
-using System.Collections;
+// A cup: a named group of tracks raced in order.
 using System.Collections.Generic;
-public partial class CupDef
+using UnityEngine;
+
+public class CupDef : ScriptableObject
 {
     public string cupName;
     public string description;
-    public List<TrackDef> tracks;
+    public List<TrackDef> tracks = new List<TrackDef>();
 }

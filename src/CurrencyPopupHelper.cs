@@ -1,8 +1,18 @@
-// GENERATED SKELETON (game UI popup) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CurrencyPopupHelper : UnityEngine.MonoBehaviour
+// Popup content for received currency: message, amount and the currency's picture.
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CurrencyPopupHelper : MonoBehaviour
 {
-    public virtual void SetInfo(string a0, string a1, CurrencyManager.CurrencyType a2) { }
+    public TextMeshProUGUI messageText;
+    public TextMeshProUGUI amountText;
+    public Image currencyImage;
+
+    public void SetInfo(string message, string amount, CurrencyManager.CurrencyType currencyType)
+    {
+        messageText.text = message;
+        amountText.text = amount;
+        currencyImage.sprite = CurrencyManager.Instance.GetCurrencySprite(currencyType);
+    }
 }

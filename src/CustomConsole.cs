@@ -1,9 +1,15 @@
-// GENERATED SKELETON (game debug console) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class CustomConsole
+// In-game debug console entry points; lines go to the Unity log.
+using UnityEngine;
+
+public static class CustomConsole
 {
-    public static void Log(string a0) { }
-    public static void LogError(string a0) { }
+    public static void Log(string message)
+    {
+        Debug.Log("[Console] " + message);
+    }
+
+    public static void LogError(string message)
+    {
+        Debug.LogError("[Console] " + message);
+    }
 }

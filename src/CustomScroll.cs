@@ -120,7 +120,7 @@ public class CustomScroll:MonoBehaviour, IBeginDragHandler,IDragHandler,IEndDrag
     
     //更新以ScrollItem数据
     //参数force为true，强制根据currentIndex读取新的数据，为false时，只对换边缘的一项
-    public void UpdateData(bool force) {
+    public void UpdateData(bool force = true) {
         //当前屏幕显示开始行 与 scrollitem的开始行相差小于2的情况下，小于2指，超过边沿一行以下。大于2一般是现实现在屏幕下方
         if(force == false && Mathf.Abs(currentIndex - currentStart) <= 1) {
             if(currentIndex < currentStart) { //当前显示内容在开始之前, index < start, 滑动到上方content上移, footer

@@ -73,7 +73,7 @@ public class DailyChallengeMenuController : BaseMenuController {
             MenuStateController.Instance.ShowLoading();
         });
         
-        SceneTransitionController.Instance.SceneTransitionIn(() => {
+        VallaNex.SceneTransitionController.Instance.SceneTransitionIn(() => {
             DailyChallengeHelper.Instance.OpenGame();
         });
     }

@@ -1,7 +1,4 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Whether a tutorial trigger activates a step or finishes it.
 public enum EnumTutorialAction
 {
     Active,

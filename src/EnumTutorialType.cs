@@ -1,22 +1,19 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Kinds of in-race tutorial steps.
 public enum EnumTutorialType
 {
-    AutomaticDrive,
-    AutomaticDriveToNitrogenUse,
-    Finish,
-    FinishTrain,
-    MapAnimation,
-    NitrogenAdd,
-    NitrogenCollection,
-    NitrogenUse,
-    Particle,
+    Talk,
     Picture,
     PictureRotate,
-    Talk,
+    MapAnimation,
     Target,
     TurnLeft,
-    TurnRight
+    TurnRight,
+    AutomaticDrive,
+    AutomaticDriveToNitrogenUse,
+    NitrogenCollection,
+    NitrogenAdd,
+    NitrogenUse,
+    Particle,
+    Finish,
+    FinishTrain
 }

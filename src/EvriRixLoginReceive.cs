@@ -1,9 +1,17 @@
-// GENERATED SKELETON (game/SDK (see EvriRixUtils.cs)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class EvriRixLoginReceive
+// Receiver of the native login/share bridge; sends the friend-invite share through EvriRixUtils on Android.
+using UnityEngine;
+
+public class EvriRixLoginReceive
 {
-    public static EvriRixLoginReceive Instance;
-    public virtual void OnSendShareMessage(string a0, string a1) { }
+    public static EvriRixLoginReceive Instance = new EvriRixLoginReceive();
+
+    public void OnSendShareMessage(string title, string message)
+    {
+        Debug.Log("EvriRixLoginReceive.OnSendShareMessage: " + title + " " + message);
+#if UNITY_ANDROID
+        // The share sheet lives in the Android plugin; other builds have nothing to send to.
+        EvriRixUtils.Initialize();
+        EvriRixUtils.Instance.ShareWebPageUrlToFacebookMessenger(0, string.Empty, title, message, string.Empty);
+#endif
+    }
 }

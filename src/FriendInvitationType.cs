@@ -1,7 +1,4 @@
-// GENERATED SKELETON (game social) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Which list the room-invitation panel shows: friends, recently met players or the team.
 public enum FriendInvitationType
 {
     Friends,

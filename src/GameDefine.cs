@@ -1,16 +1,13 @@
-// GENERATED SKELETON (game constants) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class GameDefine
+// Shared game constants.
+public static class GameDefine
 {
-
+    // How a skin or decoration is sold.
     public enum SaleCategory
     {
-        COMMON,
-        FOOTBALL,
         FREE,
+        COMMON,
+        RARE,
         IAP,
-        RARE
+        FOOTBALL
     }
 }

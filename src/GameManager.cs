@@ -1,32 +1,169 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
+// Starts races (single, career, multiplayer, tutorial) by loading the track scene, then spawns and tracks the cars there.
 using System.Collections.Generic;
-public partial class GameManager : UnityEngine.MonoBehaviour
+using UnityEngine;
+
+public class GameManager : MonoBehaviour
 {
-    public static TrackDef currentCupTrack;
-    public static GameManagerSettings GlobalSettings { get; set; }
-    public static void GrandPrix(TrackDef a0) { }
-    public static GameManager Instance;
-    public static bool isCloseBySelf;
-    public static void Multiplayer(dynamic a0, string a1) { }
-    public static void SingleRace() { }
-    public static void Tutorial(string a0) { }
-    public bool _bIsFirstPassCareer;
-    public int _nPassCareerStar;
-    public List<ArcadeCarController> Cars;
-    public virtual void FinishBots() { }
-    public virtual ArcadeCarController GetGhost() { return default; }
-    public List<ArcadeCarController> ghostCars;
-    public ArcadeCarController PlayerCar;
-    public GameManagerSettings Settings { get; set; }
     public enum RaceType
     {
+        SINGLERACE,
+        TIMETRIAL,
         CUP_TRACK,
-        CUSTOMRACE,
         DAILYCHALLENGE,
         RACINGLEAGUE,
-        SINGLERACE,
-        TIMETRIAL
+        CUSTOMRACE
+    }
+
+    public static GameManager Instance;
+    public static TrackDef currentCupTrack;
+    public static bool isCloseBySelf;
+
+    static GameManagerSettings _globalSettings = new GameManagerSettings();
+    public static GameManagerSettings GlobalSettings { get { return _globalSettings; } set { _globalSettings = value; } }
+    public GameManagerSettings Settings { get { return GlobalSettings; } set { GlobalSettings = value; } }
+
+    public bool _bIsFirstPassCareer;
+    public int _nPassCareerStar;
+    public List<ArcadeCarController> Cars = new List<ArcadeCarController>();
+    public List<ArcadeCarController> ghostCars = new List<ArcadeCarController>();
+    public ArcadeCarController PlayerCar;
+
+    const int OfflineBots = 3;
+
+    public static void SingleRace()
+    {
+        currentCupTrack = null;
+        SceneConfig sc = LevelManager.Instance.GetSelectSceneConfig();
+        StartRace(RaceType.SINGLERACE, sc.sceneName, false, 3, null);
+    }
+
+    public static void GrandPrix(TrackDef track)
+    {
+        currentCupTrack = track;
+        var ghosts = new List<Highscore>();
+        foreach (TextAsset t in track.crownGhosts) ghosts.Add(GhostViewer.GetGhostFromText(t));
+        StartRace(RaceType.CUP_TRACK, track.trackName, false, track.lapCount, ghosts.ToArray());
+    }
+
+    public static void Multiplayer(RaceType type, string scene)
+    {
+        currentCupTrack = null;
+        StartRace(type, scene, true, GlobalSettings.LapCount > 0 ? GlobalSettings.LapCount : 3, null);
+    }
+
+    public static void Tutorial(string scene)
+    {
+        currentCupTrack = null;
+        StartRace(RaceType.SINGLERACE, scene, false, 1, null);
+    }
+
+    static void StartRace(RaceType type, string scene, bool multi, int laps, Highscore[] ghosts)
+    {
+        GlobalSettings.raceType = type;
+        GlobalSettings.SceneName = scene;
+        GlobalSettings.IsMultiplayer = multi;
+        GlobalSettings.LapCount = laps;
+        GlobalSettings.Ghosts = ghosts;
+        GlobalSettings.GhostViewMode = false;
+        GlobalSettings.CarName = CarManager.Instance.GetSelectedCar().prefabName;
+        LevelManager.Instance.LastPlayedSceneConfig = scene;
+        Debug.Log("GameManager: " + type + " on " + scene + " with " + GlobalSettings.CarName);
+        BundleLoadManager.Instance.LoadScene(scene);
+    }
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (Instance == this) Instance = null;
+    }
+
+    void Start()
+    {
+        if (!Settings.IsMultiplayer || GameRoom.CurrentRoom == null)
+            CreateOfflineRoom();
+        List<MyPlayer> players = GameRoom.CurrentRoom.Players;
+        int[] order = GameRoom.CurrentRoom.SpawnOrder;
+        int spawns = SceneReferences.Instance.GetSpawnCount();
+        for (int i = 0; i < players.Count; i++)
+        {
+            int slot = (order != null && i < order.Length ? order[i] : i) % Mathf.Max(1, spawns);
+            SpawnPlayer(players[i], slot);
+        }
+    }
+
+    // A local room with the player and the track's bots (or a few random ones for a single race).
+    void CreateOfflineRoom()
+    {
+        GameRoom room = new GameRoom("offlineRoom");
+        GameRoom.CurrentRoom = room;
+        MyPlayer.Me.IsFinished = false;
+        MyPlayer.Me.CarName = Settings.CarName;
+        room.Players.Add(MyPlayer.Me);
+        room.MasterClient = MyPlayer.Me;
+        List<AIDef> opponents = currentCupTrack != null ? currentCupTrack.opponents : null;
+        int count = opponents != null ? opponents.Count : (SceneManagerName().StartsWith("training") ? 0 : OfflineBots);
+        for (int i = 0; i < count; i++)
+        {
+            MyPlayer bot = new MyPlayer(MyPlayer.Type.BOT);
+            bot.ID = -(i + 1);
+            bot.Username = "Bot " + (i + 1);
+            bot.CarName = CarManager.Instance.GetRandomCar().prefabName;
+            if (opponents != null) bot.botDef = opponents[i];
+            room.Players.Add(bot);
+        }
+    }
+
+    static string SceneManagerName()
+    {
+        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name ?? string.Empty;
+    }
+
+    void SpawnPlayer(MyPlayer player, int slot)
+    {
+        Vector3 pos = SceneReferences.Instance.GetSpawnPosition(slot);
+        Quaternion rot = SceneReferences.Instance.GetSpawnOrientation(slot);
+        bool local = player.PlayerType == MyPlayer.Type.PLAYER;
+        ArcadeCarController.CarType type = local ? ArcadeCarController.CarType.PLAYER
+            : (player.PlayerType == MyPlayer.Type.BOT || player.PlayerType == MyPlayer.Type.ONLINE_BOT ? ArcadeCarController.CarType.AI : ArcadeCarController.CarType.ONLINE);
+        CarInfo info = CarManager.Instance.GetCarByName(player.CarName) ?? CarManager.Instance.GetSelectedCar();
+        int skin = Mathf.Max(0, info.Skins.FindIndex(s => s.uniqueID == player.CarSkin));
+        ArcadeCarController car = CarManager.Instance.SpawnCar(info.prefabName, skin, pos, rot, type, player.CarTailSpray, player.CarDriftMark);
+        car.player = player;
+        player.Car = car;
+        car.name = player.Username;
+        CarInputController input = car.GetComponent<CarInputController>();
+        if (input != null && !local) input.controlType = type == ArcadeCarController.CarType.AI ? ControlType.AI : input.controlType;
+        if (type == ArcadeCarController.CarType.AI && car.aiController != null)
+        {
+            if (player.botDef != null) car.aiController.SetBotDifficulty(player.botDef);
+            else car.aiController.SetBotDifficulty(Random.Range(0.3f, 0.7f));
+        }
+        if (local) PlayerCar = car;
+        Cars.Add(car);
+        if (Settings.raceType != RaceType.RACINGLEAGUE || local || player.PlayerType == MyPlayer.Type.ONLINE_BOT)
+            player.IsReadyToRace = true;
+    }
+
+    // Single player: bots still on track finish behind the player in their current race order.
+    public void FinishBots()
+    {
+        var bots = Cars.FindAll(c => c != null && !c.IsPlayer() && c.player != null && !c.player.IsFinished);
+        bots.Sort((a, b) => b.GetRaceProgress().CompareTo(a.GetRaceProgress()));
+        float t = MyPlayer.Me.TotalTime;
+        foreach (ArcadeCarController bot in bots)
+        {
+            t += Random.Range(1f, 4f);
+            bot.player.TotalTime = t;
+            bot.player.IsFinished = true;
+        }
+    }
+
+    public ArcadeCarController GetGhost()
+    {
+        return ghostCars.Count > 0 ? ghostCars[0] : null;
     }
 }

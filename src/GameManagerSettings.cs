@@ -1,14 +1,11 @@
-// GENERATED SKELETON (game: type of GameManager.GlobalSettings / GameManager.Instance.Settings (synthetic name - the real type name is not visible in the sources)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class GameManagerSettings
+// Settings of the race being started: mode, track scene, car, laps and ghosts to race against.
+public class GameManagerSettings
 {
-    public string CarName;
-    public dynamic[] Ghosts;
-    public bool GhostViewMode;
-    public bool IsMultiplayer;
-    public int LapCount;
     public GameManager.RaceType raceType;
-    public dynamic SceneName;
+    public bool IsMultiplayer;
+    public string SceneName;
+    public string CarName;
+    public int LapCount = 3;
+    public bool GhostViewMode;
+    public Highscore[] Ghosts;
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 using System;
+using System.Linq;
 using SimpleJson;
 
 /// <summary>

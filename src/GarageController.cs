@@ -110,29 +110,29 @@ public class GarageController : BaseMenuController {
         switch (nType)
         {
             case 2:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
                 break;
             case 3:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.SPOILER);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.TRANSMISSION);
                 break;
             case 4:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.SPOILER);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.EXHAUST);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.TRANSMISSION);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.EXHAUST);
                 break;
             case 5:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.SPOILER);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.EXHAUST);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.WING);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.TRANSMISSION);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.EXHAUST);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.NITROUS);
                 break;
             case 6:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.SPOILER);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.EXHAUST);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.WING);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.WHEEL);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.TRANSMISSION);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.EXHAUST);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.NITROUS);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.BODY);
                 break;
             default:
                 break;
@@ -198,29 +198,29 @@ public class GarageController : BaseMenuController {
                 switch (nContinueTrail)
                 {
                     case 2:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
                         break;
                     case 3:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.SPOILER);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.TRANSMISSION);
                         break;
                     case 4:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.SPOILER);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.EXHAUST);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.TRANSMISSION);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.EXHAUST);
                         break;
                     case 5:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.SPOILER);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.EXHAUST);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.WING);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.TRANSMISSION);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.EXHAUST);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.NITROUS);
                         break;
                     case 6:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.SPOILER);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.EXHAUST);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.WING);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.WHEEL);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.TRANSMISSION);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.EXHAUST);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.NITROUS);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.BODY);
                         break;
                     default:
                         break;

@@ -1,8 +1,15 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class GhostViewer
+// Reads a stored ghost run (a JSON highscore record) from a text asset.
+using SimpleJson;
+using UnityEngine;
+
+public class GhostViewer
 {
-    public static Highscore GetGhostFromText(UnityEngine.TextAsset a0) { return default; }
+    public static Highscore GetGhostFromText(TextAsset text)
+    {
+        Highscore h = new Highscore();
+        h.json = text == null ? new JsonObject() : (text.text.ToJson() ?? new JsonObject());
+        h.time = h.json.GetFloat("highscore");
+        h.track = h.json.GetString("track", string.Empty);
+        return h;
+    }
 }

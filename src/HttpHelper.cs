@@ -1,11 +1,63 @@
-// GENERATED SKELETON (game net) -- to be replaced
+// Runs the game's HTTP requests: plain GETs through the engine's WWW, requests with a body or headers through the native handler.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-public partial class HttpHelper
+using UnityEngine;
+
+public class HttpHelper : MonoBehaviour
 {
-    public static HttpHelper Instance;
-    public virtual void AsyncWebRequest(string a0, byte[] a1, Dictionary<string, string> a2, Action<dynamic> a3) { }
-    public virtual bool HasActiveRequests() { return default; }
-    public virtual void Request(string a0, dynamic a1, dynamic a2, Action<WebRequest> a3) { }
+    static HttpHelper _instance;
+    int _active;
+
+    public static HttpHelper Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                var go = new GameObject("HttpHelper");
+                DontDestroyOnLoad(go);
+                _instance = go.AddComponent<HttpHelper>();
+            }
+            return _instance;
+        }
+    }
+
+    void Awake()
+    {
+        if (_instance == null) _instance = this;
+    }
+
+    public bool HasActiveRequests()
+    {
+        return _active > 0;
+    }
+
+    public void Request(string url, byte[] postData, Dictionary<string, string> headers, Action<WebRequest> callback)
+    {
+        _active++;
+        Action<WebRequest> done = r =>
+        {
+            _active--;
+            if (callback != null) callback(r);
+        };
+        WebRequest request = postData == null && (headers == null || headers.Count == 0)
+            ? (WebRequest)new WebRequestUnity(url, null, done)
+            : new WebRequestCheetah(url, postData, done);
+        if (headers != null)
+            foreach (var h in headers) request.Headers[h.Key] = h.Value;
+        request.Send();
+    }
+
+    // WWW here is a GET: the body and headers of this call are carried only by the native handler.
+    public void AsyncWebRequest(string url, byte[] postData, Dictionary<string, string> headers, Action<WWW> callback)
+    {
+        StartCoroutine(RunWWW(new WWW(url), callback));
+    }
+
+    IEnumerator RunWWW(WWW www, Action<WWW> callback)
+    {
+        yield return www;
+        callback(www);
+    }
 }

@@ -1,9 +1,15 @@
-// GENERATED SKELETON (game UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class InappItemHelper : UnityEngine.MonoBehaviour
+// Shop button for one store product: buys it through InappHelper.
+using UnityEngine;
+
+public class InappItemHelper : MonoBehaviour
 {
     public string itemId;
-    public virtual void TryPurchase() { }
+
+    public void TryPurchase()
+    {
+        if (InappHelper.Instance != null && !string.IsNullOrEmpty(itemId))
+        {
+            InappHelper.Instance.TryPurchase(itemId);
+        }
+    }
 }

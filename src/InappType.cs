@@ -1,10 +1,7 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// How a store purchase is handled: normal shop item, activity order or the special AE86 order.
 public enum InappType
 {
-    AE86,
+    Normal,
     Activity,
-    Normal
+    AE86
 }

@@ -1,8 +1,5 @@
-// GENERATED SKELETON (game analytics) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class InfocActivityActionId
+// Action ids reported in the activity analytics table.
+public static class InfocActivityActionId
 {
-    public const int NewHandGarageTalk = 0;
+    public const int NewHandGarageTalk = 1;
 }

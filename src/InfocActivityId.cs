@@ -1,9 +1,6 @@
-// GENERATED SKELETON (game analytics) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class InfocActivityId
+// Activity ids reported in the activity analytics table.
+public static class InfocActivityId
 {
-    public const int RatingPage = 0;
-    public const int RatingPageYes = 1;
+    public const int RatingPage = 1;
+    public const int RatingPageYes = 2;
 }

@@ -1,10 +1,7 @@
-// GENERATED SKELETON (game analytics) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class InfocActivityPageAction
+// Page actions reported for activity pages.
+public static class InfocActivityPageAction
 {
-    public const int BuyReady = 0;
     public const int OpenPage = 1;
     public const int PreviewOk = 2;
+    public const int BuyReady = 3;
 }

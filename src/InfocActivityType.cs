@@ -1,8 +1,5 @@
-// GENERATED SKELETON (game analytics) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class InfocActivityType
+// Activity types reported in the activity analytics table.
+public static class InfocActivityType
 {
-    public const int RatingContinue = 0;
+    public const int RatingContinue = 1;
 }

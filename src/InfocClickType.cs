@@ -1,9 +1,6 @@
-// GENERATED SKELETON (game analytics) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Whether an activity entrance was seen or clicked (analytics value).
 public enum InfocClickType
 {
-    Click,
-    View
+    View = 1,
+    Click = 2
 }

@@ -1,8 +1,5 @@
-// GENERATED SKELETON (game analytics) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class InfocMoneyName
+// Currency ids used in analytics records.
+public static class InfocMoneyName
 {
-    public const int GOLD = 0;
+    public const int GOLD = 1;
 }

@@ -1,10 +1,17 @@
-// GENERATED SKELETON (game analytics (Infoc) table) -- to be replaced
-using System;
-using System.Collections;
+// Analytics table "room": entering multiplayer rooms (where, which mode).
 using System.Collections.Generic;
-public partial class InfocRoom : InfocBase
+
+public class InfocRoom : InfocBase
 {
-    protected override void SetTableName() { }
-    protected override void SetInfocKeys() { }
-    public InfocRoom() { }
+
+    protected override void SetTableName()
+    {
+        _androidTableName = "skidstorm_room";
+        _iosTableName = "skidstormios_room";
+    }
+
+    protected override void SetInfocKeys()
+    {
+        _infocKeys = new List<string> { "room_action", "room_type" };
+    }
 }

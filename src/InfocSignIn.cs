@@ -1,11 +1,21 @@
-// GENERATED SKELETON (game analytics (Infoc) table) -- to be replaced
-using System;
-using System.Collections;
+// Analytics table "signin": daily sign-in actions (day, action).
 using System.Collections.Generic;
-public partial class InfocSignIn : InfocBase
+
+public class InfocSignIn : InfocBase
 {
-    protected override void SetTableName() { }
-    protected override void SetInfocKeys() { }
-    public InfocSignIn() { }
-    public static dynamic GetSignInInfocDatas(dynamic a0, int a1) { return default; }
+    public static object[] GetSignInInfocDatas(int day, int action)
+    {
+        return new object[] { day, action };
+    }
+
+    protected override void SetTableName()
+    {
+        _androidTableName = "skidstorm_signin";
+        _iosTableName = "skidstormios_signin";
+    }
+
+    protected override void SetInfocKeys()
+    {
+        _infocKeys = new List<string> { "sign_day", "sign_action" };
+    }
 }

@@ -1,10 +1,17 @@
-// GENERATED SKELETON (game analytics (Infoc) table) -- to be replaced
-using System;
-using System.Collections;
+// Analytics table "specialoffer": special offers bought (offer id).
 using System.Collections.Generic;
-public partial class InfocSpecialOffer : InfocBase
+
+public class InfocSpecialOffer : InfocBase
 {
-    protected override void SetTableName() { }
-    protected override void SetInfocKeys() { }
-    public InfocSpecialOffer() { }
+
+    protected override void SetTableName()
+    {
+        _androidTableName = "skidstorm_specialoffer";
+        _iosTableName = "skidstormios_specialoffer";
+    }
+
+    protected override void SetInfocKeys()
+    {
+        _infocKeys = new List<string> { "offer_id" };
+    }
 }

@@ -1,10 +1,17 @@
-// GENERATED SKELETON (game analytics (Infoc) table) -- to be replaced
-using System;
-using System.Collections;
+// Analytics table "training": tutorial steps reached (step key).
 using System.Collections.Generic;
-public partial class InfocTraining : InfocBase
+
+public class InfocTraining : InfocBase
 {
-    protected override void SetTableName() { }
-    protected override void SetInfocKeys() { }
-    public InfocTraining() { }
+
+    protected override void SetTableName()
+    {
+        _androidTableName = "skidstorm_training";
+        _iosTableName = "skidstormios_training";
+    }
+
+    protected override void SetInfocKeys()
+    {
+        _infocKeys = new List<string> { "training_step" };
+    }
 }

@@ -1,22 +1,19 @@
-// GENERATED SKELETON (game analytics) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Analytics tables the InfocManager can upload to.
 public enum InfocType
 {
-    CarPart,
-    CheckAllOKDelay,
+    PayActivity,
     Connection,
     DropItem,
+    CarPart,
     Economy,
-    ErrorReprot,
-    FootBallWorldCup,
-    HotUpdate,
-    NetCheckReport,
-    PayActivity,
     Report,
     Room,
     SignIn,
     SpecialOffer,
-    Training
+    ErrorReprot,
+    FootBallWorldCup,
+    NetCheckReport,
+    HotUpdate,
+    Training,
+    CheckAllOKDelay
 }

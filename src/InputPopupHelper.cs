@@ -1,8 +1,8 @@
-// GENERATED SKELETON (game UI popup) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class InputPopupHelper : UnityEngine.MonoBehaviour
+// Popup content for text input: the prompt label above PopupController's input field.
+using UnityEngine;
+using UnityEngine.UI;
+
+public class InputPopupHelper : MonoBehaviour
 {
-    public UnityEngine.UI.Text text;
+    public Text text;
 }

@@ -1,17 +1,16 @@
-// GENERATED SKELETON (game data) -- to be replaced
+// A room invitation sent to a friend as JSON: who invites, to which room, with which password.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class InviteInfo
+
+[Serializable]
+public class InviteInfo
 {
-    public InviteInfo() { }
-    public string fb;
-    public int lv;
-    public string name;
-    public string password;
     public int playerId;
+    public string name;
+    public string fb;
+    public string sc;
+    public int lv;
     public int rank;
     public string region;
     public string roomid;
-    public string sc;
+    public string password;
 }

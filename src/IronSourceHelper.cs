@@ -1,29 +1,64 @@
-// GENERATED SKELETON (game wrapper around IronSource ads) -- to be replaced
+// Rewarded-video and offer-wall ad wrapper. The ad service is there but has no ad to give: nothing is available and every show fails.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class IronSourceHelper : UnityEngine.MonoBehaviour
+using UnityEngine;
+
+public class IronSourceHelper : MonoBehaviour
 {
-    public static IronSourceHelper Instance;
-    public static event Action OnCloseVideo;
+    public enum AdFormat { REWARDED_VIDEO, OFFER_WALL }
+    public enum AdResult { SUCCESS, FAILED }
+    public enum AdOfferResult { SUCCESS, FAILED }
+
+    static IronSourceHelper _instance;
     public static event Action OnShowVideo;
-    public virtual bool IsOfferwallAvailable() { return default; }
-    public virtual bool IsVideoAvailable() { return default; }
-    public virtual void ShowOfferwall(Action<IronSourceHelper.AdOfferResult> a0) { }
-    public virtual void ShowRewardedVideo(Action<IronSourceHelper.AdResult> a0) { }
-    public enum AdFormat
+    public static event Action OnCloseVideo;
+
+    public static IronSourceHelper Instance
     {
-        OFFER_WALL,
-        REWARDED_VIDEO
+        get
+        {
+            if (_instance == null)
+            {
+                GameObject go = new GameObject("IronSourceHelper");
+                DontDestroyOnLoad(go);
+                _instance = go.AddComponent<IronSourceHelper>();
+            }
+            return _instance;
+        }
     }
-    
-    public enum AdOfferResult
+
+    void Awake()
     {
-        SUCCESS
+        if (_instance == null)
+        {
+            _instance = this;
+        }
     }
-    
-    public enum AdResult
+
+    public bool IsVideoAvailable()
     {
-        SUCCESS
+        return false;
+    }
+
+    public bool IsOfferwallAvailable()
+    {
+        return false;
+    }
+
+    public void ShowRewardedVideo(Action<AdResult> callback)
+    {
+        Debug.Log("IronSourceHelper: no rewarded video to show");
+        if (callback != null)
+        {
+            callback(AdResult.FAILED);
+        }
+    }
+
+    public void ShowOfferwall(Action<AdOfferResult> callback)
+    {
+        Debug.Log("IronSourceHelper: no offer wall to show");
+        if (callback != null)
+        {
+            callback(AdOfferResult.FAILED);
+        }
     }
 }

@@ -1,9 +1,6 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Kind of reward item in activity data ("type"/"itemTypeN" fields).
 public enum ItemType
 {
-    Diamond,
-    Gold
+    Gold = 1,
+    Diamond = 2
 }

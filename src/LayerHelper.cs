@@ -1,10 +1,7 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class LayerHelper
+// Physics layer indices used by the cars and the baked ground meshes.
+public static class LayerHelper
 {
-    public static int groundLayer;
-    public static int groundMeshLayer;
-    public static int playerLayer;
+    public static int playerLayer = 8;
+    public static int groundLayer = 9;
+    public static int groundMeshLayer = 10;
 }

@@ -1,16 +1,16 @@
-// GENERATED SKELETON (game data) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class LeagueDef
+// One league: its number, names, trophies needed and its pictures.
+using UnityEngine;
+
+[System.Serializable]
+public class LeagueDef
 {
-    public UnityEngine.Sprite leagueBG;
-    public UnityEngine.Sprite leagueGFX;
-    public UnityEngine.Sprite leagueIcon;
     public string leagueID;
-    public dynamic leagueName;
     public int leagueNumber;
-    public dynamic leagueRules;
-    public UnityEngine.Sprite newSprite;
+    public string leagueName;
+    public string leagueRules;
     public int requiredTrophies;
+    public Sprite leagueIcon;
+    public Sprite leagueGFX;
+    public Sprite leagueBG;
+    public Sprite newSprite;
 }

@@ -1,35 +1,204 @@
-// GENERATED SKELETON (game) -- to be replaced
+// Track scenes and career tracks (read from Resources/Levels.json), the selected level, and career stars and crowns.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-public partial class LevelManager : UnityEngine.MonoBehaviour
+using SimpleJson;
+using UnityEngine;
+
+public class LevelManager : MonoBehaviour
 {
-    public static LevelManager Instance;
-    public bool bIsFirstPassEarlyBouns;
-    public virtual void ClearRandom() { }
-    public virtual void CompleteTrack(TrackDef a0, int a1, int a2) { }
-    public virtual dynamic GetCollectedCrowns(int a0) { return default; }
-    public virtual dynamic GetCollectedCrowns() { return default; }
-    public virtual dynamic GetCollectedStars(int a0) { return default; }
-    public virtual dynamic GetCollectedStars() { return default; }
-    public virtual SceneConfig GetSceneConfig(dynamic a0) { return default; }
-    public virtual SceneConfig GetSceneConfigByRandom() { return default; }
-    public virtual SceneConfig GetSelectSceneConfig() { return default; }
-    public virtual dynamic GetTotalCrowns(int a0) { return default; }
-    public virtual dynamic GetTotalCrowns() { return default; }
-    public virtual dynamic GetTotalStars(int a0) { return default; }
-    public virtual dynamic GetTotalStars() { return default; }
-    public virtual TrackDef GetTrackByShowId(int a0) { return default; }
-    public virtual TrackDef GetTrackByTrackId(int a0) { return default; }
-    public virtual int GetTrackCount() { return default; }
-    public virtual int GetTrackCrowns(int a0) { return default; }
-    public virtual int GetTrackStars(int a0) { return default; }
-    public virtual int GetTrackStarsByShowId(int a0) { return default; }
-    public virtual int GetTrackStarsByShowID(int a0) { return default; }
+    const int TracksPerSeason = 6;
+    static LevelManager _instance;
+
+    public static LevelManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                var go = new GameObject("LevelManager");
+                DontDestroyOnLoad(go);
+                go.AddComponent<LevelManager>();
+            }
+            return _instance;
+        }
+        set { _instance = value; }
+    }
+
+    public List<SceneConfig> scenes = new List<SceneConfig>();
+    public List<TrackDef> tracks = new List<TrackDef>();
     public bool IsSelectedLevelRandom;
-    public virtual bool IsTrackLocked(TrackDef a0) { return default; }
     public string LastPlayedSceneConfig;
     public bool m_bShowRateFlag;
-    public virtual void SetRandomLevel() { }
-    public virtual void SetSelectSceneConfig(string a0) { }
+    public bool bIsFirstPassEarlyBouns;
+    string _selected;
+
+    void Awake()
+    {
+        if (_instance != null && _instance != this) return;
+        _instance = this;
+        var text = Resources.Load<TextAsset>("Levels");
+        JsonObject json = text != null ? text.text.ToJson() : null;
+        if (json == null) return;
+        foreach (JsonObject s in json.GetArray("scenes"))
+        {
+            var sc = new SceneConfig();
+            sc.sceneName = s.GetString("sceneName", string.Empty);
+            sc.sceneIds = s.GetString("sceneIds", sc.sceneName);
+            sc.friendlyName = s.GetString("friendlyName", sc.sceneName);
+            sc.country = s.GetString("country", string.Empty);
+            sc.length = s.GetString("length", string.Empty);
+            sc.type = s.GetString("type", string.Empty);
+            sc.hiddenLevel = s.GetBool("hiddenLevel", false);
+            sc.lockedLevel = s.GetBool("lockedLevel", false);
+            sc.personalLevel = s.GetBool("personalLevel", false);
+            scenes.Add(sc);
+        }
+        foreach (JsonObject t in json.GetArray("tracks"))
+        {
+            TrackDef td = ScriptableObject.CreateInstance<TrackDef>();
+            td.trackID = t.GetInt("trackID", tracks.Count);
+            td.showId = t.GetInt("showId", td.trackID);
+            td.trackName = t.GetString("trackName", string.Empty);
+            td.lapCount = t.GetInt("lapCount", 3);
+            td.boss = t.GetBool("boss", false);
+            foreach (JsonObject o in t.GetArray("opponents") ?? new JsonArray())
+            {
+                var ai = new AIDef();
+                ai.difficulty = o.GetFloat("difficulty");
+                ai.boostUsage = o.GetFloat("boostUsage");
+                ai.looseSteering = o.GetFloat("looseSteering");
+                ai.rubberband = o.GetFloat("rubberband");
+                ai.upgrades = o.GetFloat("upgrades");
+                td.opponents.Add(ai);
+            }
+            td.OnInit();
+            tracks.Add(td);
+        }
+        tracks.Sort((a, b) => a.showId.CompareTo(b.showId));
+    }
+
+    public SceneConfig GetSceneConfig(string sceneName)
+    {
+        SceneConfig sc = scenes.Find(s => s.sceneName == sceneName);
+        if (sc == null)
+        {
+            sc = new SceneConfig { sceneName = sceneName, sceneIds = sceneName, friendlyName = sceneName };
+            scenes.Add(sc);
+        }
+        return sc;
+    }
+
+    List<SceneConfig> Playable()
+    {
+        var list = scenes.FindAll(s => !s.hiddenLevel && !s.lockedLevel);
+        return list.Count > 0 ? list : scenes;
+    }
+
+    public SceneConfig GetSceneConfigByRandom()
+    {
+        var list = Playable();
+        return list[UnityEngine.Random.Range(0, list.Count)];
+    }
+
+    // The chosen level, or a random playable one when "random" is selected.
+    public SceneConfig GetSelectSceneConfig()
+    {
+        if (IsSelectedLevelRandom || string.IsNullOrEmpty(_selected))
+        {
+            SceneConfig sc = GetSceneConfigByRandom();
+            if (!IsSelectedLevelRandom) _selected = sc.sceneName;
+            return sc;
+        }
+        return GetSceneConfig(_selected);
+    }
+
+    public void SetSelectSceneConfig(string sceneName)
+    {
+        IsSelectedLevelRandom = false;
+        _selected = sceneName;
+    }
+
+    public void SetRandomLevel()
+    {
+        IsSelectedLevelRandom = true;
+    }
+
+    public void ClearRandom()
+    {
+        IsSelectedLevelRandom = false;
+    }
+
+    public int GetTrackCount()
+    {
+        return tracks.Count;
+    }
+
+    public TrackDef GetTrackByShowId(int showId)
+    {
+        return tracks.Find(t => t.showId == showId);
+    }
+
+    public TrackDef GetTrackByTrackId(int trackId)
+    {
+        return tracks.Find(t => t.trackID == trackId);
+    }
+
+    public int GetTrackStars(int trackId)
+    {
+        return CloudPlayerPrefs.Instance.GetInt("career_track" + trackId + "_stars", 0);
+    }
+
+    public int GetTrackCrowns(int trackId)
+    {
+        return CloudPlayerPrefs.Instance.GetInt("career_track" + trackId + "_crowns", 0);
+    }
+
+    public int GetTrackStarsByShowId(int showId)
+    {
+        TrackDef t = GetTrackByShowId(showId);
+        return t == null ? 0 : GetTrackStars(t.trackID);
+    }
+
+    public int GetTrackStarsByShowID(int showId)
+    {
+        return GetTrackStarsByShowId(showId);
+    }
+
+    // A career track opens once the one before it has at least one star.
+    public bool IsTrackLocked(TrackDef track)
+    {
+        if (track == null) return true;
+        if (track.showId == 0 || PlayerPrefs.GetInt("UnlockAllLevel", 0) > 0) return false;
+        return GetTrackStarsByShowId(track.showId - 1) <= 0;
+    }
+
+    // Keeps the best stars, adds crowns for beaten crown ghosts (placement 1..3 of 4 beats 3..1 ghosts).
+    public void CompleteTrack(TrackDef track, int placement, int stars)
+    {
+        bIsFirstPassEarlyBouns = GetTrackStars(track.trackID) <= 0 && stars > 0;
+        if (stars > GetTrackStars(track.trackID))
+            CloudPlayerPrefs.Instance.SetInt("career_track" + track.trackID + "_stars", stars);
+        int crowns = Mathf.Clamp(track.crownGhosts.Count + 1 - placement, 0, track.crownGhosts.Count);
+        if (crowns > GetTrackCrowns(track.trackID))
+            CloudPlayerPrefs.Instance.SetInt("career_track" + track.trackID + "_crowns", crowns);
+        if (stars > 0) m_bShowRateFlag = true;
+        CloudPlayerPrefs.Instance.Save();
+    }
+
+    int Sum(int season, Func<TrackDef, int> f)
+    {
+        int n = 0;
+        foreach (TrackDef t in tracks)
+            if (season < 0 || t.showId / TracksPerSeason == season) n += f(t);
+        return n;
+    }
+
+    public int GetCollectedStars(int season) { return Sum(season, t => GetTrackStars(t.trackID)); }
+    public int GetCollectedStars() { return GetCollectedStars(-1); }
+    public int GetTotalStars(int season) { return Sum(season, t => 3); }
+    public int GetTotalStars() { return GetTotalStars(-1); }
+    public int GetCollectedCrowns(int season) { return Sum(season, t => GetTrackCrowns(t.trackID)); }
+    public int GetCollectedCrowns() { return GetCollectedCrowns(-1); }
+    public int GetTotalCrowns(int season) { return Sum(season, t => t.crownGhosts.Count); }
+    public int GetTotalCrowns() { return GetTotalCrowns(-1); }
 }

@@ -1,10 +1,10 @@
-// GENERATED SKELETON (game data) -- to be replaced
+// A career result waiting to be repaired on the server: track, its position in the career and the stars won.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class LevelTrackSave
+
+[Serializable]
+public class LevelTrackSave
 {
+    public int trackID;
     public int showPos;
     public int stars;
-    public int trackID;
 }

@@ -49,7 +49,7 @@ public class MainMenuController : BaseMenuController
         MenuStateController.onOpeningStateChange += onOpeningChange;
         // Each time the menu appears, the social state is reset and cached data is pushed without
         // waiting.
-        Singleton<ZalreTra.SocialPlayer>.Instance.ActState = (int)SocialState.NORMAL;
+        Singleton<ZalreTra.SocialPlayer>.Instance.ActState = ZalreTra.SocialState.InLobby;
         Singleton<NetCacheDataManager>.Instance.syncCacheDataToServer(false);
 
         OnShowActivity();

@@ -283,7 +283,7 @@ public class MatchMakingController : BaseMenuController
                             Debug.Log("[MatchMakingController] update() go match scene");
 
                             // Close matchmaking
-                            SceneTransitionController.Instance.SceneTransitionIn(() =>
+                            VallaNex.SceneTransitionController.Instance.SceneTransitionIn(() =>
                             {
                                 GameManager.Multiplayer(GameManager.RaceType.RACINGLEAGUE, MatchmakingHelper.Instance.Scene);
                                 Debug.Log("dev : 记录匹配赛时间");

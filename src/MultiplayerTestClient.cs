@@ -1,8 +1,8 @@
-// GENERATED SKELETON (game debug) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class MultiplayerTestClient : UnityEngine.MonoBehaviour
+// Developer client that joins races as a test player; present only in test scenes.
+using UnityEngine;
+
+public class MultiplayerTestClient : MonoBehaviour
 {
     public static MultiplayerTestClient Instance;
+    void Awake() { Instance = this; }
 }

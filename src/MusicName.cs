@@ -1,9 +1,6 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Names of the music tracks in MusicConfig.
 public enum MusicName
 {
-    MATCH_MAKING_MUSIC,
-    MENU_MUSIC
+    MENU_MUSIC,
+    MATCH_MAKING_MUSIC
 }

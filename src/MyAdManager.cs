@@ -1,16 +1,63 @@
-// GENERATED SKELETON (game ads wrapper) -- to be replaced
+// Interstitial and offer ad wrapper. The ad service is there but has no ad to give: nothing loads, nothing is shown.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class MyAdManager : UnityEngine.MonoBehaviour
+using UnityEngine;
+
+public class MyAdManager : MonoBehaviour
 {
-    public static MyAdManager Instance;
-    public static event Action OnCloseInterstitial;
+    static MyAdManager _instance;
     public static event Action OnShowInterstitial;
-    public virtual bool CanShowOffer(string a0) { return default; }
-    public virtual adsVedioOffSource GetVedioChannel() { return default; }
-    public virtual bool nativeInterstitialIsLoaded() { return default; }
-    public virtual void RequestNativeInterstitial() { }
-    public virtual void ShowInterstitial(dynamic a0, bool a1) { }
-    public virtual void ShowOffer(string a0) { }
+    public static event Action OnCloseInterstitial;
+
+    public static MyAdManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                GameObject go = new GameObject("MyAdManager");
+                DontDestroyOnLoad(go);
+                _instance = go.AddComponent<MyAdManager>();
+            }
+            return _instance;
+        }
+    }
+
+    void Awake()
+    {
+        if (_instance == null)
+        {
+            _instance = this;
+        }
+    }
+
+    public void RequestNativeInterstitial()
+    {
+        Debug.Log("MyAdManager: interstitial requested, none available");
+    }
+
+    public bool nativeInterstitialIsLoaded()
+    {
+        return false;
+    }
+
+    public void ShowInterstitial(string placement, bool force)
+    {
+        Debug.Log("MyAdManager: no interstitial to show");
+    }
+
+    public bool CanShowOffer(string offer)
+    {
+        return false;
+    }
+
+    public void ShowOffer(string offer)
+    {
+        Debug.Log("MyAdManager: no offer to show for " + offer);
+    }
+
+    // The channel a video would come from; none was ever served.
+    public adsVedioOffSource GetVedioChannel()
+    {
+        return adsVedioOffSource.Offer_Source_Init;
+    }
 }

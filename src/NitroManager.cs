@@ -1,20 +1,55 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
+// The nitro-flame decorations: which the player owns, their particles in race and garage.
 using System.Collections.Generic;
-public partial class NitroManager : UnityEngine.MonoBehaviour
+using UnityEngine;
+
+public class NitroManager : Singleton<NitroManager>
 {
-    public static NitroManager Instance;
-    public virtual UnityEngine.ParticleSystem CreateLocalParticle(int a0, dynamic a1) { return default; }
-    public virtual CarNitroDef GetCarNitroDef(int a0) { return default; }
-    public virtual float GetScaleInGarage(int a0) { return default; }
-    public virtual bool HasNitro(int a0) { return default; }
-    public virtual void InitNitros(UnityEngine.GameObject a0) { }
-    public virtual bool IsLocalSpace(int a0) { return default; }
-    public List<dynamic> Nitros;
-    public virtual void OnCloudLoad() { }
-    public virtual void OnInit() { }
-    public virtual void PlayNitro(int a0, UnityEngine.ParticleSystem.EmitParams a1) { }
-    public virtual void PlayNitroInGarage(UnityEngine.Transform a0, int a1, UnityEngine.Vector3 a2) { }
-    public virtual void SetNitrosEnable(bool a0) { }
+    public List<CarNitroDef> Nitros = new List<CarNitroDef>();
+    GameObject _root;
+    bool _enabled = true;
+
+    public void OnInit() { }
+
+    public void InitNitros(GameObject root)
+    {
+        _root = root;
+        Nitros.Clear();
+        if (root == null) return;
+        foreach (CarNitroDef d in Resources.FindObjectsOfTypeAll<CarNitroDef>()) Nitros.Add(d);
+        Nitros.Sort((a, b) => a.uniqueID.CompareTo(b.uniqueID));
+    }
+
+    public void OnCloudLoad()
+    {
+        foreach (CarNitroDef d in Nitros) d.OnCloudLoad(CloudPlayerPrefs.SharedInstance.GetJson("nitro_" + d.uniqueID));
+    }
+
+    public CarNitroDef GetCarNitroDef(int id) { return Nitros.Find(n => n.uniqueID == id); }
+    public bool HasNitro(int id) { return id == 0 || CloudPlayerPrefs.Instance.GetInt("nitro_owned_" + id, 0) > 0; }
+    public bool IsLocalSpace(int id) { CarNitroDef d = GetCarNitroDef(id); return d != null && d.isLocalSpace; }
+    public float GetScaleInGarage(int id) { CarNitroDef d = GetCarNitroDef(id); return d != null ? d.scaleInGarage : 1f; }
+    public void SetNitrosEnable(bool on) { _enabled = on; if (_root != null) _root.SetActive(on); }
+
+    public ParticleSystem CreateLocalParticle(int id, Transform parent)
+    {
+        CarNitroDef d = GetCarNitroDef(id);
+        if (d == null || d.nitroParticle == null || parent == null) return null;
+        ParticleSystem p = Object.Instantiate(d.nitroParticle, parent.position, parent.rotation);
+        p.transform.SetParent(parent, true);
+        return p;
+    }
+
+    public void PlayNitro(int id, ParticleSystem.EmitParams p)
+    {
+        CarNitroDef d = GetCarNitroDef(id);
+        if (_enabled && d != null && d.nitroParticle != null) d.nitroParticle.Emit(p, 1);
+    }
+
+    public void PlayNitroInGarage(Transform at, int id, Vector3 velocity)
+    {
+        var p = new ParticleSystem.EmitParams();
+        p.position = at.position;
+        p.velocity = velocity;
+        PlayNitro(id, p);
+    }
 }

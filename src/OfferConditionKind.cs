@@ -1,7 +1,4 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Why a video offer is suggested: the player ran out of coins or diamonds.
 public enum OfferConditionKind
 {
     OUT_OF_COINS,

@@ -1,12 +1,45 @@
-// GENERATED SKELETON (game UI) -- to be replaced
+// The in-race pause menu: opens and closes the pause (time stops), restarts or leaves the race.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class PauseMenu : UnityEngine.MonoBehaviour
+using UnityEngine;
+
+public class PauseMenu : MonoBehaviour
 {
-    public static bool IsOpen() { return default; }
-    public static event Action OnExit;
+    public static event Action OnShow;
     public static event Action OnHide;
     public static event Action OnRestart;
-    public static event Action OnShow;
+    public static event Action OnExit;
+    static bool _open;
+
+    public static bool IsOpen() { return _open; }
+
+    public void Show()
+    {
+        _open = true;
+        Time.timeScale = 0f;
+        if (OnShow != null) OnShow();
+    }
+
+    public void Hide()
+    {
+        _open = false;
+        Time.timeScale = 1f;
+        if (OnHide != null) OnHide();
+    }
+
+    public void Restart()
+    {
+        Hide();
+        if (OnRestart != null) OnRestart();
+        if (Race.Instance != null) Race.Instance.ResetGame();
+    }
+
+    public void Exit()
+    {
+        Hide();
+        if (OnExit != null) OnExit();
+        MenuStateController.Initialize = true;
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Singleton.mainmenuScene);
+    }
+
+    void OnDestroy() { _open = false; }
 }

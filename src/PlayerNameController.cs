@@ -1,9 +1,17 @@
-// GENERATED SKELETON (game UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class PlayerNameController : UnityEngine.MonoBehaviour
+// Name tag above a race car; shows a no-connection icon while the car's player is offline.
+using UnityEngine;
+
+public class PlayerNameController : MonoBehaviour
 {
-    public virtual void onHideNoConnectIcon() { }
-    public virtual void onShowNoConnectIcon() { }
+    public GameObject noConnectIcon;
+
+    public void onShowNoConnectIcon()
+    {
+        noConnectIcon.SetActive(true);
+    }
+
+    public void onHideNoConnectIcon()
+    {
+        noConnectIcon.SetActive(false);
+    }
 }

@@ -90,7 +90,7 @@ public class PopUpTipsController : BaseMenuController
         {
             _callBack(true);
         }
-        PopupController.Instance.ClosePopupMenu(PopupState.PopUp_Tips);
+        gameObject.SetActive(false);
     }
 
 }

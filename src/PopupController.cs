@@ -412,7 +412,7 @@ public class PopupController : MonoBehaviour
         MenuTutorialController.Instance.CheckTutorialGarageFinish();
     }
 
-    public void ShowTimeTrial(Highscore score, string playerName, string time, Action<bool> callback)
+    public void ShowTimeTrial(Highscore score, string playerName, string time, Action<bool> callback = null)
     {
         if (!CanShow)
         {
@@ -571,7 +571,7 @@ public class PopupController : MonoBehaviour
         loginRoot.SetActive(false);
     }
 
-    public void SetOkButton(string text, bool useIcon, Sprite iconSprite)
+    public void SetOkButton(string text, bool useIcon, Sprite iconSprite = null)
     {
         YesButton.gameObject.SetActive(true);
         YesButton.GetComponentInChildren<TextMeshProUGUI>().text = text;

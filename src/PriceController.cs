@@ -1,8 +1,24 @@
-// GENERATED SKELETON (game UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class PriceController : UnityEngine.MonoBehaviour
+// Price tag: amount and currency icon, remembering the price shown.
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PriceController : MonoBehaviour
 {
-    public virtual void UpdatePrice(dynamic a0, int a1) { }
+    public TextMeshProUGUI priceText;
+    public Image currencyIcon;
+
+    private int price;
+
+    public void UpdatePrice(CurrencyManager.CurrencyType currencyType, int newPrice)
+    {
+        price = newPrice;
+        priceText.text = newPrice.ToString();
+        currencyIcon.sprite = CurrencyManager.Instance.GetCurrencyIcon(currencyType);
+    }
+
+    public int GetPrice()
+    {
+        return price;
+    }
 }

@@ -59,7 +59,7 @@ public static class ProfileHelper
     /// Setting a value equal to the stored one, or null over null, neither marks the profile
     /// changed nor raises OnProfileChanged.
     /// </summary>
-    public static void SetObject(string key, object obj, bool isRootObject )
+    public static void SetObject(string key, object obj, bool isRootObject = false)
     {
         Profile p = Profile.GetProfile();
         var info = isRootObject ? p.root : p.profile;

@@ -1,9 +1,6 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Size of a profile picture to fetch.
 public enum ProfilePictureSize
 {
-    LARGE,
-    SMALL
+    SMALL,
+    LARGE
 }

@@ -1,8 +1,7 @@
-// GENERATED SKELETON (game net) -- to be replaced
+// Entry point of data received from the game sockets (connection name, bytes, receive time), raised by NetHandler.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class ReceiveSocketData
+
+public static class ReceiveSocketData
 {
     public static event Action<string, byte[], long> OnReceivedData;
 }

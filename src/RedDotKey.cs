@@ -1,10 +1,7 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Keys of the red notification dots (parsed by name from RedDotConfig).
 public enum RedDotKey
 {
+    None,
     FriendInvite,
-    GarageDecorate,
-    None
+    GarageDecorate
 }

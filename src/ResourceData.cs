@@ -1,8 +1,7 @@
-// GENERATED SKELETON (game data) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class ResourceData
+// One row of the resource table: an id and the path of its icon under Resources.
+[System.Serializable]
+public class ResourceData
 {
     public int id;
+    public string path;
 }

@@ -1,10 +1,7 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Which rewards screen to open: race rewards, XP level-up or a special offer.
 public enum RewardState
 {
     Race,
-    SpecialOffer,
-    Xp
+    Xp,
+    SpecialOffer
 }

@@ -1,18 +1,19 @@
-// GENERATED SKELETON (game data) -- to be replaced
+// Description of one track scene: its scene name, display names, country, length, surface type and flags.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class SceneConfig
+using UnityEngine;
+
+[Serializable]
+public class SceneConfig
 {
-    public string country;
-    public string friendlyName;
-    public bool hiddenLevel;
-    public string length;
-    public bool lockedLevel;
-    public UnityEngine.Sprite NationalFlag;
-    public bool personalLevel;
-    public UnityEngine.Sprite sceneIcon;
-    public string sceneIds;
     public string sceneName;
+    public string sceneIds;
+    public string friendlyName;
+    public string country;
+    public string length;
     public string type;
+    public bool hiddenLevel;
+    public bool lockedLevel;
+    public bool personalLevel;
+    public Sprite sceneIcon;
+    public Sprite NationalFlag;
 }

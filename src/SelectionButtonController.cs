@@ -29,7 +29,7 @@ public class SelectionButtonController : MonoBehaviour
     void Awake()
     {
         // Runs in Awake so the setting and buttons exist before OnEnable calls UpdateButtons.
-        setting = SettingsManager.SettingsManager.Instance.Find(settingsKey);
+        setting = SettingsManager.Instance.Find(settingsKey);
         CreateButtons();
     }
 

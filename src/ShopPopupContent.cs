@@ -1,8 +1,20 @@
-// GENERATED SKELETON (game UI popup) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class ShopPopupContent : UnityEngine.MonoBehaviour
+// Popup content for a shop purchase: description, reward and the item and currency icons.
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShopPopupContent : MonoBehaviour
 {
-    public virtual void SetInfo(string a0, string a1, UnityEngine.Sprite a2, UnityEngine.Sprite a3) { }
+    public TextMeshProUGUI descriptionText;
+    public TextMeshProUGUI rewardText;
+    public Image itemIcon;
+    public Image currencyIcon;
+
+    public void SetInfo(string description, string reward, Sprite item, Sprite currency)
+    {
+        descriptionText.text = description;
+        rewardText.text = reward;
+        itemIcon.sprite = item;
+        currencyIcon.sprite = currency;
+    }
 }

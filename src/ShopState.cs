@@ -1,13 +1,10 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Shop tabs the shop can be opened on.
 public enum ShopState
 {
-    COINS,
-    DIAMONDS,
-    KEYS,
     NONE,
     RECOMMENDED,
-    SPECIALOFFER
+    SPECIALOFFER,
+    COINS,
+    DIAMONDS,
+    KEYS
 }

@@ -45,7 +45,7 @@ public class SingleRaceMenuController : BaseMenuController{
 
 	public void LoadRace() {
 		// The race starts only after the scene transition completes.
-		SceneTransitionController.Instance.SceneTransitionIn(() => {
+		VallaNex.SceneTransitionController.Instance.SceneTransitionIn(() => {
 			GameManager.SingleRace();
 		});
 	}

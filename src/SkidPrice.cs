@@ -1,10 +1,6 @@
-// GENERATED SKELETON (game data) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class SkidPrice
+// Price of a car skin and its skin type ("common", "rare", "free"), as computed by the local economy.
+public class SkidPrice
 {
-    public SkidPrice() { }
     public int _price;
     public string _skintype;
 }

@@ -1,14 +1,11 @@
-// GENERATED SKELETON (game social) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Kinds of social events queued by SocialEvents: list refreshes, presence changes, friend messages and invites.
 public enum SocialEventType
 {
-    FriendMsg,
     Friends,
     Invite,
-    Lately,
     Recommended,
+    Lately,
+    Team,
     StatusChange,
-    Team
+    FriendMsg
 }

@@ -26,7 +26,7 @@ public class SocialManager : MonoBehaviour
         _isActionSceneLoaded = false;
         Backend.OnLogin += OnLogin;
         CyvaVik.SocialClient.OnSocialTcpConn += OnSocialTcpConn;
-        CyvaVik.SocialClient.OnInit += ZalreTra.SocialCusMsg.OnInit;
+        CyvaVik.SocialClient.OnInit += SocialCusMsg.OnInit;
     }
 
     void OnDestroy()
@@ -34,7 +34,7 @@ public class SocialManager : MonoBehaviour
         Backend.OnLogin -= OnLogin;
         SceneManager.sceneLoaded -= OnSceneLoaded;
         CyvaVik.SocialClient.OnSocialTcpConn -= OnSocialTcpConn;
-        CyvaVik.SocialClient.OnInit -= ZalreTra.SocialCusMsg.OnInit;
+        CyvaVik.SocialClient.OnInit -= SocialCusMsg.OnInit;
     }
 
     private void OnLogin(bool b)

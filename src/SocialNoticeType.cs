@@ -1,7 +1,4 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Kinds of social notice popups: add-friend, friend request and room invitation.
 public enum SocialNoticeType
 {
     AddFriend,

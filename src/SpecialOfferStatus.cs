@@ -1,8 +1,6 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// State of the current special offer for the player.
 public enum SpecialOfferStatus
 {
+    None,
     Purchased
 }

@@ -349,7 +349,7 @@ public class SplashMenuController : BaseMenuController
 
             // firstRace is 1 only on the tutorial path. The main menu path sets it back to 0.
             CloudPlayerPrefs.Instance.SetInt("firstRace", 1);
-            SceneTransitionController.Instance.SceneTransitionIn(() =>
+            VallaNex.SceneTransitionController.Instance.SceneTransitionIn(() =>
             {
                 GameManager.Tutorial("training");
             });

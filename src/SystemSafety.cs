@@ -1,10 +1,34 @@
-// GENERATED SKELETON (game secure prefs) -- to be replaced
+// Typed key-value store over PlayerPrefs for the game's protected settings; values are kept as plain text.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class SystemSafety
+using System.Globalization;
+using UnityEngine;
+
+public static class SystemSafety
 {
-    public static T GetValue<T>(string key, T defaultValue = default(T)) { return default; }
-    public static void SetValue<T>(string key, T value) { }
-    public static string StringDecryptByDES(string a0, string a1, string a2) { return default; }
+    const string Prefix = "ss_";
+
+    public static T GetValue<T>(string key, T defaultValue = default(T))
+    {
+        string text = PlayerPrefs.GetString(Prefix + key, null);
+        if (text == null) return defaultValue;
+        try
+        {
+            return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
+        }
+        catch (Exception)
+        {
+            return defaultValue;
+        }
+    }
+
+    public static void SetValue<T>(string key, T value)
+    {
+        PlayerPrefs.SetString(Prefix + key, value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture));
+    }
+
+    // Hidden data is never decoded here: the encrypted text yields nothing.
+    public static string StringDecryptByDES(string text, string key, string iv)
+    {
+        return string.Empty;
+    }
 }

@@ -1,17 +1,45 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
+// The drift-mark decorations: which the player owns, their particles in race and garage.
 using System.Collections.Generic;
-public partial class TireMarkManager : UnityEngine.MonoBehaviour
+using UnityEngine;
+
+public class TireMarkManager : Singleton<TireMarkManager>
 {
-    public static TireMarkManager Instance;
-    public virtual CarTireMarkDef GetCarTireMarkDef(int a0) { return default; }
-    public virtual bool HasTire(int a0) { return default; }
-    public virtual void InitTireMark(UnityEngine.GameObject a0) { }
-    public virtual void OnCloudLoad() { }
-    public virtual void OnInit() { }
-    public virtual void PlayTireMark(dynamic a0, UnityEngine.ParticleSystem.EmitParams a1) { }
-    public virtual void PlayTireMarkInGarage(UnityEngine.Transform a0, int a1, UnityEngine.Vector3 a2) { }
-    public virtual void SetTireMarkEnable(bool a0) { }
-    public List<dynamic> TireMark;
+    public List<CarTireMarkDef> TireMark = new List<CarTireMarkDef>();
+    GameObject _root;
+    bool _enabled = true;
+
+    public void OnInit() { }
+
+    public void InitTireMark(GameObject root)
+    {
+        _root = root;
+        TireMark.Clear();
+        if (root == null) return;
+        foreach (CarTireMarkDef d in Resources.FindObjectsOfTypeAll<CarTireMarkDef>()) TireMark.Add(d);
+        TireMark.Sort((a, b) => a.uniqueID.CompareTo(b.uniqueID));
+    }
+
+    public void OnCloudLoad()
+    {
+        foreach (CarTireMarkDef d in TireMark)
+            d.price = CloudPlayerPrefs.SharedInstance.GetInt("tire_price_" + d.uniqueID, d.price);
+    }
+
+    public CarTireMarkDef GetCarTireMarkDef(int id) { return TireMark.Find(t => t.uniqueID == id); }
+    public bool HasTire(int id) { return id == 0 || CloudPlayerPrefs.Instance.GetInt("tire_owned_" + id, 0) > 0; }
+    public void SetTireMarkEnable(bool on) { _enabled = on; if (_root != null) _root.SetActive(on); }
+
+    public void PlayTireMark(int id, ParticleSystem.EmitParams p)
+    {
+        CarTireMarkDef d = GetCarTireMarkDef(id);
+        if (_enabled && d != null && d.tireParticle != null) d.tireParticle.Emit(p, 1);
+    }
+
+    public void PlayTireMarkInGarage(Transform at, int id, Vector3 velocity)
+    {
+        var p = new ParticleSystem.EmitParams();
+        p.position = at.position;
+        p.velocity = velocity;
+        PlayTireMark(id, p);
+    }
 }

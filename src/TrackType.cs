@@ -1,7 +1,4 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Road surface of a track triangle; asphalt is the default (0).
 public enum TrackType
 {
     ASPHALT,

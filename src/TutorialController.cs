@@ -1,11 +1,28 @@
-// GENERATED SKELETON (game tutorial) -- to be replaced
+// In-race tutorial panel: shows a numbered tutorial page and reports when it is closed.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class TutorialController : UnityEngine.MonoBehaviour
+using UnityEngine;
+
+public class TutorialController : MonoBehaviour
 {
     public static TutorialController Instance;
     public static event Action OnTutorialClose;
-    public virtual void ShowTutorial(int a0) { }
-    public virtual void ShowTutorialManual() { }
+    public GameObject root;
+    public int shownPage = -1;
+
+    void Awake() { Instance = this; }
+
+    public void ShowTutorial(int page)
+    {
+        shownPage = page;
+        if (root != null) root.SetActive(true);
+    }
+
+    public void ShowTutorialManual() { ShowTutorial(0); }
+
+    public void Close()
+    {
+        if (root != null) root.SetActive(false);
+        shownPage = -1;
+        if (OnTutorialClose != null) OnTutorialClose();
+    }
 }

@@ -1,25 +1,22 @@
-// GENERATED SKELETON (game data) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class TutorialData
+// One row of the tutorial table: a tutorial step, its links to other steps, its trigger levels and UI.
+[System.Serializable]
+public class TutorialData
 {
-    public TutorialData() { }
-    public string activeId;
-    public string activeTutorialLevel;
-    public string audio;
-    public string buttonPath;
-    public int buttonType;
-    public string finishId;
-    public string finishTutorialLevel;
     public int id;
-    public bool isCompel;
-    public int nextId;
     public int preId;
+    public int nextId;
+    public bool isCompel;
     public int save;
+    public string activeTutorialLevel;
+    public string finishTutorialLevel;
+    public string activeId;
+    public string finishId;
     public string skipId;
     public string tipIds;
     public int uiType;
+    public string buttonPath;
+    public int buttonType;
     public int waitCommandID;
     public float waitTime;
+    public string audio;
 }

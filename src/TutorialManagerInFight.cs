@@ -256,7 +256,7 @@ public class TutorialManagerInFight : MonoBehaviour {
         ActiveTutorial(tutorial);
       }
     } else {
-      if (Race.Instance.RaceState == RaceState.Loading) {       // The Race have not loaded 
+      if (Race.Instance.RaceState == Race.State.WAITING) {       // The Race have not loaded 
         _waitTriggerList.Add(tutorial);
       } else {
         if (tutorial.preId != 0) {
@@ -395,12 +395,12 @@ public class TutorialManagerInFight : MonoBehaviour {
         PlayReadyGo(tutorial);
         break;
       case EnumTutorialType.Picture:
-        _tipOperateUI.onShow(TipOperateUI.MoveType.Move, () => {
+        _tipOperateUI.onShow(1, () => {
           ReceiveFinishTutorialEvent(tutorial);
         });
         break;
       case EnumTutorialType.PictureRotate:
-        _tipOperateUI.onShow(TipOperateUI.MoveType.Rotate, () => {
+        _tipOperateUI.onShow(2, () => {
           ReceiveFinishTutorialEvent(tutorial);
         });
         break;
@@ -670,9 +670,9 @@ public class TutorialManagerInFight : MonoBehaviour {
   }
 
   private void ShowTipOperateUI(TutorialItem tutorial) {
-    TipOperateUI.MoveType moveType = TipOperateUI.MoveType.Move;
+    int moveType = 1;
     if (tutorial.tutorialType == EnumTutorialType.PictureRotate) {
-      moveType = TipOperateUI.MoveType.Rotate;
+      moveType = 2;
     }
     _tipOperateUI.onShow(moveType, () => {
       ReceiveFinishTutorialEvent(tutorial);

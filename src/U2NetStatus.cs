@@ -1,10 +1,9 @@
-// GENERATED SKELETON (U2 SDK (global class; network status)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class U2NetStatus
+// Network status read from the engine's reachability (0 none, 1 carrier data, 2 local network, as in Unity).
+using UnityEngine;
+
+public static class U2NetStatus
 {
-    public static bool IsMobileSignals;
-    public static bool IsNetAvailable;
-    public static bool IsWifi;
+    public static bool IsNetAvailable { get { return Application.internetReachability != NetworkReachability.NotReachable; } }
+    public static bool IsMobileSignals { get { return (int)Application.internetReachability == 1; } }
+    public static bool IsWifi { get { return (int)Application.internetReachability == 2; } }
 }

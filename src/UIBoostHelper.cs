@@ -1,15 +1,41 @@
-// GENERATED SKELETON (game: type of UI.boostHelper (synthetic name - the real type name is not visible in the sources)) -- to be replaced
+// Nitro meter of the race HUD: three bars with "ready" marks; passes the player's nitro amount to its listeners.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class UIBoostHelper : UnityEngine.MonoBehaviour
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIBoostHelper : MonoBehaviour
 {
-    public dynamic bar1;
-    public dynamic bar1Ready;
-    public dynamic bar2;
-    public dynamic bar2Ready;
-    public dynamic bar3;
-    public dynamic bar3Ready;
+    public Image bar1;
+    public Image bar2;
+    public Image bar3;
+    public GameObject bar1Ready;
+    public GameObject bar2Ready;
+    public GameObject bar3Ready;
+
+    /// <summary>
+    /// Nitro from 0 to 1 and whether the car is boosting; UINitrogenCollection splits it into the
+    /// three bars.
+    /// </summary>
     public event Action<float, bool> nitrogenCollectionCallback;
-    public virtual void SetValue(float a0) { }
+
+    private bool boosting;
+
+    void Update()
+    {
+        // The player car exists only once the race has spawned it.
+        if (GameManager.Instance == null || GameManager.Instance.PlayerCar == null)
+        {
+            return;
+        }
+        boosting = GameManager.Instance.PlayerCar.boosting;
+        SetValue(GameManager.Instance.PlayerCar.boostAmount);
+    }
+
+    public void SetValue(float value)
+    {
+        if (nitrogenCollectionCallback != null)
+        {
+            nitrogenCollectionCallback(Mathf.Clamp01(value), boosting);
+        }
+    }
 }

@@ -1,10 +1,10 @@
-// GENERATED SKELETON (game data) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class UnlockCarPart
+// A car part given as a career track reward.
+using UnityEngine;
+
+public class UnlockCarPart
 {
+    public int track;
     public string carName;
     public CarManager.CarPart part;
-    public UnityEngine.Sprite sprite;
+    public Sprite sprite;
 }

@@ -1,9 +1,27 @@
-// GENERATED SKELETON (game UI popup) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class UpgradePopupHelper : UnityEngine.MonoBehaviour
+// Popup content for buying an upgrade or car part: text, icon, the XP the part gives and the car preview.
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UpgradePopupHelper : MonoBehaviour
 {
-    public virtual void SetCar(string a0, int a1) { }
-    public virtual void SetInfo(string a0, UnityEngine.Sprite a1, int a2) { }
+    public TextMeshProUGUI descriptionText;
+    public Image icon;
+    public GameObject xpRoot;
+    public TextMeshProUGUI xpText;
+    public CarPreviewController carPreview;
+
+    public void SetInfo(string text, Sprite sprite, int unlockXP)
+    {
+        descriptionText.text = text;
+        icon.sprite = sprite;
+        // Upgrades pass 0 and show no XP line.
+        xpRoot.SetActive(unlockXP > 0);
+        xpText.text = "+" + unlockXP + " XP";
+    }
+
+    public void SetCar(string carName, int skinID)
+    {
+        carPreview.UpdateCar(carName, skinID);
+    }
 }

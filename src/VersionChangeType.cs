@@ -1,7 +1,4 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// What a version-change notice is about: a new car or a new map.
 public enum VersionChangeType
 {
     Car,

@@ -1,8 +1,16 @@
-// GENERATED SKELETON (game UI popup) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class WaitForServerPopup : UnityEngine.MonoBehaviour
+// Popup content shown while waiting for the server: a message and a turning spinner.
+using UnityEngine;
+using UnityEngine.UI;
+
+public class WaitForServerPopup : MonoBehaviour
 {
-    public UnityEngine.UI.Text text;
+    public Text text;
+    public Transform spinner;
+    public float spinSpeed = 270f;
+
+    void Update()
+    {
+        // Unscaled, so the spinner keeps turning while the game is paused.
+        spinner.Rotate(new Vector3(0f, 0f, -spinSpeed * Time.unscaledDeltaTime));
+    }
 }

@@ -1,19 +1,16 @@
-// GENERATED SKELETON (game ads) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Video ad entrances reported in the video ad analytics ("entrance").
 public enum adsVedioEntrance
 {
+    Entrance_MainShop = 1,
+    Entrance_MainDiamond,
+    Entrance_ShopFreeDiamond,
+    Entrance_GarageCarDiamond,
+    Entrance_ResultFreeDiamond,
     Entrance_CareerDouble,
     Entrance_DayFightDouble,
-    Entrance_GarageCarDiamond,
-    Entrance_LeagueUpDouble,
     Entrance_LevelUpDouble,
-    Entrance_MainDiamond,
-    Entrance_MainShop,
+    Entrance_LeagueUpDouble,
     Entrance_PaiWeiBox,
-    Entrance_ResultFreeDiamond,
     Entrance_ShenMiBox,
-    Entrance_ShopFreeDiamond,
     Entrance_Sign
 }

@@ -1,10 +1,7 @@
-// GENERATED SKELETON (game ads) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// What happened at a video ad entrance (analytics "entrance_action").
 public enum adsVedioEntranceAction
 {
-    EntranceAction_Click,
-    EntranceAction_None,
-    EntranceAction_Show
+    EntranceAction_None = 0,
+    EntranceAction_Show = 1,
+    EntranceAction_Click = 2
 }

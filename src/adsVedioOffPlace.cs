@@ -1,18 +1,15 @@
-// GENERATED SKELETON (game ads) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Where a rewarded video was offered (analytics "offer_place"); Offer_Init means none.
 public enum adsVedioOffPlace
 {
+    Offer_Init = 0,
+    Offer_ShopDiamond,
+    Offer_GarageReward,
+    Offer_ResultReward,
     Offer_CareerDouble,
     Offer_DayFightDouble,
-    Offer_GarageReward,
-    Offer_Init,
-    Offer_LeagueUpDouble,
     Offer_LevelUpDouble,
-    Offer_MySteryBox,
-    Offer_ResultReward,
+    Offer_LeagueUpDouble,
     Offer_RewardBox,
-    Offer_ShopDiamond,
+    Offer_MySteryBox,
     Offer_Sign
 }

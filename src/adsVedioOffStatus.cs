@@ -1,11 +1,8 @@
-// GENERATED SKELETON (game ads) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Progress of a rewarded video (analytics "offer_status").
 public enum adsVedioOffStatus
 {
-    Offer_Source_BackFail,
-    Offer_Source_BackSucc,
-    Offer_Source_Request,
-    Offer_Source_VedioSucc
+    Offer_Source_Request = 1,
+    Offer_Source_BackSucc = 2,
+    Offer_Source_BackFail = 3,
+    Offer_Source_VedioSucc = 4
 }

@@ -1,13 +1,9 @@
-// GENERATED SKELETON (CyvaVik social message interface) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// A custom social message class created by name from the wire: filters by sender version, then parses its body.
 namespace CyvaVik
 {
-    public partial interface ISocialMsg
+    public interface ISocialMsg
     {
-        bool IsFilter(short a0, string a1, string a2);
-        void Parse(byte[] a0, int a1);
+        bool IsFilter(short platform, string appVer, string multiVer);
+        void Parse(byte[] bytes, int idx);
     }
 }
-

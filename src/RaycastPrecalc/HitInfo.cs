@@ -1,15 +1,13 @@
-// GENERATED SKELETON (RaycastPrecalc) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Result of a precalculated raycast against the track mesh: hit point, normal, distance and triangle.
+using UnityEngine;
+
 namespace RaycastPrecalc
 {
-    public partial struct HitInfo
+    public struct HitInfo
     {
+        public Vector3 point;
+        public Vector3 normal;
         public float distance;
-        public UnityEngine.Vector3 normal;
-        public UnityEngine.Vector3 point;
         public short triangleID;
     }
 }
-

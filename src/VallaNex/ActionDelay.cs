@@ -1,12 +1,11 @@
-// GENERATED SKELETON (VallaNex action framework) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Action that only waits for its duration.
 namespace VallaNex
 {
-    public partial class ActionDelay : VallaNex.Action
+    public class ActionDelay : Action
     {
-        public ActionDelay(float a0) { }
+        public ActionDelay(float duration)
+        {
+            m_duration = duration;
+        }
     }
 }
-

@@ -1,12 +1,19 @@
-// GENERATED SKELETON (VallaNex action framework) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Action that destroys its target when it is reached.
+using UnityEngine;
+
 namespace VallaNex
 {
-    public partial class ActionDestroy : VallaNex.Action
+    public class ActionDestroy : Action
     {
-        public ActionDestroy(UnityEngine.GameObject a0) { }
+        public ActionDestroy(GameObject target)
+        {
+            m_target = target;
+        }
+
+        public override void Activate()
+        {
+            if (m_target != null)
+                Object.Destroy(m_target);
+        }
     }
 }
-

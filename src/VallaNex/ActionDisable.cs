@@ -1,12 +1,19 @@
-// GENERATED SKELETON (VallaNex action framework) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Action that deactivates its target when it is reached.
+using UnityEngine;
+
 namespace VallaNex
 {
-    public partial class ActionDisable : VallaNex.Action
+    public class ActionDisable : Action
     {
-        public ActionDisable(UnityEngine.GameObject a0) { }
+        public ActionDisable(GameObject target)
+        {
+            m_target = target;
+        }
+
+        public override void Activate()
+        {
+            if (m_target != null)
+                m_target.SetActive(false);
+        }
     }
 }
-

@@ -1,12 +1,19 @@
-// GENERATED SKELETON (VallaNex action framework) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Action that activates its target when it is reached.
+using UnityEngine;
+
 namespace VallaNex
 {
-    public partial class ActionEnable : VallaNex.Action
+    public class ActionEnable : Action
     {
-        public ActionEnable(UnityEngine.GameObject a0) { }
+        public ActionEnable(GameObject target)
+        {
+            m_target = target;
+        }
+
+        public override void Activate()
+        {
+            if (m_target != null)
+                m_target.SetActive(true);
+        }
     }
 }
-

@@ -55,7 +55,7 @@ namespace VallaNex
 		}
 	
 		// Execute Code
-		public static Action Func(this ActionHandler handler, GameObject target, Action<GameObject> activationAction, Action<GameObject, float> updateAction, float duration = 0, Easing.EasingType easing = Easing.EasingType.LINEAR)
+		public static Action Func(this ActionHandler handler, GameObject target, Action<GameObject> activationAction, Action<GameObject, float> updateAction = null, float duration = 0, Easing.EasingType easing = Easing.EasingType.LINEAR)
 		{
 			// Both callbacks may be null. With the default duration of 0, only the activation
 			// callback matters.
@@ -198,7 +198,7 @@ namespace VallaNex
 		}
 	
 		// Execute Code
-		public static Action Func(this Action handler, GameObject target, Action<GameObject> activationAction, Action<GameObject, float> updateAction, float duration = 0, Easing.EasingType easing = Easing.EasingType.LINEAR)
+		public static Action Func(this Action handler, GameObject target, Action<GameObject> activationAction, Action<GameObject, float> updateAction = null, float duration = 0, Easing.EasingType easing = Easing.EasingType.LINEAR)
 		{
 			return handler.AddAction(new ActionFunc(target, activationAction, updateAction, duration, easing));
 		}

@@ -1,13 +1,30 @@
-// GENERATED SKELETON (VallaNex UI transition (AnimateIn/AnimateOut) [ns guessed]) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Shows a panel by scaling it in and hides it by scaling it out, calling back when done.
+using DG.Tweening;
+using UnityEngine;
+
 namespace VallaNex
 {
-    public partial class BaseTransition : UnityEngine.MonoBehaviour
+    public class BaseTransition : MonoBehaviour
     {
-        public virtual void AnimateIn(dynamic a0) { }
-        public virtual void AnimateOut(Action a0) { }
+        public float duration = 0.25f;
+        public float hiddenScale = 0.8f;
+
+        public virtual void AnimateIn(System.Action onComplete)
+        {
+            gameObject.SetActive(true);
+            transform.localScale = Vector3.one * hiddenScale;
+            transform.DOScale(Vector3.one, duration).SetUpdate(true).OnComplete(() =>
+            {
+                if (onComplete != null) onComplete();
+            });
+        }
+
+        public virtual void AnimateOut(System.Action onComplete)
+        {
+            transform.DOScale(Vector3.one * hiddenScale, duration).SetUpdate(true).OnComplete(() =>
+            {
+                if (onComplete != null) onComplete();
+            });
+        }
     }
 }
-

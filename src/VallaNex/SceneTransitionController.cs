@@ -62,7 +62,7 @@ namespace VallaNex
         /// <summary>
         /// Does nothing, and never invokes the callback, unless a fade-in left the camera enabled.
         /// </summary>
-        public void SceneTransitionOut(System.Action callBack)
+        public void SceneTransitionOut(System.Action callBack = null)
         {
             
             if (camera.enabled)

@@ -1,12 +1,8 @@
-// GENERATED SKELETON (ZalreTra social [ns guessed]) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Presence states of the player's activities reported to the social platform (same number space as SocialState).
 namespace ZalreTra
 {
-    public static partial class ActivityState
+    public static class ActivityState
     {
-        public const int CustomRaceWaitingRoom = 0;
+        public const int CustomRaceWaitingRoom = SocialState.InRoom;
     }
 }
-

@@ -1,14 +1,10 @@
-// GENERATED SKELETON (ZalreTra social [ns guessed]) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Tabs of the friend menu: friends, players met together, search.
 namespace ZalreTra
 {
     public enum FriendButtonType
     {
         Friends,
-        Search,
-        Tegother
+        Tegother,
+        Search
     }
 }
-

@@ -1,25 +1,21 @@
-// GENERATED SKELETON (ZalreTra social [ns guessed]) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Result codes of friend messages (cmd 0x200001) sent by the social platform.
 namespace ZalreTra
 {
     public enum FriendCode
     {
-        AgreeToFriendFailed,
-        AgreeToFriendSuccess,
-        ChangeAcceptInviteFailed,
-        ChangeAcceptInviteSuccess,
-        DeleteFriendFailed,
-        DeleteFriendSuccess,
-        InviteToFriendFailed,
         InviteToFriendSuccess,
-        OtherAgreeToFriend,
-        OtherDeleteFriend,
-        OtherInviteToFriend,
-        OtherRefuseToFriend,
+        InviteToFriendFailed,
+        AgreeToFriendSuccess,
+        AgreeToFriendFailed,
+        RefuseToFriendSuccess,
         RefuseToFriendFailed,
-        RefuseToFriendSuccess
+        DeleteFriendSuccess,
+        DeleteFriendFailed,
+        ChangeAcceptInviteSuccess,
+        ChangeAcceptInviteFailed,
+        OtherInviteToFriend,
+        OtherAgreeToFriend,
+        OtherRefuseToFriend,
+        OtherDeleteFriend
     }
 }
-

@@ -1,16 +1,12 @@
-// GENERATED SKELETON (ZalreTra social) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Player lists kept by SocialFriend.
 namespace ZalreTra
 {
     public enum FriendType
     {
         Friends,
         Invite,
-        Lately,
         Recommended,
+        Lately,
         Team
     }
 }
-

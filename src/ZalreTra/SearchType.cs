@@ -1,13 +1,9 @@
-// GENERATED SKELETON (ZalreTra social [ns guessed]) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Whether the friend search is idle or searching all players.
 namespace ZalreTra
 {
     public enum SearchType
     {
-        Global,
-        None
+        None,
+        Global
     }
 }
-

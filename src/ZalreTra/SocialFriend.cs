@@ -1,6 +1,7 @@
 using I2.Loc;
 using SocialConfig = CyvaVik.SocialConfig;
 using SocialClient = CyvaVik.SocialClient;
+using CyvaVik;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -139,7 +140,7 @@ namespace ZalreTra
 
         public bool AddFriend(int tagUserId, byte[] content)
         {
-            return SingletonMono<SocialClient>.Instance.Send(2097152, ZalreTra.BytesUtil.ToBytes(new object[]
+            return SingletonMono<SocialClient>.Instance.Send(2097152, CyvaVik.BytesUtil.ToBytes(new object[]
 				{
 					tagUserId,
 					content

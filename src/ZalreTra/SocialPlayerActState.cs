@@ -1,12 +1,8 @@
-// GENERATED SKELETON (ZalreTra social [ns guessed]) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Presence values the menus set on SocialPlayer.ActState; online means idle in the lobby.
 namespace ZalreTra
 {
     public enum SocialPlayerActState
     {
-        ONLINE
+        ONLINE = SocialState.InLobby
     }
 }
-

@@ -1,16 +1,11 @@
-// GENERATED SKELETON (ZalreTra social [ns guessed]) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// One message from the social platform about another player: who, the status or friend code, and text.
 namespace ZalreTra
 {
-    public partial class SocialResponse
+    public class SocialResponse
     {
-        public SocialResponse() { }
-        public ZalreTra.FriendCode friendCode;
-        public string message;
-        public int status;
         public int tagUserId;
+        public int status;
+        public FriendCode friendCode;
+        public string message;
     }
 }
-

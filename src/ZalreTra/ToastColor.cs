@@ -1,14 +1,10 @@
-// GENERATED SKELETON (ZalreTra social [ns guessed]) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Colours of the short social toast messages.
 namespace ZalreTra
 {
     public enum ToastColor
     {
+        Write,
         Green,
-        Red,
-        Write
+        Red
     }
 }
-

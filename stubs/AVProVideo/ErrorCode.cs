@@ -1,12 +1,10 @@
-// GENERATED SKELETON (AVPro Video (RenderHeads.Media.AVProVideo)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for AVPro Video: ErrorCode reported with an Error event.
 namespace RenderHeads.Media.AVProVideo
 {
     public enum ErrorCode
     {
-        None
+        None = 0,
+        LoadFailed = 100,
+        DecodeFailed = 200
     }
 }
-

@@ -1,18 +1,29 @@
-// GENERATED SKELETON (AVPro Video (RenderHeads.Media.AVProVideo)) -- to be replaced
+// Stand-in for AVPro Video: MediaPlayerEvent, the player's event (player, event type, error code) with its listeners.
 using System;
-using System.Collections;
-using System.Collections.Generic;
+using UnityEngine.Events;
+
 namespace RenderHeads.Media.AVProVideo
 {
-    public partial class MediaPlayerEvent
+    public class MediaPlayerEvent : UnityEventBase
     {
-
         public enum EventType
         {
-            Error,
+            MetaDataReady,
+            ReadyToPlay,
+            Started,
+            FirstFrameReady,
             FinishedPlaying,
-            FirstFrameReady
+            Closing,
+            Error
+        }
+
+        public void AddListener(Action<MediaPlayer, EventType, ErrorCode> call) { AddCall(call); }
+
+        public void RemoveListener(Action<MediaPlayer, EventType, ErrorCode> call) { RemoveCall(call); }
+
+        public void Invoke(MediaPlayer mp, EventType et, ErrorCode error)
+        {
+            foreach (Action<MediaPlayer, EventType, ErrorCode> call in GetCalls()) call(mp, et, error);
         }
     }
 }
-

@@ -1,13 +1,19 @@
-// GENERATED SKELETON (Anti-Cheat Toolkit (CodeStage.AntiCheat.ObscuredTypes)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Anti-Cheat Toolkit: ObscuredString, a plain string wrapper (no obfuscation here).
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    public sealed partial class ObscuredString
+    public sealed class ObscuredString
     {
-        public static implicit operator CodeStage.AntiCheat.ObscuredTypes.ObscuredString(string v) { return default; }
-        public static implicit operator string(CodeStage.AntiCheat.ObscuredTypes.ObscuredString v) { return default; }
+        readonly string _value;
+
+        ObscuredString(string value) { _value = value; }
+
+        public static implicit operator ObscuredString(string value) { return value == null ? null : new ObscuredString(value); }
+        public static implicit operator string(ObscuredString value) { return value == null ? null : value._value; }
+
+        public static bool operator ==(ObscuredString a, ObscuredString b) { return (string)a == (string)b; }
+        public static bool operator !=(ObscuredString a, ObscuredString b) { return (string)a != (string)b; }
+        public override bool Equals(object obj) { var o = obj as ObscuredString; return o != null && o._value == _value; }
+        public override int GetHashCode() { return _value.GetHashCode(); }
+        public override string ToString() { return _value; }
     }
 }
-

@@ -1,13 +1,11 @@
-// GENERATED SKELETON (Clipper (Angus Johnson) - ClipperLib; src has ClipperLib/ClipperException.cs only) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Clipper library: IntPoint, a point with 64-bit integer coordinates.
 namespace ClipperLib
 {
-    public partial struct IntPoint
+    public struct IntPoint
     {
         public long X;
         public long Y;
+
+        public IntPoint(long x, long y) { X = x; Y = y; }
     }
 }
-

@@ -1,14 +1,21 @@
-// GENERATED SKELETON (DOTween (DG.Tweening)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for DOTween: Ease, the easing curves (Unset means the default, OutQuad).
 namespace DG.Tweening
 {
     public enum Ease
     {
+        Unset,
+        Linear,
+        InSine,
+        OutSine,
+        InOutSine,
+        InQuad,
+        OutQuad,
+        InOutQuad,
         InCubic,
+        OutCubic,
+        InOutCubic,
+        InCirc,
         OutCirc,
-        OutCubic
+        InOutCirc
     }
 }
-

@@ -1,7 +1,4 @@
-// GENERATED SKELETON (DOTween (DG.Tweening)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for DOTween: ScrambleMode of DOText (no scrambling is used).
 namespace DG.Tweening
 {
     public enum ScrambleMode
@@ -9,4 +6,3 @@ namespace DG.Tweening
         None
     }
 }
-

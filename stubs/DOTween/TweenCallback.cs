@@ -1,9 +1,5 @@
-// GENERATED SKELETON (DOTween (DG.Tweening)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for DOTween: TweenCallback, a tween event handler.
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
 }
-

@@ -1,7 +1,4 @@
-// GENERATED SKELETON (DOTween (DG.Tweening)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for DOTween: UpdateType, the loop tweens are stepped in (all run in Update here).
 namespace DG.Tweening
 {
     public enum UpdateType
@@ -9,4 +6,3 @@ namespace DG.Tweening
         Normal
     }
 }
-

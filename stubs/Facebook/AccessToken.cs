@@ -1,13 +1,9 @@
-// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Facebook SDK: AccessToken; nobody is ever logged in, so there is no current token.
 namespace Facebook.Unity
 {
-    public partial class AccessToken
+    public class AccessToken
     {
-        public static Facebook.Unity.AccessToken CurrentAccessToken { get; set; }
-        public string UserId { get; set; }
+        public static AccessToken CurrentAccessToken { get; internal set; }
+        public string UserId { get; internal set; }
     }
 }
-

@@ -1,18 +1,40 @@
-// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
-using System;
-using System.Collections;
+// Stand-in for the Facebook SDK: FB; the service initializes but never logs anyone in, and Graph calls fail.
 using System.Collections.Generic;
+
 namespace Facebook.Unity
 {
-    public sealed partial class FB
+    public sealed class FB
     {
-        public static void ActivateApp() { }
-        public static void API(string query, Facebook.Unity.HttpMethod method, Facebook.Unity.FacebookDelegate<Facebook.Unity.IGraphResult> callback = null, IDictionary<string, string> formData = null) { }
-        public static void Init(Facebook.Unity.InitDelegate onInitComplete = null, Facebook.Unity.HideUnityDelegate onHideUnity = null, string authResponse = null) { }
-        public static bool IsInitialized { get; set; }
-        public static bool IsLoggedIn { get; set; }
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, Facebook.Unity.FacebookDelegate<Facebook.Unity.ILoginResult> callback = null) { }
-        public static void LogOut() { }
+        public static bool IsInitialized { get; private set; }
+        public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        {
+            IsInitialized = true;
+            UnityEngine.Debug.Log("[Facebook] Init");
+            if (onInitComplete != null) onInitComplete();
+        }
+
+        public static void ActivateApp()
+        {
+            UnityEngine.Debug.Log("[Facebook] ActivateApp");
+        }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            UnityEngine.Debug.Log("[Facebook] LogInWithReadPermissions: no login available");
+            if (callback != null) callback(new FBResult("Facebook login is not available", true));
+        }
+
+        public static void LogOut()
+        {
+            AccessToken.CurrentAccessToken = null;
+        }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        {
+            UnityEngine.Debug.Log("[Facebook] API " + method + " " + query + ": not logged in");
+            if (callback != null) callback(new FBResult("Not logged in", false));
+        }
     }
 }
-

@@ -1,9 +1,5 @@
-// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Facebook SDK: FacebookDelegate, a result callback.
 namespace Facebook.Unity
 {
-    public delegate void FacebookDelegate<T>(T result);
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
 }
-

@@ -1,9 +1,5 @@
-// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Facebook SDK: HideUnityDelegate, called when the SDK covers or uncovers the game.
 namespace Facebook.Unity
 {
     public delegate void HideUnityDelegate(bool isUnityShown);
 }
-

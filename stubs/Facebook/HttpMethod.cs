@@ -1,12 +1,10 @@
-// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Facebook SDK: HttpMethod of a Graph API call.
 namespace Facebook.Unity
 {
     public enum HttpMethod
     {
-        GET
+        GET,
+        POST,
+        DELETE
     }
 }
-

@@ -1,12 +1,7 @@
-// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Facebook SDK: IGraphResult, the result of a Graph API call.
 namespace Facebook.Unity
 {
-    public partial interface IGraphResult : Facebook.Unity.IResult
+    public interface IGraphResult : IResult
     {
-        string RawResult { get; set; }
     }
 }
-

@@ -1,12 +1,7 @@
-// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Facebook SDK: ILoginResult, the result of a login request.
 namespace Facebook.Unity
 {
-    public partial interface ILoginResult : Facebook.Unity.IResult
+    public interface ILoginResult : IResult
     {
-        dynamic Error { get; set; }
     }
 }
-

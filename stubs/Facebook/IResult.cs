@@ -1,12 +1,10 @@
-// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Facebook SDK: IResult, what every SDK callback receives.
 namespace Facebook.Unity
 {
-    public partial interface IResult
+    public interface IResult
     {
-
+        string Error { get; }
+        bool Cancelled { get; }
+        string RawResult { get; }
     }
 }
-

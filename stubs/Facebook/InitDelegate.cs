@@ -1,9 +1,5 @@
-// GENERATED SKELETON (Facebook SDK for Unity (Facebook.Unity)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Facebook SDK: InitDelegate, called when FB.Init has finished.
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
 }
-

@@ -1,12 +1,7 @@
-// GENERATED SKELETON (Fast Shadow Receiver (Nyahoon Games)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Fast Shadow Receiver: BinaryMeshTree, the baked search tree of a scene's shadow-receiving mesh.
 namespace FastShadowReceiver
 {
-    public partial class BinaryMeshTree
+    public class BinaryMeshTree : UnityEngine.ScriptableObject
     {
-
     }
 }
-

@@ -1,14 +1,10 @@
-// GENERATED SKELETON (Fast Shadow Receiver (Nyahoon Games)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Fast Shadow Receiver: MeshShadowReceiver, keeps the shadow-atlas cell (uvID in a uvWidthCount x uvHeightCount grid).
 namespace FastShadowReceiver
 {
-    public partial class MeshShadowReceiver : FastShadowReceiver.ReceiverBase
+    public class MeshShadowReceiver : ReceiverBase
     {
-        public int uvHeightCount;
         public int uvID;
-        public int uvWidthCount;
+        public int uvWidthCount = 1;
+        public int uvHeightCount = 1;
     }
 }
-

@@ -1,12 +1,11 @@
-// GENERATED SKELETON (Fast Shadow Receiver (Nyahoon Games)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Fast Shadow Receiver: ReceiverBase, a component that rebuilds a shadow mesh under a projector.
 namespace FastShadowReceiver
 {
-    public partial class ReceiverBase : UnityEngine.MonoBehaviour
+    public class ReceiverBase : UnityEngine.MonoBehaviour
     {
-        public virtual void UpdateManual() { }
+        // The plugin rebuilds the receiver mesh here; rendering is plain, so there is no mesh to build.
+        public void UpdateManual()
+        {
+        }
     }
 }
-

@@ -1,17 +1,14 @@
-// GENERATED SKELETON (Google Play Games plugin for Unity (GooglePlayGames.BasicApi)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Google Play Games plugin: PlayGamesClientConfiguration and its Builder.
 namespace GooglePlayGames.BasicApi
 {
-    public partial struct PlayGamesClientConfiguration
+    public struct PlayGamesClientConfiguration
     {
-
-        public partial class Builder
+        public class Builder
         {
-            public Builder() { }
-            public virtual GooglePlayGames.BasicApi.PlayGamesClientConfiguration Build() { return default; }
+            public PlayGamesClientConfiguration Build()
+            {
+                return new PlayGamesClientConfiguration();
+            }
         }
     }
 }
-

@@ -1,16 +1,37 @@
-// GENERATED SKELETON (Google Play Games plugin for Unity (GooglePlayGames)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Google Play Games plugin: PlayGamesPlatform; the service is there but signs nobody in.
+using GooglePlayGames.BasicApi;
+
 namespace GooglePlayGames
 {
-    public partial class PlayGamesPlatform
+    public class PlayGamesPlatform
     {
-        public static GooglePlayGames.PlayGamesPlatform Activate() { return default; }
+        static PlayGamesPlatform _instance;
+
         public static bool DebugLogEnabled { get; set; }
-        public static void InitializeInstance(GooglePlayGames.BasicApi.PlayGamesClientConfiguration configuration) { }
-        public static GooglePlayGames.PlayGamesPlatform Instance { get; set; }
-        public virtual void SignOut() { }
+
+        public static PlayGamesPlatform Instance
+        {
+            get
+            {
+                if (_instance == null) _instance = new PlayGamesPlatform();
+                return _instance;
+            }
+        }
+
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
+        {
+            _instance = new PlayGamesPlatform();
+        }
+
+        public static PlayGamesPlatform Activate()
+        {
+            UnityEngine.Debug.Log("[PlayGames] Activate");
+            return Instance;
+        }
+
+        public void SignOut()
+        {
+            UnityEngine.Debug.Log("[PlayGames] SignOut");
+        }
     }
 }
-

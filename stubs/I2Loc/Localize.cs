@@ -1,12 +1,29 @@
-// GENERATED SKELETON (I2 Localization (I2.Loc)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for I2 Localization: Localize, writes its term's translation into the Text / TMP text on its object.
 namespace I2.Loc
 {
-    public partial class Localize : UnityEngine.MonoBehaviour
+    public class Localize : UnityEngine.MonoBehaviour
     {
-        public string Term { get; set; }
+        string mTerm = string.Empty;
+
+        public string Term
+        {
+            get { return mTerm; }
+            set { mTerm = value ?? string.Empty; OnLocalize(); }
+        }
+
+        void OnEnable()
+        {
+            OnLocalize();
+        }
+
+        public void OnLocalize()
+        {
+            if (string.IsNullOrEmpty(mTerm)) return;
+            string translation = ScriptLocalization.Get(mTerm);
+            var tmp = GetComponent<TMPro.TMP_Text>();
+            if (tmp != null) { tmp.text = translation; return; }
+            var text = GetComponent<UnityEngine.UI.Text>();
+            if (text != null) text.text = translation;
+        }
     }
 }
-

@@ -1,12 +1,11 @@
-// GENERATED SKELETON (I2 Localization (I2.Loc)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for I2 Localization: ScriptLocalization.Get answers from the loaded languages, else gives the term back.
 namespace I2.Loc
 {
-    public static partial class ScriptLocalization
+    public static class ScriptLocalization
     {
-        public static string Get(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true) { return default; }
+        public static string Get(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true)
+        {
+            return LocalizationManager.GetTranslation(Term, FixForRTL) ?? Term;
+        }
     }
 }
-

@@ -1,8 +1,12 @@
-// GENERATED SKELETON (AppsFlyer Unity SDK (v4/v5 global class AppsFlyer)) -- to be replaced
-using System;
-using System.Collections;
+// Stand-in for the AppsFlyer attribution SDK: no device, nothing is sent; events are logged.
 using System.Collections.Generic;
-public partial class AppsFlyer : UnityEngine.MonoBehaviour
+using System.Linq;
+
+public class AppsFlyer : UnityEngine.MonoBehaviour
 {
-    public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues) { }
+    public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
+    {
+        string values = eventValues == null ? "" : string.Join(",", eventValues.Select(kv => kv.Key + "=" + kv.Value));
+        UnityEngine.Debug.Log("[AppsFlyer] trackRichEvent " + eventName + " {" + values + "}");
+    }
 }

@@ -1,9 +1,10 @@
-// GENERATED SKELETON (Cheetah Mobile (CMPlay) SDK wrapper (global class)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CMPlaySDKUtils
+// Stand-in for the maker's ad SDK wrapper: no ad network, so no interstitial is ever asked for.
+public class CMPlaySDKUtils
 {
-    public static CMPlaySDKUtils Instance;
-    public virtual bool isRequestInterstitalBeforeRace() { return default; }
+    public static CMPlaySDKUtils Instance = new CMPlaySDKUtils();
+
+    public bool isRequestInterstitalBeforeRace()
+    {
+        return false;
+    }
 }

@@ -1,8 +1,8 @@
-// GENERATED SKELETON (Cheetah Mobile performance-report SDK (global class)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class CheetahPerformance
+// Stand-in for the maker's performance-report SDK: no device, nothing is sent; the report loop start is logged.
+public static class CheetahPerformance
 {
-    public static void SendLoop() { }
+    public static void SendLoop()
+    {
+        UnityEngine.Debug.Log("[CheetahPerformance] SendLoop");
+    }
 }

@@ -1,8 +1,8 @@
-// GENERATED SKELETON (Crasheye crash-reporting SDK (global class; also imported as namespace by `using Crasheye;`)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class Crasheye
+// Stand-in for the Crasheye crash-report SDK: no device, nothing is sent; extra data is logged.
+public static class Crasheye
 {
-    public static void AddExtraData(string key, string value) { }
+    public static void AddExtraData(string key, string value)
+    {
+        UnityEngine.Debug.Log("[Crasheye] AddExtraData " + key + "=" + value);
+    }
 }

@@ -1,8 +1,5 @@
-// GENERATED SKELETON (OneSignal Unity SDK (global namespace)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class OSNotificationOpenedResult
+// Stand-in for the OneSignal push SDK: the result handed to the app when a notification is opened.
+public class OSNotificationOpenedResult
 {
-    public dynamic notification;
+    public OSNotification notification = new OSNotification();
 }

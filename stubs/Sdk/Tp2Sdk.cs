@@ -1,8 +1,8 @@
-// GENERATED SKELETON (Tencent TP2 (ACE) anti-cheat SDK (global namespace)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class Tp2Sdk
+// Stand-in for the TP2 anti-cheat SDK: no device, nothing is sent; the login report is logged.
+public class Tp2Sdk
 {
-    public static void Tp2UserLogin(int accountType, int worldId, string openId, string roleId) { }
+    public static void Tp2UserLogin(int accountType, int worldId, string openId, string roleId)
+    {
+        UnityEngine.Debug.Log("[Tp2Sdk] Tp2UserLogin accountType=" + accountType + " worldId=" + worldId + " openId=" + openId + " roleId=" + roleId);
+    }
 }

@@ -1,14 +1,23 @@
-// GENERATED SKELETON (LZMA SDK (SevenZip.Compression.LZMA)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the LZMA SDK: Decoder, hands raw LZMA streams to SharpCompress's decoder and reports progress as output is written.
+using System.IO;
+
 namespace SevenZip.Compression.LZMA
 {
-    public partial class Decoder
+    public class Decoder
     {
-        public Decoder() { }
-        public virtual void Code(System.IO.Stream inStream, System.IO.Stream outStream, long inSize, long outSize, SevenZip.ICodeProgress progress) { }
-        public virtual void SetDecoderProperties(byte[] properties) { }
+        readonly SharpCompress.Compressors.LZMA.Decoder _decoder = new SharpCompress.Compressors.LZMA.Decoder();
+
+        public void SetDecoderProperties(byte[] properties)
+        {
+            _decoder.SetDecoderProperties(properties);
+        }
+
+        public void Code(Stream inStream, Stream outStream, long inSize, long outSize, ICodeProgress progress)
+        {
+            var sink = new ProgressStream(outStream, inStream, progress);
+            _decoder.Code(inStream, sink, inSize, outSize, null);
+            sink.Flush();
+            sink.Report();
+        }
     }
 }
-

@@ -1,14 +1,32 @@
-// GENERATED SKELETON (LZMA SDK (SevenZip.Compression.LZMA)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the LZMA SDK: Encoder, raw LZMA compression through SharpCompress's LzmaStream.
+using System.IO;
+using SharpCompress.Compressors.LZMA;
+
 namespace SevenZip.Compression.LZMA
 {
-    public partial class Encoder
+    public class Encoder
     {
-        public Encoder() { }
-        public virtual void Code(System.IO.Stream inStream, System.IO.Stream outStream, long inSize, long outSize, SevenZip.ICodeProgress progress) { }
-        public virtual void WriteCoderProperties(System.IO.Stream outStream) { }
+        readonly LzmaEncoderProperties _props = LzmaEncoderProperties.Default;
+
+        // Writes the 5 property bytes (lc/lp/pb and dictionary size) the decoder needs.
+        public void WriteCoderProperties(Stream outStream)
+        {
+            using (var probe = new LzmaStream(_props, false, new MemoryStream()))
+            {
+                byte[] p = probe.Properties;
+                outStream.Write(p, 0, p.Length);
+            }
+        }
+
+        public void Code(Stream inStream, Stream outStream, long inSize, long outSize, ICodeProgress progress)
+        {
+            var sink = new ProgressStream(outStream, inStream, progress);
+            using (var lzma = new LzmaStream(_props, false, sink))
+            {
+                inStream.CopyTo(lzma);
+            }
+            sink.Flush();
+            sink.Report();
+        }
     }
 }
-

@@ -1,12 +1,8 @@
-// GENERATED SKELETON (LZMA SDK (SevenZip)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the LZMA SDK: ICodeProgress, told how many bytes have been read and written so far.
 namespace SevenZip
 {
-    public partial interface ICodeProgress
+    public interface ICodeProgress
     {
-
+        void SetProgress(long inSize, long outSize);
     }
 }
-

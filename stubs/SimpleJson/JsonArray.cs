@@ -1,18 +1,16 @@
-// GENERATED SKELETON (SimpleJson (facebook-csharp-sdk SimpleJson)) -- to be replaced
-using System;
-using System.Collections;
+// Stand-in for SimpleJson: a JSON array, a list of values whose ToString() is its JSON text.
 using System.Collections.Generic;
+
 namespace SimpleJson
 {
-    public partial class JsonArray : List<object>
+    public class JsonArray : List<object>
     {
         public JsonArray() { }
-        public virtual void Add(object item) { }
-        public virtual bool Contains(object item) { return default; }
-        public int Count { get; set; }
-        public virtual bool Remove(object item) { return default; }
-        public object this[int key] { get { return default; } set { } }
-        public virtual string ToString() { return default; }
+        public JsonArray(int capacity) : base(capacity) { }
+
+        public override string ToString()
+        {
+            return SimpleJson.SerializeObject(this) ?? string.Empty;
+        }
     }
 }
-

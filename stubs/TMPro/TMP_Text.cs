@@ -1,14 +1,31 @@
-// GENERATED SKELETON (TextMesh Pro (TMPro)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for TextMesh Pro: TMP_Text keeps its text; its preferred width is estimated from the visible characters.
+using System.Text.RegularExpressions;
+
 namespace TMPro
 {
-    public abstract partial class TMP_Text : UnityEngine.UI.MaskableGraphic
+    public abstract class TMP_Text : UnityEngine.UI.MaskableGraphic
     {
-        public float preferredWidth { get; set; }
-        public virtual void SetText(string text) { }
-        public string text { get; set; }
+        // TMP's default point size, and the average glyph advance as a share of it.
+        const float FontSize = 36f;
+        const float AverageAdvance = 0.5f;
+        static readonly Regex Tags = new Regex("<[^<>]*>");
+
+        protected string m_text = string.Empty;
+
+        public virtual string text
+        {
+            get { return m_text; }
+            set { m_text = value ?? string.Empty; }
+        }
+
+        public void SetText(string text)
+        {
+            this.text = text;
+        }
+
+        public virtual float preferredWidth
+        {
+            get { return Tags.Replace(m_text, string.Empty).Length * FontSize * AverageAdvance; }
+        }
     }
 }
-

@@ -1,12 +1,7 @@
-// GENERATED SKELETON (TextMesh Pro (TMPro)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for TextMesh Pro: TextMeshProUGUI, the UI text component.
 namespace TMPro
 {
-    public partial class TextMeshProUGUI : TMPro.TMP_Text
+    public class TextMeshProUGUI : TMP_Text
     {
-
     }
 }
-

@@ -1,7 +1,4 @@
-// GENERATED SKELETON (U2 SDK (in-house)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the maker's U2 framework: EHttpType, the HTTP verb of a request task.
 namespace U2
 {
     public enum EHttpType
@@ -10,4 +7,3 @@ namespace U2
         PostDate_POST
     }
 }
-

@@ -1,18 +1,13 @@
-// GENERATED SKELETON (U2 SDK (in-house)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the maker's U2 framework: HttpResponse, the outcome of one HTTP request task.
 namespace U2
 {
-    public partial class HttpResponse
+    public class HttpResponse
     {
-        public HttpResponse() { }
-        public byte[] aContent;
         public bool bSuc;
-        public dynamic lResultCode;
+        public long lResultCode;
+        public byte[] aContent;
         public int nContentLen;
         public string szErrorStr;
-        public dynamic szReqTaskGuid;
+        public string szReqTaskGuid;
     }
 }
-

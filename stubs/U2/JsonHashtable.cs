@@ -1,12 +1,19 @@
-// GENERATED SKELETON (U2 SDK (in-house) [guess: used in a file importing U2]) -- to be replaced
-using System;
+// Stand-in for the maker's U2 framework: JsonHashtable, a decoded JSON object that keeps its values in order.
 using System.Collections;
 using System.Collections.Generic;
+
 namespace U2
 {
-    public partial class JsonHashtable : System.Collections.Hashtable
+    public class JsonHashtable : Hashtable
     {
-        public List<System.Collections.Hashtable> ValueList;
+        // The object's values that are themselves objects, in document order.
+        public List<Hashtable> ValueList = new List<Hashtable>();
+
+        public override void Add(object key, object value)
+        {
+            base.Add(key, value);
+            var ht = value as Hashtable;
+            if (ht != null) ValueList.Add(ht);
+        }
     }
 }
-

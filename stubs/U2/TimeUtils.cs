@@ -1,16 +1,36 @@
-// GENERATED SKELETON (U2 SDK (in-house)) -- to be replaced
+// Stand-in for the maker's U2 framework: TimeUtils, Unix time stamps (ms for GetTimeStamp, seconds for the Utc ones).
 using System;
-using System.Collections;
-using System.Collections.Generic;
+
 namespace U2
 {
-    public static partial class TimeUtils
+    public static class TimeUtils
     {
-        public static System.TimeSpan GetTimeSpan(long a0) { return default; }
-        public static long GetTimeStamp() { return default; }
-        public static dynamic GetUtcTime(long a0) { return default; }
-        public static long GetUtcTimeStamp(System.DateTime a0) { return default; }
-        public static long GetUtcTimeStamp() { return default; }
+        static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        public static long GetTimeStamp()
+        {
+            return (long)(DateTime.UtcNow - Epoch).TotalMilliseconds;
+        }
+
+        public static long GetUtcTimeStamp()
+        {
+            return GetUtcTimeStamp(DateTime.UtcNow);
+        }
+
+        public static long GetUtcTimeStamp(DateTime time)
+        {
+            return (long)(time.ToUniversalTime() - Epoch).TotalSeconds;
+        }
+
+        public static DateTime GetUtcTime(long timeStamp)
+        {
+            return Epoch.AddSeconds(timeStamp);
+        }
+
+        // Time left from now until the given UTC stamp (negative once it has passed).
+        public static TimeSpan GetTimeSpan(long timeStamp)
+        {
+            return GetUtcTime(timeStamp) - DateTime.UtcNow;
+        }
     }
 }
-

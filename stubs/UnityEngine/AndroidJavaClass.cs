@@ -1,12 +1,8 @@
-// GENERATED SKELETON (UnityEngine.AndroidJNIModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the Android JNI bridge (AndroidJNIModule): a Java class, for static calls (no Java VM here).
 namespace UnityEngine
 {
-    public partial class AndroidJavaClass : UnityEngine.AndroidJavaObject
+    public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
     }
 }
-

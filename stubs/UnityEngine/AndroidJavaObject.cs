@@ -1,16 +1,23 @@
-// GENERATED SKELETON (UnityEngine.AndroidJNIModule) -- to be replaced
+// Stand-in for the Android JNI bridge (AndroidJNIModule): there is no Java VM, so calls do nothing and return default.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial class AndroidJavaObject : System.IDisposable
+    public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
-        public virtual void CallStatic(string methodName, params object[] args) { }
-        public virtual T CallStatic<T>(string methodName, params object[] args) { return default; }
-        public virtual T GetStatic<T>(string fieldName) { return default; }
+
+        public void CallStatic(string methodName, params object[] args) { }
+
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            return default(T);
+        }
+
+        public T GetStatic<T>(string fieldName)
+        {
+            return default(T);
+        }
+
         public void Dispose() { }
     }
 }
-

@@ -1,13 +1,18 @@
-// GENERATED SKELETON (UnityEngine.AnimationModule) -- to be replaced
-using System;
+// Stand-in for UnityEngine.Animation (AnimationModule): a legacy animation player with no clips, so nothing plays.
 using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public sealed partial class Animation : UnityEngine.Behaviour, System.Collections.IEnumerable
+    public sealed class Animation : Behaviour, IEnumerable
     {
-        public bool Play() { return default; }
-        public IEnumerator GetEnumerator() { yield break; }
+        // No default clip: like Unity, Play returns false.
+        public bool Play()
+        {
+            return false;
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return new object[0].GetEnumerator();
+        }
     }
 }
-

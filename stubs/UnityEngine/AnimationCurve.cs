@@ -1,12 +1,30 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.AnimationCurve: keyframes evaluated with Hermite interpolation.
 namespace UnityEngine
 {
-    public partial class AnimationCurve
+    public struct Keyframe
     {
-        public virtual float Evaluate(float time) { return default; }
+        public float time, value, inTangent, outTangent;
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+    }
+
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
+        public AnimationCurve() : this(new Keyframe[0]) { }
+        public virtual float Evaluate(float time)
+        {
+            if (keys.Length == 0) return 0f;
+            if (time <= keys[0].time) return keys[0].value;
+            Keyframe last = keys[keys.Length - 1];
+            if (time >= last.time) return last.value;
+            int i = 1;
+            while (keys[i].time < time) i++;
+            Keyframe a = keys[i - 1], b = keys[i];
+            float dt = b.time - a.time, t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
+            return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * a.outTangent * dt
+                 + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * b.inTangent * dt;
+        }
     }
 }
-

@@ -1,12 +1,13 @@
-// GENERATED SKELETON (UnityEngine.AnimationModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.AnimatorStateInfo (AnimationModule): the current state of an Animator layer.
 namespace UnityEngine
 {
-    public partial struct AnimatorStateInfo
+    public struct AnimatorStateInfo
     {
-        public int normalizedTime;
+        internal AnimatorStateInfo(float normalizedTime)
+        {
+            this.normalizedTime = normalizedTime;
+        }
+
+        public float normalizedTime { get; }
     }
 }
-

@@ -1,12 +1,10 @@
-// GENERATED SKELETON (UnityEngine.AnimationModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.AnimatorUpdateMode (AnimationModule): which clock an Animator follows.
 namespace UnityEngine
 {
     public enum AnimatorUpdateMode
     {
+        Normal,
+        AnimatePhysics,
         UnscaledTime
     }
 }
-

@@ -1,17 +1,139 @@
-// GENERATED SKELETON (UnityEngine.AssetBundleModule) -- to be replaced
+// Stand-in for UnityEngine.AssetBundle (AssetBundleModule): a bundle file here is JSON:
+// {"assets": {"<name>": {"type": "TextAsset|AudioClip|AssetBundleManifest|GameObject|<Object type>", "text": "...", "length": 1.5, "prefab": "<Resources path>", "data": {...fields}}},
+//  "dependencies": {"<bundle>": ["<bundle>", ...]}}   (dependencies: in the manifest bundle). A file that isn't such JSON doesn't load.
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 namespace UnityEngine
 {
-    public partial class AssetBundle : UnityEngine.Object
+    public class AssetBundle : Object
     {
-        public static UnityEngine.AssetBundle LoadFromFile(string path) { return default; }
-        public static UnityEngine.AssetBundleCreateRequest LoadFromFileAsync(string path) { return default; }
-        public virtual UnityEngine.Object LoadAsset(string name) { return default; }
-        public virtual T LoadAsset<T>(string name) { return default; }
-        public virtual UnityEngine.AssetBundleRequest LoadAssetAsync(string name) { return default; }
-        public virtual void Unload(bool unloadAllLoadedObjects) { }
+        private static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true };
+        private readonly Dictionary<string, JsonElement> m_Assets = new Dictionary<string, JsonElement>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, string[]> m_Dependencies = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<Object> m_Loaded = new List<Object>();
+        private bool m_Unloaded;
+
+        private AssetBundle() { }
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (!File.Exists(path))
+            {
+                Debug.LogError("Unable to open archive file: " + path);
+                return null;
+            }
+            try
+            {
+                AssetBundle bundle = new AssetBundle();
+                bundle.name = Path.GetFileName(path);
+                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllBytes(path)))
+                {
+                    JsonElement section;
+                    if (doc.RootElement.TryGetProperty("assets", out section))
+                        foreach (JsonProperty p in section.EnumerateObject()) bundle.m_Assets[p.Name] = p.Value.Clone();
+                    if (doc.RootElement.TryGetProperty("dependencies", out section))
+                        foreach (JsonProperty p in section.EnumerateObject())
+                        {
+                            List<string> deps = new List<string>();
+                            foreach (JsonElement d in p.Value.EnumerateArray()) deps.Add(d.GetString());
+                            bundle.m_Dependencies[p.Name] = deps.ToArray();
+                        }
+                }
+                return bundle;
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("Failed to read data for the AssetBundle '" + path + "': " + e.Message);
+                return null;
+            }
+        }
+
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+        {
+            return new AssetBundleCreateRequest(LoadFromFile(path));
+        }
+
+        public Object LoadAsset(string name)
+        {
+            JsonElement entry;
+            if (m_Unloaded || name == null || !m_Assets.TryGetValue(name, out entry)) return null;
+            Object asset = CreateAsset(name, entry);
+            if (asset != null) m_Loaded.Add(asset);
+            return asset;
+        }
+
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            return LoadAsset(name) as T;
+        }
+
+        public AssetBundleRequest LoadAssetAsync(string name)
+        {
+            return new AssetBundleRequest(LoadAsset(name));
+        }
+
+        // false keeps the assets already loaded alive; true destroys them too.
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            m_Unloaded = true;
+            if (unloadAllLoadedObjects)
+                foreach (Object o in m_Loaded) Destroy(o);
+            m_Loaded.Clear();
+        }
+
+        private Object CreateAsset(string name, JsonElement entry)
+        {
+            string type = Str(entry, "type") ?? "TextAsset";
+            Object asset;
+            switch (type)
+            {
+                case "TextAsset":
+                    TextAsset text = new TextAsset();
+                    text.text = Str(entry, "text") ?? "";
+                    asset = text;
+                    break;
+                case "AudioClip":
+                    JsonElement len;
+                    asset = new AudioClip(entry.TryGetProperty("length", out len) ? len.GetSingle() : 0f);
+                    break;
+                case "AssetBundleManifest":
+                    asset = new AssetBundleManifest(m_Dependencies);
+                    break;
+                case "GameObject":
+                    return Resources.Load(Str(entry, "prefab") ?? name);
+                default:
+                    Type t = FindType(type);
+                    if (t == null)
+                    {
+                        Debug.LogError("AssetBundle " + this.name + ": unknown asset type " + type);
+                        return null;
+                    }
+                    JsonElement data;
+                    asset = entry.TryGetProperty("data", out data)
+                        ? (Object)JsonSerializer.Deserialize(data.GetRawText(), t, s_Options)
+                        : (Object)Activator.CreateInstance(t, true);
+                    break;
+            }
+            asset.name = name;
+            return asset;
+        }
+
+        private static string Str(JsonElement e, string key)
+        {
+            JsonElement v;
+            return e.TryGetProperty(key, out v) && v.ValueKind == JsonValueKind.String ? v.GetString() : null;
+        }
+
+        private static Type FindType(string name)
+        {
+            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = a.GetType(name);
+                if (t != null && typeof(Object).IsAssignableFrom(t)) return t;
+            }
+            return null;
+        }
     }
 }
-

@@ -1,12 +1,15 @@
-// GENERATED SKELETON (UnityEngine.AssetBundleModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.AssetBundleCreateRequest (AssetBundleModule): an asynchronous bundle load (the file is read at once).
 namespace UnityEngine
 {
-    public partial class AssetBundleCreateRequest : UnityEngine.AsyncOperation
+    public class AssetBundleCreateRequest : AsyncOperation
     {
-        public UnityEngine.AssetBundle assetBundle { get; set; }
+        internal AssetBundleCreateRequest(AssetBundle bundle)
+        {
+            assetBundle = bundle;
+            isDone = true;
+            progress = 1f;
+        }
+
+        public AssetBundle assetBundle { get; private set; }
     }
 }
-

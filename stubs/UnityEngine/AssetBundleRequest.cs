@@ -1,12 +1,15 @@
-// GENERATED SKELETON (UnityEngine.AssetBundleModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.AssetBundleRequest (AssetBundleModule): an asynchronous asset load (done at once).
 namespace UnityEngine
 {
-    public partial class AssetBundleRequest : UnityEngine.AsyncOperation
+    public class AssetBundleRequest : AsyncOperation
     {
-        public UnityEngine.Object asset { get; set; }
+        internal AssetBundleRequest(Object asset)
+        {
+            this.asset = asset;
+            isDone = true;
+            progress = 1f;
+        }
+
+        public Object asset { get; private set; }
     }
 }
-

@@ -1,12 +1,7 @@
-// GENERATED SKELETON (UnityEngine.AudioModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.AudioBehaviour (AudioModule): base of the audio components.
 namespace UnityEngine
 {
-    public partial class AudioBehaviour : UnityEngine.Behaviour
+    public class AudioBehaviour : Behaviour
     {
-
     }
 }
-

@@ -1,12 +1,20 @@
-// GENERATED SKELETON (UnityEngine.AudioModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.AudioClip (AudioModule): a sound of a given length with no samples; always loaded.
 namespace UnityEngine
 {
-    public sealed partial class AudioClip : UnityEngine.Object
+    public sealed class AudioClip : Object
     {
-        public UnityEngine.AudioDataLoadState loadState { get; set; }
+        internal AudioClip() { }
+
+        internal AudioClip(float length)
+        {
+            this.length = length;
+        }
+
+        public float length { get; private set; }
+
+        public AudioDataLoadState loadState
+        {
+            get { return AudioDataLoadState.Loaded; }
+        }
     }
 }
-

@@ -1,12 +1,11 @@
-// GENERATED SKELETON (UnityEngine.AudioModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.AudioDataLoadState (AudioModule): how far a clip's audio data has loaded.
 namespace UnityEngine
 {
     public enum AudioDataLoadState
     {
-        Loading
+        Unloaded,
+        Loading,
+        Loaded,
+        Failed
     }
 }
-

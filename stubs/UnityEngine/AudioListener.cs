@@ -1,12 +1,7 @@
-// GENERATED SKELETON (UnityEngine.AudioModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.AudioListener (AudioModule): the ears of the scene; there is no audio device.
 namespace UnityEngine
 {
-    public sealed partial class AudioListener : UnityEngine.AudioBehaviour
+    public sealed class AudioListener : AudioBehaviour
     {
-
     }
 }
-

@@ -1,12 +1,21 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Behaviour: a component that can be enabled or disabled.
 namespace UnityEngine
 {
-    public partial class Behaviour : UnityEngine.Component
+    public class Behaviour : Component
     {
-        public bool enabled { get; set; }
+        bool m_Enabled = true;
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                MonoBehaviour mb = this as MonoBehaviour;
+                if (mb == null || m_Destroyed || !mb.m_Awoken || !gameObject.activeInHierarchy) return;
+                if (value) Engine.Enable(mb); else Engine.Disable(mb);
+            }
+        }
+        public bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && gameObject != null && gameObject.activeInHierarchy; } }
     }
 }
-

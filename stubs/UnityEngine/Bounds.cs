@@ -1,14 +1,14 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Bounds: an axis-aligned box given by centre and extents.
 namespace UnityEngine
 {
-    public partial struct Bounds
+    public struct Bounds
     {
-        public UnityEngine.Vector3 extents { get; set; }
-        public UnityEngine.Vector3 max { get; set; }
-        public UnityEngine.Vector3 min { get; set; }
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        public Vector3 center { get; set; }
+        public Vector3 extents { get; set; }
+        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
+        public Vector3 min { get { return center - extents; } set { SetMinMax(value, max); } }
+        public Vector3 max { get { return center + extents; } set { SetMinMax(min, value); } }
+        public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
     }
 }
-

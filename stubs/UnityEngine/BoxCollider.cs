@@ -1,12 +1,7 @@
-// GENERATED SKELETON (UnityEngine.PhysicsModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.BoxCollider (PhysicsModule): a unit box around its transform.
 namespace UnityEngine
 {
-    public partial class BoxCollider : UnityEngine.Collider
+    public class BoxCollider : Collider
     {
-
     }
 }
-

@@ -1,22 +1,48 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
+// Stand-in for UnityEngine.Camera: keeps its view settings and target; Render draws nothing. main is the first enabled camera.
 using System.Collections.Generic;
 namespace UnityEngine
 {
-    public sealed partial class Camera : UnityEngine.Behaviour
+    public sealed class Camera : Behaviour
     {
-        public static UnityEngine.Camera main { get; set; }
-        public float aspect { get; set; }
+        private static readonly List<Camera> s_Enabled = new List<Camera>();
+        private float m_Aspect = -1;
+
+        public static Camera main
+        {
+            get { return s_Enabled.Count > 0 ? s_Enabled[0] : null; }
+        }
+
+        private void OnEnable() { s_Enabled.Add(this); }
+
+        private void OnDisable() { s_Enabled.Remove(this); }
+
+        public float fieldOfView { get; set; } = 60f;
+        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
-        public dynamic farClipPlane;
-        public float fieldOfView;
         public bool orthographic { get; set; }
-        public float orthographicSize { get; set; }
-        public UnityEngine.Rect rect { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        public RenderTexture targetTexture { get; set; }
+
+        // Width / height of what it renders to, unless set.
+        public float aspect
+        {
+            get
+            {
+                if (m_Aspect > 0) return m_Aspect;
+                float w = targetTexture != null ? targetTexture.width : Screen.width * rect.width;
+                float h = targetTexture != null ? targetTexture.height : Screen.height * rect.height;
+                return h > 0 ? w / h : 1f;
+            }
+            set { m_Aspect = value; }
+        }
+
+        public void ResetAspect()
+        {
+            m_Aspect = -1;
+        }
+
+        // No graphics device: nothing is drawn into the target.
         public void Render() { }
-        public void ResetAspect() { }
-        public UnityEngine.RenderTexture targetTexture { get; set; }
     }
 }
-

@@ -1,15 +1,16 @@
-// GENERATED SKELETON (UnityEngine.UIModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Canvas (UIModule): the root of a UI; ForceUpdateCanvases rebuilds the meshes of changed Graphics.
 namespace UnityEngine
 {
-    public sealed partial class Canvas : UnityEngine.Behaviour
+    [RequireComponent(typeof(RectTransform))]
+    public sealed class Canvas : Behaviour
     {
-        public static void ForceUpdateCanvases() { }
-        public UnityEngine.RenderMode renderMode { get; set; }
-        public float scaleFactor { get; set; }
-        public UnityEngine.Camera worldCamera { get; set; }
+        public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+
+        public static void ForceUpdateCanvases()
+        {
+            UI.Graphic.RebuildDirty();
+        }
     }
 }
-

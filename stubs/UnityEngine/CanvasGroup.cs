@@ -1,13 +1,16 @@
-// GENERATED SKELETON (UnityEngine.UIModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.CanvasGroup (UIModule): group alpha and raycast blocking of a UI subtree.
 namespace UnityEngine
 {
-    public sealed partial class CanvasGroup : UnityEngine.Behaviour
+    public sealed class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; }
-        public bool blocksRaycasts { get; set; }
+        private float m_Alpha = 1f;
+
+        public float alpha
+        {
+            get { return m_Alpha; }
+            set { m_Alpha = value < 0 ? 0 : value > 1 ? 1 : value; }
+        }
+
+        public bool blocksRaycasts { get; set; } = true;
     }
 }
-

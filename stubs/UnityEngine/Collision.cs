@@ -1,13 +1,9 @@
-// GENERATED SKELETON (UnityEngine.PhysicsModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Collision (PhysicsModule): a contact between two colliders (nothing simulates physics here).
 namespace UnityEngine
 {
-    public partial class Collision
+    public class Collision
     {
-        public UnityEngine.ContactPoint[] contacts { get; set; }
-        public UnityEngine.Vector3 impulse { get; set; }
+        public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
+        public Vector3 impulse { get; internal set; }
     }
 }
-

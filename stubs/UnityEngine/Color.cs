@@ -1,29 +1,40 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.Color: RGBA colour with float channels.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial struct Color
+    public struct Color : IEquatable<Color>
     {
-        public Color(float r, float g, float b, float a) { }
-        public Color(float r, float g, float b) { }
-        public static UnityEngine.Color black { get; set; }
-        public static UnityEngine.Color blue { get; set; }
-        public static UnityEngine.Color gray { get; set; }
-        public static UnityEngine.Color green { get; set; }
-        public static UnityEngine.Color Lerp(UnityEngine.Color a, UnityEngine.Color b, float t) { return default; }
-        public static UnityEngine.Color operator *(UnityEngine.Color a, UnityEngine.Color b) { return default; }
-        public static UnityEngine.Color operator *(UnityEngine.Color a, float b) { return default; }
-        public static bool operator ==(UnityEngine.Color lhs, UnityEngine.Color rhs) { return default; }
-        public static UnityEngine.Color red { get; set; }
-        public static UnityEngine.Color white { get; set; }
-        public static UnityEngine.Color yellow { get; set; }
-        public float a;
-        public float b;
-        public float g;
         public float r;
-        public static bool operator !=(UnityEngine.Color a, UnityEngine.Color b) { return default; }
+        public float g;
+        public float b;
+        public float a;
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+        public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
+        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+        public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+        public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
+        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+        public static Color Lerp(Color a, Color b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+        }
+        public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
+        public static Color operator *(Color a, float f) { return new Color(a.r * f, a.g * f, a.b * f, a.a * f); }
+        public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
+        public static bool operator ==(Color x, Color y)
+        {
+            float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
+            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
+        }
+        public static bool operator !=(Color x, Color y) { return !(x == y); }
+        public bool Equals(Color o) { return r == o.r && g == o.g && b == o.b && a == o.a; }
+        public override bool Equals(object o) { return o is Color && Equals((Color)o); }
+        public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
+        public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 }
-

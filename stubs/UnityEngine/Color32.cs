@@ -1,12 +1,16 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Color32: RGBA colour with byte channels.
 namespace UnityEngine
 {
-    public partial struct Color32
+    public struct Color32
     {
-        public static implicit operator UnityEngine.Color32(UnityEngine.Color v) { return default; }
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        static byte B(float f) { return (byte)Mathf.Round(Mathf.Clamp01(f) * 255f); }
+        public static implicit operator Color32(Color c) { return new Color32(B(c.r), B(c.g), B(c.b), B(c.a)); }
+        public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
+        public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
     }
 }
-

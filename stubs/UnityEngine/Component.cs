@@ -1,17 +1,16 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Component: something attached to a GameObject.
 namespace UnityEngine
 {
-    public partial class Component : UnityEngine.Object
+    public class Component : Object
     {
-        public UnityEngine.GameObject gameObject { get; set; }
-        public virtual T GetComponent<T>() { return default; }
-        public virtual T GetComponentInChildren<T>() { return default; }
-        public virtual T GetComponentInParent<T>() { return default; }
-        public virtual T[] GetComponentsInChildren<T>() { return default; }
-        public UnityEngine.Transform transform { get; set; }
+        internal GameObject m_GameObject;
+        public GameObject gameObject { get { return m_GameObject; } }
+        public Transform transform { get { return m_GameObject != null ? m_GameObject.m_Transform : null; } }
+        internal override string GetName() { return m_GameObject != null ? m_GameObject.name : base.GetName(); }
+        internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
+        public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
+        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
+        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
     }
 }
-

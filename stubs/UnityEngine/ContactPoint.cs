@@ -1,14 +1,17 @@
-// GENERATED SKELETON (UnityEngine.PhysicsModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.ContactPoint (PhysicsModule): one point of a collision.
 namespace UnityEngine
 {
-    public partial struct ContactPoint
+    public struct ContactPoint
     {
-        public UnityEngine.Vector3 normal { get; set; }
-        public UnityEngine.Collider otherCollider { get; set; }
-        public UnityEngine.Vector3 point { get; set; }
+        internal ContactPoint(Vector3 point, Vector3 normal, Collider otherCollider)
+        {
+            this.point = point;
+            this.normal = normal;
+            this.otherCollider = otherCollider;
+        }
+
+        public Vector3 point { get; }
+        public Vector3 normal { get; }
+        public Collider otherCollider { get; }
     }
 }
-

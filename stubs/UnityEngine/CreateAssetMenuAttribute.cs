@@ -1,14 +1,11 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.CreateAssetMenuAttribute: editor menu entry for a ScriptableObject type.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public sealed partial class CreateAssetMenuAttribute : System.Attribute
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class CreateAssetMenuAttribute : Attribute
     {
-        public CreateAssetMenuAttribute() { }
-        public string fileName { get; set; }
         public string menuName { get; set; }
+        public string fileName { get; set; }
     }
 }
-

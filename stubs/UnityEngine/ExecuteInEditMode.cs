@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.ExecuteInEditMode: marks a script that also runs in the editor (no editor here).
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial class ExecuteInEditMode : System.Attribute
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ExecuteInEditMode : Attribute
     {
-        public ExecuteInEditMode() { }
     }
 }
-

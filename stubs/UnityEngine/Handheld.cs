@@ -1,12 +1,11 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Handheld: phone features; there is no device, vibration is only logged.
 namespace UnityEngine
 {
-    public partial class Handheld
+    public class Handheld
     {
-        public static void Vibrate() { }
+        public static void Vibrate()
+        {
+            Debug.Log("Handheld.Vibrate");
+        }
     }
 }
-

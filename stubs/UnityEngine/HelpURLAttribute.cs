@@ -1,12 +1,15 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.HelpURLAttribute: documentation link of a class.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial class HelpURLAttribute : System.Attribute
+    [AttributeUsage(AttributeTargets.Class)]
+    public class HelpURLAttribute : Attribute
     {
-        public HelpURLAttribute(string a0) { }
+        public HelpURLAttribute(string url)
+        {
+            URL = url;
+        }
+
+        public string URL { get; }
     }
 }
-

@@ -1,13 +1,12 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.HideFlags: editor visibility and saving of an object.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
+    [Flags]
     public enum HideFlags
     {
-        DontSave,
-        HideAndDontSave
+        None = 0,
+        DontSave = 52,
+        HideAndDontSave = 61
     }
 }
-

@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.ISerializationCallbackReceiver: hooks called around serialization of an object.
 namespace UnityEngine
 {
-    public partial interface ISerializationCallbackReceiver
+    public interface ISerializationCallbackReceiver
     {
-
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
     }
 }
-

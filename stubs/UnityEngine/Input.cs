@@ -1,18 +1,22 @@
-// GENERATED SKELETON (UnityEngine.InputLegacyModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Input (InputLegacyModule): no keyboard, mouse, joystick or touch screen is present.
 namespace UnityEngine
 {
-    public partial class Input
+    public class Input
     {
-        public static float GetAxis(string axisName) { return default; }
-        public static bool GetKey(UnityEngine.KeyCode key) { return default; }
-        public static bool GetKeyDown(UnityEngine.KeyCode key) { return default; }
-        public static bool GetKeyUp(UnityEngine.KeyCode key) { return default; }
-        public static bool GetMouseButtonDown(int button) { return default; }
-        public static int touchCount { get; set; }
-        public static UnityEngine.Touch[] touches { get; set; }
+        private static readonly Touch[] s_NoTouches = new Touch[0];
+
+        public static int touchCount { get { return 0; } }
+
+        public static Touch[] touches { get { return s_NoTouches; } }
+
+        public static float GetAxis(string axisName) { return 0f; }
+
+        public static bool GetKey(KeyCode key) { return false; }
+
+        public static bool GetKeyDown(KeyCode key) { return false; }
+
+        public static bool GetKeyUp(KeyCode key) { return false; }
+
+        public static bool GetMouseButtonDown(int button) { return false; }
     }
 }
-

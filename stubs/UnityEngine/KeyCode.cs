@@ -1,15 +1,12 @@
-// GENERATED SKELETON (UnityEngine.InputLegacyModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.KeyCode (InputLegacyModule): key identifiers (Unity's values).
 namespace UnityEngine
 {
     public enum KeyCode
     {
-        Escape,
-        Joystick1Button0,
-        Return,
-        Space
+        None = 0,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Joystick1Button0 = 350
     }
 }
-

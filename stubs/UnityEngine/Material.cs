@@ -1,14 +1,21 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Material: keeps its colour and main texture; copies are independent.
 namespace UnityEngine
 {
-    public partial class Material : UnityEngine.Object
+    public class Material : Object
     {
-        public Material(UnityEngine.Material source) { }
-        public UnityEngine.Color color { get; set; }
-        public UnityEngine.Texture mainTexture { get; set; }
+        internal Material()
+        {
+            color = Color.white;
+        }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            color = source.color;
+            mainTexture = source.mainTexture;
+        }
+
+        public Color color { get; set; }
+        public Texture mainTexture { get; set; }
     }
 }
-

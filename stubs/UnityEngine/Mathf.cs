@@ -1,34 +1,42 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.Mathf: float math helpers.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial struct Mathf
+    public struct Mathf
     {
-        public static float Abs(float f) { return default; }
-        public static int Abs(int value) { return default; }
-        public static float Ceil(float f) { return default; }
-        public static int CeilToInt(float f) { return default; }
-        public static int Clamp(int value, int min, int max) { return default; }
-        public static float Clamp(float value, float min, float max) { return default; }
-        public static float Clamp01(float value) { return default; }
-        public static float Cos(float f) { return default; }
-        public static float Floor(float f) { return default; }
-        public static int FloorToInt(float f) { return default; }
-        public const float Infinity = default(float);
-        public static float Lerp(float a, float b, float t) { return default; }
-        public static int Max(int a, int b) { return default; }
-        public static float Max(float a, float b) { return default; }
-        public static int Min(int a, int b) { return default; }
-        public static float Min(float a, float b) { return default; }
-        public static float MoveTowards(float current, float target, float maxDelta) { return default; }
-        public const float PI = default(float);
-        public static float Pow(float f, float p) { return default; }
-        public const float Rad2Deg = default(float);
-        public static int RoundToInt(float f) { return default; }
-        public static float Sign(float f) { return default; }
-        public static float Sin(float f) { return default; }
+        public const float PI = (float)Math.PI;
+        public const float Infinity = float.PositiveInfinity;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 180f / PI;
+        public const float Epsilon = float.Epsilon;
+        public static float Abs(float f) { return Math.Abs(f); }
+        public static int Abs(int value) { return Math.Abs(value); }
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
+        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+        public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+        public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+        public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+        public static float Sin(float f) { return (float)Math.Sin(f); }
+        public static float Cos(float f) { return (float)Math.Cos(f); }
+        public static float Acos(float f) { return (float)Math.Acos(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        public static int Max(int a, int b) { return a > b ? a : b; }
+        public static float Max(float a, float b) { return a > b ? a : b; }
+        public static int Min(int a, int b) { return a < b ? a : b; }
+        public static float Min(float a, float b) { return a < b ? a : b; }
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            if (Abs(target - current) <= maxDelta) return target;
+            return current + Sign(target - current) * maxDelta;
+        }
+        public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
     }
 }
-

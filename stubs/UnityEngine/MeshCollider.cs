@@ -1,12 +1,14 @@
-// GENERATED SKELETON (UnityEngine.PhysicsModule) -- to be replaced
-using System;
-using System.Collections;
+// Stand-in for UnityEngine.MeshCollider (PhysicsModule): a collider shaped by a mesh.
 using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial class MeshCollider : UnityEngine.Collider
+    public class MeshCollider : Collider
     {
-        public UnityEngine.Mesh sharedMesh { get; set; }
+        public Mesh sharedMesh { get; set; }
+
+        internal override IList<Vector3> LocalPoints()
+        {
+            return sharedMesh != null ? sharedMesh.vertices : new Vector3[0];
+        }
     }
 }
-

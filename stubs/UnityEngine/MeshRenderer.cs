@@ -1,12 +1,7 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.MeshRenderer: draws a MeshFilter's mesh (nothing is drawn here).
 namespace UnityEngine
 {
-    public partial class MeshRenderer : UnityEngine.Renderer
+    public class MeshRenderer : Renderer
     {
-
     }
 }
-

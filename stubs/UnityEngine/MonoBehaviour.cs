@@ -1,18 +1,16 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
+// Stand-in for UnityEngine.MonoBehaviour: base of scripts; messages are called by the frame loop, plus coroutines and Invoke.
 using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial class MonoBehaviour : UnityEngine.Behaviour
+    public class MonoBehaviour : Behaviour
     {
-        public virtual void CancelInvoke(string methodName) { }
-        public virtual void Invoke(string methodName, float time) { }
-        public virtual void InvokeRepeating(string methodName, float time, float repeatRate) { }
-        public dynamic position;
-        public virtual UnityEngine.Coroutine StartCoroutine(System.Collections.IEnumerator routine) { return default; }
-        public virtual void StopCoroutine(System.Collections.IEnumerator routine) { }
-        public virtual void StopCoroutine(UnityEngine.Coroutine routine) { }
+        internal bool m_Awoken, m_Started, m_OnEnabled;
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine, null); }
+        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, null, routine); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
     }
 }
-

@@ -1,12 +1,8 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.QualitySettings: keeps the rendering quality options set.
 namespace UnityEngine
 {
-    public sealed partial class QualitySettings
+    public sealed class QualitySettings
     {
-        public static int vSyncCount { get; set; }
+        public static int vSyncCount { get; set; } = 1;
     }
 }
-

@@ -1,14 +1,20 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Random: a shared pseudo-random generator.
 namespace UnityEngine
 {
-    public static partial class Random
+    public static class Random
     {
-        public static UnityEngine.Vector3 insideUnitSphere { get; set; }
-        public static int Range(int min, int max) { return default; }
-        public static float Range(float min, float max) { return default; }
+        static System.Random rng = new System.Random();
+        public static float value { get { return (float)rng.NextDouble(); } }
+        public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+        public static float Range(float min, float max) { return min + (max - min) * value; }
+        public static Vector3 insideUnitSphere
+        {
+            get
+            {
+                Vector3 v;
+                do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
+                return v;
+            }
+        }
     }
 }
-

@@ -1,13 +1,15 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.RangeAttribute: the inspector range of a number field.
 namespace UnityEngine
 {
-    public sealed partial class RangeAttribute : UnityEngine.PropertyAttribute
+    public sealed class RangeAttribute : PropertyAttribute
     {
-        public RangeAttribute(float a0, float a1) { }
-        public RangeAttribute(int a0, int a1) { }
+        public readonly float min;
+        public readonly float max;
+
+        public RangeAttribute(float min, float max)
+        {
+            this.min = min;
+            this.max = max;
+        }
     }
 }
-

@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.UIModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.RenderMode (UIModule): how a Canvas is drawn.
 namespace UnityEngine
 {
     public enum RenderMode
     {
+        ScreenSpaceOverlay,
         ScreenSpaceCamera
     }
 }
-

@@ -1,18 +1,38 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.RenderTexture: a texture cameras render into; keeps its size and created state.
 namespace UnityEngine
 {
-    public partial class RenderTexture : UnityEngine.Texture
+    public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth, UnityEngine.RenderTextureFormat format) { }
-        public RenderTexture(int width, int height, int depth) { }
-        public static UnityEngine.RenderTexture active { get; set; }
-        public int antiAliasing { get; set; }
-        public virtual bool Create() { return default; }
-        public virtual bool IsCreated() { return default; }
-        public virtual void Release() { }
+        private bool m_Created;
+
+        internal RenderTexture() { }
+
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public static RenderTexture active { get; set; }
+
+        public int antiAliasing { get; set; } = 1;
+
+        public bool Create()
+        {
+            m_Created = true;
+            return true;
+        }
+
+        public bool IsCreated()
+        {
+            return m_Created;
+        }
+
+        public void Release()
+        {
+            m_Created = false;
+        }
     }
 }
-

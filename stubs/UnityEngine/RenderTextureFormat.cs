@@ -1,13 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.RenderTextureFormat: pixel formats of a RenderTexture.
 namespace UnityEngine
 {
     public enum RenderTextureFormat
     {
-        ARGB32,
-        Default
+        ARGB32 = 0,
+        Default = 7
     }
 }
-

@@ -1,15 +1,36 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Renderer: keeps its materials; material gives this renderer's own copy of the shared one.
 namespace UnityEngine
 {
-    public partial class Renderer : UnityEngine.Component
+    public class Renderer : Component
     {
-        public bool enabled { get; set; }
-        public UnityEngine.Matrix4x4 localToWorldMatrix { get; set; }
-        public UnityEngine.Material material { get; set; }
-        public UnityEngine.Material sharedMaterial { get; set; }
+        private Material m_Shared;
+        private bool m_Instanced;
+
+        public bool enabled { get; set; } = true;
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get { return transform.localToWorldMatrix; }
+        }
+
+        public Material sharedMaterial
+        {
+            get { return m_Shared; }
+            set { m_Shared = value; m_Instanced = false; }
+        }
+
+        public Material material
+        {
+            get
+            {
+                if (!m_Instanced && m_Shared != null)
+                {
+                    m_Shared = new Material(m_Shared);
+                    m_Instanced = true;
+                }
+                return m_Shared;
+            }
+            set { m_Shared = value; m_Instanced = value != null; }
+        }
     }
 }
-

@@ -1,13 +1,15 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.RequireComponent: a component type that must sit on the same GameObject.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    [System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true)]
-    public partial class RequireComponent : System.Attribute
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class RequireComponent : Attribute
     {
-        public RequireComponent(System.Type a0) { }
+        public Type m_Type0;
+
+        public RequireComponent(Type requiredComponent)
+        {
+            m_Type0 = requiredComponent;
+        }
     }
 }
-

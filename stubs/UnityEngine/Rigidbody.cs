@@ -1,19 +1,36 @@
-// GENERATED SKELETON (UnityEngine.PhysicsModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Rigidbody (PhysicsModule): keeps velocities and mass; moves set the transform (no simulation).
 namespace UnityEngine
 {
-    public partial class Rigidbody : UnityEngine.Component
+    public class Rigidbody : Component
     {
-        public UnityEngine.Vector3 angularVelocity { get; set; }
-        public virtual UnityEngine.Vector3 GetPointVelocity(UnityEngine.Vector3 worldPoint) { return default; }
-        public float mass { get; set; }
-        public virtual void MovePosition(UnityEngine.Vector3 position) { }
-        public virtual void MoveRotation(UnityEngine.Quaternion rot) { }
-        public UnityEngine.Vector3 position { get; set; }
-        public UnityEngine.Quaternion rotation { get; set; }
-        public UnityEngine.Vector3 velocity { get; set; }
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float mass { get; set; } = 1f;
+
+        public Vector3 position
+        {
+            get { return transform.position; }
+        }
+
+        public Quaternion rotation
+        {
+            get { return transform.rotation; }
+        }
+
+        public void MovePosition(Vector3 position)
+        {
+            transform.position = position;
+        }
+
+        public void MoveRotation(Quaternion rot)
+        {
+            transform.rotation = rot;
+        }
+
+        // Velocity of a point of the body: linear plus angular (about the body's position).
+        public Vector3 GetPointVelocity(Vector3 worldPoint)
+        {
+            return velocity + Vector3.Cross(angularVelocity, worldPoint - transform.position);
+        }
     }
 }
-

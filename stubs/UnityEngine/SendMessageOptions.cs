@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.SendMessageOptions: whether SendMessage needs a receiver.
 namespace UnityEngine
 {
     public enum SendMessageOptions
     {
+        RequireReceiver,
         DontRequireReceiver
     }
 }
-

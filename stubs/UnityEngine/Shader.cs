@@ -1,12 +1,8 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Shader: a shader asset (nothing is drawn).
 namespace UnityEngine
 {
-    public sealed partial class Shader : UnityEngine.Object
+    public sealed class Shader : Object
     {
-
+        internal Shader() { }
     }
 }
-

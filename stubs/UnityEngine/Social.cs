@@ -1,14 +1,25 @@
-// GENERATED SKELETON (UnityEngine.GameCenterModule) -- to be replaced
+// Stand-in for UnityEngine.Social (GameCenterModule): a social platform that is there but signs no one in.
 using System;
-using System.Collections;
-using System.Collections.Generic;
+using UnityEngine.SocialPlatforms;
 namespace UnityEngine
 {
-    public static partial class Social
+    public static class Social
     {
-        public static void LoadUsers(string[] userIDs, Action<UnityEngine.SocialPlatforms.IUserProfile[]> callback) { }
-        public static UnityEngine.SocialPlatforms.ILocalUser localUser { get; set; }
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { }
+        private static readonly ILocalUser s_LocalUser = new LocalUser();
+
+        public static ILocalUser localUser
+        {
+            get { return s_LocalUser; }
+        }
+
+        public static void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
+        {
+            if (callback != null) callback(new IUserProfile[0]);
+        }
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (callback != null) callback(false);
+        }
     }
 }
-

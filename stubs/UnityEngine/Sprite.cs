@@ -1,12 +1,17 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Sprite: a picture cut from a texture.
 namespace UnityEngine
 {
-    public sealed partial class Sprite : UnityEngine.Object
+    public sealed class Sprite : Object
     {
-        public UnityEngine.Texture texture;
+        internal Sprite() { }
+
+        public Texture2D texture { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            Sprite s = new Sprite();
+            s.texture = texture;
+            return s;
+        }
     }
 }
-

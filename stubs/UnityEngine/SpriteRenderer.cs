@@ -1,12 +1,8 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.SpriteRenderer: a 2D sprite in the world; keeps its tint colour.
 namespace UnityEngine
 {
-    public sealed partial class SpriteRenderer : UnityEngine.Renderer
+    public sealed class SpriteRenderer : Renderer
     {
-        public UnityEngine.Color color { get; set; }
+        public Color color { get; set; } = Color.white;
     }
 }
-

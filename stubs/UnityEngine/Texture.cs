@@ -1,13 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Texture: an image's size (no pixels reach a graphics device).
 namespace UnityEngine
 {
-    public partial class Texture : UnityEngine.Object
+    public class Texture : Object
     {
-        public int height { get; set; }
-        public int width { get; set; }
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
     }
 }
-

@@ -1,12 +1,8 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.TextureFormat: pixel formats of a Texture2D.
 namespace UnityEngine
 {
     public enum TextureFormat
     {
-        ARGB32
+        ARGB32 = 5
     }
 }
-

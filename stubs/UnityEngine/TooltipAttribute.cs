@@ -1,12 +1,13 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.TooltipAttribute: the inspector tooltip of a field.
 namespace UnityEngine
 {
-    public partial class TooltipAttribute : UnityEngine.PropertyAttribute
+    public class TooltipAttribute : PropertyAttribute
     {
-        public TooltipAttribute(string a0) { }
+        public readonly string tooltip;
+
+        public TooltipAttribute(string tooltip)
+        {
+            this.tooltip = tooltip;
+        }
     }
 }
-

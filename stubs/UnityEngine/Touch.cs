@@ -1,14 +1,10 @@
-// GENERATED SKELETON (UnityEngine.InputLegacyModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Touch (InputLegacyModule): one finger on the screen.
 namespace UnityEngine
 {
-    public partial struct Touch
+    public struct Touch
     {
-        public int fingerId { get; set; }
-        public UnityEngine.TouchPhase phase { get; set; }
-        public UnityEngine.Vector2 position { get; set; }
+        public int fingerId { get; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; }
     }
 }
-

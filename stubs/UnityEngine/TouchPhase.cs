@@ -1,16 +1,12 @@
-// GENERATED SKELETON (UnityEngine.InputLegacyModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.TouchPhase (InputLegacyModule): where a touch is in its life.
 namespace UnityEngine
 {
     public enum TouchPhase
     {
         Began,
-        Canceled,
-        Ended,
         Moved,
-        Stationary
+        Stationary,
+        Ended,
+        Canceled
     }
 }
-

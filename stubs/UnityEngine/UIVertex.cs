@@ -1,13 +1,9 @@
-// GENERATED SKELETON (UnityEngine.UIModule? (UnityEngine.TextRenderingModule)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UIVertex: one vertex of a UI mesh.
 namespace UnityEngine
 {
-    public partial struct UIVertex
+    public struct UIVertex
     {
-        public UnityEngine.Color32 color;
-        public UnityEngine.Vector3 position;
+        public Vector3 position;
+        public Color32 color;
     }
 }
-

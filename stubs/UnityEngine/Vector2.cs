@@ -1,28 +1,42 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.Vector2: 2D vector math.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial struct Vector2
+    public struct Vector2 : IEquatable<Vector2>
     {
-        public Vector2(float x, float y) { }
-        public static float Angle(UnityEngine.Vector2 from, UnityEngine.Vector2 to) { return default; }
-        public static implicit operator UnityEngine.Vector3(UnityEngine.Vector2 v) { return default; }
-        public static implicit operator UnityEngine.Vector2(UnityEngine.Vector3 v) { return default; }
-        public static float Distance(UnityEngine.Vector2 a, UnityEngine.Vector2 b) { return default; }
-        public static float Dot(UnityEngine.Vector2 lhs, UnityEngine.Vector2 rhs) { return default; }
-        public static UnityEngine.Vector2 Lerp(UnityEngine.Vector2 a, UnityEngine.Vector2 b, float t) { return default; }
-        public static UnityEngine.Vector2 operator *(UnityEngine.Vector2 a, float d) { return default; }
-        public static UnityEngine.Vector2 operator +(UnityEngine.Vector2 a, UnityEngine.Vector2 b) { return default; }
-        public static UnityEngine.Vector2 operator -(UnityEngine.Vector2 a, UnityEngine.Vector2 b) { return default; }
-        public static UnityEngine.Vector2 operator /(UnityEngine.Vector2 a, float d) { return default; }
-        public static float SqrMagnitude(UnityEngine.Vector2 a) { return default; }
-        public static UnityEngine.Vector2 zero { get; set; }
-        public float magnitude { get; set; }
-        public UnityEngine.Vector2 normalized { get { return default; } set { } }
         public float x;
         public float y;
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
+        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+        public static Vector2 one { get { return new Vector2(1f, 1f); } }
+        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+        public float sqrMagnitude { get { return x * x + y * y; } }
+        public Vector2 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
+        public float this[int i] { get { return i == 0 ? x : y; } set { if (i == 0) x = value; else y = value; } }
+        public static float Angle(Vector2 from, Vector2 to)
+        {
+            float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+            if (d < 1E-15f) return 0f;
+            return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
+        }
+        public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
+        public static float Dot(Vector2 lhs, Vector2 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y; }
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
+        public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
+        public static float SqrMagnitude(Vector2 a) { return a.sqrMagnitude; }
+        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
+        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
+        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
+        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
+        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
+        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
+        public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
+        public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
+        public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
+        public bool Equals(Vector2 o) { return x == o.x && y == o.y; }
+        public override bool Equals(object o) { return o is Vector2 && Equals((Vector2)o); }
+        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+        public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 }
-

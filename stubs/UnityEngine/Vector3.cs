@@ -1,39 +1,52 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.Vector3: 3D vector math.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial struct Vector3
+    public struct Vector3 : IEquatable<Vector3>
     {
-        public Vector3(float x, float y, float z) { }
-        public Vector3(float x, float y) { }
-        public static float Angle(UnityEngine.Vector3 from, UnityEngine.Vector3 to) { return default; }
-        public static UnityEngine.Vector3 Cross(UnityEngine.Vector3 lhs, UnityEngine.Vector3 rhs) { return default; }
-        public static float Distance(UnityEngine.Vector3 a, UnityEngine.Vector3 b) { return default; }
-        public static float Dot(UnityEngine.Vector3 lhs, UnityEngine.Vector3 rhs) { return default; }
-        public static UnityEngine.Vector3 down { get; set; }
-        public static UnityEngine.Vector3 forward { get; set; }
-        public static UnityEngine.Vector3 Lerp(UnityEngine.Vector3 a, UnityEngine.Vector3 b, float t) { return default; }
-        public static UnityEngine.Vector3 one { get; set; }
-        public static UnityEngine.Vector3 operator *(UnityEngine.Vector3 a, float d) { return default; }
-        public static UnityEngine.Vector3 operator *(float d, UnityEngine.Vector3 a) { return default; }
-        public static UnityEngine.Vector3 operator +(UnityEngine.Vector3 a, UnityEngine.Vector3 b) { return default; }
-        public static UnityEngine.Vector3 operator -(UnityEngine.Vector3 a, UnityEngine.Vector3 b) { return default; }
-        public static UnityEngine.Vector3 operator -(UnityEngine.Vector3 a0) { return default; }
-        public static UnityEngine.Vector3 operator /(UnityEngine.Vector3 a, float d) { return default; }
-        public static bool operator ==(UnityEngine.Vector3 lhs, UnityEngine.Vector3 rhs) { return default; }
-        public static float SqrMagnitude(UnityEngine.Vector3 vector) { return default; }
-        public static UnityEngine.Vector3 up { get; set; }
-        public static UnityEngine.Vector3 zero { get; set; }
-        public float magnitude { get; set; }
-        public void Normalize() { }
-        public UnityEngine.Vector3 normalized { get { return default; } set { } }
-        public float sqrMagnitude { get; set; }
         public float x;
         public float y;
         public float z;
-        public static bool operator !=(UnityEngine.Vector3 a, UnityEngine.Vector3 b) { return default; }
+        public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
+        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
+        public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
+        public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
+        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
+        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
+        public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
+        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+        public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+        public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
+        public void Normalize() { this = normalized; }
+        public float this[int i]
+        {
+            get { return i == 0 ? x : i == 1 ? y : z; }
+            set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
+        }
+        public static float Angle(Vector3 from, Vector3 to)
+        {
+            float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+            if (d < 1E-15f) return 0f;
+            return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
+        }
+        public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
+        public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+        public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t); }
+        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
+        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
+        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
+        public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+        public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
+        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
+        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
+        public bool Equals(Vector3 o) { return x == o.x && y == o.y && z == o.z; }
+        public override bool Equals(object o) { return o is Vector3 && Equals((Vector3)o); }
+        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
+        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 }
-

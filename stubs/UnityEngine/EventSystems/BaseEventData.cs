@@ -1,12 +1,8 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.EventSystems (UI): data passed to UI event handlers.
 namespace UnityEngine.EventSystems
 {
-    public partial class BaseEventData
+    public class BaseEventData
     {
-
+        public BaseEventData(EventSystem eventSystem) { }
     }
 }
-

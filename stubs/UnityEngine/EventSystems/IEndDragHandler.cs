@@ -1,12 +1,8 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.EventSystems (UI): drag handler interface.
 namespace UnityEngine.EventSystems
 {
-    public partial interface IEndDragHandler : UnityEngine.EventSystems.IEventSystemHandler
+    public interface IEndDragHandler : IEventSystemHandler
     {
-
+        void OnEndDrag(PointerEventData eventData);
     }
 }
-

@@ -1,12 +1,5 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.EventSystems (UI): marker of UI event handler interfaces.
 namespace UnityEngine.EventSystems
 {
-    public partial interface IEventSystemHandler
-    {
-
-    }
+    public interface IEventSystemHandler { }
 }
-

@@ -1,15 +1,13 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.EventSystems (UI): a pointer (touch/mouse) event's positions.
 namespace UnityEngine.EventSystems
 {
-    public partial class PointerEventData : UnityEngine.EventSystems.BaseEventData
+    public class PointerEventData : BaseEventData
     {
-        public UnityEngine.Vector2 delta { get; set; }
-        public UnityEngine.Vector2 position { get; set; }
-        public UnityEngine.Vector2 pressPosition { get; set; }
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { useDragThreshold = true; }
+
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
         public bool useDragThreshold { get; set; }
     }
 }
-

@@ -1,13 +1,15 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.EventSystems (UI): base of every UI component.
 namespace UnityEngine.EventSystems
 {
-    public abstract partial class UIBehaviour : UnityEngine.MonoBehaviour
+    public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void OnDisable() { }
         protected virtual void OnEnable() { }
+
+        protected virtual void OnDisable() { }
+
+        public virtual bool IsActive()
+        {
+            return enabled && gameObject.activeInHierarchy;
+        }
     }
 }
-

@@ -1,13 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Events (CoreModule): the listener delegates of UnityEvent and of scene events.
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T>(T arg0);
+    public delegate void UnityAction<T0>(T0 arg0);
 
-    public delegate void UnityAction<T1, T2>(T1 arg0, T2 arg1);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 }
-

@@ -1,21 +1,27 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Events (CoreModule): UnityEvent and UnityEvent<T> call their runtime listeners in order.
 namespace UnityEngine.Events
 {
-    public partial class UnityEvent : UnityEngine.Events.UnityEventBase
+    public class UnityEvent : UnityEventBase
     {
-        public virtual void AddListener(UnityEngine.Events.UnityAction call) { }
-        public virtual void Invoke() { }
-        public virtual void RemoveAllListeners() { }
-        public virtual void RemoveListener(UnityEngine.Events.UnityAction call) { }
+        public void AddListener(UnityAction call) { AddCall(call); }
+
+        public void RemoveListener(UnityAction call) { RemoveCall(call); }
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in GetCalls()) call();
+        }
     }
 
-    public partial class UnityEvent<T> : UnityEngine.Events.UnityEventBase
+    public class UnityEvent<T0> : UnityEventBase
     {
-        public virtual void AddListener(UnityEngine.Events.UnityAction<T> call) { }
-        public virtual void RemoveListener(UnityEngine.Events.UnityAction<T> call) { }
+        public void AddListener(UnityAction<T0> call) { AddCall(call); }
+
+        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in GetCalls()) call(arg0);
+        }
     }
 }
-

@@ -1,12 +1,8 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the AppleAppStore store's name.
 namespace UnityEngine.Purchasing
 {
-    public partial class AppleAppStore
+    public class AppleAppStore
     {
-        public const string Name = "";
+        public const string Name = "AppleAppStore";
     }
 }
-

@@ -1,13 +1,23 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): collects the product definitions to initialize the store with.
 using System.Collections.Generic;
+using UnityEngine.Purchasing.Extension;
 namespace UnityEngine.Purchasing
 {
-    public partial class ConfigurationBuilder
+    public class ConfigurationBuilder
     {
-        public static UnityEngine.Purchasing.ConfigurationBuilder Instance(UnityEngine.Purchasing.Extension.IPurchasingModule first, params UnityEngine.Purchasing.Extension.IPurchasingModule[] rest) { return default; }
-        public virtual void AddProduct(string a0, UnityEngine.Purchasing.ProductType a1, UnityEngine.Purchasing.IDs a2) { }
+        internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
+
+        private ConfigurationBuilder() { }
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        {
+            return new ConfigurationBuilder();
+        }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
+        {
+            products.Add(new ProductDefinition(id));
+            return this;
+        }
     }
 }
-

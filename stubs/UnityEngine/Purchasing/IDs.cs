@@ -1,14 +1,25 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a product's id in each store.
 using System.Collections;
 using System.Collections.Generic;
 namespace UnityEngine.Purchasing
 {
-    public partial class IDs : System.Collections.IEnumerable
+    public class IDs : IEnumerable<KeyValuePair<string, string>>
     {
-        public IDs() { }
-        public virtual void Add(string id, params string[] stores) { }
-        public IEnumerator GetEnumerator() { yield break; }
+        private readonly Dictionary<string, string> m_Dic = new Dictionary<string, string>();
+
+        public void Add(string id, params string[] stores)
+        {
+            foreach (string store in stores) m_Dic[store] = id;
+        }
+
+        public IEnumerator<KeyValuePair<string, string>> GetEnumerator()
+        {
+            return m_Dic.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
     }
 }
-

@@ -1,12 +1,7 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): store-specific extensions (none here).
 namespace UnityEngine.Purchasing
 {
-    public partial interface IExtensionProvider
+    public interface IExtensionProvider
     {
-
     }
 }
-

@@ -1,14 +1,10 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the store operations given to the listener.
 namespace UnityEngine.Purchasing
 {
-    public partial interface IStoreController
+    public interface IStoreController
     {
-        void ConfirmPendingPurchase(UnityEngine.Purchasing.Product product);
+        ProductCollection products { get; }
         void InitiatePurchase(string productId);
-        UnityEngine.Purchasing.ProductCollection products { get; set; }
+        void ConfirmPendingPurchase(Product product);
     }
 }
-

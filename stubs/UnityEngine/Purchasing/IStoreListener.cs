@@ -1,12 +1,11 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the game's receiver of store events.
 namespace UnityEngine.Purchasing
 {
-    public partial interface IStoreListener
+    public interface IStoreListener
     {
-
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
     }
 }
-

@@ -1,12 +1,10 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): why the store failed to initialize.
 namespace UnityEngine.Purchasing
 {
     public enum InitializationFailureReason
     {
-        None
+        PurchasingUnavailable,
+        NoProductsAvailable,
+        AppNotKnown
     }
 }
-

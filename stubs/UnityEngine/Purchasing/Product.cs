@@ -1,14 +1,16 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a store product with its definition, metadata and receipt.
 namespace UnityEngine.Purchasing
 {
-    public partial class Product
+    public class Product
     {
-        public UnityEngine.Purchasing.ProductDefinition definition { get; set; }
-        public UnityEngine.Purchasing.ProductMetadata metadata { get; set; }
-        public string receipt { get; set; }
+        internal Product(ProductDefinition definition, ProductMetadata metadata)
+        {
+            this.definition = definition;
+            this.metadata = metadata;
+        }
+
+        public ProductDefinition definition { get; private set; }
+        public ProductMetadata metadata { get; private set; }
+        public string receipt { get; internal set; }
     }
 }
-

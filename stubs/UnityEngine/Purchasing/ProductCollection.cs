@@ -1,12 +1,19 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the store's products, looked up by id.
 using System.Collections.Generic;
 namespace UnityEngine.Purchasing
 {
-    public partial class ProductCollection
+    public class ProductCollection
     {
-        public virtual dynamic WithID(string a0) { return default; }
+        private readonly List<Product> m_Products;
+
+        internal ProductCollection(List<Product> products)
+        {
+            m_Products = products;
+        }
+
+        public Product WithID(string id)
+        {
+            return m_Products.Find(p => p.definition.id == id);
+        }
     }
 }
-

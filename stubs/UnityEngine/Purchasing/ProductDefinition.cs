@@ -1,12 +1,13 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a product's id.
 namespace UnityEngine.Purchasing
 {
-    public partial class ProductDefinition
+    public class ProductDefinition
     {
-        public string id;
+        public ProductDefinition(string id)
+        {
+            this.id = id;
+        }
+
+        public string id { get; private set; }
     }
 }
-

@@ -1,13 +1,9 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): store price data; the stand-in store gives none (blank).
 namespace UnityEngine.Purchasing
 {
-    public partial class ProductMetadata
+    public class ProductMetadata
     {
-        public decimal localizedPrice { get; set; }
-        public string localizedPriceString { get; set; }
+        public string localizedPriceString { get; private set; } = "";
+        public decimal localizedPrice { get; private set; }
     }
 }
-

@@ -1,12 +1,10 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): kinds of products.
 namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        None
+        Consumable,
+        NonConsumable,
+        Subscription
     }
 }
-

@@ -1,12 +1,13 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a purchase the store reports to ProcessPurchase.
 namespace UnityEngine.Purchasing
 {
-    public partial class PurchaseEventArgs
+    public class PurchaseEventArgs
     {
-        public UnityEngine.Purchasing.Product purchasedProduct { get; set; }
+        internal PurchaseEventArgs(Product purchasedProduct)
+        {
+            this.purchasedProduct = purchasedProduct;
+        }
+
+        public Product purchasedProduct { get; private set; }
     }
 }
-

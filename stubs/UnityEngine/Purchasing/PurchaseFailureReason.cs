@@ -1,12 +1,9 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): why a purchase failed.
 namespace UnityEngine.Purchasing
 {
     public enum PurchaseFailureReason
     {
-        None
+        PurchasingUnavailable = 0,
+        ProductUnavailable = 2
     }
 }
-

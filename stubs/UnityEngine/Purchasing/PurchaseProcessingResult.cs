@@ -1,12 +1,9 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): Complete finishes a purchase at once, Pending waits for ConfirmPendingPurchase.
 namespace UnityEngine.Purchasing
 {
     public enum PurchaseProcessingResult
     {
+        Complete,
         Pending
     }
 }
-

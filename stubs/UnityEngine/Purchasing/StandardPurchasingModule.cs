@@ -1,12 +1,14 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the default store module.
+using UnityEngine.Purchasing.Extension;
 namespace UnityEngine.Purchasing
 {
-    public partial class StandardPurchasingModule : UnityEngine.Purchasing.Extension.IPurchasingModule
+    public class StandardPurchasingModule : IPurchasingModule
     {
-        public static UnityEngine.Purchasing.StandardPurchasingModule Instance() { return default; }
+        private static readonly StandardPurchasingModule s_Instance = new StandardPurchasingModule();
+
+        public static StandardPurchasingModule Instance()
+        {
+            return s_Instance;
+        }
     }
 }
-

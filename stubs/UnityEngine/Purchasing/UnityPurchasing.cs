@@ -1,12 +1,11 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): initialization hands the listener the unpaid stand-in store.
 namespace UnityEngine.Purchasing
 {
-    public abstract partial class UnityPurchasing
+    public abstract class UnityPurchasing
     {
-        public static void Initialize(UnityEngine.Purchasing.IStoreListener listener, UnityEngine.Purchasing.ConfigurationBuilder builder) { }
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            PurchasingManager.Initialize(listener, builder);
+        }
     }
 }
-

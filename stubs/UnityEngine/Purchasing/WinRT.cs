@@ -1,12 +1,8 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the WinRT store's name.
 namespace UnityEngine.Purchasing
 {
-    public partial class WinRT
+    public class WinRT
     {
-        public const string Name = "";
+        public const string Name = "WinRTStore";
     }
 }
-

@@ -1,15 +1,12 @@
-// GENERATED SKELETON (UnityEngine.GameCenterModule) -- to be replaced
+// Stand-in for UnityEngine.SocialPlatforms (GameCenterModule): the signed-in social platform user.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine.SocialPlatforms
 {
-    public partial interface ILocalUser : UnityEngine.SocialPlatforms.IUserProfile
+    public interface ILocalUser : IUserProfile
     {
-        void Authenticate(Action<bool, string> a0);
-        bool authenticated { get; set; }
-        dynamic friends { get; set; }
-        void LoadFriends(Action<dynamic> a0);
+        void Authenticate(Action<bool, string> callback);
+        void LoadFriends(Action<bool> callback);
+        IUserProfile[] friends { get; }
+        bool authenticated { get; }
     }
 }
-

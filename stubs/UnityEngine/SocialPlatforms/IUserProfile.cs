@@ -1,14 +1,10 @@
-// GENERATED SKELETON (UnityEngine.GameCenterModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.SocialPlatforms (GameCenterModule): a social platform user.
 namespace UnityEngine.SocialPlatforms
 {
-    public partial interface IUserProfile
+    public interface IUserProfile
     {
-        string id { get; set; }
-        UnityEngine.Texture2D image { get; set; }
-        string userName { get; set; }
+        string userName { get; }
+        string id { get; }
+        Texture2D image { get; }
     }
 }
-

@@ -1,16 +1,11 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: a button; a click invokes the listeners of onClick.
+using UnityEngine.Events;
 namespace UnityEngine.UI
 {
-    public partial class Button : UnityEngine.UI.Selectable
+    public class Button : Selectable
     {
-        public UnityEngine.UI.Button.ButtonClickedEvent onClick { get; set; }
-        public partial class ButtonClickedEvent : UnityEngine.Events.UnityEvent
-        {
-        
-        }
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 }
-

@@ -1,12 +1,7 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: base of the horizontal and vertical layout groups.
 namespace UnityEngine.UI
 {
-    public abstract partial class HorizontalOrVerticalLayoutGroup : UnityEngine.UI.LayoutGroup
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-
     }
 }
-

@@ -1,18 +1,36 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: a text input; text changes fire onValueChanged, SubmitText ends the edit.
+using UnityEngine.Events;
 namespace UnityEngine.UI
 {
-    public partial class InputField : UnityEngine.UI.Selectable
+    public class InputField : Selectable
     {
-        public static bool operator !(UnityEngine.UI.InputField a0) { return default; }
-        public UnityEngine.UI.InputField.OnChangeEvent onValueChanged { get; set; }
-        public string text { get; set; }
-        public partial class OnChangeEvent : UnityEngine.Events.UnityEvent<string>
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        public class SubmitEvent : UnityEvent<string> { }
+
+        private string m_Text = "";
+
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+
+        public string text
         {
-        
+            get { return m_Text; }
+            set
+            {
+                string v = value ?? "";
+                if (m_Text == v) return;
+                m_Text = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+
+        // Stand-in only: what typing TEXT and pressing enter does (the Player's `type` command).
+        public void SubmitText(string text)
+        {
+            this.text = text;
+            onEndEdit.Invoke(m_Text);
         }
     }
 }
-

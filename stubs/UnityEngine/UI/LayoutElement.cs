@@ -1,12 +1,10 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: layout size overrides of a UI element (-1 = not set).
+using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
-    public partial class LayoutElement : UnityEngine.EventSystems.UIBehaviour
+    [RequireComponent(typeof(RectTransform))]
+    public class LayoutElement : UIBehaviour
     {
-        public float preferredHeight { get; set; }
+        public virtual float preferredHeight { get; set; } = -1;
     }
 }
-

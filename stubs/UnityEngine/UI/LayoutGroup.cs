@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: base of the layout groups that arrange child UI elements.
+using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
-    public abstract partial class LayoutGroup : UnityEngine.EventSystems.UIBehaviour
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class LayoutGroup : UIBehaviour
     {
-
     }
 }
-

@@ -1,12 +1,7 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: a Graphic that a mask may clip (no masks are drawn here).
 namespace UnityEngine.UI
 {
-    public abstract partial class MaskableGraphic : UnityEngine.UI.Graphic
+    public abstract class MaskableGraphic : Graphic
     {
-
     }
 }
-

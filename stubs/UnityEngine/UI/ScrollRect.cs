@@ -1,21 +1,28 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: a scroll view; keeps its content, scroll settings, velocity and position.
+using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
-    public partial class ScrollRect : UnityEngine.EventSystems.UIBehaviour
+    [RequireComponent(typeof(RectTransform))]
+    public class ScrollRect : UIBehaviour
     {
-        public UnityEngine.RectTransform content { get; set; }
-        public bool inertia { get; set; }
-        public UnityEngine.UI.ScrollRect.MovementType movementType { get; set; }
-        public UnityEngine.Vector2 velocity { get; set; }
-        public float verticalNormalizedPosition { get; set; }
         public enum MovementType
         {
-            Elastic,
-            Unrestricted
+            Unrestricted,
+            Elastic
+        }
+
+        private float m_VerticalNormalizedPosition = 1f;
+
+        public RectTransform content { get; set; }
+        public MovementType movementType { get; set; } = MovementType.Elastic;
+        public bool inertia { get; set; } = true;
+        public Vector2 velocity { get; set; }
+
+        // 1 is the top, 0 the bottom.
+        public float verticalNormalizedPosition
+        {
+            get { return m_VerticalNormalizedPosition; }
+            set { m_VerticalNormalizedPosition = value < 0 ? 0 : value > 1 ? 1 : value; }
         }
     }
 }
-

@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: base of the UI controls the player can use; keeps interactable.
+using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
-    public partial class Selectable : UnityEngine.EventSystems.UIBehaviour
+    public class Selectable : UIBehaviour
     {
-        public bool interactable { get; set; }
+        public bool interactable { get; set; } = true;
     }
 }
-

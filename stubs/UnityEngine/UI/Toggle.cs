@@ -1,17 +1,24 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: an on/off toggle; changing isOn fires onValueChanged.
+using UnityEngine.Events;
 namespace UnityEngine.UI
 {
-    public partial class Toggle : UnityEngine.UI.Selectable
+    public class Toggle : Selectable
     {
-        public bool isOn { get; set; }
-        public UnityEngine.UI.Toggle.ToggleEvent onValueChanged { get; set; }
-        public partial class ToggleEvent : UnityEngine.Events.UnityEvent<bool>
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        private bool m_IsOn;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        public bool isOn
         {
-        
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
         }
     }
 }
-

@@ -1,15 +1,34 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
+// Stand-in for UnityEngine.UI: the vertex and triangle lists a Graphic fills in OnPopulateMesh.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 namespace UnityEngine.UI
 {
-    public partial class VertexHelper : System.IDisposable
+    public class VertexHelper : IDisposable
     {
-        public virtual void AddTriangle(int idx0, int idx1, int idx2) { }
-        public virtual void AddVert(UnityEngine.UIVertex v) { }
-        public virtual void Clear() { }
-        public void Dispose() { }
+        private readonly List<UIVertex> m_Verts = new List<UIVertex>();
+        private readonly List<int> m_Indices = new List<int>();
+
+        public void Clear()
+        {
+            m_Verts.Clear();
+            m_Indices.Clear();
+        }
+
+        public void AddVert(UIVertex v)
+        {
+            m_Verts.Add(v);
+        }
+
+        public void AddTriangle(int idx0, int idx1, int idx2)
+        {
+            m_Indices.Add(idx0);
+            m_Indices.Add(idx1);
+            m_Indices.Add(idx2);
+        }
+
+        public void Dispose()
+        {
+            Clear();
+        }
     }
 }
-

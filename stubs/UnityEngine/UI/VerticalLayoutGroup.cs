@@ -1,12 +1,7 @@
-// GENERATED SKELETON (UnityEngine.UI) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI: a layout group stacking its children vertically (no layout pass is run).
 namespace UnityEngine.UI
 {
-    public partial class VerticalLayoutGroup : UnityEngine.UI.HorizontalOrVerticalLayoutGroup
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
-
     }
 }
-

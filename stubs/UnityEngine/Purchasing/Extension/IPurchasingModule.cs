@@ -1,12 +1,7 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing.Extension)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing.Extension): a store module given to ConfigurationBuilder.
 namespace UnityEngine.Purchasing.Extension
 {
-    public partial interface IPurchasingModule
+    public interface IPurchasingModule
     {
-
     }
 }
-

@@ -1,12 +1,11 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing.Security; generated obfuscated tangle class)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing.Security): the game's Google Play public key is missing, so there is no data.
 namespace UnityEngine.Purchasing.Security
 {
-    public partial class GooglePlayTangle
+    public class GooglePlayTangle
     {
-        public static byte[] Data() { return default; }
+        public static byte[] Data()
+        {
+            return new byte[0];
+        }
     }
 }
-

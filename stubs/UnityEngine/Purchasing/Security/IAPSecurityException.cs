@@ -1,12 +1,9 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing.Security)) -- to be replaced
+// Stand-in for Unity IAP (UnityEngine.Purchasing.Security): a receipt that could not be verified.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine.Purchasing.Security
 {
-    public partial class IAPSecurityException : System.Exception
+    public class IAPSecurityException : Exception
     {
-        public string Message { get; set; }
+        public IAPSecurityException(string message) : base(message) { }
     }
 }
-

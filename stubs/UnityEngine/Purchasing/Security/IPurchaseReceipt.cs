@@ -1,12 +1,8 @@
-// GENERATED SKELETON (Unity IAP (UnityEngine.Purchasing.Security)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for Unity IAP (UnityEngine.Purchasing.Security): a verified purchase receipt.
 namespace UnityEngine.Purchasing.Security
 {
-    public partial interface IPurchaseReceipt
+    public interface IPurchaseReceipt
     {
-        string productID { get; set; }
+        string productID { get; }
     }
 }
-

@@ -1,0 +1,178 @@
+// Stand-in for the Unity player: makes the scenes by name, runs the frame loop and reads typed commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace GamePlayer
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string data = "PlayerData", script = null;
+            bool server = true;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data") data = args[++i];
+                else if (args[i] == "--script") script = args[++i];
+                else if (args[i] == "--no-server") server = false;
+            }
+            var game = new Game(data, server);
+            game.Start();
+            TextReader input = script != null ? new StreamReader(script) : Console.In;
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                Console.WriteLine("> " + line);
+                if (!game.Command(line)) break;
+            }
+            game.Stop();
+            return 0;
+        }
+    }
+
+    /// <summary>One run of the game: the start, the frame loop and the commands of DESIGN.md.</summary>
+    public class Game
+    {
+        public static readonly int FramesPerSecond = 30;
+        readonly string dataPath;
+        readonly bool startServer;
+        ServerProcess server;
+
+        public Game(string dataPath, bool startServer)
+        {
+            this.dataPath = Path.GetFullPath(dataPath);
+            this.startServer = startServer;
+        }
+
+        public static string RepoRoot
+        {
+            get
+            {
+                foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                    for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
+                        if (File.Exists(Path.Combine(d.FullName, "src", "Game.csproj"))) return d.FullName;
+                return Directory.GetCurrentDirectory();
+            }
+        }
+
+        public void Start()
+        {
+            Directory.CreateDirectory(dataPath);
+            PlayerLoop.Reset();
+            Application.persistentDataPath = dataPath;
+            Resources.Root = Path.Combine(RepoRoot, "src", "Resources");
+            if (startServer) server = ServerProcess.EnsureRunning(RepoRoot, Path.Combine(dataPath, "server"));
+            SceneManager.BuildScenes = Scenes.BuildOrder;
+            SceneManager.SceneFactory = Scenes.Make;
+            SceneManager.LoadScene(0);
+        }
+
+        public void Stop()
+        {
+            if (server != null) server.Stop();
+        }
+
+        public void Wait(float seconds)
+        {
+            int frames = Math.Max(1, (int)Math.Round(seconds * FramesPerSecond));
+            for (int i = 0; i < frames; i++) PlayerLoop.RunFrame();
+        }
+
+        public bool Command(string line)
+        {
+            string[] parts = line.Split(new[] { ' ' }, 2);
+            string rest = parts.Length > 1 ? parts[1].Trim() : "";
+            try
+            {
+                switch (parts[0])
+                {
+                    case "wait": Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;
+                    case "click": Click(rest); break;
+                    case "call": Call(rest); break;
+                    case "type": TypeText(rest); break;
+                    case "screen": Console.Write(Screen()); break;
+                    case "quit": return false;
+                    default: Console.WriteLine("unknown command: " + parts[0]); break;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("command failed: " + (e.InnerException ?? e).Message);
+            }
+            return true;
+        }
+
+        public static IEnumerable<T> Active<T>() where T : Component
+        {
+            return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy);
+        }
+
+        public static string PathOf(Transform t)
+        {
+            string p = t.name;
+            for (t = t.parent; t != null; t = t.parent) p = t.name + "/" + p;
+            return p;
+        }
+
+        public void Click(string name)
+        {
+            var button = Active<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name);
+            if (button == null) { Console.WriteLine("no active button named " + name); return; }
+            button.onClick.Invoke();
+            PlayerLoop.RunFrame();
+        }
+
+        public void TypeText(string rest)
+        {
+            string[] p = rest.Split(new[] { ' ' }, 2);
+            var field = Active<UnityEngine.UI.InputField>().FirstOrDefault(f => f.name == p[0]);
+            if (field == null) { Console.WriteLine("no active input field named " + p[0]); return; }
+            field.SubmitText(p.Length > 1 ? p[1] : "");
+            PlayerLoop.RunFrame();
+        }
+
+        public void Call(string rest)
+        {
+            string[] p = rest.Split(' ');
+            int dot = p[0].LastIndexOf('.');
+            string typeName = p[0].Substring(0, dot), method = p[0].Substring(dot + 1);
+            Type type = Scenes.GameType(typeName);
+            if (type == null) { Console.WriteLine("no type " + typeName); return; }
+            var target = UnityEngine.Object.FindObjectsOfType(type).OfType<Component>().FirstOrDefault(c => c.gameObject.activeInHierarchy)
+                ?? UnityEngine.Object.FindObjectsOfType(type).OfType<Component>().FirstOrDefault();
+            if (target == null) { Console.WriteLine("no live " + typeName); return; }
+            var args = p.Skip(1).ToArray();
+            var m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            if (m == null) { Console.WriteLine("no method " + p[0] + " with " + args.Length + " arguments"); return; }
+            var values = m.GetParameters().Select((pi, i) => Parse(args[i], pi.ParameterType)).ToArray();
+            m.Invoke(target, values);
+            PlayerLoop.RunFrame();
+        }
+
+        static object Parse(string s, Type t)
+        {
+            if (t == typeof(int)) return int.Parse(s);
+            if (t == typeof(float)) return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+            if (t == typeof(bool)) return bool.Parse(s);
+            if (t.IsEnum) return Enum.Parse(t, s);
+            return s;
+        }
+
+        public string Screen()
+        {
+            var sb = new System.Text.StringBuilder();
+            foreach (var t in Active<UnityEngine.UI.Text>()) sb.AppendLine(PathOf(t.transform) + ": " + t.text);
+            foreach (var t in Active<TMPro.TMP_Text>()) sb.AppendLine(PathOf(t.transform) + ": " + t.text);
+            foreach (var b in Active<UnityEngine.UI.Button>()) sb.AppendLine(PathOf(b.transform) + " [button]");
+            sb.AppendLine("menu: " + Scenes.OpenMenu());
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,140 @@
+// How each scene that the game loads by name is made (the Unity scene files are not in the tree).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GamePlayer
+{
+    public static class Scenes
+    {
+        public static readonly string[] BuildOrder = { "init", "splash", "mainmenu" };
+        static readonly Assembly GameAssembly = typeof(SplashMenuController).Assembly;
+
+        public static Type GameType(string name)
+        {
+            return GameAssembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
+        }
+
+        public static void Make(string scene)
+        {
+            switch (scene)
+            {
+                case "init": MakeInit(); break;
+                case "splash": MakeSplash(); break;
+                case "mainmenu": MakeMainMenu(); break;
+                default: Debug.LogError("The Player does not know how to make scene " + scene); break;
+            }
+        }
+
+        /// <summary>A root object with the named components, added in order.</summary>
+        public static GameObject Obj(string name, params string[] types)
+        {
+            var go = new GameObject(name);
+            foreach (var t in types)
+            {
+                Type type = GameType(t);
+                if (type == null) Debug.LogError("Player: no component type " + t);
+                else go.AddComponent(type);
+            }
+            return go;
+        }
+
+        static object Field(Component owner, string field)
+        {
+            return owner.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        static GameObject ObjectOf(object value)
+        {
+            return value is GameObject g ? g : ((Component)value).gameObject;
+        }
+
+        /// <summary>Adds a component to the object that one of owner's inspector fields points at.</summary>
+        public static Component Attach(Component owner, string field, string type)
+        {
+            return ObjectOf(Field(owner, field)).AddComponent(GameType(type));
+        }
+
+        /// <summary>Gives the object in owner's field a child with a component (e.g. a button's label).</summary>
+        public static Component AttachChild(Component owner, string field, string child, Type type)
+        {
+            var go = new GameObject(child);
+            go.transform.SetParent(ObjectOf(Field(owner, field)).transform, false);
+            return go.AddComponent(type);
+        }
+
+        public static void OnClick(Component owner, string field, UnityEngine.Events.UnityAction action)
+        {
+            ((Button)Field(owner, field)).onClick.AddListener(action);
+        }
+
+        static void MakeInit()
+        {
+            Obj("AsyncSceneManager", "AsyncSceneManager");
+            var transition = Obj("SceneTransition", "VallaNex.ActionHandler", "UnityEngine.Camera", "UnityEngine.Canvas", "VallaNex.SceneTransitionController");
+            var popup = Obj("PopupController", "VallaNex.ActionHandler", "UnityEngine.Camera", "UnityEngine.Canvas", "PopupController").GetComponent<PopupController>();
+            foreach (var b in new[] { "YesButton", "NoButton", "NoButton2" }) AttachChild(popup, b, "Label", typeof(TMPro.TextMeshProUGUI));
+            var roots = new Dictionary<string, string> {
+                { "shopRoot", "ShopPopupContent" }, { "inputRoot", "InputPopupHelper" }, { "inputNameRoot", "InputPopupHelper" },
+                { "loginRoot", "LoginPopupHelper" }, { "waitServerRoot", "WaitForServerPopup" }, { "paintRoot", "PaintPopupHelper" },
+                { "partRoot", "UpgradePopupHelper" }, { "upgradeRoot", "UpgradePopupHelper" }, { "timeTrialRoot", "TimeTrialPopupHelper" },
+                { "currencyRoot", "CurrencyPopupHelper" }, { "bundleRoot", "BundlePopupHelper" } };
+            foreach (var r in roots) Attach(popup, r.Key, r.Value);
+            OnClick(popup, "YesButton", popup.OnYesButton);
+            OnClick(popup, "NoButton", popup.OnNoButton);
+            OnClick(popup, "NoButton2", popup.OnNoButton);
+            popup.gameObject.SetActive(true);
+            Obj("BundleManager", "BundleManager");
+            Obj("Managers", "InfocNativeUtil", "LocalDataManager", "SettingsManager", "StartupHelper", "AccountHelper", "LoginCheck",
+                "BundleLoadManager", "InappHelper", "InappManager", "CheetahImplementation", "MatchmakingHelper", "SocialManager",
+                "NewsHelper", "RegionSelector", "SoundManager", "CarUpgradeManager", "ResultsHelper", "RewardManager", "StatsHelper",
+                "ProfanityFilter", "CarManager", "MusicManager", "VersionChangeManager");
+            Obj("ChatClient", "VallaNex.ChatClient");
+        }
+
+        static void MakeSplash()
+        {
+            var splash = Obj("SplashMenu", "SplashMenuController").GetComponent<SplashMenuController>();
+            Attach(splash, "logoutRoot", "SplashLogoutHelper");
+        }
+
+        static readonly string[,] Menus = {
+            { "mainMenu", "MainMenuController" }, { "singleMenu", "SingleplayerMenuController" }, { "multiMenu", "MultiplayerMenuController" },
+            { "garage", "GarageController" }, { "upgrade", "UpgradeMenuController" }, { "paint", "CarPaintController" },
+            { "decorate", "CarDecorateController" }, { "options", "OptionsController" }, { "timeTrial", "LeaderboardController" },
+            { "singleRace", "SingleRaceMenuController" }, { "singleRaceOptions", "SingleRaceOptionsController" }, { "careerMenu", "CareerMenuController" },
+            { "careerPage", "CareerPageMenuController" }, { "profile", "ProfileMenuController" }, { "topPlayers", "LeagueViewController" },
+            { "leaderboards", "LeaderboardController" }, { "trackSelect", "EmptyMenuController" }, { "joinCreate", "RoomMenuController" },
+            { "createRoom", "RoomCreateController" }, { "shop", "ShopMenuController" }, { "loading", "EmptyMenuController" },
+            { "dailyChallenge", "DailyChallengeMenuController" }, { "matchmaking", "MatchMakingController" }, { "customRaceLobby", "CustomRaceController" },
+            { "leagueView", "LeagueViewController" }, { "chestUpgradeView", "ChestUpgradeMenuController" }, { "messageView", "MessageMenuController" },
+            { "clanMenu", "ClanMenuController" }, { "clanProfileMenu", "ClanProfileMenuController" }, { "clanRequests", "RequestMenuController" },
+            { "accountSelect", "AccountSelectMenu" }, { "rewards", "RaceRewardsMenuController" }, { "carUnlock", "EmptyMenuController" },
+            { "carBuild", "EmptyMenuController" }, { "signIn", "SignInController" }, { "empty", "EmptyMenuController" },
+            { "friend", "FriendMenuController" }, { "ad", "ADMenu" } };
+
+        static void MakeMainMenu()
+        {
+            var menus = Obj("MenuState", "VallaNex.ActionHandler", "MenuStateController").GetComponent<MenuStateController>();
+            for (int i = 0; i < Menus.GetLength(0); i++)
+            {
+                var go = ObjectOf(Field(menus, Menus[i, 0]));
+                go.SetActive(false);
+                go.AddComponent(GameType(Menus[i, 1]));
+            }
+        }
+
+        /// <summary>The menu MenuStateController has open, for the screen command.</summary>
+        public static string OpenMenu()
+        {
+            var menus = MenuStateController.Instance;
+            if (menus == null) return "none";
+            var root = typeof(MenuStateController).GetField("MenuRoot", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+            object node = root == null ? null : root.GetValue(root.IsStatic ? null : menus);
+            return node == null ? "none" : Convert.ToString(node.GetType().GetField("state").GetValue(node));
+        }
+    }
+}

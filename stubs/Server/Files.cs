@@ -1,0 +1,62 @@
+// Stand-in for the update CDN and config store: the server's own data files and the bundle folders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
+
+namespace StandInServer
+{
+    public class Files
+    {
+        public const string BundleConfigName = "BundleConfig.txt";
+        readonly string _dir;
+        // bundle version -> file name -> md5
+        readonly Dictionary<string, Dictionary<string, string>> _md5 = new Dictionary<string, Dictionary<string, string>>();
+
+        public Files(string dir)
+        {
+            _dir = dir;
+            string bundles = Path.Combine(dir, "bundles");
+            if (!Directory.Exists(bundles)) return;
+            foreach (string verDir in Directory.GetDirectories(bundles))
+            {
+                var list = new Dictionary<string, string>();
+                foreach (string f in Directory.GetFiles(verDir))
+                {
+                    if (Path.GetFileName(f) == BundleConfigName) continue;
+                    using (var md5 = MD5.Create())
+                    using (var fs = File.OpenRead(f))
+                        list[Path.GetFileName(f)] = Convert.ToHexString(md5.ComputeHash(fs)).ToLowerInvariant();
+                }
+                _md5[Path.GetFileName(verDir)] = list;
+            }
+        }
+
+        public JsonNode Load(string name)
+        {
+            return JsonNode.Parse(File.ReadAllText(Path.Combine(_dir, name)));
+        }
+
+        // The bundle config of one version: each file with its name, md5 and size.
+        public JsonObject BundleConfig(string version)
+        {
+            Dictionary<string, string> list;
+            if (!_md5.TryGetValue(version, out list)) return null;
+            var entries = new JsonObject();
+            foreach (var kv in list)
+            {
+                long size = new FileInfo(Path.Combine(_dir, "bundles", version, kv.Key)).Length;
+                entries[kv.Key] = new JsonObject { ["BundleName"] = kv.Key, ["BundleMd5"] = kv.Value, ["BundleSize"] = size };
+            }
+            return new JsonObject { ["BundleVersion"] = version, ["BundleConfig"] = entries };
+        }
+
+        public byte[] BundleFile(string version, string name)
+        {
+            Dictionary<string, string> list;
+            if (!_md5.TryGetValue(version, out list) || !list.ContainsKey(name)) return null;
+            return File.ReadAllBytes(Path.Combine(_dir, "bundles", version, name));
+        }
+    }
+}
