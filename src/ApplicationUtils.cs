@@ -1,8 +1,11 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class ApplicationUtils
+// Ends the application.
+using UnityEngine;
+
+public static class ApplicationUtils
 {
-    public static void KillApplication() { }
+    public static void KillApplication()
+    {
+        Debug.Log("KillApplication");
+        Application.Quit();
+    }
 }

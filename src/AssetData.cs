@@ -1,9 +1,13 @@
-// GENERATED SKELETON (game framework: ScriptableObject data table base (dataList)) -- to be replaced
-using System;
-using System.Collections;
+// Base of the data table assets: a list of rows, each converted from a parsed JSON row.
 using System.Collections.Generic;
-public partial class AssetData<T> : UnityEngine.ScriptableObject
+using UnityEngine;
+
+public class AssetData<T> : ScriptableObject
 {
-    protected virtual object ConvertData(object go) { return default; }
-    public List<T> dataList;
+    public List<T> dataList = new List<T>();
+
+    protected virtual object ConvertData(object go)
+    {
+        return go;
+    }
 }

@@ -1,11 +1,8 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Download state of one bundle file.
 public enum BundleLoadState
 {
-    Finished,
+    UnLoad,
     InLoad,
     ReLoad,
-    UnLoad
+    Finished
 }

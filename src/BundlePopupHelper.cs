@@ -1,8 +1,17 @@
-// GENERATED SKELETON (game UI popup) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class BundlePopupHelper : UnityEngine.MonoBehaviour
+// Popup content for a purchased bundle: message, coin amount and diamond amount.
+using TMPro;
+using UnityEngine;
+
+public class BundlePopupHelper : MonoBehaviour
 {
-    public virtual void SetInfo(string a0, string a1, string a2) { }
+    public TextMeshProUGUI messageText;
+    public TextMeshProUGUI coinsText;
+    public TextMeshProUGUI diamondsText;
+
+    public void SetInfo(string message, string coins, string diamonds)
+    {
+        messageText.text = message;
+        coinsText.text = coins;
+        diamondsText.text = diamonds;
+    }
 }

@@ -1,19 +1,16 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// States of the resource update, in the order they run.
 public enum BundleState
 {
-    BundlesComplete,
     CheckForceUpdate,
-    CheckNetWork,
-    CompareBundleConfig,
     Decompress,
-    DeleteUselessFiles,
-    DownloadBundleFiles,
-    Finished,
-    LoadBundleFiles,
-    LoadHotpatchConfig,
     LoadLocalConfig,
-    LoadServerConfig
+    LoadHotpatchConfig,
+    LoadServerConfig,
+    CompareBundleConfig,
+    DeleteUselessFiles,
+    CheckNetWork,
+    DownloadBundleFiles,
+    BundlesComplete,
+    LoadBundleFiles,
+    Finished
 }

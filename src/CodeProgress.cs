@@ -1,8 +1,17 @@
-// GENERATED SKELETON (game LZMA progress callback) -- to be replaced
+// LZMA progress callback: passes the coder's byte counts on to the caller.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class CodeProgress : SevenZip.ICodeProgress
+
+public class CodeProgress : SevenZip.ICodeProgress
 {
-    public CodeProgress(Action<long, long> a0) { }
+    readonly Action<long, long> _onProgress;
+
+    public CodeProgress(Action<long, long> onProgress)
+    {
+        _onProgress = onProgress;
+    }
+
+    public void SetProgress(long inSize, long outSize)
+    {
+        if (_onProgress != null) _onProgress(inSize, outSize);
+    }
 }

@@ -1,10 +1,15 @@
-// GENERATED SKELETON (game data-table attribute) -- to be replaced
+// Marks a data row type with the JSON table it is read from and the asset list it is stored in.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class DataFromJsonAttribute : System.Attribute
+
+[AttributeUsage(AttributeTargets.Class)]
+public class DataFromJsonAttribute : Attribute
 {
-    public DataFromJsonAttribute(System.Type a0) { }
-    public string assetPath;
+    public Type dataListType;
     public string jsonPath;
+    public string assetPath;
+
+    public DataFromJsonAttribute(Type dataListType)
+    {
+        this.dataListType = dataListType;
+    }
 }

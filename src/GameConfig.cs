@@ -1,11 +1,43 @@
-// GENERATED SKELETON (game config) -- to be replaced
+// Game-wide settings: the server base address (settings file or GAME_SERVER_URL, 127.0.0.1 by default), the game room addresses built from it, and developer options.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public static partial class GameConfig
+using SimpleJson;
+using UnityEngine;
+
+public static class GameConfig
 {
-    public static bool DevelopOption;
-    public static dynamic GetHttpUrl(dynamic a0) { return default; }
-    public static dynamic GetSocketUrl(dynamic a0) { return default; }
-    public static float otherCarMass;
+    public static bool DevelopOption = false;
+    public static float otherCarMass = 1000f;
+
+    static string _serverUrl;
+
+    public static string ServerUrl
+    {
+        get
+        {
+            if (_serverUrl == null)
+            {
+                string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+                if (string.IsNullOrEmpty(url))
+                {
+                    var settings = Resources.Load<TextAsset>("ServerSettings");
+                    JsonObject json = settings != null ? settings.text.ToJson() : null;
+                    url = json.GetString("ServerUrl", null);
+                }
+                if (string.IsNullOrEmpty(url)) url = "http://127.0.0.1:18080";
+                _serverUrl = url.TrimEnd('/');
+            }
+            return _serverUrl;
+        }
+    }
+
+    public static string GetHttpUrl(string region)
+    {
+        return ServerUrl + "/room/" + region + "/join";
+    }
+
+    public static string GetSocketUrl(string region)
+    {
+        // http -> ws, https -> wss
+        return "ws" + ServerUrl.Substring(4) + "/room/" + region;
+    }
 }

@@ -1,8 +1,9 @@
-// GENERATED SKELETON (game native bridge (Singleton<>)) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class NativeHelper
+// Device facts from the platform layer; here the runtime reports the machine's memory.
+public class NativeHelper
 {
-    public dynamic TotalMemory;
+    // Total memory in MB.
+    public long TotalMemory
+    {
+        get { return System.GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024L * 1024L); }
+    }
 }

@@ -30,6 +30,11 @@ public class NitroManager : Singleton<NitroManager>
     public float GetScaleInGarage(int id) { CarNitroDef d = GetCarNitroDef(id); return d != null ? d.scaleInGarage : 1f; }
     public void SetNitrosEnable(bool on) { _enabled = on; if (_root != null) _root.SetActive(on); }
 
+    public ParticleSystem CreateLocalParticle(int id, GameObject mount)
+    {
+        return mount == null ? null : CreateLocalParticle(id, mount.transform);
+    }
+
     public ParticleSystem CreateLocalParticle(int id, Transform parent)
     {
         CarNitroDef d = GetCarNitroDef(id);

@@ -71,8 +71,7 @@ public class Profile
             Sprite sprite = null;
             if (tex != null)
             {
-                sprite = new Sprite();
-                sprite.texture = tex;
+                sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             }
             if (callback != null) callback(sprite);
         });

@@ -1,15 +1,88 @@
-// GENERATED SKELETON (game) -- to be replaced
+// Race results that change the player's standing: the ranked (league) trophy result from the room and the time-trial highscore posting.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class RankSystem
+using UnityEngine;
+
+public class RankSystem
 {
-    public static RankSystem Instance;
+    public static RankSystem Instance = new RankSystem();
     public static event Action OnHighscorePosted;
     public static event Action<bool, int> OnPlacementConfirmed;
     public static event Action<int> OnRankUpdate;
+
     public bool IsNewLocalRecord;
     public bool IsNewWorldRecord;
-    public bool IsRankedGame;
     public bool RankReceived;
+
+    RankSystem()
+    {
+        Race.OnRaceStart += OnRaceStart;
+        Race.OnResetGame += OnRaceStart;
+        Race.OnPlayerFinished += OnPlayerFinished;
+        MyPlayer.OnMetadataChanged += OnMetadataChanged;
+    }
+
+    // A league race found by matchmaking.
+    public bool IsRankedGame
+    {
+        get { return GameManager.GlobalSettings.IsMultiplayer && GameManager.GlobalSettings.raceType == GameManager.RaceType.RACINGLEAGUE; }
+    }
+
+    void OnRaceStart()
+    {
+        RankReceived = false;
+        IsNewLocalRecord = false;
+        IsNewWorldRecord = false;
+    }
+
+    // The room hands each player's trophy change out as the "deltaRank" metadata; the local player's is kept in the save.
+    void OnMetadataChanged(MyPlayer player, string key)
+    {
+        if (key != "deltaRank" || !player.IsMe || !IsRankedGame || RankReceived)
+        {
+            return;
+        }
+        RankReceived = true;
+        int delta = player.DeltaRank;
+        NetCacheDataManager cache = Singleton<NetCacheDataManager>.Instance;
+        cache.readJson("rankResult");
+        int rank = Math.Max(0, cache.getRank() + delta);
+        cache.setRank(rank);
+        cache.writeJson(false, "rankResult");
+        Profile.GetProfile().root["rank"] = rank;
+        EconomyHelper.Refresh(null);
+        RankUpdated(delta);
+        if (OnPlacementConfirmed != null)
+        {
+            OnPlacementConfirmed(player.IsFinished, player.Placement);
+        }
+    }
+
+    internal static void RankUpdated(int delta)
+    {
+        if (OnRankUpdate != null)
+        {
+            OnRankUpdate(delta);
+        }
+    }
+
+    void OnPlayerFinished(ArcadeCarController car, float time)
+    {
+        if (car == null || !car.IsPlayer() || GameManager.GlobalSettings.raceType != GameManager.RaceType.TIMETRIAL || GameManager.GlobalSettings.GhostViewMode)
+        {
+            return;
+        }
+        string track = GameManager.GlobalSettings.SceneName;
+        HighscoreHelper.PostScore(track, time, GameManager.GlobalSettings.CarName, reply =>
+        {
+            if (reply != null)
+            {
+                IsNewWorldRecord = reply.GetBool("isWorldRecord", false);
+                IsNewLocalRecord = reply.GetBool("isLocalRecord", false);
+            }
+            if (OnHighscorePosted != null)
+            {
+                OnHighscorePosted();
+            }
+        });
+    }
 }

@@ -1,14 +1,11 @@
-// GENERATED SKELETON (game) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// The small windows opened over the current menu.
 public enum SubMenuState
 {
-    FOOTBALL_WORLDCUP,
+    TOAST,
+    SOCIAL_NOTICE,
     FRIEND_APPLICATION,
     FUNCTION_OPEN,
+    VERSION_CHANGE,
     PAY_ACTIVITY,
-    SOCIAL_NOTICE,
-    TOAST,
-    VERSION_CHANGE
+    FOOTBALL_WORLDCUP
 }

@@ -1,12 +1,43 @@
-// GENERATED SKELETON (game threading) -- to be replaced
+// Runs a job on a background thread, once or in a loop with a pause between passes, until aborted.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-public partial class ThreadedJob
+using System.Threading;
+using UnityEngine;
+
+public class ThreadedJob
 {
-    public ThreadedJob() { }
-    public virtual void Abort() { }
     public bool loopThread;
     public int loopWaitMs;
-    public virtual void Start(Action a0) { }
+
+    Thread _thread;
+    volatile bool _aborted;
+
+    public ThreadedJob() { }
+
+    public void Start(Action job)
+    {
+        _aborted = false;
+        _thread = new Thread(() =>
+        {
+            do
+            {
+                try
+                {
+                    job();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+                if (loopThread && loopWaitMs > 0) Thread.Sleep(loopWaitMs);
+            } while (loopThread && !_aborted);
+        });
+        _thread.IsBackground = true;
+        _thread.Start();
+    }
+
+    // Ends the loop after the current pass.
+    public void Abort()
+    {
+        _aborted = true;
+    }
 }

@@ -68,10 +68,31 @@ namespace GamePlayer
             PlayerLoop.Reset();
             Application.persistentDataPath = dataPath;
             Resources.Root = Path.Combine(RepoRoot, "src", "Resources");
+            Application.streamingAssetsPath = StreamingAssets();
             if (startServer) server = ServerProcess.EnsureRunning(RepoRoot, Path.Combine(dataPath, "server"));
             SceneManager.BuildScenes = Scenes.BuildOrder;
             SceneManager.SceneFactory = Scenes.Make;
             SceneManager.LoadScene(0);
+        }
+
+        /// <summary>
+        /// The app's StreamingAssets: the resources shipped inside the app, packed the way the
+        /// game's build packed them (ZipUtils: a .upk folder archive, LZMA-compressed).
+        /// </summary>
+        static string StreamingAssets()
+        {
+            string dir = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+            string zip = Path.Combine(dir, BundleUtils.Platform + ".zip");
+            if (!File.Exists(zip))
+            {
+                Directory.CreateDirectory(dir);
+                string source = Path.Combine(RepoRoot, "stubs", "Player", "StreamingAssets", BundleUtils.Platform).Replace('\\', '/');
+                string upk = zip + ".upk";
+                ZipUtils.PackFolder(source, upk);
+                ZipUtils.CompressFileLZMA(upk, zip);
+                File.Delete(upk);
+            }
+            return dir;
         }
 
         public void Stop()
@@ -123,7 +144,7 @@ namespace GamePlayer
 
         public void Click(string name)
         {
-            var button = Active<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name);
+            var button = Active<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name && b.interactable);
             if (button == null) { Console.WriteLine("no active button named " + name); return; }
             button.onClick.Invoke();
             PlayerLoop.RunFrame();
@@ -145,8 +166,8 @@ namespace GamePlayer
             string typeName = p[0].Substring(0, dot), method = p[0].Substring(dot + 1);
             Type type = Scenes.GameType(typeName);
             if (type == null) { Console.WriteLine("no type " + typeName); return; }
-            var target = UnityEngine.Object.FindObjectsOfType(type).OfType<Component>().FirstOrDefault(c => c.gameObject.activeInHierarchy)
-                ?? UnityEngine.Object.FindObjectsOfType(type).OfType<Component>().FirstOrDefault();
+            var all = UnityEngine.Object.FindObjectsOfType<Component>().Where(type.IsInstanceOfType).ToList();
+            var target = all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
             if (target == null) { Console.WriteLine("no live " + typeName); return; }
             var args = p.Skip(1).ToArray();
             var m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);

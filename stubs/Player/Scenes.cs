@@ -66,6 +66,16 @@ namespace GamePlayer
             return go.AddComponent(type);
         }
 
+        /// <summary>Makes a child with a component of the game's own type and points owner's field at it.</summary>
+        public static Component Wire(Component owner, string field, string type)
+        {
+            var go = new GameObject(field);
+            go.transform.SetParent(owner.transform, false);
+            var c = go.AddComponent(GameType(type));
+            owner.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, c);
+            return c;
+        }
+
         public static void OnClick(Component owner, string field, UnityEngine.Events.UnityAction action)
         {
             ((Button)Field(owner, field)).onClick.AddListener(action);
@@ -73,6 +83,8 @@ namespace GamePlayer
 
         static void MakeInit()
         {
+            Obj("Singleton", "Singleton");
+            Obj("UnityThreadDispatcher", "UnityThreadDispatcher");
             Obj("AsyncSceneManager", "AsyncSceneManager");
             var transition = Obj("SceneTransition", "VallaNex.ActionHandler", "UnityEngine.Camera", "UnityEngine.Canvas", "VallaNex.SceneTransitionController");
             var popup = Obj("PopupController", "VallaNex.ActionHandler", "UnityEngine.Camera", "UnityEngine.Canvas", "PopupController").GetComponent<PopupController>();
@@ -125,6 +137,22 @@ namespace GamePlayer
                 go.SetActive(false);
                 go.AddComponent(GameType(Menus[i, 1]));
             }
+            var sub = Obj("SubMenuState");
+            foreach (var t in new[] { "PopUpTipsController", "SocialNoticeController", "FriendApplicationController", "FunctionOpenController",
+                "VersionChangeController", "UIPayActivity", "FootBallWorldCupController" })
+            {
+                var child = new GameObject(t);
+                child.transform.SetParent(sub.transform, false);
+                child.SetActive(false);
+                var c = child.AddComponent(GameType(t));
+                if (t == "SocialNoticeController")
+                {
+                    Wire(c, "addFriendNotice", "SocialNoticeAddFriend");
+                    Wire(c, "friendRequestNotice", "SocialNoticeFriendRequest");
+                    Wire(c, "inviteJoinRoomNotice", "SocialNoticeInviteJoinRoom");
+                }
+            }
+            sub.AddComponent(GameType("SubMenuStateController"));
         }
 
         /// <summary>The menu MenuStateController has open, for the screen command.</summary>

@@ -8,6 +8,11 @@ namespace SimpleJson
         public JsonObject() { }
         public JsonObject(IEqualityComparer<string> comparer) : base(comparer) { }
 
+        public void Add(KeyValuePair<string, object> item)
+        {
+            Add(item.Key, item.Value);
+        }
+
         public override string ToString()
         {
             return SimpleJson.SerializeObject(this) ?? string.Empty;

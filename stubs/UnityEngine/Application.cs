@@ -1,21 +1,31 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.Application: app identity, paths and platform; settable by the Player, no device behind it.
 using System;
-using System.Collections;
-using System.Collections.Generic;
+using System.IO;
 namespace UnityEngine
 {
-    public partial class Application
+    public class Application
     {
-        public static string bundleIdentifier { get; set; }
-        public static string dataPath { get; set; }
-        public static UnityEngine.NetworkReachability internetReachability { get; set; }
-        public static bool isPlaying { get; set; }
-        public static void OpenURL(string url) { }
-        public static string persistentDataPath { get; set; }
-        public static UnityEngine.RuntimePlatform platform { get; set; }
-        public static UnityEngine.SystemLanguage systemLanguage { get; set; }
-        public static int targetFrameRate { get; set; }
-        public static string version { get; set; }
+        static string s_PersistentDataPath;
+        public static string persistentDataPath
+        {
+            get { return s_PersistentDataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "PlayerData"); }
+            set { s_PersistentDataPath = value; }
+        }
+        public static string dataPath { get; set; } = AppContext.BaseDirectory.TrimEnd('/', '\\');
+        public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static string version { get; set; } = "1.0.0";
+        public static string bundleIdentifier { get; set; } = "com.example.racing";
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static bool isPlaying { get { return true; } }
+        public static int targetFrameRate { get; set; } = -1;
+        public static event Action quitting;
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+            if (quitting != null) quitting();
+        }
     }
 }
-

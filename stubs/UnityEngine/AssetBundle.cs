@@ -90,9 +90,7 @@ namespace UnityEngine
             switch (type)
             {
                 case "TextAsset":
-                    TextAsset text = new TextAsset();
-                    text.text = Str(entry, "text") ?? "";
-                    asset = text;
+                    asset = new TextAsset(Str(entry, "text") ?? "");
                     break;
                 case "AudioClip":
                     JsonElement len;

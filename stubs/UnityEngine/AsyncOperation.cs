@@ -1,13 +1,22 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.AsyncOperation: work that finishes on a later frame; a coroutine can wait on it.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial class AsyncOperation : UnityEngine.YieldInstruction
+    public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; set; }
-        public float progress { get; set; }
+        internal Func<bool> m_Poll;
+        public AsyncOperation() { }
+        internal AsyncOperation(Func<bool> poll) { m_Poll = poll; Engine.operations.Add(this); }
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
+        public event Action<AsyncOperation> completed;
+        internal void Complete()
+        {
+            isDone = true;
+            progress = 1f;
+            if (completed != null)
+                try { completed(this); } catch (Exception e) { Debug.LogException(e); }
+        }
     }
 }
-

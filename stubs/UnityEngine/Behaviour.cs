@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class Behaviour : Component
     {
-        bool m_Enabled = true;
+        internal bool m_Enabled = true;
         public bool enabled
         {
             get { return m_Enabled; }
@@ -11,9 +11,8 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
-                MonoBehaviour mb = this as MonoBehaviour;
-                if (mb == null || m_Destroyed || !mb.m_Awoken || !gameObject.activeInHierarchy) return;
-                if (value) Engine.Enable(mb); else Engine.Disable(mb);
+                if (m_Destroyed || !m_Awoken || !gameObject.activeInHierarchy) return;
+                if (value) Engine.Enable(this); else Engine.Disable(this);
             }
         }
         public bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && gameObject != null && gameObject.activeInHierarchy; } }

@@ -12,6 +12,22 @@ namespace UnityEngine
             get { return s_Enabled.Count > 0 ? s_Enabled[0] : null; }
         }
 
+        // Whether a world point is inside this camera's view (Unity's culling, for a point).
+        internal bool Sees(Vector3 worldPoint)
+        {
+            if (!isActiveAndEnabled) return false;
+            Vector3 p = transform.InverseTransformPoint(worldPoint);
+            if (p.z <= 0 || p.z > farClipPlane) return false;
+            float halfH = orthographic ? orthographicSize : p.z * (float)System.Math.Tan(fieldOfView * System.Math.PI / 360.0);
+            return System.Math.Abs(p.y) <= halfH && System.Math.Abs(p.x) <= halfH * aspect;
+        }
+
+        internal static bool AnySees(Vector3 worldPoint)
+        {
+            foreach (Camera c in s_Enabled) if (c.Sees(worldPoint)) return true;
+            return false;
+        }
+
         private void OnEnable() { s_Enabled.Add(this); }
 
         private void OnDisable() { s_Enabled.Remove(this); }

@@ -4,6 +4,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject m_GameObject;
+        internal bool m_Awoken, m_Started, m_OnEnabled;
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject != null ? m_GameObject.m_Transform : null; } }
         internal override string GetName() { return m_GameObject != null ? m_GameObject.name : base.GetName(); }

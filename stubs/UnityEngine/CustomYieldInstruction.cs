@@ -1,14 +1,12 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
+// Stand-in for UnityEngine.CustomYieldInstruction: a coroutine waits while keepWaiting is true.
 using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public abstract partial class CustomYieldInstruction : System.Collections.IEnumerator
+    public abstract class CustomYieldInstruction : IEnumerator
     {
-        public virtual object Current { get { return null; } }
-        public virtual bool MoveNext() { return false; }
-        public virtual void Reset() { }
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
     }
 }
-

@@ -1,18 +1,24 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.Debug: log lines go to stdout (errors prefixed "ERROR: ", warnings "WARNING: ").
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public sealed partial class Debug
+    public sealed class Debug
     {
-        public static bool isDebugBuild { get; set; }
-        public static void Log(object message) { }
-        public static void LogError(object message) { }
-        public static void LogErrorFormat(string format, params object[] args) { }
-        public static void LogException(System.Exception exception) { }
-        public static void LogFormat(string format, params object[] args) { }
-        public static void LogWarning(object message) { }
+        static readonly object gate = new object();
+        public static bool isDebugBuild { get { return false; } }
+        static void Write(string prefix, object message)
+        {
+            lock (gate)
+            {
+                Console.Out.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
+                Console.Out.Flush();
+            }
+        }
+        public static void Log(object message) { Write("", message); }
+        public static void LogWarning(object message) { Write("WARNING: ", message); }
+        public static void LogError(object message) { Write("ERROR: ", message); }
+        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
+        public static void LogErrorFormat(string format, params object[] args) { Write("ERROR: ", string.Format(format, args)); }
+        public static void LogException(Exception exception) { Write("ERROR: ", exception); }
     }
 }
-

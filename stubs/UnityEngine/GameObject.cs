@@ -9,7 +9,7 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal Transform m_Transform;
         internal int m_Scene;
-        bool m_Active = true;
+        internal bool m_Active = true;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)

@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.HideInInspector: a field the editor does not show (so it is not filled here).
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial class HideInInspector : System.Attribute
+    [AttributeUsage(AttributeTargets.Field)]
+    public class HideInInspector : Attribute
     {
-        public HideInInspector() { }
     }
 }
-

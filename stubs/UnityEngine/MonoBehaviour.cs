@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        internal bool m_Awoken, m_Started, m_OnEnabled;
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine, null); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, null, routine); }

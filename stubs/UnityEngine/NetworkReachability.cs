@@ -1,12 +1,10 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.NetworkReachability: how the device reaches the network.
 namespace UnityEngine
 {
     public enum NetworkReachability
     {
-        NotReachable
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
     }
 }
-

@@ -65,6 +65,10 @@ namespace UnityEngine
         {
             return Engine.Instantiate(original, null, false, t => { t.position = position; t.rotation = rotation; });
         }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Instantiate((Object)original, position, rotation);
+        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null, false, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent, false, null); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object

@@ -8,6 +8,12 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
+        // Seen by an enabled camera (checked at the object's position; nothing is drawn).
+        public bool isVisible
+        {
+            get { return enabled && gameObject.activeInHierarchy && Camera.AnySees(transform.position); }
+        }
+
         public Matrix4x4 localToWorldMatrix
         {
             get { return transform.localToWorldMatrix; }

@@ -1,13 +1,10 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Resolution: a screen size.
 namespace UnityEngine
 {
-    public partial struct Resolution
+    public struct Resolution
     {
-        public int height { get; set; }
         public int width { get; set; }
+        public int height { get; set; }
+        public override string ToString() { return width + " x " + height; }
     }
 }
-

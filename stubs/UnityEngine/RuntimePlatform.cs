@@ -1,12 +1,14 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.RuntimePlatform: the platform the player runs on.
 namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        None
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13
     }
 }
-

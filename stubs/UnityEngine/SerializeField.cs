@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
+// Stand-in for UnityEngine.SerializeField: marks a private field the editor fills and Instantiate copies.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine
 {
-    public partial class SerializeField : System.Attribute
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SerializeField : Attribute
     {
-        public SerializeField() { }
     }
 }
-

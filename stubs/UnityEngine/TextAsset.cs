@@ -1,12 +1,22 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.TextAsset: a text or binary file from Resources.
+using System.Text;
 namespace UnityEngine
 {
-    public partial class TextAsset : UnityEngine.Object
+    public class TextAsset : Object
     {
-        public string text { get; set; }
+        byte[] m_Bytes = new byte[0];
+        public TextAsset() { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
+        public string text
+        {
+            get
+            {
+                int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+            }
+        }
+        public byte[] bytes { get { return m_Bytes; } }
+        public override string ToString() { return text; }
     }
 }
-

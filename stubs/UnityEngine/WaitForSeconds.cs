@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.WaitForSeconds: a coroutine waits this much scaled game time.
 namespace UnityEngine
 {
-    public sealed partial class WaitForSeconds : UnityEngine.YieldInstruction
+    public sealed class WaitForSeconds : YieldInstruction
     {
-        public WaitForSeconds(float seconds) { }
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 }
-

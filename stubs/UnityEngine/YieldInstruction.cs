@@ -1,12 +1,7 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.YieldInstruction: base of the engine's coroutine wait objects.
 namespace UnityEngine
 {
-    public partial class YieldInstruction
+    public class YieldInstruction
     {
-
     }
 }
-

@@ -1,14 +1,13 @@
-// GENERATED SKELETON (UnityEngine.UnityWebRequestModule) -- to be replaced
+// Stand-in for UnityEngine.Networking.DownloadHandler: holds the body a request received.
 using System;
-using System.Collections;
-using System.Collections.Generic;
+using System.Text;
 namespace UnityEngine.Networking
 {
-    public partial class DownloadHandler : System.IDisposable
+    public class DownloadHandler : IDisposable
     {
-        public byte[] data { get; set; }
-        public string text { get; set; }
+        internal byte[] m_Data;
+        public byte[] data { get { return m_Data; } }
+        public string text { get { return m_Data == null ? "" : Encoding.UTF8.GetString(m_Data); } }
         public void Dispose() { }
     }
 }
-

@@ -1,12 +1,7 @@
-// GENERATED SKELETON (UnityEngine.UnityWebRequestModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Networking.DownloadHandlerBuffer: keeps the received body in memory.
 namespace UnityEngine.Networking
 {
-    public sealed partial class DownloadHandlerBuffer : UnityEngine.Networking.DownloadHandler
+    public sealed class DownloadHandlerBuffer : DownloadHandler
     {
-        public DownloadHandlerBuffer() { }
     }
 }
-

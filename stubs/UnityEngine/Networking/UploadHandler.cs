@@ -1,12 +1,10 @@
-// GENERATED SKELETON (UnityEngine.UnityWebRequestModule) -- to be replaced
+// Stand-in for UnityEngine.Networking.UploadHandler: the body a request sends.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 namespace UnityEngine.Networking
 {
-    public partial class UploadHandler : System.IDisposable
+    public class UploadHandler : IDisposable
     {
+        internal byte[] data;
         public void Dispose() { }
     }
 }
-

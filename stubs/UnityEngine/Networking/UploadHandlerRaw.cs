@@ -1,12 +1,8 @@
-// GENERATED SKELETON (UnityEngine.UnityWebRequestModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Networking.UploadHandlerRaw: sends the given bytes as the body.
 namespace UnityEngine.Networking
 {
-    public sealed partial class UploadHandlerRaw : UnityEngine.Networking.UploadHandler
+    public sealed class UploadHandlerRaw : UploadHandler
     {
-        public UploadHandlerRaw(byte[] data) { }
+        public UploadHandlerRaw(byte[] data) { this.data = data; }
     }
 }
-

@@ -1,12 +1,9 @@
-// GENERATED SKELETON (UnityEngine.CoreModule) -- to be replaced
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for UnityEngine.SceneManagement.LoadSceneMode: replace the loaded scenes or add to them.
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        None
+        Single,
+        Additive
     }
 }
-
