@@ -93,6 +93,8 @@ public class CloudPlayerPrefs : MonoBehaviour
 
     public List<ObscuredInt> GetIntList(string key)
     {
+        object value;
+        if (!TryGet(key, out value)) return null;
         var list = new List<ObscuredInt>();
         foreach (object o in GetArray(key)) list.Add(Convert.ToInt32(o, CultureInfo.InvariantCulture));
         return list;

@@ -52,11 +52,12 @@ public static class MyExtensions
         return value.ToString();
     }
 
-    // Objects stored as JSON text are parsed.
+    // Objects stored as JSON text are parsed; a missing key gives an empty object, so a new
+    // player's "{ }" save reads through.
     public static JsonObject GetJson(this JsonObject json, string key)
     {
         object value;
-        if (!TryGet(json, key, out value)) return null;
+        if (!TryGet(json, key, out value)) return new JsonObject();
         if (value is string) return ((string)value).ToJson();
         return value as JsonObject;
     }
@@ -64,7 +65,7 @@ public static class MyExtensions
     public static JsonArray GetArray(this JsonObject json, string key)
     {
         object value;
-        if (!TryGet(json, key, out value)) return null;
+        if (!TryGet(json, key, out value)) return new JsonArray();
         if (value is string)
         {
             object parsed;

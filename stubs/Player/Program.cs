@@ -100,10 +100,19 @@ namespace GamePlayer
             if (server != null) server.Stop();
         }
 
+        /// <summary>How many times faster than real time frames run (1 = as on a device, so web replies arrive as they would).</summary>
+        public float Speed = 1f;
+
         public void Wait(float seconds)
         {
             int frames = Math.Max(1, (int)Math.Round(seconds * FramesPerSecond));
-            for (int i = 0; i < frames; i++) PlayerLoop.RunFrame();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 1; i <= frames; i++)
+            {
+                PlayerLoop.RunFrame();
+                int ahead = (int)(i * 1000.0 / FramesPerSecond / Speed - clock.ElapsedMilliseconds);
+                if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+            }
         }
 
         public bool Command(string line)
@@ -130,9 +139,20 @@ namespace GamePlayer
             return true;
         }
 
+        /// <summary>Live components on active objects that a camera would draw (no disabled Canvas above them).</summary>
         public static IEnumerable<T> Active<T>() where T : Component
         {
-            return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy);
+            return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy && Drawn(c.transform));
+        }
+
+        static bool Drawn(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                var canvas = t.GetComponent<Canvas>();
+                if (canvas != null && !canvas.enabled) return false;
+            }
+            return true;
         }
 
         public static string PathOf(Transform t)

@@ -18,8 +18,15 @@ namespace GamePlayer
             return GameAssembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
         }
 
+        static readonly List<GameObject> made = new List<GameObject>();
+
+        /// <summary>
+        /// Makes the scene's objects inactive, wires what the editor would have set, then activates
+        /// them in order, so Awake sees a loaded scene as in Unity.
+        /// </summary>
         public static void Make(string scene)
         {
+            made.Clear();
             switch (scene)
             {
                 case "init": MakeInit(); break;
@@ -27,12 +34,15 @@ namespace GamePlayer
                 case "mainmenu": MakeMainMenu(); break;
                 default: Debug.LogError("The Player does not know how to make scene " + scene); break;
             }
+            foreach (var go in made.ToArray()) go.SetActive(true);
         }
 
         /// <summary>A root object with the named components, added in order.</summary>
         public static GameObject Obj(string name, params string[] types)
         {
             var go = new GameObject(name);
+            go.SetActive(false);
+            made.Add(go);
             foreach (var t in types)
             {
                 Type type = GameType(t);
@@ -98,13 +108,35 @@ namespace GamePlayer
             OnClick(popup, "YesButton", popup.OnYesButton);
             OnClick(popup, "NoButton", popup.OnNoButton);
             OnClick(popup, "NoButton2", popup.OnNoButton);
-            popup.gameObject.SetActive(true);
+            popup.DisableContent();
+            foreach (var f in new[] { "stripe", "FadeBackground", "InputEater" }) ObjectOf(Field(popup, f)).SetActive(false);
+            popup.GetComponent<Canvas>().enabled = false;
+            popup.GetComponent<Camera>().enabled = false;
             Obj("BundleManager", "BundleManager");
-            Obj("Managers", "InfocNativeUtil", "LocalDataManager", "SettingsManager", "StartupHelper", "AccountHelper", "LoginCheck",
+            var managers = Obj("Managers", "InfocNativeUtil", "LocalDataManager", "SettingsManager", "StartupHelper", "AccountHelper", "LoginCheck",
                 "BundleLoadManager", "InappHelper", "InappManager", "CheetahImplementation", "MatchmakingHelper", "SocialManager",
                 "NewsHelper", "RegionSelector", "SoundManager", "CarUpgradeManager", "ResultsHelper", "RewardManager", "StatsHelper",
                 "ProfanityFilter", "CarManager", "MusicManager", "VersionChangeManager");
+            managers.GetComponent<SettingsManager>().settings = Settings();
             Obj("ChatClient", "VallaNex.ChatClient");
+        }
+
+        /// <summary>The settings list the init scene's SettingsManager held: each setting the code names, with its values.</summary>
+        static List<SettingsManager.Setting> Settings()
+        {
+            var list = new List<SettingsManager.Setting>();
+            foreach (var d in new[] {
+                "resolution=Native", "language=English", "sound_volume=1", "profilePicture=On|On,Off", "swapButtons=Off|On,Off",
+                "minimap=On|On,Off", "gameReadyVibrate=On|On,Off", "textureQuality=High|Low,Medium,High",
+                "customRaceLapCount=3|1,2,3,4,5", "customRaceMaxPlayers=6|2,3,4,5,6" })
+            {
+                string[] nv = d.Split('=');
+                string[] dv = nv[1].Split('|');
+                var setting = new SettingsManager.Setting { name = nv[0], defaultValue = dv[0] };
+                if (dv.Length > 1) setting.values.AddRange(dv[1].Split(','));
+                list.Add(setting);
+            }
+            return list;
         }
 
         static void MakeSplash()

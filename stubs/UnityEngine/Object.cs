@@ -12,7 +12,6 @@ namespace UnityEngine
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value ?? ""; }
-        public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
 
         internal static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.m_Destroyed; }
         public static implicit operator bool(Object exists) { return Alive(exists); }

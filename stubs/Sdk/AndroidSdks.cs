@@ -1,0 +1,19 @@
+// Stand-in for the Java side of the maker's Android SDKs that the game calls through AndroidJavaObject: the promotion SDK (com.cmplay.internalpush.CMPPromotionUtils) reports a folder's free disk space; every other call has no device and returns nothing.
+using System.IO;
+
+public static class AndroidSdks
+{
+    public static object CallStatic(string className, string method, object[] args)
+    {
+        if (className == "com.cmplay.internalpush.CMPPromotionUtils" && method == "getPathMemory")
+            return FreeBytes((string)args[0]);
+        return null;
+    }
+
+    static long FreeBytes(string path)
+    {
+        var dir = new DirectoryInfo(Path.GetFullPath(path));
+        while (dir != null && !dir.Exists) dir = dir.Parent;
+        return new DriveInfo(dir == null ? "/" : dir.FullName).AvailableFreeSpace;
+    }
+}
