@@ -134,7 +134,7 @@ namespace GamePlayer
             }
             catch (Exception e)
             {
-                Console.WriteLine("command failed: " + (e.InnerException ?? e).Message);
+                Console.WriteLine("command failed: " + (e.InnerException ?? e));
             }
             return true;
         }

@@ -34,7 +34,40 @@ namespace GamePlayer
                 case "mainmenu": MakeMainMenu(); break;
                 default: Debug.LogError("The Player does not know how to make scene " + scene); break;
             }
+            foreach (var go in made.ToArray()) AutoWire(go.transform, 0);
             foreach (var go in made.ToArray()) go.SetActive(true);
+        }
+
+        /// <summary>
+        /// What the editor's references between the game's own components were: each null inspector
+        /// field of a game component type points at that component on the same object, else at one
+        /// already in the scene, else at a new child named after the field.
+        /// </summary>
+        static void AutoWire(Transform t, int depth)
+        {
+            foreach (var c in t.gameObject.GetComponents<Component>())
+            {
+                if (c == null || c.GetType().Assembly != GameAssembly) continue;
+                foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+                {
+                    Type ft = f.FieldType;
+                    if (ft.Assembly != GameAssembly || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract) continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.GetValue(c) as Component != null) continue;
+                    Component target = t.gameObject.GetComponent(ft) ?? made.SelectMany(g => g.GetComponentsInChildren<Component>(true)).FirstOrDefault(ft.IsInstanceOfType);
+                    if (target == null && depth < 2)
+                    {
+                        var child = new GameObject(f.Name);
+                        child.SetActive(false);
+                        child.transform.SetParent(t, false);
+                        target = child.AddComponent(ft);
+                        AutoWire(child.transform, depth + 1);
+                        child.SetActive(true);
+                    }
+                    if (target != null) f.SetValue(c, target);
+                }
+            }
+            foreach (Transform child in t.Cast<Transform>().ToArray()) AutoWire(child, depth);
         }
 
         /// <summary>A root object with the named components, added in order.</summary>
@@ -86,6 +119,14 @@ namespace GamePlayer
             return c;
         }
 
+        /// <summary>Adds a component to the object in owner's field objectField and points owner's field componentField at it.</summary>
+        public static Component AttachTo(Component owner, string objectField, string componentField, string type)
+        {
+            var c = Attach(owner, objectField, type);
+            owner.GetType().GetField(componentField, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, c);
+            return c;
+        }
+
         public static void OnClick(Component owner, string field, UnityEngine.Events.UnityAction action)
         {
             ((Button)Field(owner, field)).onClick.AddListener(action);
@@ -93,7 +134,8 @@ namespace GamePlayer
 
         static void MakeInit()
         {
-            Obj("Singleton", "Singleton");
+            // The persistent managers are children of the Singleton object, which is kept across loads.
+            var persistent = Obj("Singleton", "Singleton").transform;
             Obj("UnityThreadDispatcher", "UnityThreadDispatcher");
             Obj("AsyncSceneManager", "AsyncSceneManager");
             var transition = Obj("SceneTransition", "VallaNex.ActionHandler", "UnityEngine.Camera", "UnityEngine.Canvas", "VallaNex.SceneTransitionController");
@@ -118,7 +160,8 @@ namespace GamePlayer
                 "NewsHelper", "RegionSelector", "SoundManager", "CarUpgradeManager", "ResultsHelper", "RewardManager", "StatsHelper",
                 "ProfanityFilter", "CarManager", "MusicManager", "VersionChangeManager");
             managers.GetComponent<SettingsManager>().settings = Settings();
-            Obj("ChatClient", "VallaNex.ChatClient");
+            managers.transform.SetParent(persistent, false);
+            Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
         }
 
         /// <summary>The settings list the init scene's SettingsManager held: each setting the code names, with its values.</summary>
@@ -162,13 +205,27 @@ namespace GamePlayer
 
         static void MakeMainMenu()
         {
+            var tutorial = Obj("MenuTutorial", "MenuTutorialController").GetComponent<MenuTutorialController>();
+            tutorial.root.SetActive(false);
             var menus = Obj("MenuState", "VallaNex.ActionHandler", "MenuStateController").GetComponent<MenuStateController>();
             for (int i = 0; i < Menus.GetLength(0); i++)
             {
                 var go = ObjectOf(Field(menus, Menus[i, 0]));
                 go.SetActive(false);
-                go.AddComponent(GameType(Menus[i, 1]));
+                ((BaseMenuController)go.AddComponent(GameType(Menus[i, 1]))).menuTitle = Menus[i, 0].ToUpperInvariant();
             }
+            AttachTo(menus, "bottomBar", "tabController", "MenuTabController");
+            var hint = Attach(menus, "bottomBar", "MainMenuTutorial");
+            ObjectOf(Field(menus, "mainMenu")).GetComponent<MainMenuController>().mainMenuTutorial = (MainMenuTutorial)hint;
+            AttachTo(menus, "rewards", "rewardsController", "RaceRewardsController");
+            Attach(menus, "topBar", "MenuHeaderController");
+            AttachChild(menus, "topBarWindow", "Title", typeof(TMPro.TextMeshProUGUI));
+            foreach (var type in new[] { CurrencyManager.CurrencyType.SOFT, CurrencyManager.CurrencyType.HARD })
+                ((CurrencyHelper)AttachChild(menus, "topBar", type == CurrencyManager.CurrencyType.SOFT ? "Coins" : "Diamonds", typeof(CurrencyHelper))).type = type;
+            var version = new GameObject("Version");
+            version.transform.SetParent(ObjectOf(Field(menus, "mainMenu")).transform, false);
+            version.AddComponent<TMPro.TextMeshProUGUI>();
+            version.AddComponent<VersionText>();
             var sub = Obj("SubMenuState");
             foreach (var t in new[] { "PopUpTipsController", "SocialNoticeController", "FriendApplicationController", "FunctionOpenController",
                 "VersionChangeController", "UIPayActivity", "FootBallWorldCupController" })

@@ -10,13 +10,15 @@ namespace StandInServer
     public class Files
     {
         public const string BundleConfigName = "BundleConfig.txt";
-        readonly string _dir;
+        readonly string _dir, _overrides;
         // bundle version -> file name -> md5
         readonly Dictionary<string, Dictionary<string, string>> _md5 = new Dictionary<string, Dictionary<string, string>>();
 
-        public Files(string dir)
+        // A data file of the same name in the overrides folder (the server's --data folder) is used instead.
+        public Files(string dir, string overrides)
         {
             _dir = dir;
+            _overrides = overrides;
             string bundles = Path.Combine(dir, "bundles");
             if (!Directory.Exists(bundles)) return;
             foreach (string verDir in Directory.GetDirectories(bundles))
@@ -35,7 +37,8 @@ namespace StandInServer
 
         public JsonNode Load(string name)
         {
-            return JsonNode.Parse(File.ReadAllText(Path.Combine(_dir, name)));
+            string own = Path.Combine(_overrides, name);
+            return JsonNode.Parse(File.ReadAllText(File.Exists(own) ? own : Path.Combine(_dir, name)));
         }
 
         // The bundle config of one version: each file with its name, md5 and size.

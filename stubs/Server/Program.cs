@@ -22,7 +22,7 @@ namespace StandInServer
                 else if (args[i] == "--data") dataDir = Path.GetFullPath(args[++i]);
             }
             string baseDir = Path.Combine(AppContext.BaseDirectory, "data");
-            var files = new Files(baseDir);
+            var files = new Files(baseDir, dataDir);
             var accounts = new Accounts(Path.Combine(dataDir, "accounts.json"));
             var routes = new Routes(files, accounts);
 

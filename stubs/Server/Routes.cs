@@ -212,6 +212,9 @@ namespace StandInServer
                     return Reply.Error("matchmaking is not served");
                 case "/match/stage":
                     return Reply.Json(Ok());
+                case "/clan/refresh":
+                    // No clans are kept yet: the player's own clan is the one its record names.
+                    return Reply.Json(Ok(new JsonObject { ["isPlayerInClan"] = Num(player["clanId"]) > 0, ["members"] = new JsonArray() }));
             }
             return Reply.Error("unknown route " + path, 404);
         }

@@ -34,7 +34,7 @@ namespace SimpleJson
         public static bool TryDeserializeObject(string json, out object obj)
         {
             obj = null;
-            if (json == null) return false;
+            if (json == null) return true;
             int index = 0;
             bool success = true;
             obj = ParseValue(json, ref index, ref success);

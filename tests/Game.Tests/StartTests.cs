@@ -1,9 +1,11 @@
+using System.Diagnostics;
 using System.IO;
-using GamePlayer;
+using System.Text.RegularExpressions;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary>The start, run the way a player runs it: the Player program with a typed script.</summary>
 public class StartTests
 {
     static string NewDataFolder()
@@ -13,14 +15,67 @@ public class StartTests
         return d;
     }
 
+    static string Play(string data, string script, bool server = true)
+    {
+        string scriptFile = Path.Combine(data, "script.txt");
+        File.WriteAllText(scriptFile, script);
+        string player = typeof(GamePlayer.Program).Assembly.Location;
+        var info = new ProcessStartInfo("dotnet", $"\"{player}\" --data \"{data}\" --script \"{scriptFile}\"" + (server ? "" : " --no-server"))
+        {
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false
+        };
+        using (var p = Process.Start(info))
+        {
+            var error = p.StandardError.ReadToEndAsync();
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output + error.Result;
+        }
+    }
+
+    static string UserId(string output)
+    {
+        return Regex.Match(output, @"Backend login successfull: .*").Value;
+    }
+
     [Fact]
     public void TheStartReachesTheSplashAndBeginsTheBundleCheck()
     {
-        var game = new Game(NewDataFolder(), false);
-        game.Start();
-        game.Wait(10);
-        Assert.NotNull(SplashMenuController.Instance);
-        Assert.Equal(BundleState.CheckForceUpdate, BundleManager.Instance.CurrentState);
-        game.Stop();
+        string output = Play(NewDataFolder(), "wait 8\nscreen\nquit\n", server: false);
+        Assert.Contains("SplashMenuController Awake", output);
+        Assert.Contains("AsyncSceneManager UNLOAD init finished", output);
+        Assert.Contains("BundleManager state CheckForceUpdate", output);
+        Assert.Contains("SplashMenu/loadTitle: RESOURCE_CHECKING", output);
+    }
+
+    [Fact]
+    public void AGuestWhoFinishedTrainingReachesTheMainMenuAndLogsInAgainAsTheSameUser()
+    {
+        string data = NewDataFolder();
+        File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"ints\":{\"finishTrainScene\":1}}");
+        string first = Play(data, "wait 15\nscreen\ncall SplashMenuController.OnPlayButton\nwait 5\nscreen\nquit\n");
+        Assert.Contains("BundleManager state LoadBundleFiles -> Finished", first);
+        Assert.Contains("SplashMenu/playButton [button]", first);
+        Assert.Contains("menu: MAINMENU", first);
+        Assert.Contains("MenuState/topBar/Coins/currencyText", first);
+        Assert.NotEqual("", UserId(first));
+
+        string second = Play(data, "wait 15\nquit\n");
+        Assert.Equal(UserId(first), UserId(second));
+    }
+
+    [Fact]
+    public void AForcedUpdateKeepsTheUpdatePopupAndGoesNoFurther()
+    {
+        string data = NewDataFolder();
+        Directory.CreateDirectory(Path.Combine(data, "server"));
+        File.WriteAllText(Path.Combine(data, "server", "version.json"),
+            "{\"latestAppVersion\":\"2.0\",\"minAppVersion\":\"2.0\",\"bundleVersion\":\"1.0.0\"}");
+        string output = Play(data, "wait 10\nclick YesButton\nwait 3\nscreen\nquit\n");
+        Assert.Contains("PopupController/popupHeader: NEW_VERSION_AVAILABLE", output);
+        Assert.DoesNotContain("BundleManager state CheckForceUpdate -> Decompress", output);
+        Assert.DoesNotContain("SplashMenu/playButton [button]", output);
     }
 }
