@@ -446,7 +446,7 @@ public class NetCacheDataManager : Singleton<NetCacheDataManager>
             JsonObject headInfo = new JsonObject();
             headInfo.Add("status", _status);
             headInfo.Add("token", _token);
-            headInfo.Add("classData", _classData);
+            headInfo.Add("clearData", _classData);
 
             JsonObject playerJson = new JsonObject();
             playerInfo.writeToJson(playerJson);
@@ -467,6 +467,11 @@ public class NetCacheDataManager : Singleton<NetCacheDataManager>
 
     public void writeJson(bool bIsFirst = false, string callfromwhere = "")
     {
+        JsonObject cache = getCacheJson();
+        if (cache != null)
+        {
+            SystemSafety.SetValue<string>("playerarchiving", cache.ToString());
+        }
     }
 
     #endregion
