@@ -90,7 +90,7 @@ public class PopUpTipsController : BaseMenuController
         {
             _callBack(true);
         }
-        gameObject.SetActive(false);
+        SubMenuStateController.Instance.CloseSubMenu(SubMenuState.TOAST);
     }
 
 }

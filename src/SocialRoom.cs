@@ -41,17 +41,17 @@ public class SocialRoom : SocialCustom
         {
             if (!Singleton<SocialCacheManager>.Instance.IsPlayerInRefuseTime(info.playerId))
             {
-                if (!PopupController.Instance.CanOpen(PopupState.SOCIAL_NOTICE))
+                if (!SubMenuStateController.Instance.CanOpen(SubMenuState.SOCIAL_NOTICE))
                 {
                     // If a notice is already showing, it is closed first and the new one opens
                     // from the close callback.
-                    PopupController.Instance.ClosePopupMenu(PopupState.SOCIAL_NOTICE, () => {
-                        PopupController.Instance.OpenPopupMenu(PopupState.SOCIAL_NOTICE, null, SocialNoticeType.InviteJoinRoom, info);
+                    SubMenuStateController.Instance.CloseSubMenu(SubMenuState.SOCIAL_NOTICE, () => {
+                        SubMenuStateController.Instance.OpenSubMenu(SubMenuState.SOCIAL_NOTICE, null, SocialNoticeType.InviteJoinRoom, info);
                     });                  
                 }
                 else 
                 {
-                    PopupController.Instance.OpenPopupMenu(PopupState.SOCIAL_NOTICE, null, SocialNoticeType.InviteJoinRoom, info);
+                    SubMenuStateController.Instance.OpenSubMenu(SubMenuState.SOCIAL_NOTICE, null, SocialNoticeType.InviteJoinRoom, info);
                 }               
             }
         }
