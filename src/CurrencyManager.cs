@@ -1,7 +1,7 @@
 // Player currencies: balances from the latest economy reply, affordability checks and the currency icons.
 using UnityEngine;
 
-public class CurrencyManager : MonoBehaviour
+public class CurrencyManager : SingletonMono<CurrencyManager>
 {
     public enum CurrencyType
     {
@@ -9,34 +9,10 @@ public class CurrencyManager : MonoBehaviour
         HARD
     }
 
-    static CurrencyManager _instance;
-
     public Sprite softCurrencyIcon;
     public Sprite hardCurrencyIcon;
     public Sprite softCurrencySprite;
     public Sprite hardCurrencySprite;
-
-    public static CurrencyManager Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                GameObject go = new GameObject("CurrencyManager");
-                DontDestroyOnLoad(go);
-                _instance = go.AddComponent<CurrencyManager>();
-            }
-            return _instance;
-        }
-    }
-
-    void Awake()
-    {
-        if (_instance == null)
-        {
-            _instance = this;
-        }
-    }
 
     public int GetCurrencyAmount(CurrencyType type)
     {

@@ -1,37 +1,13 @@
 // Custom rooms: writes the master's room settings into the room and, once every player is ready, counts down and starts the custom race.
 using UnityEngine;
 
-public class CustomRaceHelper : MonoBehaviour
+public class CustomRaceHelper : SingletonMono<CustomRaceHelper>
 {
     const float StartDelay = 3f;
-
-    static CustomRaceHelper _instance;
 
     public float StartGameTimer;
     public float StartGameTimeLeft;
     bool _started;
-
-    public static CustomRaceHelper Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                GameObject go = new GameObject("CustomRaceHelper");
-                DontDestroyOnLoad(go);
-                _instance = go.AddComponent<CustomRaceHelper>();
-            }
-            return _instance;
-        }
-    }
-
-    void Awake()
-    {
-        if (_instance == null)
-        {
-            _instance = this;
-        }
-    }
 
     // In a room the player picked (not a matchmaking one), or racing in it.
     public bool IsCustomRace

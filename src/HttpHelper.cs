@@ -4,29 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class HttpHelper : MonoBehaviour
+public class HttpHelper : SingletonMono<HttpHelper>
 {
-    static HttpHelper _instance;
     int _active;
-
-    public static HttpHelper Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                var go = new GameObject("HttpHelper");
-                DontDestroyOnLoad(go);
-                _instance = go.AddComponent<HttpHelper>();
-            }
-            return _instance;
-        }
-    }
-
-    void Awake()
-    {
-        if (_instance == null) _instance = this;
-    }
 
     public bool HasActiveRequests()
     {

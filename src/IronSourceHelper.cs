@@ -2,37 +2,14 @@
 using System;
 using UnityEngine;
 
-public class IronSourceHelper : MonoBehaviour
+public class IronSourceHelper : SingletonMono<IronSourceHelper>
 {
     public enum AdFormat { REWARDED_VIDEO, OFFER_WALL }
     public enum AdResult { SUCCESS, FAILED }
     public enum AdOfferResult { SUCCESS, FAILED }
 
-    static IronSourceHelper _instance;
     public static event Action OnShowVideo;
     public static event Action OnCloseVideo;
-
-    public static IronSourceHelper Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                GameObject go = new GameObject("IronSourceHelper");
-                DontDestroyOnLoad(go);
-                _instance = go.AddComponent<IronSourceHelper>();
-            }
-            return _instance;
-        }
-    }
-
-    void Awake()
-    {
-        if (_instance == null)
-        {
-            _instance = this;
-        }
-    }
 
     public bool IsVideoAvailable()
     {

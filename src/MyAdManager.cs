@@ -2,33 +2,10 @@
 using System;
 using UnityEngine;
 
-public class MyAdManager : MonoBehaviour
+public class MyAdManager : SingletonMono<MyAdManager>
 {
-    static MyAdManager _instance;
     public static event Action OnShowInterstitial;
     public static event Action OnCloseInterstitial;
-
-    public static MyAdManager Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                GameObject go = new GameObject("MyAdManager");
-                DontDestroyOnLoad(go);
-                _instance = go.AddComponent<MyAdManager>();
-            }
-            return _instance;
-        }
-    }
-
-    void Awake()
-    {
-        if (_instance == null)
-        {
-            _instance = this;
-        }
-    }
 
     public void RequestNativeInterstitial()
     {
