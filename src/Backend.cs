@@ -80,21 +80,9 @@ public class Backend : MonoBehaviour
     {
         if (_instance != null && _instance != this) return;
         _instance = this;
-        // The address comes from the developer override, the environment or the settings file (all 127.0.0.1 here).
-        string fromSettings = null;
-        var settings = Resources.Load<TextAsset>("ServerSettings");
-        if (settings != null)
-        {
-            JsonObject json = settings.text.ToJson();
-            if (json != null)
-            {
-                fromSettings = json.GetString("ServerUrl", null);
-                _multiplayerVersion = json.GetString("MultiplayerVersion", _multiplayerVersion);
-            }
-        }
+        // The developer override, else the game's server setting (127.0.0.1 here).
         ServerUrl = SystemSafety.GetValue<string>("DIY_SERVER_IP", null);
-        if (string.IsNullOrEmpty(ServerUrl)) ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-        if (string.IsNullOrEmpty(ServerUrl)) ServerUrl = fromSettings;
+        if (string.IsNullOrEmpty(ServerUrl)) ServerUrl = GameConfig.ServerUrl;
     }
 
     public string myDevice
@@ -226,6 +214,7 @@ public class Backend : MonoBehaviour
             IsOldVersion = player.GetBool("isOldVersion", false);
             ForceUpdate = player.GetBool("forceUpdate", false);
             bIsNeedMergeCareerData = r.json.GetBool("mergeCareerData", false);
+            Debug.Log("Backend: logged in, user id " + AccountId);
             LoginFailed = false;
             HasLoggedIn = true;
             CloudPlayerPrefs.SharedInstance.LoadShared(ok =>

@@ -37,7 +37,7 @@ public class StartTests
 
     static string UserId(string output)
     {
-        return Regex.Match(output, @"Backend login successfull: .*").Value;
+        return Regex.Match(output, @"Backend: logged in, user id \d+").Value;
     }
 
     [Fact]
