@@ -101,15 +101,6 @@ public class BundleCheckForceUpdate : BundleBehaviorsBase
         if (isOldVersion == true)
         {
             bool forceUpdate = jsonObject.GetBool("forceUpdate", false);
-            // The OK button is relabelled before the popup opens; a forced update hides the cancel
-            // option and keeps the popup open.
-            PopupController.Instance.SetOkButton(ScriptLocalization.Get("UPDATE"),false,null);
-
-            if (forceUpdate)
-                PopupController.ForceKeepOpen = true;
-            else
-                PopupController.Instance.SetCancelButton(ScriptLocalization.Get("SKIP"));
-
             PopupController.Instance.ShowPlainText(ScriptLocalization.Get("NEW_VERSION_AVAILABLE"), ScriptLocalization.Get("PLEASE_UPDATE"),
             delegate (bool ok)
             {
@@ -118,6 +109,15 @@ public class BundleCheckForceUpdate : BundleBehaviorsBase
                 else
                     GetServerBundleVersion(jsonObject);
             }, true, true);
+
+            // The OK button is relabelled once the popup is open; a forced update hides the cancel
+            // option and keeps the popup open.
+            PopupController.Instance.SetOkButton(ScriptLocalization.Get("UPDATE"),false,null);
+
+            if (forceUpdate)
+                PopupController.ForceKeepOpen = true;
+            else
+                PopupController.Instance.SetCancelButton(ScriptLocalization.Get("SKIP"));
 
             return true;
         }

@@ -66,15 +66,29 @@ public class StartTests
         Assert.Equal(UserId(first), UserId(second));
     }
 
-    [Fact]
-    public void AForcedUpdateKeepsTheUpdatePopupAndGoesNoFurther()
+    static string WithServerVersion(string latest, string min)
     {
         string data = NewDataFolder();
         Directory.CreateDirectory(Path.Combine(data, "server"));
         File.WriteAllText(Path.Combine(data, "server", "version.json"),
-            "{\"latestAppVersion\":\"2.0\",\"minAppVersion\":\"2.0\",\"bundleVersion\":\"1.0.0\"}");
-        string output = Play(data, "wait 10\nclick YesButton\nwait 3\nscreen\nquit\n");
+            "{\"latestAppVersion\":\"" + latest + "\",\"minAppVersion\":\"" + min + "\",\"bundleVersion\":\"1.0.0\"}");
+        return data;
+    }
+
+    [Fact]
+    public void AnOptionalUpdateCanBeSkippedAndTheResourceCheckGoesOn()
+    {
+        string output = Play(WithServerVersion("2.0", "1.0"), "wait 10\nscreen\nclick NoButton\nwait 10\nquit\n");
+        Assert.Contains("PopupController/NoButton/Label: SKIP", output);
+        Assert.Contains("BundleManager state LoadBundleFiles -> Finished", output);
+    }
+
+    [Fact]
+    public void AForcedUpdateKeepsTheUpdatePopupAndGoesNoFurther()
+    {
+        string output = Play(WithServerVersion("2.0", "2.0"), "wait 10\nclick YesButton\nwait 3\nscreen\nquit\n");
         Assert.Contains("PopupController/popupHeader: NEW_VERSION_AVAILABLE", output);
+        Assert.DoesNotContain("PopupController/NoButton [button]", output);
         Assert.DoesNotContain("BundleManager state CheckForceUpdate -> Decompress", output);
         Assert.DoesNotContain("SplashMenu/playButton [button]", output);
     }
