@@ -6,8 +6,8 @@ public class InfocRoom : InfocBase
 
     protected override void SetTableName()
     {
-        _androidTableName = "skidstorm_room";
-        _iosTableName = "skidstormios_room";
+        _androidTableName = "room";
+        _iosTableName = "ios_room";
     }
 
     protected override void SetInfocKeys()

@@ -10,8 +10,8 @@ public class InfocSignIn : InfocBase
 
     protected override void SetTableName()
     {
-        _androidTableName = "skidstorm_signin";
-        _iosTableName = "skidstormios_signin";
+        _androidTableName = "signin";
+        _iosTableName = "ios_signin";
     }
 
     protected override void SetInfocKeys()

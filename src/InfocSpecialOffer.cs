@@ -6,8 +6,8 @@ public class InfocSpecialOffer : InfocBase
 
     protected override void SetTableName()
     {
-        _androidTableName = "skidstorm_specialoffer";
-        _iosTableName = "skidstormios_specialoffer";
+        _androidTableName = "specialoffer";
+        _iosTableName = "ios_specialoffer";
     }
 
     protected override void SetInfocKeys()

@@ -6,8 +6,8 @@ public class InfocTraining : InfocBase
 
     protected override void SetTableName()
     {
-        _androidTableName = "skidstorm_training";
-        _iosTableName = "skidstormios_training";
+        _androidTableName = "training";
+        _iosTableName = "ios_training";
     }
 
     protected override void SetInfocKeys()

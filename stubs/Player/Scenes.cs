@@ -186,6 +186,9 @@ namespace GamePlayer
         {
             var splash = Obj("SplashMenu", "SplashMenuController").GetComponent<SplashMenuController>();
             Attach(splash, "logoutRoot", "SplashLogoutHelper");
+            // The play and login panels are the splash's content window, which ShowLoading hides.
+            var content = ObjectOf(Field(splash, "contentWindow")).transform;
+            foreach (var f in new[] { "playButton", "loginRoot", "logoutRoot", "midRoot" }) ObjectOf(Field(splash, f)).transform.SetParent(content, false);
         }
 
         static readonly string[,] Menus = {

@@ -57,7 +57,7 @@ public class StartTests
         File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"ints\":{\"finishTrainScene\":1}}");
         string first = Play(data, "wait 15\nscreen\ncall SplashMenuController.OnPlayButton\nwait 5\nscreen\nquit\n");
         Assert.Contains("BundleManager state LoadBundleFiles -> Finished", first);
-        Assert.Contains("SplashMenu/playButton [button]", first);
+        Assert.Contains("SplashMenu/contentWindow/playButton [button]", first);
         Assert.Contains("menu: MAINMENU", first);
         Assert.Contains("MenuState/topBar/Coins/currencyText", first);
         Assert.NotEqual("", UserId(first));
@@ -90,6 +90,6 @@ public class StartTests
         Assert.Contains("PopupController/popupHeader: NEW_VERSION_AVAILABLE", output);
         Assert.DoesNotContain("PopupController/NoButton [button]", output);
         Assert.DoesNotContain("BundleManager state CheckForceUpdate -> Decompress", output);
-        Assert.DoesNotContain("SplashMenu/playButton [button]", output);
+        Assert.DoesNotContain("playButton [button]", output);
     }
 }
