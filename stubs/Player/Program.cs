@@ -22,17 +22,23 @@ namespace GamePlayer
                 else if (args[i] == "--no-server") server = false;
             }
             var game = new Game(data, server);
-            game.Start();
-            TextReader input = script != null ? new StreamReader(script) : Console.In;
-            string line;
-            while ((line = input.ReadLine()) != null)
+            try
             {
-                line = line.Trim();
-                if (line.Length == 0 || line.StartsWith("#")) continue;
-                Console.WriteLine("> " + line);
-                if (!game.Command(line)) break;
+                game.Start();
+                TextReader input = script != null ? new StreamReader(script) : Console.In;
+                string line;
+                while ((line = input.ReadLine()) != null)
+                {
+                    line = line.Trim();
+                    if (line.Length == 0 || line.StartsWith("#")) continue;
+                    Console.WriteLine("> " + line);
+                    if (!game.Command(line)) break;
+                }
             }
-            game.Stop();
+            finally
+            {
+                game.Stop();
+            }
             return 0;
         }
     }

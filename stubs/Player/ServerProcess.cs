@@ -53,7 +53,12 @@ namespace GamePlayer
 
         public void Stop()
         {
-            try { if (!process.HasExited) process.Kill(true); } catch (InvalidOperationException) { }
+            try
+            {
+                if (!process.HasExited) process.Kill(true);
+                process.WaitForExit(5000);
+            }
+            catch (InvalidOperationException) { }
         }
     }
 }
