@@ -217,11 +217,22 @@ public class Backend : MonoBehaviour
             Debug.Log("Backend: logged in, user id " + AccountId);
             LoginFailed = false;
             HasLoggedIn = true;
-            CloudPlayerPrefs.SharedInstance.LoadShared(ok =>
-            {
-                if (callback != null) callback(true);
-                if (OnLogin != null) OnLogin(true);
-            });
+            StartCoroutine(LoadSharedAfterBundles(callback));
+        });
+    }
+
+    // The shared config describes what the bundles hold (cars, their prices), so it is loaded once
+    // they are in place; the save is then read again to take its car entries from it, and its
+    // economy becomes the client's.
+    IEnumerator LoadSharedAfterBundles(Action<bool> callback)
+    {
+        while (BundleManager.Instance != null && !BundleManager.Instance.IsFinished) yield return null;
+        CloudPlayerPrefs.SharedInstance.LoadShared(ok =>
+        {
+            Singleton<NetCacheDataManager>.Instance.readJson("newlogin");
+            EconomyHelper.Refresh(null);
+            if (callback != null) callback(true);
+            if (OnLogin != null) OnLogin(true);
         });
     }
 
@@ -278,10 +289,11 @@ public class Backend : MonoBehaviour
         Request("/cheat", null, callback);
     }
 
-    // The economy lives in the local save; a refresh reads it from there.
+    // The economy lives in the local save; a refresh reads it from there, as plain JSON like the
+    // local commands' replies.
     public void Refresh(Action<JsonResponse> callback)
     {
-        var reply = Body("status", "ok", "economy", Singleton<NetCacheDataManager>.Instance.getEconomyJsonObject());
+        var reply = Body("status", "ok", "economy", Singleton<NetCacheDataManager>.Instance.getEconomyJsonObject().ToString().ToJson());
         if (callback != null) callback(new JsonResponse(reply, "/refresh", 200));
     }
     #endregion

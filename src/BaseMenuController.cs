@@ -46,7 +46,7 @@ public class BaseMenuController : MonoBehaviour
 
     public virtual void OnBackButton()
     {
-        if (MenuStateController.Instance != null) MenuStateController.Instance.ReturnToPrevious();
+        if (MenuStateController.Instance != null) MenuStateController.Instance.PreviousMenu();
     }
 
     public virtual void Update()

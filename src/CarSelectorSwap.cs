@@ -1,10 +1,14 @@
-// Garage car carousel: shows one car's garage model at a time, steps through all cars, previews paint jobs, switches the garage between its owned and locked menus and makes an owned car the selected one.
+// Garage car carousel: shows one car's garage model, name and level at a time, steps through all cars, previews paint jobs, switches the garage between its owned and locked menus and makes an owned car the selected one.
+using I2.Loc;
+using TMPro;
 using UnityEngine;
 
 public class CarSelectorSwap : MonoBehaviour
 {
     public GarageController garage;
     public Transform carRoot;
+    public TextMeshProUGUI carName;
+    public TextMeshProUGUI carLevel;
 
     int _index = -1;
     string _shownCar;
@@ -50,9 +54,17 @@ public class CarSelectorSwap : MonoBehaviour
     public void UpdateCarMenu(int id)
     {
         if (id != _index || _model == null) SelectCar(id);
+        CarInfo car = GetSelectedCar();
+        // The level is how far the car is upgraded, out of all its upgrades.
+        carName.text = ScriptLocalization.Get(car.carDisplayName);
+        carLevel.text = ScriptLocalization.Get("LEVEL") + " " + CarManager.Instance.GetTotalUpgradeCount(car.prefabName) + "/" + car.TotalUpgradeCount;
         if (garage == null) return;
-        if (CarManager.Instance.IsCarUnlocked(GetSelectedCar().prefabName)) garage.SetNormalMenu();
-        else garage.SetLockMenu();
+        if (CarManager.Instance.IsCarUnlocked(car.prefabName)) garage.SetNormalMenu();
+        else
+        {
+            garage.SetLockMenu();
+            garage.unlockRoot.GetComponent<CarUnlockMenuController>().UpdateParts(car.prefabName);
+        }
     }
 
     public void UpdateCurrent()

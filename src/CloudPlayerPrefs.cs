@@ -15,6 +15,7 @@ public class CloudPlayerPrefs : MonoBehaviour
 
     public bool IsShared;
     JsonObject _data = new JsonObject();
+    bool _synced;
 
     public static CloudPlayerPrefs Instance
     {
@@ -126,10 +127,12 @@ public class CloudPlayerPrefs : MonoBehaviour
     #endregion
 
     #region storage
-    // Keeps the values on this device.
+    // Keeps the values on this device; once this session has read the account's values from the
+    // backend, the backend's copy is kept current too.
     public void Save()
     {
         PlayerPrefs.SetString(LocalKey, _data.ToString());
+        if (_synced) Upload(null);
     }
 
     public void SaveToBackend()
@@ -139,7 +142,12 @@ public class CloudPlayerPrefs : MonoBehaviour
 
     public void SaveToBackend(Action<bool> callback)
     {
-        Save();
+        PlayerPrefs.SetString(LocalKey, _data.ToString());
+        Upload(callback);
+    }
+
+    void Upload(Action<bool> callback)
+    {
         var body = new JsonObject();
         body["data"] = SimpleJson.SimpleJson.DeserializeObject<JsonObject>(_data.ToString());
         Backend.Instance.Request("/save", body, r => { if (callback != null) callback(r.success); });
@@ -152,6 +160,7 @@ public class CloudPlayerPrefs : MonoBehaviour
         {
             if (r.success)
             {
+                _synced = true;
                 JsonObject data = r.json.GetJson("data");
                 if (data.Count > 0) Apply(data);
                 else SaveToBackend(null);
@@ -173,7 +182,7 @@ public class CloudPlayerPrefs : MonoBehaviour
     void Apply(JsonObject data)
     {
         _data = data;
-        Save();
+        PlayerPrefs.SetString(LocalKey, _data.ToString());
         if (OnLoaded != null) OnLoaded(this);
     }
     #endregion

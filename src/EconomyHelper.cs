@@ -100,18 +100,14 @@ public class EconomyHelper
     static void PurchaseDecorate(string key, int id, DecorateBase item, Action<Backend.JsonResponse> callback)
     {
         NetCacheDataManager cache = Singleton<NetCacheDataManager>.Instance;
-        int price = CloudPlayerPrefs.SharedInstance.GetInt(key + "_" + id + "_price", item.price);
+        // The price shown, which the cloud may have overridden (DecorateBase).
+        int price = item.price;
         bool ok = cache.getDiamond() >= price;
         if (ok)
         {
             cache.setDiamond(cache.getDiamond() - price);
             JsonArray owned = cache.GetUserConfigData(key) as JsonArray ?? new JsonArray();
-            bool has = false;
-            foreach (object o in owned)
-            {
-                has |= Convert.ToInt32(o) == id;
-            }
-            if (!has)
+            if (!OwnsDecorate(key, id))
             {
                 owned.Add(id);
             }
@@ -125,6 +121,24 @@ public class EconomyHelper
         {
             callback(response);
         }
+    }
+
+    // Whether the save's list of bought decorations ("tires", "nitros") holds this one.
+    public static bool OwnsDecorate(string key, int id)
+    {
+        JsonArray owned = Singleton<NetCacheDataManager>.Instance.GetUserConfigData(key) as JsonArray;
+        if (owned == null)
+        {
+            return false;
+        }
+        foreach (object o in owned)
+        {
+            if (Convert.ToInt32(o) == id)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     // Purchases are only granted after the game server verified the receipt; the local economy can not verify one, so it refuses.

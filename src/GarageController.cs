@@ -98,8 +98,8 @@ public class GarageController : BaseMenuController {
 
 
     /// <summary>
-    /// Grants parts cumulatively: nType 2 gives BODY, each step up adds one more part, up to 6
-    /// giving all five. Values outside 2..6 change nothing but still write the cache and refresh.
+    /// Grants parts cumulatively: nType 2 gives ENGINE (part 0), each step up adds the next part,
+    /// up to 6 giving all five. Values outside 2..6 change nothing but still write the cache and refresh.
     /// </summary>
     private void unlockCareerPart(string carName,int nType)
     {

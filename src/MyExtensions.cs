@@ -167,20 +167,13 @@ public static class MyExtensions
         }
     }
 
-    // The same from the shared remote config, each field under prefix + its name.
-    public static void ParseSharedJson(this object target, string prefix)
+    // The same from the shared remote config's entry named after the target's type (plus suffix),
+    // e.g. CarUpgradeManager's "settings" from the "CarUpgradeManager" entry the local economy prices with.
+    public static void ParseSharedJson(this object target, string suffix)
     {
         var shared = CloudPlayerPrefs.SharedInstance;
         if (target == null || shared == null) return;
-        var json = new JsonObject();
-        foreach (var field in target.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
-        {
-            string key = prefix + field.Name;
-            if (shared.GetString(key, null) == null) continue;
-            bool nested = !field.FieldType.IsPrimitive && field.FieldType != typeof(string) && !field.FieldType.IsEnum;
-            json[field.Name] = nested ? (object)shared.GetJson(key) : shared.GetString(key, null);
-        }
-        target.ParseFromJson(json);
+        target.ParseFromJson(shared.GetJson(target.GetType().Name + suffix));
     }
 
     public static void Shuffle<T>(this IList<T> list)

@@ -15,7 +15,17 @@ public class NitroManager : Singleton<NitroManager>
         _root = root;
         Nitros.Clear();
         if (root == null) return;
-        foreach (CarNitroDef d in Resources.FindObjectsOfTypeAll<CarNitroDef>()) Nitros.Add(d);
+        // One decoration a row of its data table in the bundles; until they are loaded there is none.
+        CarNitrosDataList table = BundleLoadManager.Instance.LoadAsset<CarNitrosDataList>("CarNitrosDataList");
+        if (table == null) return;
+        foreach (CarNitrosData row in table.dataList)
+        {
+            CarNitroDef d = ScriptableObject.CreateInstance<CarNitroDef>();
+            d.uniqueID = row.id;
+            d.friendlyName = row.name;
+            d.price = row.itemPrice;
+            Nitros.Add(d);
+        }
         Nitros.Sort((a, b) => a.uniqueID.CompareTo(b.uniqueID));
     }
 
@@ -25,7 +35,7 @@ public class NitroManager : Singleton<NitroManager>
     }
 
     public CarNitroDef GetCarNitroDef(int id) { return Nitros.Find(n => n.uniqueID == id); }
-    public bool HasNitro(int id) { return id == 0 || CloudPlayerPrefs.Instance.GetInt("nitro_owned_" + id, 0) > 0; }
+    public bool HasNitro(int id) { return id == 0 || EconomyHelper.OwnsDecorate("nitros", id); }
     public bool IsLocalSpace(int id) { CarNitroDef d = GetCarNitroDef(id); return d != null && d.isLocalSpace; }
     public float GetScaleInGarage(int id) { CarNitroDef d = GetCarNitroDef(id); return d != null ? d.scaleInGarage : 1f; }
     public void SetNitrosEnable(bool on) { _enabled = on; if (_root != null) _root.SetActive(on); }

@@ -15,7 +15,17 @@ public class TireMarkManager : Singleton<TireMarkManager>
         _root = root;
         TireMark.Clear();
         if (root == null) return;
-        foreach (CarTireMarkDef d in Resources.FindObjectsOfTypeAll<CarTireMarkDef>()) TireMark.Add(d);
+        // One decoration a row of its data table in the bundles; until they are loaded there is none.
+        CarTiresDataList table = BundleLoadManager.Instance.LoadAsset<CarTiresDataList>("CarTiresDataList");
+        if (table == null) return;
+        foreach (CarTiresData row in table.dataList)
+        {
+            CarTireMarkDef d = ScriptableObject.CreateInstance<CarTireMarkDef>();
+            d.uniqueID = row.id;
+            d.friendlyName = row.name;
+            d.price = row.itemPrice;
+            TireMark.Add(d);
+        }
         TireMark.Sort((a, b) => a.uniqueID.CompareTo(b.uniqueID));
     }
 
@@ -26,7 +36,7 @@ public class TireMarkManager : Singleton<TireMarkManager>
     }
 
     public CarTireMarkDef GetCarTireMarkDef(int id) { return TireMark.Find(t => t.uniqueID == id); }
-    public bool HasTire(int id) { return id == 0 || CloudPlayerPrefs.Instance.GetInt("tire_owned_" + id, 0) > 0; }
+    public bool HasTire(int id) { return id == 0 || EconomyHelper.OwnsDecorate("tires", id); }
     public void SetTireMarkEnable(bool on) { _enabled = on; if (_root != null) _root.SetActive(on); }
 
     public void PlayTireMark(int id, ParticleSystem.EmitParams p)

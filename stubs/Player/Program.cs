@@ -74,6 +74,7 @@ namespace GamePlayer
             PlayerLoop.Reset();
             Application.persistentDataPath = dataPath;
             Resources.Root = Path.Combine(RepoRoot, "src", "Resources");
+            Resources.PrefabFactory = Prefabs.Make;
             Application.streamingAssetsPath = StreamingAssets();
             if (startServer) server = ServerProcess.EnsureRunning(RepoRoot, Path.Combine(dataPath, "server"));
             SceneManager.BuildScenes = Scenes.BuildOrder;
@@ -168,11 +169,14 @@ namespace GamePlayer
             return p;
         }
 
-        public void Click(string name)
+        /// <summary>NAME is the button's object name or the end of its path (a/b); N picks the N-th of several, in screen order.</summary>
+        public void Click(string rest)
         {
-            var button = Active<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name && b.interactable);
-            if (button == null) { Console.WriteLine("no active button named " + name); return; }
-            button.onClick.Invoke();
+            string[] p = rest.Split(' ');
+            int n = p.Length > 1 ? int.Parse(p[1]) : 1;
+            var buttons = Active<UnityEngine.UI.Button>().Where(b => b.interactable && (b.name == p[0] || PathOf(b.transform).EndsWith("/" + p[0]))).ToList();
+            if (buttons.Count < n) { Console.WriteLine("no active button named " + rest); return; }
+            buttons[n - 1].onClick.Invoke();
             PlayerLoop.RunFrame();
         }
 

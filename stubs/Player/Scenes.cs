@@ -147,6 +147,8 @@ namespace GamePlayer
                 { "partRoot", "UpgradePopupHelper" }, { "upgradeRoot", "UpgradePopupHelper" }, { "timeTrialRoot", "TimeTrialPopupHelper" },
                 { "currencyRoot", "CurrencyPopupHelper" }, { "bundleRoot", "BundlePopupHelper" } };
             foreach (var r in roots) Attach(popup, r.Key, r.Value);
+            // The paint popup shows the skin being bought, not the car's selected one.
+            ((CarPreviewController)Wire(ObjectOf(Field(popup, "paintRoot")).GetComponent<PaintPopupHelper>(), "carPreview", "CarPreviewController")).ShowSelectedCar = false;
             OnClick(popup, "YesButton", popup.OnYesButton);
             OnClick(popup, "NoButton", popup.OnNoButton);
             OnClick(popup, "NoButton2", popup.OnNoButton);
@@ -217,6 +219,8 @@ namespace GamePlayer
                 go.SetActive(false);
                 ((BaseMenuController)go.AddComponent(GameType(Menus[i, 1]))).menuTitle = Menus[i, 0].ToUpperInvariant();
             }
+            foreach (var bar in new[] { "topBar", "bottomBar", "topBarWindow" }) ObjectOf(Field(menus, bar)).AddComponent<RectTransform>();
+            MakeGarage(menus);
             AttachTo(menus, "bottomBar", "tabController", "MenuTabController");
             var hint = Attach(menus, "bottomBar", "MainMenuTutorial");
             ObjectOf(Field(menus, "mainMenu")).GetComponent<MainMenuController>().mainMenuTutorial = (MainMenuTutorial)hint;
@@ -245,6 +249,108 @@ namespace GamePlayer
                 }
             }
             sub.AddComponent(GameType("SubMenuStateController"));
+        }
+
+        static T Menu<T>(MenuStateController menus, string field) where T : Component
+        {
+            return ObjectOf(Field(menus, field)).GetComponent<T>();
+        }
+
+        static GameObject Child(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        static Button AddButton(Transform parent, string name, UnityEngine.Events.UnityAction action)
+        {
+            var button = Child(parent, name).AddComponent<Button>();
+            button.onClick.AddListener(action);
+            return button;
+        }
+
+        static void Under(Component parent, params Component[] children)
+        {
+            foreach (var c in children) c.transform.SetParent(parent.transform, false);
+        }
+
+        /// <summary>The coins and diamonds a window shows where the top bar is hidden.</summary>
+        static void Currencies(Transform parent)
+        {
+            foreach (var type in new[] { CurrencyManager.CurrencyType.SOFT, CurrencyManager.CurrencyType.HARD })
+                Child(parent, type == CurrencyManager.CurrencyType.SOFT ? "Coins" : "Diamonds").AddComponent<CurrencyHelper>().type = type;
+        }
+
+        /// <summary>A skin or decoration tile prefab: an inactive template the menu instantiates.</summary>
+        static void Tile(GameObject template)
+        {
+            template.SetActive(false);
+            var tile = template.AddComponent<SkinItemController>();
+            template.AddComponent<ButtonHelper>();
+            Wire(tile, "bg", "VertexImage");
+        }
+
+        /// <summary>The buy/equip button of the paint and decorate menus.</summary>
+        static void Selection(Component menu, UnityEngine.Events.UnityAction onSelect)
+        {
+            var selection = Wire(menu, "selectionButton", "SelectionButton");
+            selection.gameObject.AddComponent<ButtonHelper>();
+            selection.gameObject.AddComponent<Button>().onClick.AddListener(onSelect);
+            Wire(selection, "bg", "VertexImage");
+        }
+
+        /// <summary>The garage, its sub-menus and the 3D garage the camera shows behind them.</summary>
+        static void MakeGarage(MenuStateController menus)
+        {
+            var render = ObjectOf(Field(menus, "garageRender")).transform;
+            var camera = Child(render, "GarageCamera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<GarageCameraPositions>();
+            camera.AddComponent<GarageCameraController>();
+            var turntable = Child(render, "CarRoot").AddComponent<GarageRotateController>();
+            var selector = turntable.gameObject.AddComponent<CarSelectorSwap>();
+            selector.carRoot = turntable.target;
+            Child(render, "Decorations").AddComponent<DecorateManager>();
+
+            var garage = Menu<GarageController>(menus, "garage");
+            garage.garageRender = render.gameObject;
+            Under(garage.header.transform, selector.carName, selector.carLevel, garage.classText);
+            AddButton(garage.header.transform, "PreviousButton", garage.PreviousCar);
+            AddButton(garage.header.transform, "NextButton", garage.NextCar);
+            Currencies(garage.header.transform);
+            Under(garage.statsRoot.transform, garage.statsText);
+            AddButton(garage.normalRoot.transform, "UpgradeButton", garage.OpenUpgrade);
+            AddButton(garage.normalRoot.transform, "PaintButton", garage.OpenPaint);
+            AddButton(garage.normalRoot.transform, "DecorateButton", garage.OpenDecorate);
+            var unlock = garage.unlockRoot.AddComponent<CarUnlockMenuController>();
+            Under(unlock.partRoot.transform, unlock.partText);
+            Under(unlock.availableRoot.transform, unlock.availableText);
+
+            var upgrade = Menu<UpgradeMenuController>(menus, "upgrade");
+            foreach (CarUpgradeManager.UpgradeType type in Enum.GetValues(typeof(CarUpgradeManager.UpgradeType)))
+            {
+                var item = Child(upgrade.upgradeScroll.transform, type.ToString()).AddComponent<UpgradeItemController>();
+                item.upgradeType = type;
+                Wire(item, "priceController", "PriceController");
+                upgrade.upgradeItems.Add(item);
+            }
+            Currencies(upgrade.transform);
+
+            var paint = Menu<CarPaintController>(menus, "paint");
+            Under(paint.viewPay.transform, paint.viewPayButton);
+            Tile(paint.PaintItemPrefab);
+            Selection(paint, paint.OnSelectButton);
+            Currencies(paint.transform);
+
+            var decorate = Menu<CarDecorateController>(menus, "decorate");
+            decorate.tabButtonLight = new[] { Child(decorate.transform, "TailSprayLight"), Child(decorate.transform, "DriftMarkLight") };
+            AddButton(decorate.transform, "TailSprayTab", () => decorate.OnClickTabButton((int)EnumDecorateUIType.TailSpray));
+            AddButton(decorate.transform, "DriftMarkTab", () => decorate.OnClickTabButton((int)EnumDecorateUIType.DriftMark));
+            Tile(decorate.NitroItemPrefab);
+            Tile(decorate.TireItemPrefab);
+            Selection(decorate, decorate.OnSelectButton);
+            Currencies(decorate.transform);
         }
 
         /// <summary>The menu MenuStateController has open, for the screen command.</summary>

@@ -10,6 +10,8 @@ namespace UnityEngine
         internal Transform m_Transform;
         internal int m_Scene;
         internal bool m_Active = true;
+        // A prefab asset: kept out of the scene (not found, ticked or unloaded); its clones start active.
+        internal bool m_Asset;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)

@@ -320,6 +320,14 @@ namespace UnityEngine
         }
 
         // ---- Instantiate ----
+        internal static void MakeAsset(GameObject go)
+        {
+            go.m_Asset = true;
+            var tree = new HashSet<GameObject>();
+            foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) tree.Add(t.gameObject);
+            gameObjects.RemoveAll(tree.Contains);
+        }
+
         internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Action<Transform> place)
         {
             if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -342,7 +350,7 @@ namespace UnityEngine
                 ct.m_LocalRotation = st.rotation;
                 ct.m_LocalScale = st.lossyScale;
             }
-            bool active = clone.m_Active;
+            bool active = clone.m_Active || src.m_Asset;
             clone.m_Active = false;
             if (parent != null) ct.SetParent(parent, worldPositionStays);
             if (place != null) place(ct);

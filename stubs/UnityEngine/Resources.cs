@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: loads from src/Resources (files as TextAsset, other assets as blank placeholders, prefabs through the Player's factory).
+// Stand-in for UnityEngine.Resources: loads from src/Resources (files as TextAsset, other assets as blank placeholders, prefabs through the Player's factory, made inactive and kept as assets).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,6 +42,7 @@ namespace UnityEngine
             {
                 Object o = PrefabFactory != null ? PrefabFactory(path) : null;
                 GameObject go = o as GameObject;
+                if (go != null) Engine.MakeAsset(go);
                 if (go != null && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
                 return o;
             }

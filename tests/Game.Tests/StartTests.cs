@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -8,33 +7,6 @@ using Xunit;
 /// <summary>The start, run the way a player runs it: the Player program with a typed script.</summary>
 public class StartTests
 {
-    static string NewDataFolder()
-    {
-        string d = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
-        Directory.CreateDirectory(d);
-        return d;
-    }
-
-    static string Play(string data, string script, bool server = true)
-    {
-        string scriptFile = Path.Combine(data, "script.txt");
-        File.WriteAllText(scriptFile, script);
-        string player = typeof(GamePlayer.Program).Assembly.Location;
-        var info = new ProcessStartInfo("dotnet", $"\"{player}\" --data \"{data}\" --script \"{scriptFile}\"" + (server ? "" : " --no-server"))
-        {
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-            UseShellExecute = false
-        };
-        using (var p = Process.Start(info))
-        {
-            var error = p.StandardError.ReadToEndAsync();
-            string output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output + error.Result;
-        }
-    }
-
     static string UserId(string output)
     {
         return Regex.Match(output, @"Backend: logged in, user id \d+").Value;
@@ -43,7 +15,7 @@ public class StartTests
     [Fact]
     public void TheStartReachesTheSplashAndBeginsTheBundleCheck()
     {
-        string output = Play(NewDataFolder(), "wait 8\nscreen\nquit\n", server: false);
+        string output = PlayerRun.Play(PlayerRun.NewDataFolder(), "wait 8\nscreen\nquit\n", server: false);
         Assert.Contains("SplashMenuController Awake", output);
         Assert.Contains("AsyncSceneManager UNLOAD init finished", output);
         Assert.Contains("BundleManager state CheckForceUpdate", output);
@@ -53,22 +25,22 @@ public class StartTests
     [Fact]
     public void AGuestWhoFinishedTrainingReachesTheMainMenuAndLogsInAgainAsTheSameUser()
     {
-        string data = NewDataFolder();
+        string data = PlayerRun.NewDataFolder();
         File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"ints\":{\"finishTrainScene\":1}}");
-        string first = Play(data, "wait 15\nscreen\ncall SplashMenuController.OnPlayButton\nwait 5\nscreen\nquit\n");
+        string first = PlayerRun.Play(data, "wait 15\nscreen\ncall SplashMenuController.OnPlayButton\nwait 5\nscreen\nquit\n");
         Assert.Contains("BundleManager state LoadBundleFiles -> Finished", first);
         Assert.Contains("SplashMenu/contentWindow/playButton [button]", first);
         Assert.Contains("menu: MAINMENU", first);
         Assert.Contains("MenuState/topBar/Coins/currencyText", first);
         Assert.NotEqual("", UserId(first));
 
-        string second = Play(data, "wait 15\nquit\n");
+        string second = PlayerRun.Play(data, "wait 15\nquit\n");
         Assert.Equal(UserId(first), UserId(second));
     }
 
     static string WithServerVersion(string latest, string min)
     {
-        string data = NewDataFolder();
+        string data = PlayerRun.NewDataFolder();
         Directory.CreateDirectory(Path.Combine(data, "server"));
         File.WriteAllText(Path.Combine(data, "server", "version.json"),
             "{\"latestAppVersion\":\"" + latest + "\",\"minAppVersion\":\"" + min + "\",\"bundleVersion\":\"1.0.0\"}");
@@ -78,7 +50,7 @@ public class StartTests
     [Fact]
     public void AnOptionalUpdateCanBeSkippedAndTheResourceCheckGoesOn()
     {
-        string output = Play(WithServerVersion("2.0", "1.0"), "wait 10\nscreen\nclick NoButton\nwait 10\nquit\n");
+        string output = PlayerRun.Play(WithServerVersion("2.0", "1.0"), "wait 10\nscreen\nclick NoButton\nwait 10\nquit\n");
         Assert.Contains("PopupController/NoButton/Label: SKIP", output);
         Assert.Contains("BundleManager state LoadBundleFiles -> Finished", output);
     }
@@ -86,7 +58,7 @@ public class StartTests
     [Fact]
     public void AForcedUpdateKeepsTheUpdatePopupAndGoesNoFurther()
     {
-        string output = Play(WithServerVersion("2.0", "2.0"), "wait 10\nclick YesButton\nwait 3\nscreen\nquit\n");
+        string output = PlayerRun.Play(WithServerVersion("2.0", "2.0"), "wait 10\nclick YesButton\nwait 3\nscreen\nquit\n");
         Assert.Contains("PopupController/popupHeader: NEW_VERSION_AVAILABLE", output);
         Assert.DoesNotContain("PopupController/NoButton [button]", output);
         Assert.DoesNotContain("BundleManager state CheckForceUpdate -> Decompress", output);

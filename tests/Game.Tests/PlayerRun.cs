@@ -1,0 +1,41 @@
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>Runs the Player the way a player does: a data folder (the device), a typed script, its printed output.</summary>
+public static class PlayerRun
+{
+    public static string NewDataFolder()
+    {
+        string d = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+        Directory.CreateDirectory(d);
+        return d;
+    }
+
+    public static string Play(string data, string script, bool server = true)
+    {
+        string scriptFile = Path.Combine(data, "script.txt");
+        File.WriteAllText(scriptFile, script);
+        string player = typeof(GamePlayer.Program).Assembly.Location;
+        var info = new ProcessStartInfo("dotnet", $"\"{player}\" --data \"{data}\" --script \"{scriptFile}\"" + (server ? "" : " --no-server"))
+        {
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false
+        };
+        using (var p = Process.Start(info))
+        {
+            var error = p.StandardError.ReadToEndAsync();
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output + error.Result;
+        }
+    }
+
+    /// <summary>A device whose PlayerPrefs.json holds the given save.</summary>
+    public static string NewDataFolder(string playerPrefs)
+    {
+        string d = NewDataFolder();
+        File.WriteAllText(Path.Combine(d, "PlayerPrefs.json"), playerPrefs);
+        return d;
+    }
+}
