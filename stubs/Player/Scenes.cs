@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace GamePlayer
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static readonly string[] BuildOrder = { "init", "splash", "mainmenu" };
         static readonly Assembly GameAssembly = typeof(SplashMenuController).Assembly;

@@ -7,7 +7,7 @@ using System.Text.Json.Nodes;
 
 namespace StandInServer
 {
-    public class Routes
+    public partial class Routes
     {
         readonly Files _files;
         readonly Accounts _accounts;
