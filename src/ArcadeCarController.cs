@@ -53,6 +53,7 @@ public class ArcadeCarController : MonoBehaviour
     public Vector3 transformUp = Vector3.up;
 
     StoredCar _stored;
+    CarInfo _info;
     TrackParameters _track = new TrackParameters();
     bool _drifting, _netError;
     float _speed, _boostLeft, _driftTimer;
@@ -78,12 +79,20 @@ public class ArcadeCarController : MonoBehaviour
     void OnRaceStart()
     {
         engineRunning = true;
+        ApplyUpgrades();
     }
 
     public void SetStoredCar(StoredCar stored)
     {
         _stored = stored;
-        if (stored != null && stored.CarInfo != null && player != null && player.Upgrades != null)
+        _info = stored != null ? stored.CarInfo : null;
+        ApplyUpgrades();
+    }
+
+    // Speed and acceleration from the racer's upgrades, once the car has its racer.
+    void ApplyUpgrades()
+    {
+        if (_info != null && player != null && player.Upgrades != null)
         {
             maxSpeed = 30f * player.Upgrades.normalMaxSpeed;
             acceleration = 12f * player.Upgrades.acceleration;
@@ -129,6 +138,24 @@ public class ArcadeCarController : MonoBehaviour
         Spline s = SceneReferences.Instance != null ? SceneReferences.Instance.DefaultSpline : null;
         if (s == null || s.RealPoints.Count == 0) return;
         lastSplineIndex = s.GetClosestIndex(transform.position, lastSplineIndex, Mathf.Max(1, (int)(100 / s.PointInterval)));
+        KeepOnRoad(s);
+    }
+
+    // The track's barriers: a car more than RoadHalfWidth from the road's line is held at the edge
+    // and turned along it, losing speed while it scrapes.
+    const float RoadHalfWidth = 12f;
+
+    void KeepOnRoad(Spline s)
+    {
+        Vector3 p = s.GetPosition(lastSplineIndex), d = s.GetDirection(lastSplineIndex);
+        Vector3 off = transform.position - p;
+        off.y = 0f;
+        Vector3 side = off - Vector3.Dot(off, d) * d;
+        if (side.magnitude <= RoadHalfWidth) return;
+        transform.position -= side.normalized * (side.magnitude - RoadHalfWidth);
+        Vector3 along = Vector3.Dot(transform.forward, d) >= 0f ? d : -d;
+        transform.rotation = Quaternion.LookRotation(Vector3.Lerp(transform.forward, along, 0.5f));
+        _speed *= 0.98f;
     }
 
     public float GetMaxSpeed() { return maxSpeed; }

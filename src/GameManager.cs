@@ -74,11 +74,20 @@ public class GameManager : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        Race.OnPlayerFinished += OnPlayerFinished;
     }
 
     void OnDestroy()
     {
-        if (Instance == this) Instance = null;
+        Race.OnPlayerFinished -= OnPlayerFinished;
+    }
+
+    // A racer who completes the last lap is finished with that time; the player's car drives on by itself.
+    void OnPlayerFinished(ArcadeCarController car, float time)
+    {
+        if (car.player == null || car.player.IsFinished) return;
+        car.player.TotalTime = time;
+        if (car == PlayerCar) car.SwitchToAI();
     }
 
     void Start()
@@ -102,6 +111,7 @@ public class GameManager : MonoBehaviour
         GameRoom.CurrentRoom = room;
         MyPlayer.Me.IsFinished = false;
         MyPlayer.Me.CarName = Settings.CarName;
+        MyPlayer.Me.Upgrades = CarManager.Instance.GetUpgrades(Settings.CarName);
         room.Players.Add(MyPlayer.Me);
         room.MasterClient = MyPlayer.Me;
         List<AIDef> opponents = currentCupTrack != null ? currentCupTrack.opponents : null;
@@ -111,8 +121,10 @@ public class GameManager : MonoBehaviour
             MyPlayer bot = new MyPlayer(MyPlayer.Type.BOT);
             bot.ID = -(i + 1);
             bot.Username = "Bot " + (i + 1);
-            bot.CarName = CarManager.Instance.GetRandomCar().prefabName;
+            CarInfo car = CarManager.Instance.GetRandomCar();
+            bot.CarName = car.prefabName;
             if (opponents != null) bot.botDef = opponents[i];
+            bot.Upgrades = CarManager.Instance.GetUpgrades(car, opponents != null ? opponents[i].upgrades : Random.Range(0.3f, 0.7f));
             room.Players.Add(bot);
         }
     }

@@ -9,6 +9,7 @@ public class PauseMenu : MonoBehaviour
     public static event Action OnRestart;
     public static event Action OnExit;
     static bool _open;
+    public GameObject window;
 
     public static bool IsOpen() { return _open; }
 
@@ -16,6 +17,7 @@ public class PauseMenu : MonoBehaviour
     {
         _open = true;
         Time.timeScale = 0f;
+        window.SetActive(true);
         if (OnShow != null) OnShow();
     }
 
@@ -23,6 +25,7 @@ public class PauseMenu : MonoBehaviour
     {
         _open = false;
         Time.timeScale = 1f;
+        window.SetActive(false);
         if (OnHide != null) OnHide();
     }
 
@@ -40,6 +43,8 @@ public class PauseMenu : MonoBehaviour
         MenuStateController.Initialize = true;
         UnityEngine.SceneManagement.SceneManager.LoadScene(Singleton.mainmenuScene);
     }
+
+    void Awake() { window.SetActive(false); }
 
     void OnDestroy() { _open = false; }
 }

@@ -16,6 +16,12 @@ public class ResultsMulti : MonoBehaviour
     {
         gameObject.SetActive(true);
         finishBanner.SetActive(true);
+        standings.text = Standings();
+    }
+
+    /// <summary>The racers in finishing order (unfinished ones last), a line each: place, name, time.</summary>
+    public static string Standings()
+    {
         List<ResultsHelper.Item> results = new List<ResultsHelper.Item>(ResultsHelper.Instance.Results);
         results.Sort();
         StringBuilder text = new StringBuilder();
@@ -24,6 +30,6 @@ public class ResultsMulti : MonoBehaviour
             string time = results[i].TotalTime > 0 ? Utils.HumanTime(results[i].TotalTime, true, false) : "--";
             text.Append(i + 1).Append(". ").Append(results[i].Username).Append("  ").Append(time).Append('\n');
         }
-        standings.text = text.ToString();
+        return text.ToString();
     }
 }

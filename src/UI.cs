@@ -1,6 +1,7 @@
-// Race HUD: on-screen controls and their feedback, nitro meter, tutorial text, results and the way back to the menu.
+// Race HUD: on-screen controls and their feedback, the player's lap, place and time, nitro meter, tutorial text, results and the way back to the menu.
 using System;
 using DG.Tweening;
+using I2.Loc;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,6 +17,8 @@ public class UI : MonoBehaviour
     public UIBoostHelper boostHelper;
     public ResultsMulti ResultsMulti;
     public TextMeshProUGUI Position;
+    public TextMeshProUGUI Lap;
+    public TextMeshProUGUI RaceTime;
 
     // Screen y dividing the steering touch area from the boost area.
     public float buttonBorder = 200f;
@@ -29,6 +32,7 @@ public class UI : MonoBehaviour
     public Button restartButton;
     public GameObject resultsRoot;
     public Button continueButton;
+    public Text results;
     public GameObject tutorialRoot;
     public TextMeshProUGUI tutorialText;
     public CanvasGroup fade;
@@ -65,12 +69,47 @@ public class UI : MonoBehaviour
 
     void Update()
     {
+        UpdateHud();
         // Results open once the finish animations allow it (RaceIntro sets the flag).
         if (CanShowResults && !resultsShown)
         {
             resultsShown = true;
+            results.text = ResultsMulti.Standings();
             resultsRoot.SetActive(true);
         }
+    }
+
+    /// <summary>
+    /// The player's lap, place (finished racers first by time, then by how far round they are) and
+    /// race time.
+    /// </summary>
+    void UpdateHud()
+    {
+        GameManager game = GameManager.Instance;
+        if (game == null || game.PlayerCar == null || Race.Instance == null)
+        {
+            return;
+        }
+        ArcadeCarController me = game.PlayerCar;
+        int laps = game.Settings.LapCount;
+        Lap.text = ScriptLocalization.Get("LAP") + " " + Mathf.Clamp(me.lapCheck.CurrentLap + 1, 1, laps) + "/" + laps;
+        int place = 1;
+        if (me.player.IsFinished)
+        {
+            place = me.player.Placement + 1;
+        }
+        else
+        {
+            foreach (ArcadeCarController car in game.Cars)
+            {
+                if (car != null && car != me && (car.player.IsFinished || car.GetRaceProgress() > me.GetRaceProgress()))
+                {
+                    place++;
+                }
+            }
+        }
+        Position.text = place + "/" + game.Cars.Count;
+        RaceTime.text = Utils.HumanTime(me.player.IsFinished ? me.player.TotalTime : Race.Instance.ProcessTimer, true, false);
     }
 
     /// <summary>

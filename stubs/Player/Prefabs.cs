@@ -1,4 +1,6 @@
 // The prefabs that bundles name by kind ("prefab" of a GameObject asset), made as the editor had built them; models stay blank.
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace GamePlayer
@@ -10,6 +12,8 @@ namespace GamePlayer
             switch (kind)
             {
                 case "GarageCar": return Model(kind, typeof(GarageCar), typeof(CarBaseSkin));
+                case "BaseCar": return BaseCar();
+                case "Car": return Car();
                 default: return null;
             }
         }
@@ -21,6 +25,63 @@ namespace GamePlayer
             go.SetActive(false);
             foreach (var t in types) go.AddComponent(t);
             return go;
+        }
+
+        static GameObject Child(GameObject parent, string name, params System.Type[] types)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            foreach (var t in types) go.AddComponent(t);
+            return go;
+        }
+
+        /// <summary>The physics car every racer is spawned from: controller, input, AI, effects and lap counting; the look comes from the car's own prefab.</summary>
+        static GameObject BaseCar()
+        {
+            var car = Model("BaseCar", typeof(Rigidbody), typeof(ArcadeCarController), typeof(CarInputController), typeof(CarAIController),
+                typeof(CarEffectsController), typeof(MultiplayerCar), typeof(CarSoundsShared), typeof(LapCheck));
+            // A phone's touch screen steers the player's car; the AI drives with the serialized defaults until a bot's are set.
+            car.GetComponent<CarInputController>().controlType = ControlType.Touch;
+            car.GetComponent<CarAIController>().difficultySettings = new AIDef();
+            // The strip of drift marks each rear tire leaves: a template the generators pool copies of.
+            var strip = Child(car, "TireMarkStrip", typeof(MeshFilter), typeof(MeshRenderer), typeof(DynamicMesh));
+            foreach (var side in new[] { "TireMarkLeft", "TireMarkRight" }) Child(car, side, typeof(TireMarkGenerator)).GetComponent<TireMarkGenerator>().tiremarkPrefab = strip;
+            Child(car, "PlayerName", typeof(PlayerNameController));
+            Wire(car);
+            var effects = car.GetComponent<CarEffectsController>();
+            var marks = car.GetComponentsInChildren<TireMarkGenerator>(true);
+            effects.tireMarkLeft = marks[0];
+            effects.tireMarkRight = marks[1];
+            return car;
+        }
+
+        /// <summary>A car's look (model, tires, exhausts, sounds) that SpawnCar moves onto the base car.</summary>
+        static GameObject Car()
+        {
+            var car = Model("Car", typeof(StoredCar));
+            var stored = car.GetComponent<StoredCar>();
+            var model = Child(car, "model", typeof(CarVisibilityHelper));
+            stored.CarMesh = Child(model, "CarMesh", typeof(MeshRenderer)).transform;
+            stored.carSkin = stored.CarMesh.gameObject;
+            stored.fireLeft = Child(model, "FireLeft").transform;
+            stored.fireRight = Child(model, "FireRight").transform;
+            foreach (var tire in new[] { "RearLeft", "RearRight", "FrontLeft", "FrontRight" }) Child(car, tire, typeof(TireController));
+            Child(car, "Sounds", typeof(CarSoundController));
+            Wire(car);
+            return car;
+        }
+
+        /// <summary>The editor's references inside a prefab: each null field of the game's own component types points at one in the prefab.</summary>
+        static void Wire(GameObject root)
+        {
+            var all = root.GetComponentsInChildren<Component>(true);
+            foreach (var c in all.Where(c => c.GetType().Assembly == typeof(StoredCar).Assembly))
+                foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+                    if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == c.GetType().Assembly && f.GetValue(c) as Component == null)
+                    {
+                        var target = all.FirstOrDefault(f.FieldType.IsInstanceOfType);
+                        if (target != null) f.SetValue(c, target);
+                    }
         }
     }
 }

@@ -134,6 +134,11 @@ namespace GamePlayer
                     case "click": Click(rest); break;
                     case "call": Call(rest); break;
                     case "type": TypeText(rest); break;
+                    case "press": Touch(rest, true); break;
+                    case "release": Touch(rest, false); break;
+                    case "hold": { string[] h = rest.Split(' '); Touch(h[0], true); Wait(float.Parse(h[1], System.Globalization.CultureInfo.InvariantCulture)); Touch(h[0], false); break; }
+                    case "until": Until(rest); break;
+                    case "speed": Speed = float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture); break;
                     case "screen": Console.Write(Screen()); break;
                     case "quit": return false;
                     default: Console.WriteLine("unknown command: " + parts[0]); break;
@@ -178,6 +183,31 @@ namespace GamePlayer
             if (buttons.Count < n) { Console.WriteLine("no active button named " + rest); return; }
             buttons[n - 1].onClick.Invoke();
             PlayerLoop.RunFrame();
+        }
+
+        /// <summary>A finger on the race's touch areas: left or right steering (the lower screen halves) or boost (above them).</summary>
+        static void Touch(string area, bool down)
+        {
+            int finger = area == "left" ? 0 : area == "right" ? 1 : area == "boost" ? 2 : -1;
+            if (finger < 0) { Console.WriteLine("no touch area " + area + " (left, right, boost)"); return; }
+            if (!down) { Input.Release(finger); return; }
+            float x = finger == 0 ? UnityEngine.Screen.width * 0.25f : UnityEngine.Screen.width * 0.75f;
+            Input.Press(finger, new Vector2(x, finger == 2 ? UnityEngine.Screen.height * 0.6f : 50f));
+        }
+
+        /// <summary>Runs frames until an active text shows TEXT, for at most MAX seconds (default 120).</summary>
+        void Until(string rest)
+        {
+            float max = 120f;
+            int cut = rest.LastIndexOf(' ');
+            if (cut > 0 && float.TryParse(rest.Substring(cut + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out max)) rest = rest.Substring(0, cut);
+            else max = 120f;
+            for (float t = 0; t < max; t += 1f / FramesPerSecond)
+            {
+                if (Active<UnityEngine.UI.Text>().Any(x => x.text != null && x.text.Contains(rest)) || Active<TMPro.TMP_Text>().Any(x => x.text != null && x.text.Contains(rest))) return;
+                Wait(1f / FramesPerSecond);
+            }
+            Console.WriteLine("until: no text " + rest + " within " + max + " s");
         }
 
         public void TypeText(string rest)

@@ -32,7 +32,7 @@ namespace GamePlayer
                 case "init": MakeInit(); break;
                 case "splash": MakeSplash(); break;
                 case "mainmenu": MakeMainMenu(); break;
-                default: Debug.LogError("The Player does not know how to make scene " + scene); break;
+                default: if (!MakeTrack(scene)) Debug.LogError("The Player does not know how to make scene " + scene); break;
             }
             foreach (var go in made.ToArray()) AutoWire(go.transform, 0);
             foreach (var go in made.ToArray()) go.SetActive(true);
@@ -53,6 +53,7 @@ namespace GamePlayer
                     Type ft = f.FieldType;
                     if (ft.Assembly != GameAssembly || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (SetAtRunTime.Contains(c.GetType().Name + "." + f.Name)) continue;
                     if (f.GetValue(c) as Component != null) continue;
                     Component target = t.gameObject.GetComponent(ft) ?? made.SelectMany(g => g.GetComponentsInChildren<Component>(true)).FirstOrDefault(ft.IsInstanceOfType);
                     if (target == null && depth < 2)
@@ -69,6 +70,9 @@ namespace GamePlayer
             }
             foreach (Transform child in t.Cast<Transform>().ToArray()) AutoWire(child, depth);
         }
+
+        /// <summary>Fields the game sets while it runs, which the editor left empty.</summary>
+        static readonly HashSet<string> SetAtRunTime = new HashSet<string> { "GameManager.PlayerCar" };
 
         /// <summary>A root object with the named components, added in order.</summary>
         public static GameObject Obj(string name, params string[] types)
@@ -222,6 +226,7 @@ namespace GamePlayer
             foreach (var bar in new[] { "topBar", "bottomBar", "topBarWindow" }) ObjectOf(Field(menus, bar)).AddComponent<RectTransform>();
             MakeGarage(menus);
             AttachTo(menus, "bottomBar", "tabController", "MenuTabController");
+            MakeRaceMenus(menus);
             var hint = Attach(menus, "bottomBar", "MainMenuTutorial");
             ObjectOf(Field(menus, "mainMenu")).GetComponent<MainMenuController>().mainMenuTutorial = (MainMenuTutorial)hint;
             AttachTo(menus, "rewards", "rewardsController", "RaceRewardsController");

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AssetBundle (AssetBundleModule): a bundle file here is JSON:
 // {"assets": {"<name>": {"type": "TextAsset|AudioClip|AssetBundleManifest|GameObject|<Object type>", "text": "...", "length": 1.5, "prefab": "<Resources path>", "data": {...fields}}},
-//  "dependencies": {"<bundle>": ["<bundle>", ...]}}   (dependencies: in the manifest bundle). A file that isn't such JSON doesn't load.
+//  "dependencies": {"<bundle>": ["<bundle>", ...]},   (dependencies: in the manifest bundle)
+//  "scenes": ["<scene>", ...]}   (a scene bundle: while it is loaded, SceneManager loads these scenes by name). A file that isn't such JSON doesn't load.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,10 +10,29 @@ namespace UnityEngine
 {
     public class AssetBundle : Object
     {
-        private static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true };
+        // Like Unity's serializer, a type with no parameterless constructor is made without running one.
+        private static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            PropertyNameCaseInsensitive = true,
+            TypeInfoResolver = new System.Text.Json.Serialization.Metadata.DefaultJsonTypeInfoResolver
+            {
+                Modifiers =
+                {
+                    ti =>
+                    {
+                        if (ti.Kind == System.Text.Json.Serialization.Metadata.JsonTypeInfoKind.Object && !ti.Type.IsAbstract && ti.Type.IsClass
+                            && ti.Type.GetConstructor(Type.EmptyTypes) == null)
+                            ti.CreateObject = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(ti.Type);
+                    }
+                }
+            }
+        };
         private readonly Dictionary<string, JsonElement> m_Assets = new Dictionary<string, JsonElement>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string[]> m_Dependencies = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly List<Object> m_Loaded = new List<Object>();
+        private readonly List<string> m_Scenes = new List<string>();
+        private static readonly List<AssetBundle> s_SceneBundles = new List<AssetBundle>();
         private bool m_Unloaded;
 
         private AssetBundle() { }
@@ -33,6 +53,11 @@ namespace UnityEngine
                     JsonElement section;
                     if (doc.RootElement.TryGetProperty("assets", out section))
                         foreach (JsonProperty p in section.EnumerateObject()) bundle.m_Assets[p.Name] = p.Value.Clone();
+                    if (doc.RootElement.TryGetProperty("scenes", out section))
+                    {
+                        foreach (JsonElement sc in section.EnumerateArray()) bundle.m_Scenes.Add(sc.GetString());
+                        s_SceneBundles.Add(bundle);
+                    }
                     if (doc.RootElement.TryGetProperty("dependencies", out section))
                         foreach (JsonProperty p in section.EnumerateObject())
                         {
@@ -78,9 +103,15 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects)
         {
             m_Unloaded = true;
+            s_SceneBundles.Remove(this);
             if (unloadAllLoadedObjects)
                 foreach (Object o in m_Loaded) Destroy(o);
             m_Loaded.Clear();
+        }
+
+        internal static bool HasScene(string scene)
+        {
+            return s_SceneBundles.Exists(b => b.m_Scenes.Contains(scene));
         }
 
         private Object CreateAsset(string name, JsonElement entry)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SceneManagement.SceneManager: scenes are built by the Player's SceneFactory; loads finish at the end of a frame.
+// Stand-in for UnityEngine.SceneManagement.SceneManager: scenes (of the build, or of a loaded scene bundle) are built by the Player's SceneFactory; loads finish at the end of a frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -100,7 +100,7 @@ namespace UnityEngine.SceneManagement
         static void DoLoad(string name, LoadSceneMode mode)
         {
             if (name == null) return;
-            if (BuildScenes.Length > 0 && Array.IndexOf(BuildScenes, name) < 0)
+            if (BuildScenes.Length > 0 && Array.IndexOf(BuildScenes, name) < 0 && !AssetBundle.HasScene(name))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
