@@ -913,7 +913,8 @@ public class MenuStateController : MonoBehaviour
                     });
                 });
 
-                topBarWindow.GetComponentInChildren<TextMeshProUGUI>().text = ScriptLocalization.Get(menu.GetComponent<BaseMenuController>().menuTitle).ToUpper();
+                // The title is kept on the window bar while it is hidden too (after rewards, build and unlock screens).
+                topBarWindow.GetComponentInChildren<TextMeshProUGUI>(true).text = ScriptLocalization.Get(menu.GetComponent<BaseMenuController>().menuTitle).ToUpper();
 
                 menu.SetActive(true);
             });

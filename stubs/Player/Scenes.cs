@@ -225,6 +225,7 @@ namespace GamePlayer
             var hint = Attach(menus, "bottomBar", "MainMenuTutorial");
             ObjectOf(Field(menus, "mainMenu")).GetComponent<MainMenuController>().mainMenuTutorial = (MainMenuTutorial)hint;
             AttachTo(menus, "rewards", "rewardsController", "RaceRewardsController");
+            MakeChests(menus);
             Attach(menus, "topBar", "MenuHeaderController");
             AttachChild(menus, "topBarWindow", "Title", typeof(TMPro.TextMeshProUGUI));
             foreach (var type in new[] { CurrencyManager.CurrencyType.SOFT, CurrencyManager.CurrencyType.HARD })

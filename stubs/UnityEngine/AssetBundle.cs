@@ -1,15 +1,18 @@
 // Stand-in for UnityEngine.AssetBundle (AssetBundleModule): a bundle file here is JSON:
 // {"assets": {"<name>": {"type": "TextAsset|AudioClip|AssetBundleManifest|GameObject|<Object type>", "text": "...", "length": 1.5, "prefab": "<Resources path>", "data": {...fields}}},
 //  "dependencies": {"<bundle>": ["<bundle>", ...]}}   (dependencies: in the manifest bundle). A file that isn't such JSON doesn't load.
+// An engine asset that data refers to (a sprite, a texture) is a blank placeholder: {"name": "..."}.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 namespace UnityEngine
 {
     public class AssetBundle : Object
     {
-        private static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true };
+        private static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true, Converters = { new BlankAssetConverter() } };
         private readonly Dictionary<string, JsonElement> m_Assets = new Dictionary<string, JsonElement>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string[]> m_Dependencies = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly List<Object> m_Loaded = new List<Object>();
@@ -132,6 +135,40 @@ namespace UnityEngine
                 if (t != null && typeof(Object).IsAssignableFrom(t)) return t;
             }
             return null;
+        }
+
+        // Engine assets without a public constructor (Sprite, Texture2D, ...) are made blank, named as the data names them.
+        private sealed class BlankAssetConverter : JsonConverterFactory
+        {
+            public override bool CanConvert(Type t)
+            {
+                return typeof(Object).IsAssignableFrom(t) && t.Assembly == typeof(Object).Assembly && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) == null;
+            }
+
+            public override JsonConverter CreateConverter(Type t, JsonSerializerOptions options)
+            {
+                return (JsonConverter)Activator.CreateInstance(typeof(Blank<>).MakeGenericType(t));
+            }
+
+            private sealed class Blank<T> : JsonConverter<T> where T : Object
+            {
+                public override T Read(ref Utf8JsonReader reader, Type t, JsonSerializerOptions options)
+                {
+                    using (JsonDocument doc = JsonDocument.ParseValue(ref reader))
+                    {
+                        T asset;
+                        try { asset = (T)Activator.CreateInstance(t, true); }
+                        catch (MissingMethodException) { asset = (T)RuntimeHelpers.GetUninitializedObject(t); }
+                        asset.name = Str(doc.RootElement, "name") ?? "";
+                        return asset;
+                    }
+                }
+
+                public override void Write(Utf8JsonWriter writer, T value, JsonSerializerOptions options)
+                {
+                    throw new NotSupportedException();
+                }
+            }
         }
     }
 }

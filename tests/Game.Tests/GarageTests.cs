@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Text.Json;
 using Xunit;
 
 /// <summary>The garage jobs from the start: choose a car, upgrade, paint, decorate, and what the save keeps.</summary>
@@ -18,11 +16,7 @@ public class GarageTests
             xp = new { level = 2, totalXP = 300, totalXPToday = 0 },
             cars = cars.ToDictionary(c => c, c => new { upgradePrices = new int[5], parts = new[] { true, true, true, true, true } }),
         };
-        string save = JsonSerializer.Serialize(new { player = new { economy } });
-        return PlayerRun.NewDataFolder(JsonSerializer.Serialize(new
-        {
-            strings = new Dictionary<string, string> { { "ss_playerarchiving", save } },
-        }));
+        return PlayerRun.Device(economy);
     }
 
     [Fact]

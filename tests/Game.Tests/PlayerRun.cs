@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json;
 
 /// <summary>Runs the Player the way a player does: a data folder (the device), a typed script, its printed output.</summary>
 public static class PlayerRun
@@ -29,6 +31,13 @@ public static class PlayerRun
             p.WaitForExit();
             return output + error.Result;
         }
+    }
+
+    /// <summary>A device whose save (ss_playerarchiving) holds this economy.</summary>
+    public static string Device(object economy)
+    {
+        string save = JsonSerializer.Serialize(new { player = new { economy } });
+        return NewDataFolder(JsonSerializer.Serialize(new { strings = new Dictionary<string, string> { { "ss_playerarchiving", save } } }));
     }
 
     /// <summary>A device whose PlayerPrefs.json holds the given save.</summary>
