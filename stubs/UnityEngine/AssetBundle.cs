@@ -2,10 +2,13 @@
 // {"assets": {"<name>": {"type": "TextAsset|AudioClip|AssetBundleManifest|GameObject|<Object type>", "text": "...", "length": 1.5, "prefab": "<Resources path>", "data": {...fields}}},
 //  "dependencies": {"<bundle>": ["<bundle>", ...]},   (dependencies: in the manifest bundle)
 //  "scenes": ["<scene>", ...]}   (a scene bundle: while it is loaded, SceneManager loads these scenes by name). A file that isn't such JSON doesn't load.
+// An engine asset that data refers to (a sprite, a texture) is a blank placeholder: {"name": "..."}.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 namespace UnityEngine
 {
     public class AssetBundle : Object
@@ -15,6 +18,7 @@ namespace UnityEngine
         {
             IncludeFields = true,
             PropertyNameCaseInsensitive = true,
+            Converters = { new BlankAssetConverter() },
             TypeInfoResolver = new System.Text.Json.Serialization.Metadata.DefaultJsonTypeInfoResolver
             {
                 Modifiers =
@@ -163,6 +167,40 @@ namespace UnityEngine
                 if (t != null && typeof(Object).IsAssignableFrom(t)) return t;
             }
             return null;
+        }
+
+        // Engine assets without a public constructor (Sprite, Texture2D, ...) are made blank, named as the data names them.
+        private sealed class BlankAssetConverter : JsonConverterFactory
+        {
+            public override bool CanConvert(Type t)
+            {
+                return typeof(Object).IsAssignableFrom(t) && t.Assembly == typeof(Object).Assembly && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) == null;
+            }
+
+            public override JsonConverter CreateConverter(Type t, JsonSerializerOptions options)
+            {
+                return (JsonConverter)Activator.CreateInstance(typeof(Blank<>).MakeGenericType(t));
+            }
+
+            private sealed class Blank<T> : JsonConverter<T> where T : Object
+            {
+                public override T Read(ref Utf8JsonReader reader, Type t, JsonSerializerOptions options)
+                {
+                    using (JsonDocument doc = JsonDocument.ParseValue(ref reader))
+                    {
+                        T asset;
+                        try { asset = (T)Activator.CreateInstance(t, true); }
+                        catch (MissingMethodException) { asset = (T)RuntimeHelpers.GetUninitializedObject(t); }
+                        asset.name = Str(doc.RootElement, "name") ?? "";
+                        return asset;
+                    }
+                }
+
+                public override void Write(Utf8JsonWriter writer, T value, JsonSerializerOptions options)
+                {
+                    throw new NotSupportedException();
+                }
+            }
         }
     }
 }
