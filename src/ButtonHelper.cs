@@ -66,6 +66,8 @@ public class ButtonHelper : MonoBehaviour
     /// </summary>
     public void UpdateColors()
     {
+        // A helper on an inactive button has not woken yet: it starts from the normal state.
+        if (target == null) target = normalState;
         CollectColors();
         Selectable selectable = GetComponent<Selectable>();
         if (selectable != null)

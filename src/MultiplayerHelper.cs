@@ -50,7 +50,13 @@ public static class MultiplayerHelper
 
     public static MatchInfo Instance = new MatchInfo();
     public static List<GameRoom> Rooms { get; set; } = new List<GameRoom>();
-    public static string CurrentRegion;
+    // The region rooms and matchmaking use: the one RegionSelector keeps, unless a room list picked another.
+    static string _currentRegion;
+    public static string CurrentRegion
+    {
+        get { return _currentRegion ?? RegionSelector.ClosestRegion; }
+        set { _currentRegion = value; }
+    }
     public static int JoinRoomType;
     public static bool IsInRoom;
     public static bool IsJoinedRoom;

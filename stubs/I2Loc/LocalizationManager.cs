@@ -1,4 +1,4 @@
-// Stand-in for I2 Localization: LocalizationManager, the languages loaded from the "I2Languages" resource (CSV or JSON text) and the current one.
+// Stand-in for I2 Localization: LocalizationManager, the languages loaded from the "I2Languages" resource or loaded asset (CSV or JSON text) and the current one.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -100,16 +100,20 @@ namespace I2.Loc
             return fixForRTL ? ApplyRTLfix(text) : text;
         }
 
+        // The source is the "I2Languages" resource, or that asset among the loaded ones (a game
+        // that ships it in an asset bundle keeps it loaded); until one is there, each call looks again.
         static void Initialize()
         {
             if (_initialized) return;
-            _initialized = true;
-            var asset = Resources.Load("I2Languages") as TextAsset;
+            var asset = Resources.Load<TextAsset>("I2Languages")
+                ?? Resources.FindObjectsOfTypeAll<TextAsset>().FirstOrDefault(a => string.Equals(a.name, "I2Languages", System.StringComparison.OrdinalIgnoreCase));
             if (asset == null || string.IsNullOrEmpty(asset.text)) return;
+            _initialized = true;
             string data = asset.text.TrimStart('\uFEFF', ' ', '\r', '\n', '\t');
             if (data.StartsWith("{")) LoadJson(data);
             else LoadCsv(data);
             Debug.Log("[I2] loaded " + Languages.Count + " languages: " + string.Join(", ", Languages));
+            foreach (var loc in Object.FindObjectsOfType<Localize>()) loc.OnLocalize();
         }
 
         // {"English [en]": {"TERM": "text", ...}, ...}

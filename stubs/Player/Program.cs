@@ -134,6 +134,7 @@ namespace GamePlayer
                     case "click": Click(rest); break;
                     case "call": Call(rest); break;
                     case "type": TypeText(rest); break;
+                    case "slide": Slide(rest); break;
                     case "screen": Console.Write(Screen()); break;
                     case "quit": return false;
                     default: Console.WriteLine("unknown command: " + parts[0]); break;
@@ -174,9 +175,27 @@ namespace GamePlayer
         {
             string[] p = rest.Split(' ');
             int n = p.Length > 1 ? int.Parse(p[1]) : 1;
-            var buttons = Active<UnityEngine.UI.Button>().Where(b => b.interactable && (b.name == p[0] || PathOf(b.transform).EndsWith("/" + p[0]))).ToList();
-            if (buttons.Count < n) { Console.WriteLine("no active button named " + rest); return; }
-            buttons[n - 1].onClick.Invoke();
+            var buttons = Active<UnityEngine.UI.Button>().Where(b => b.interactable && Named(b, p[0])).ToList();
+            // A toggle pressed flips.
+            var toggles = Active<UnityEngine.UI.Toggle>().Where(t => t.interactable && Named(t, p[0])).ToList();
+            if (buttons.Count >= n) buttons[n - 1].onClick.Invoke();
+            else if (toggles.Count >= n) toggles[n - 1].isOn = !toggles[n - 1].isOn;
+            else { Console.WriteLine("no active button named " + rest); return; }
+            PlayerLoop.RunFrame();
+        }
+
+        static bool Named(Component c, string name)
+        {
+            return c.name == name || PathOf(c.transform).EndsWith("/" + name);
+        }
+
+        /// <summary>Drags the active slider named NAME (or whose path ends in NAME) to VALUE.</summary>
+        public void Slide(string rest)
+        {
+            string[] p = rest.Split(' ');
+            var slider = Active<UnityEngine.UI.Slider>().FirstOrDefault(s => s.interactable && Named(s, p[0]));
+            if (slider == null) { Console.WriteLine("no active slider named " + p[0]); return; }
+            slider.value = float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture);
             PlayerLoop.RunFrame();
         }
 
@@ -222,6 +241,7 @@ namespace GamePlayer
             foreach (var t in Active<UnityEngine.UI.Text>()) sb.AppendLine(PathOf(t.transform) + ": " + t.text);
             foreach (var t in Active<TMPro.TMP_Text>()) sb.AppendLine(PathOf(t.transform) + ": " + t.text);
             foreach (var b in Active<UnityEngine.UI.Button>()) sb.AppendLine(PathOf(b.transform) + " [button]");
+            foreach (var t in Active<UnityEngine.UI.Toggle>()) sb.AppendLine(PathOf(t.transform) + (t.isOn ? " [toggle on]" : " [toggle off]"));
             sb.AppendLine("menu: " + Scenes.OpenMenu());
             return sb.ToString();
         }

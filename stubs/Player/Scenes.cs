@@ -164,6 +164,8 @@ namespace GamePlayer
             managers.GetComponent<SettingsManager>().settings = Settings();
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
+            // The share SDK's bridge (EvriRixUtils finds it by name and keeps it across loads), with the screenshot tool.
+            Obj("LoginUtil", "EvriRixUtils", "ScreenshotHelper");
         }
 
         /// <summary>The settings list the init scene's SettingsManager held: each setting the code names, with its values.</summary>
@@ -171,7 +173,7 @@ namespace GamePlayer
         {
             var list = new List<SettingsManager.Setting>();
             foreach (var d in new[] {
-                "resolution=Native", "language=English", "sound_volume=1", "profilePicture=On|On,Off", "swapButtons=Off|On,Off",
+                "resolution=Native", "language=en|en,fr", "sound_volume=1", "music_volume=1", "profilePicture=On|On,Off", "swapButtons=Off|On,Off",
                 "minimap=On|On,Off", "gameReadyVibrate=On|On,Off", "textureQuality=High|Low,Medium,High",
                 "customRaceLapCount=3|1,2,3,4,5", "customRaceMaxPlayers=6|2,3,4,5,6" })
             {
@@ -221,6 +223,7 @@ namespace GamePlayer
             }
             foreach (var bar in new[] { "topBar", "bottomBar", "topBarWindow" }) ObjectOf(Field(menus, bar)).AddComponent<RectTransform>();
             MakeGarage(menus);
+            MakeOptions(menus);
             AttachTo(menus, "bottomBar", "tabController", "MenuTabController");
             var hint = Attach(menus, "bottomBar", "MainMenuTutorial");
             ObjectOf(Field(menus, "mainMenu")).GetComponent<MainMenuController>().mainMenuTutorial = (MainMenuTutorial)hint;

@@ -1,4 +1,4 @@
-// Stand-in for the Java side of the maker's Android SDKs that the game calls through AndroidJavaObject: the promotion SDK (com.cmplay.internalpush.CMPPromotionUtils) reports a folder's free disk space; every other call has no device and returns nothing.
+// Stand-in for the Java side of the maker's Android SDKs that the game calls through AndroidJavaObject: the promotion SDK (com.cmplay.internalpush.CMPPromotionUtils) reports a folder's free disk space; the share SDK (com.privifen.share.EvriRixUtils) logs what it gets, on a device with no share app installed; every other call has no device and returns nothing.
 using System.IO;
 
 public static class AndroidSdks
@@ -7,6 +7,11 @@ public static class AndroidSdks
     {
         if (className == "com.cmplay.internalpush.CMPPromotionUtils" && method == "getPathMemory")
             return FreeBytes((string)args[0]);
+        if (className == "com.privifen.share.EvriRixUtils")
+        {
+            UnityEngine.Debug.Log("[share] " + method + "(" + string.Join(", ", System.Array.ConvertAll(args, a => a == null ? "null" : a.ToString())) + ")");
+            if (method.StartsWith("is") && method.EndsWith("Installed")) return false;
+        }
         return null;
     }
 

@@ -45,7 +45,7 @@ namespace StandInServer
                 string body;
                 using (var sr = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = sr.ReadToEnd();
                 string baseUrl = "http://" + ctx.Request.Url.Authority;
-                Reply reply = routes.Dispatch(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, ctx.Request.QueryString, body, baseUrl);
+                Reply reply = routes.Dispatch(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, ctx.Request.QueryString, body, baseUrl, ctx.Request.RemoteEndPoint.Address.ToString());
                 Console.WriteLine("server: " + ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " -> " + reply.Status);
                 ctx.Response.StatusCode = reply.Status;
                 ctx.Response.ContentType = reply.ContentType;

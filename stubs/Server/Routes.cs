@@ -58,7 +58,7 @@ namespace StandInServer
             return new JsonObject { ["isOldVersion"] = old, ["forceUpdate"] = force, ["version"] = (string)v["bundleVersion"] };
         }
 
-        public Reply Dispatch(string method, string path, NameValueCollection query, string body, string baseUrl)
+        public Reply Dispatch(string method, string path, NameValueCollection query, string body, string baseUrl, string caller = null)
         {
             JsonObject req = new JsonObject();
             if (!string.IsNullOrWhiteSpace(body))
@@ -97,11 +97,11 @@ namespace StandInServer
                     return Reply.Json(Ok(new JsonObject { ["data"] = _files.Load("domains.json") }));
                 case "/region":
                     {
-                        var regions = _files.Load("shared.json")["Regions"]?["Regions"]?.AsArray();
-                        string lang = (string)req["language"] ?? "";
-                        string region = regions != null && regions.Count > 0 ? (string)regions[0] : "us";
-                        if (regions != null && regions.Any(r => (string)r == lang)) region = lang;
-                        return Reply.Json(Ok(new JsonObject { ["region"] = region }));
+                        // The region of the caller's address (data/regions.json) when the cloud's Regions list has it, else the first listed.
+                        var listed = (_files.Load("shared.json")["Regions"]?["Regions"]?.AsArray() ?? new JsonArray()).Select(r => (string)r).ToList();
+                        string own = (string)_files.Load("regions.json")[caller ?? ""];
+                        string region = listed.Count == 0 || listed.Contains(own) ? own : listed[0];
+                        return region == null ? Reply.Error("no region for " + caller) : Reply.Json(Ok(new JsonObject { ["region"] = region }));
                     }
                 case "/version/check":
                     {

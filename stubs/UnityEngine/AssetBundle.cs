@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AssetBundle (AssetBundleModule): a bundle file here is JSON:
-// {"assets": {"<name>": {"type": "TextAsset|AudioClip|AssetBundleManifest|GameObject|<Object type>", "text": "...", "length": 1.5, "prefab": "<Resources path>", "data": {...fields}}},
+// {"assets": {"<name>": {"type": "TextAsset|AudioClip|AssetBundleManifest|GameObject|<Object type>", "text": "..." or {...JSON text}, "length": 1.5, "prefab": "<Resources path>", "data": {...fields}}},
 //  "dependencies": {"<bundle>": ["<bundle>", ...]}}   (dependencies: in the manifest bundle). A file that isn't such JSON doesn't load.
 using System;
 using System.Collections.Generic;
@@ -90,7 +90,8 @@ namespace UnityEngine
             switch (type)
             {
                 case "TextAsset":
-                    asset = new TextAsset(Str(entry, "text") ?? "");
+                    JsonElement text;
+                    asset = new TextAsset(entry.TryGetProperty("text", out text) && text.ValueKind == JsonValueKind.Object ? text.GetRawText() : Str(entry, "text") ?? "");
                     break;
                 case "AudioClip":
                     JsonElement len;
@@ -115,6 +116,7 @@ namespace UnityEngine
                     break;
             }
             asset.name = name;
+            Resources.s_BundleAssets.Add(new WeakReference<Object>(asset));
             return asset;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: loads from src/Resources (files as TextAsset, other assets as blank placeholders, prefabs through the Player's factory, made inactive and kept as assets).
+// Stand-in for UnityEngine.Resources: loads from src/Resources (files as TextAsset, other assets as blank placeholders, prefabs through the Player's factory, made inactive and kept as assets); FindObjectsOfTypeAll also lists the assets loaded from bundles while they are held.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         public static string Root { get; set; } = FindRoot();
         public static Func<string, Object> PrefabFactory;
+        // Assets loaded from asset bundles: like Unity's loaded assets, listed while something holds them.
+        internal static readonly List<WeakReference<Object>> s_BundleAssets = new List<WeakReference<Object>>();
 
         static string FindRoot()
         {
@@ -63,6 +65,8 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components) if (c is T && !c.m_Destroyed) res.Add(c as T);
             }
             foreach (ScriptableObject so in ScriptableObject.s_Live) if (so is T && !so.m_Destroyed) res.Add(so as T);
+            s_BundleAssets.RemoveAll(w => { Object o; return !w.TryGetTarget(out o) || o.m_Destroyed; });
+            foreach (WeakReference<Object> w in s_BundleAssets) { Object o; if (w.TryGetTarget(out o) && o is T) res.Add(o as T); }
             return res.ToArray();
         }
 

@@ -32,11 +32,11 @@ public class GarageTests
         string first = PlayerRun.Play(data, ToGarage + "screen\nclick NextButton\nwait 1\nscreen\nclick NextButton\nwait 1\nscreen\n"
             + "call MenuStateController.OnBackButtonPressed\nwait 2\nquit\n");
         Assert.Contains("garage/header/carName: Datsun", first);
-        Assert.Contains("garage/header/carLevel: LEVEL 0/25", first);
-        Assert.Contains("garage/statsRoot/statsText: TIME_PLAYED", first);
+        Assert.Contains("garage/header/carLevel: Level 0/25", first);
+        Assert.Contains("garage/statsRoot/statsText: Time played", first);
         Assert.Contains("garage/header/carName: Lancia", first);
         Assert.Contains("garage/header/carName: Muscle", first);
-        Assert.Contains("garage/unlockRoot/availableRoot/availableText: CAR_UNLOCK_LEAGUE", first);
+        Assert.Contains("garage/unlockRoot/availableRoot/availableText: Unlocked at <color=green> Level 3 </color>", first);
 
         string second = PlayerRun.Play(data, ToGarage + "screen\nquit\n");
         Assert.Contains("garage/header/carName: Lancia", second);
@@ -54,10 +54,10 @@ public class GarageTests
         Assert.Contains("HANDLING/levelText: 1/5", screens[2]);
         Assert.Contains("HANDLING/priceController/priceText: 800", screens[2]);
         Assert.Contains("upgrade/Coins/currencyText: 3550", screens[3]);
-        Assert.Contains("upgrade/upgradeCount: UPGRADE_COUNT: 2/25", screens[3]);
+        Assert.Contains("upgrade/upgradeCount: Upgrades: 2/25", screens[3]);
 
         string second = PlayerRun.Play(data, ToGarage + "screen\nclick UpgradeButton\nwait 1\nscreen\nquit\n");
-        Assert.Contains("garage/header/carLevel: LEVEL 2/25", second);
+        Assert.Contains("garage/header/carLevel: Level 2/25", second);
         Assert.Contains("HANDLING/levelText: 2/5", second);
         Assert.Contains("upgrade/Coins/currencyText: 3550", second);
     }
@@ -66,8 +66,8 @@ public class GarageTests
     public void WithTooFewCoinsAnUpgradeAnswersOutOfCoinsAndChangesNothing()
     {
         string output = PlayerRun.Play(Device(100, 100, "2.Datsun"), ToGarage + "click UpgradeButton\nwait 1\nclick SPEED/buyButton\nwait 1\nscreen\nquit\n");
-        Assert.Contains("PopupController/popupHeader: OUT_OF_COINS", output);
-        Assert.Contains("PopupController/plainMessage: GO_SHOP_COINS", output);
+        Assert.Contains("PopupController/popupHeader: Out of coins", output);
+        Assert.Contains("PopupController/plainMessage: Get more coins in the shop.", output);
         Assert.Contains("upgrade/Coins/currencyText: 100", output);
         Assert.Contains("SPEED/levelText: 0/5", output);
     }
@@ -83,7 +83,7 @@ public class GarageTests
         Assert.Contains("paint/skinName: Datsun red", screens[1]);
         Assert.Contains("paint/Coins/currencyText: 4500", screens[1]);
         Assert.Contains("paint/skinName: Datsun gold", screens[2]);
-        Assert.Contains("paint/selectionButton/text: EQUIPPED", screens[2]);
+        Assert.Contains("paint/selectionButton/text: Equipped", screens[2]);
         Assert.Contains("paint/Coins/currencyText: 4500", screens[2]);
         Assert.Contains("paint/Diamonds/currencyText: 80", screens[2]);
     }
@@ -96,7 +96,7 @@ public class GarageTests
             + "click DriftMarkTab\nwait 1\nclick selectButton 3\nclick selectionButton\nclick YesButton\nwait 2\nscreen\nquit\n");
         string[] screens = output.Split("> screen");
         Assert.Contains("decorate/itemName: Blue flame", screens[1]);
-        Assert.Contains("decorate/selectionButton/text: EQUIPPED", screens[1]);
+        Assert.Contains("decorate/selectionButton/text: Equipped", screens[1]);
         Assert.Contains("decorate/Diamonds/currencyText: 70", screens[1]);
         Assert.Contains("decorate/itemName: Rainbow marks", screens[2]);
         Assert.Contains("decorate/Diamonds/currencyText: 20", screens[2]);
