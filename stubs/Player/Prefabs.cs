@@ -1,4 +1,4 @@
-// The prefabs that bundles name by kind ("prefab" of a GameObject asset), made as the editor had built them; models stay blank.
+// The prefabs that bundles or menus name by kind ("prefab" of a GameObject asset, a Resources path), made as the editor had built them; models stay blank.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -14,8 +14,15 @@ namespace GamePlayer
                 case "GarageCar": return Model(kind, typeof(GarageCar), typeof(CarBaseSkin));
                 case "BaseCar": return BaseCar();
                 case "Car": return Car();
+                case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
                 default: return null;
             }
+        }
+
+        static GameObject Labelled(GameObject button)
+        {
+            new GameObject("Label").AddComponent<TMPro.TextMeshProUGUI>().transform.SetParent(button.transform, false);
+            return button;
         }
 
         // Built inactive, as a prefab asset: its components wake in the instances.
