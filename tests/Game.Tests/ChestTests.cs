@@ -92,7 +92,7 @@ public class ChestTests
         Assert.Contains("garage/header/carName: Lancia", screens[1]);
         Assert.Contains("partRoot/ENGINE/priceRoot/priceText: 20", screens[1]);
         Assert.Contains("partRoot/BODY/button [button]", screens[1]);
-        Assert.Contains("PopupController/popupHeader: CONFIRM_PURCHASE", screens[2]);
+        Assert.Contains("PopupController/popupHeader: Confirm purchase", screens[2]);
         Assert.Contains("garage/header/Diamonds/currencyText: 80", screens[3]);
         Assert.DoesNotContain("ENGINE/priceRoot", screens[3]);
         Assert.Contains("partRoot/TRANSMISSION/priceRoot/priceText: 20", screens[3]);
