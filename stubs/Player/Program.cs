@@ -154,12 +154,23 @@ namespace GamePlayer
 
         static bool Drawn(Transform t)
         {
+            Vector3 at = t.position;
             for (; t != null; t = t.parent)
             {
                 var canvas = t.GetComponent<Canvas>();
                 if (canvas != null && !canvas.enabled) return false;
+                if (!InView(t.GetComponent<UnityEngine.UI.ScrollRect>(), at)) return false;
             }
             return true;
+        }
+
+        // A scroll view shows only what lies within its rectangle.
+        static bool InView(UnityEngine.UI.ScrollRect view, Vector3 at)
+        {
+            if (view == null || view.content == null) return true;
+            var corners = new Vector3[4];
+            ((RectTransform)view.transform).GetWorldCorners(corners);
+            return at.x >= corners[0].x && at.x <= corners[2].x && at.y >= corners[0].y && at.y <= corners[2].y;
         }
 
         public static string PathOf(Transform t)
@@ -221,7 +232,7 @@ namespace GamePlayer
             var sb = new System.Text.StringBuilder();
             foreach (var t in Active<UnityEngine.UI.Text>()) sb.AppendLine(PathOf(t.transform) + ": " + t.text);
             foreach (var t in Active<TMPro.TMP_Text>()) sb.AppendLine(PathOf(t.transform) + ": " + t.text);
-            foreach (var b in Active<UnityEngine.UI.Button>()) sb.AppendLine(PathOf(b.transform) + " [button]");
+            foreach (var b in Active<UnityEngine.UI.Button>()) sb.AppendLine(PathOf(b.transform) + (b.interactable ? " [button]" : " [button, disabled]"));
             sb.AppendLine("menu: " + Scenes.OpenMenu());
             return sb.ToString();
         }

@@ -162,6 +162,7 @@ namespace GamePlayer
                 "NewsHelper", "RegionSelector", "SoundManager", "CarUpgradeManager", "ResultsHelper", "RewardManager", "StatsHelper",
                 "ProfanityFilter", "CarManager", "MusicManager", "VersionChangeManager");
             managers.GetComponent<SettingsManager>().settings = Settings();
+            ShopCatalogue(managers.GetComponent<InappHelper>());
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
         }
@@ -229,6 +230,7 @@ namespace GamePlayer
             AttachChild(menus, "topBarWindow", "Title", typeof(TMPro.TextMeshProUGUI));
             foreach (var type in new[] { CurrencyManager.CurrencyType.SOFT, CurrencyManager.CurrencyType.HARD })
                 ((CurrencyHelper)AttachChild(menus, "topBar", type == CurrencyManager.CurrencyType.SOFT ? "Coins" : "Diamonds", typeof(CurrencyHelper))).type = type;
+            MakeShop(menus);
             var version = new GameObject("Version");
             version.transform.SetParent(ObjectOf(Field(menus, "mainMenu")).transform, false);
             version.AddComponent<TMPro.TextMeshProUGUI>();

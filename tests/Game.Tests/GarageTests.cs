@@ -9,7 +9,7 @@ public class GarageTests
     const string ToGarage = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\ncall MainMenuController.OnGarageButton\nwait 2\n";
 
     /// <summary>A returning player's device (the save has XP, so the start skips the tutorials): the save's economy with these currencies and fully built cars.</summary>
-    static string Device(int coins, int diamonds, params string[] cars)
+    internal static string Device(int coins, int diamonds, params string[] cars)
     {
         var economy = new
         {

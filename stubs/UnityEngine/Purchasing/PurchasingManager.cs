@@ -19,10 +19,15 @@ namespace UnityEngine.Purchasing
         internal static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             List<Product> list = new List<Product>();
-            foreach (ProductDefinition d in builder.products) list.Add(new Product(d, new ProductMetadata()));
+            foreach (ProductDefinition d in builder.products) list.Add(new Product(d, FakePrice()));
             s_Current = new PurchasingManager(listener, new ProductCollection(list));
             Debug.Log("UnityIAP: store initialized with " + list.Count + " products (no payments)");
             listener.OnInitialized(s_Current, s_Current);
+        }
+
+        static ProductMetadata FakePrice()
+        {
+            return new ProductMetadata("$0.01", 0.01m);
         }
 
         // The store takes no payment: every purchase fails.
@@ -31,7 +36,7 @@ namespace UnityEngine.Purchasing
             Product product = products.WithID(productId);
             if (product == null)
             {
-                m_Listener.OnPurchaseFailed(new Product(new ProductDefinition(productId), new ProductMetadata()), PurchaseFailureReason.ProductUnavailable);
+                m_Listener.OnPurchaseFailed(new Product(new ProductDefinition(productId), FakePrice()), PurchaseFailureReason.ProductUnavailable);
                 return;
             }
             m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable);
