@@ -23,7 +23,7 @@ public class ShopTests
         Assert.Contains("PopupController/currencyRoot/amountText: 1000", screens[2]);
         Assert.Contains("shop/Coins/currencyText: 6000", screens[2]);
         Assert.Contains("shop/Diamonds/currencyText: 90", screens[2]);
-        Assert.Contains("PopupController/popupHeader: OUT_OF_DIAMONDS", screens[3]);
+        Assert.Contains("PopupController/popupHeader: Out of diamonds", screens[3]);
         Assert.Contains("shop/Coins/currencyText: 6000", screens[3]);
         Assert.Contains("shop/Diamonds/currencyText: 90", screens[3]);
     }
