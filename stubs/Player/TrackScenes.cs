@@ -110,6 +110,7 @@ namespace GamePlayer
             // The race info panel, three levels above the place text (the training race hides it).
             var info = Child(Child(hud, "Info").transform, "Frame").transform;
             Under(info, ui.Position, ui.Lap, ui.RaceTime);
+            Under(hud, ui.restartButton);
             var pause = Child(ui.transform, "PauseMenu").AddComponent<PauseMenu>();
             AddButton(hud, "PauseButton", pause.Show);
             var pauseWindow = pause.window.transform;
