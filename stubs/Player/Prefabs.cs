@@ -15,6 +15,7 @@ namespace GamePlayer
                 case "BaseCar": return BaseCar();
                 case "Car": return Car();
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
+                case "Video/AVProVideo": return Video();
                 default: return null;
             }
         }
@@ -73,9 +74,21 @@ namespace GamePlayer
             stored.fireLeft = Child(model, "FireLeft").transform;
             stored.fireRight = Child(model, "FireRight").transform;
             foreach (var tire in new[] { "RearLeft", "RearRight", "FrontLeft", "FrontRight" }) Child(car, tire, typeof(TireController));
+            // The body's box (a child, which SpawnCar moves under the base car with its Rigidbody): what track triggers meet.
+            Child(car, "Body", typeof(BoxCollider)).transform.localScale = new Vector3(2f, 1.4f, 4.2f);
             Child(car, "Sounds", typeof(CarSoundController));
             Wire(car);
             return car;
+        }
+
+        /// <summary>The video view VideoManager places in a screen: a media player on a rectangle.</summary>
+        static GameObject Video()
+        {
+            var video = Model("AVProVideo", typeof(RectTransform), typeof(RenderHeads.Media.AVProVideo.MediaPlayer), typeof(VideoController));
+            var controller = video.GetComponent<VideoController>();
+            controller.mediaPlayer = video.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
+            controller.rectTrans = (RectTransform)video.transform;
+            return video;
         }
 
         /// <summary>The editor's references inside a prefab: each null field of the game's own component types points at one in the prefab.</summary>

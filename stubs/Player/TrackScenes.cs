@@ -121,7 +121,7 @@ namespace GamePlayer
             Wire(ui, "ResultsMulti", "ResultsMulti").gameObject.SetActive(false);
             var minimap = Child(hud, "MinimapRoot").AddComponent<RectTransform>().gameObject.AddComponent<Minimap>();
             minimap.minimapLine.sharedMaterial = new Material(refs.propMaterial);
-            MakeTutorial(ui);
+            MakeTutorial(ui, scene);
             return true;
         }
 
@@ -129,7 +129,7 @@ namespace GamePlayer
         /// The in-race tutorial's objects, on every track (RaceIntro asks the tutorial manager at each
         /// start); the training race uses them.
         /// </summary>
-        static void MakeTutorial(UI ui)
+        static void MakeTutorial(UI ui, string scene)
         {
             var tutorial = Obj("Tutorial", "TutorialManagerInFight").GetComponent<TutorialManagerInFight>();
             var nitro = Child(ui.boostHelper.transform, "NitrogenCollection").AddComponent<UINitrogenCollection>();
@@ -156,6 +156,7 @@ namespace GamePlayer
             tutorial._tipOperateUI = tip.AddComponent<TipOperateUI>();
             foreach (var t in new[] { "textLeft", "textRight", "textTop", "DQLeft", "DQRight", "textLongClick", "textTop2", "textBottom" })
                 ((RectTransform)typeof(TipOperateUI).GetField(t).GetValue(tutorial._tipOperateUI)).gameObject.AddComponent<Text>();
+            MakeTutorialScreens(tutorial, ui, scene);
         }
     }
 }

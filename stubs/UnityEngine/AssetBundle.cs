@@ -2,7 +2,7 @@
 // {"assets": {"<name>": {"type": "TextAsset|AudioClip|AssetBundleManifest|GameObject|<Object type>", "text": "..." or {...JSON text}, "length": 1.5, "prefab": "<Resources path>", "data": {...fields}}},
 //  "dependencies": {"<bundle>": ["<bundle>", ...]},   (dependencies: in the manifest bundle)
 //  "scenes": ["<scene>", ...]}   (a scene bundle: while it is loaded, SceneManager loads these scenes by name). A file that isn't such JSON doesn't load.
-// An engine asset that data refers to (a sprite, a texture) is a blank placeholder: {"name": "..."}.
+// An engine asset that data refers to (a sprite, a texture) is a blank placeholder: {"name": "..."}. An enum value is its number or its name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +18,7 @@ namespace UnityEngine
         {
             IncludeFields = true,
             PropertyNameCaseInsensitive = true,
-            Converters = { new BlankAssetConverter() },
+            Converters = { new BlankAssetConverter(), new JsonStringEnumConverter() },
             TypeInfoResolver = new System.Text.Json.Serialization.Metadata.DefaultJsonTypeInfoResolver
             {
                 Modifiers =

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider (PhysicsModule): a shape in the world; bounds is the world box of its points.
+// Stand-in for UnityEngine.Collider (PhysicsModule): a shape in the world; bounds is the world box of its points; a trigger reports what enters it (Physics).
 using System.Collections.Generic;
 namespace UnityEngine
 {
@@ -11,6 +11,13 @@ namespace UnityEngine
         };
 
         public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+
+        // The body the collider moves with: a Rigidbody on its object or above it.
+        public Rigidbody attachedRigidbody
+        {
+            get { return GetComponentInParent<Rigidbody>(); }
+        }
 
         // The shape's points in local space: a unit box unless a subclass has a mesh.
         internal virtual IList<Vector3> LocalPoints()

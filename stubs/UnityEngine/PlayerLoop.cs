@@ -36,7 +36,7 @@ namespace UnityEngine
             {
                 Time.AdvanceFixed();
                 Time.inFixed = true;
-                try { Phase("FixedUpdate"); } finally { Time.inFixed = false; }
+                try { Phase("FixedUpdate"); Physics.Simulate(); } finally { Time.inFixed = false; }
             }
             Phase("Update");
             foreach (Invocation inv in invokes.ToArray())
