@@ -55,7 +55,20 @@ public static class ClanHelper
 
     public static void Create(string name, string tag, JsonObject icon, Action<Backend.JsonResponse> callback)
     {
-        Send("/clan/create", new JsonObject { { "name", name }, { "tag", tag }, { "icon", icon } }, callback);
+        Send("/clan/create", new JsonObject { { "name", name }, { "tag", tag }, { "icon", icon } }, response =>
+        {
+            // The backend charges the clan's price from the synced economy; the save takes the diamonds it left.
+            if (response.success)
+            {
+                Singleton<NetCacheDataManager>.Instance.setDiamond(response.json.GetInt("diamonds", 0));
+                Singleton<NetCacheDataManager>.Instance.writeJson(false, "ClanCreate");
+                EconomyHelper.Refresh(null);
+            }
+            if (callback != null)
+            {
+                callback(response);
+            }
+        });
     }
 
     public static void Join(int clanId, Action<Backend.JsonResponse> callback)

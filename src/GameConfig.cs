@@ -1,4 +1,4 @@
-// Game-wide settings: the server base address (settings file or GAME_SERVER_URL, 127.0.0.1 by default), the game room addresses built from it, and developer options.
+// Game-wide settings: the server base address (settings file or GAME_SERVER_URL, 127.0.0.1 by default), the game room addresses built from it, the chat port and developer options.
 using System;
 using SimpleJson;
 using UnityEngine;
@@ -28,6 +28,13 @@ public static class GameConfig
             }
             return _serverUrl;
         }
+    }
+
+    // The chat server's port: GAME_CHAT_PORT when set (the stand-in on this machine), else the game's own.
+    public static int ChatPort(int port)
+    {
+        int set;
+        return int.TryParse(Environment.GetEnvironmentVariable("GAME_CHAT_PORT"), out set) ? set : port;
     }
 
     public static string GetHttpUrl(string region)

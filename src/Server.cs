@@ -8,7 +8,7 @@ using UnityEngine;
 public class Server {
 
     static string host = "chat.example";
-    const int port = 80;
+    static readonly int port = GameConfig.ChatPort(80);
     static ThreadedJob socketThread;
     public static List<Server> allServers = new List<Server>();
 

@@ -15,6 +15,7 @@ namespace GamePlayer
                 case "BaseCar": return BaseCar();
                 case "Car": return Car();
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
+                case "ClanBrowseItem": case "ClanMemberItem": case "RequestItem": return Scenes.ClanItem(kind);
                 default: return null;
             }
         }

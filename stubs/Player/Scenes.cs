@@ -166,6 +166,8 @@ namespace GamePlayer
                 "NewsHelper", "RegionSelector", "SoundManager", "CarUpgradeManager", "ResultsHelper", "RewardManager", "StatsHelper",
                 "ProfanityFilter", "CarManager", "MusicManager", "VersionChangeManager");
             managers.GetComponent<SettingsManager>().settings = Settings();
+            // The word list the profanity filter reads (names, clan names, chat).
+            managers.GetComponent<ProfanityFilter>().source.Add(Resources.Load<TextAsset>("ProfanityWords"));
             ShopCatalogue(managers.GetComponent<InappHelper>());
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
@@ -228,6 +230,7 @@ namespace GamePlayer
             }
             foreach (var bar in new[] { "topBar", "bottomBar", "topBarWindow" }) ObjectOf(Field(menus, bar)).AddComponent<RectTransform>();
             MakeGarage(menus);
+            MakeClans(menus);
             MakeOptions(menus);
             AttachTo(menus, "bottomBar", "tabController", "MenuTabController");
             MakeRaceMenus(menus);

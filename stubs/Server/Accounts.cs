@@ -1,4 +1,4 @@
-// Stand-in for the backend's player database: guest accounts by device id, kept in a JSON file.
+// Stand-in for the backend's player database: guest accounts by device id and the clans, kept in a JSON file.
 using System;
 using System.IO;
 using System.Linq;
@@ -23,6 +23,23 @@ namespace StandInServer
         JsonArray All { get { return _db["accounts"].AsArray(); } }
 
         public JsonObject[] List() { return All.Select(a => a.AsObject()).ToArray(); }
+
+        // The clans, kept in the same file: each with its members and the requests to join it.
+        public JsonArray Clans
+        {
+            get
+            {
+                if (!(_db["clans"] is JsonArray)) _db["clans"] = new JsonArray();
+                return _db["clans"].AsArray();
+            }
+        }
+
+        public int NextClanId()
+        {
+            int id = (int?)_db["nextClanId"] ?? 1;
+            _db["nextClanId"] = id + 1;
+            return id;
+        }
 
         public JsonObject ByDevice(string device)
         {

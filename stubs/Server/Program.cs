@@ -30,6 +30,7 @@ namespace StandInServer
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             Console.WriteLine("server: listening on http://127.0.0.1:" + port + "/ (data " + dataDir + ")");
+            ChatServer.Start();
             while (listener.IsListening)
             {
                 HttpListenerContext ctx = listener.GetContext();

@@ -23,7 +23,9 @@ namespace StandInServer
             if (n == null) return 0;
             var v = n.AsValue();
             double d;
+            int i;
             if (v.TryGetValue(out d)) return d;
+            if (v.TryGetValue(out i)) return i;
             string s;
             return v.TryGetValue(out s) && double.TryParse(s, out d) ? d : 0;
         }
@@ -212,10 +214,8 @@ namespace StandInServer
                     return Reply.Error("matchmaking is not served");
                 case "/match/stage":
                     return Reply.Json(Ok());
-                case "/clan/refresh":
-                    // No clans are kept yet: the player's own clan is the one its record names.
-                    return Reply.Json(Ok(new JsonObject { ["isPlayerInClan"] = Num(player["clanId"]) > 0, ["members"] = new JsonArray() }));
             }
+            if (path.StartsWith("/clan/")) return Clan(path, me, req);
             return Reply.Error("unknown route " + path, 404);
         }
 

@@ -416,7 +416,7 @@ namespace UnityEngine
         {
             if (v == null || v is Object) return Remap(v, map);
             Type t = v.GetType();
-            if (v is Events.UnityEventBase && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
+            if (v is Events.UnityEventBase && t.GetConstructor(Type.EmptyTypes) != null) return ((Events.UnityEventBase)v).CopyFor(o => (Object)Remap(o, map));
             if (t.IsArray)
             {
                 var a = (Array)((Array)v).Clone();

@@ -23,6 +23,20 @@ namespace UnityEngine.Events
             return m_Calls.ToArray();
         }
 
+        // The copy an instance gets: the editor's listeners (a method of a component of the copied objects that had not
+        // woken yet) call that component's copy; listeners added while the game runs stay behind, as in Unity.
+        internal UnityEventBase CopyFor(System.Func<Object, Object> copyOf)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType());
+            foreach (Delegate call in m_Calls)
+            {
+                Component target = call.Target as Component;
+                Object to = target != null && !target.m_Awoken ? copyOf(target) : null;
+                if (to != null && to != target) copy.m_Calls.Add(Delegate.CreateDelegate(call.GetType(), to, call.Method));
+            }
+            return copy;
+        }
+
         public void RemoveAllListeners()
         {
             m_Calls.Clear();
