@@ -16,6 +16,7 @@ namespace GamePlayer
                 case "Car": return Car();
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
                 case "Video/AVProVideo": return Video();
+                case "ClanBrowseItem": case "ClanMemberItem": case "RequestItem": return Scenes.ClanItem(kind);
                 default: return null;
             }
         }
