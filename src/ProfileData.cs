@@ -197,7 +197,7 @@ public class ProfileData : MonoBehaviour
         if (LogoutButton != null)
         {
             LogoutButton.SetActive(IsMyProfile && (FB.IsLoggedIn || AccountHelper.HasUsedSocial));
-			LogoutButton.GetComponentInChildren<TextMeshProUGUI>().text = ScriptLocalization.Get("LOGOUT"); 
+			LogoutButton.GetComponentInChildren<TextMeshProUGUI>(true).text = ScriptLocalization.Get("LOGOUT"); 
         }
 	}
 

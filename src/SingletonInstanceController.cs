@@ -1,8 +1,12 @@
-// Destroys every object kept with DontDestroyOnLoad, before the game restarts from the init scene.
+// Destroys the objects kept with DontDestroyOnLoad, before the game restarts from the init scene; the
+// services SingletonMono made on first use are kept, as they are made and initialised once a process.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class SingletonInstanceController
 {
+    internal static readonly HashSet<GameObject> Services = new HashSet<GameObject>();
+
     public static void ClearDontDestory()
     {
         // A probe kept alive lands in the DontDestroyOnLoad scene, which lists all its roots.
@@ -10,7 +14,7 @@ public static class SingletonInstanceController
         Object.DontDestroyOnLoad(probe);
         foreach (GameObject root in probe.scene.GetRootGameObjects())
         {
-            Object.Destroy(root);
+            if (!Services.Contains(root)) Object.Destroy(root);
         }
     }
 }

@@ -17,6 +17,7 @@ public class SingletonMono<T> : MonoBehaviour where T : MonoBehaviour
                 {
                     var go = new GameObject(typeof(T).Name);
                     DontDestroyOnLoad(go);
+                    SingletonInstanceController.Services.Add(go);
                     _instance = go.AddComponent<T>();
                 }
                 var s = _instance as SingletonMono<T>;

@@ -14,9 +14,19 @@ namespace GamePlayer
                 case "GarageCar": return Model(kind, typeof(GarageCar), typeof(CarBaseSkin));
                 case "BaseCar": return BaseCar();
                 case "Car": return Car();
+                case "AccountMenuItem": return Model(kind, typeof(AccountMenuItem));
+                case "ProfileStatsItem": return StatsRow();
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
                 default: return null;
             }
+        }
+
+        /// <summary>A row of the profile's stats list: its label, then its value.</summary>
+        static GameObject StatsRow()
+        {
+            var row = Model("ProfileStatsItem");
+            foreach (var part in new[] { "description", "value" }) Child(row, part, typeof(TMPro.TextMeshProUGUI));
+            return row;
         }
 
         static GameObject Labelled(GameObject button)

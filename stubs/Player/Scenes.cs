@@ -167,6 +167,7 @@ namespace GamePlayer
                 "ProfanityFilter", "CarManager", "MusicManager", "VersionChangeManager");
             managers.GetComponent<SettingsManager>().settings = Settings();
             ShopCatalogue(managers.GetComponent<InappHelper>());
+            MakeProfanityFilter(managers.GetComponent<ProfanityFilter>());
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
             // The share SDK's bridge (EvriRixUtils finds it by name and keeps it across loads), with the screenshot tool.
@@ -195,6 +196,7 @@ namespace GamePlayer
         {
             var splash = Obj("SplashMenu", "SplashMenuController").GetComponent<SplashMenuController>();
             Attach(splash, "logoutRoot", "SplashLogoutHelper");
+            MakeSplashLogin(splash);
             // The play and login panels are the splash's content window, which ShowLoading hides.
             var content = ObjectOf(Field(splash, "contentWindow")).transform;
             foreach (var f in new[] { "playButton", "loginRoot", "logoutRoot", "midRoot" }) ObjectOf(Field(splash, f)).transform.SetParent(content, false);
@@ -229,6 +231,7 @@ namespace GamePlayer
             foreach (var bar in new[] { "topBar", "bottomBar", "topBarWindow" }) ObjectOf(Field(menus, bar)).AddComponent<RectTransform>();
             MakeGarage(menus);
             MakeOptions(menus);
+            MakeProfile(menus);
             AttachTo(menus, "bottomBar", "tabController", "MenuTabController");
             MakeRaceMenus(menus);
             var hint = Attach(menus, "bottomBar", "MainMenuTutorial");

@@ -46,6 +46,7 @@ namespace StandInServer
             int id = (int)_db["nextId"];
             _db["nextId"] = id + 1;
             var p = player != null ? player.DeepClone().AsObject() : new JsonObject();
+            foreach (var k in Routes.ClanFields) p.Remove(k);
             p["id"] = id;
             p["device"] = device;
             if (string.IsNullOrEmpty((string)p["username"])) p["username"] = "Player";

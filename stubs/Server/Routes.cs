@@ -23,7 +23,9 @@ namespace StandInServer
             if (n == null) return 0;
             var v = n.AsValue();
             double d;
+            int i;
             if (v.TryGetValue(out d)) return d;
+            if (v.TryGetValue(out i)) return i;
             string s;
             return v.TryGetValue(out s) && double.TryParse(s, out d) ? d : 0;
         }
@@ -145,6 +147,9 @@ namespace StandInServer
 
             var me = _accounts.ByToken((string)req["token"]);
             if (me == null) return Reply.Error("invalid token", 401);
+            // An account marked in the data with a state (InUse, InSwitched, InOverdue, HotFix) gets it as the answer to each request.
+            string state = (string)me["state"];
+            if (!string.IsNullOrEmpty(state)) return Reply.Json(new JsonObject { ["status"] = "error", ["error"] = "account " + state, ["accountState"] = state });
             var player = me["player"].AsObject();
             switch (path)
             {
@@ -157,12 +162,13 @@ namespace StandInServer
                 case "/status":
                     return Reply.Json(Ok(new JsonObject { ["online"] = !(bool)me["banned"] }));
                 case "/profile/update":
+                    return ProfileUpdate(player, req["player"] as JsonObject);
                 case "/account/sync":
                     {
                         var sent = req["player"] as JsonObject;
                         if (sent == null) return Reply.Error("no player");
                         foreach (var kv in sent.ToArray())
-                            if (kv.Key != "id" && kv.Key != "device" && kv.Key != "created") player[kv.Key] = kv.Value?.DeepClone();
+                            if (kv.Key != "id" && kv.Key != "device" && kv.Key != "created" && kv.Key != "username" && !ClanFields.Contains(kv.Key)) player[kv.Key] = kv.Value?.DeepClone();
                         return Reply.Json(Ok(new JsonObject { ["player"] = player.DeepClone() }));
                     }
                 case "/account/bind":
