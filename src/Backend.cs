@@ -146,8 +146,8 @@ public class Backend : MonoBehaviour
         {
             Debug.LogError("Backend " + path + " failed: " + www.error);
         }
-        // A session token the backend no longer knows sends the player back to the start; a state it reports for the account
-        // (in use elsewhere, switched, overdue, banned, resources updated) is shown by AccountHelper's popup.
+        // A session token the backend no longer knows sends the player back to the start; a state the backend reports for
+        // the account (in use elsewhere, switched, overdue, resources updated) is shown by AccountHelper's popup.
         if (www.responseCode == 401 && !string.IsNullOrEmpty(body.GetString("token", string.Empty))) AccountHelper.TokenErrorBackToSplash();
         www.Dispose();
         if (json != null && json.ContainsKey("accountState")) AccountStates = (AccountState)Enum.Parse(typeof(AccountState), json.GetString("accountState", "Normal"));
