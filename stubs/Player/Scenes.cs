@@ -197,6 +197,7 @@ namespace GamePlayer
         {
             var splash = Obj("SplashMenu", "SplashMenuController").GetComponent<SplashMenuController>();
             Attach(splash, "logoutRoot", "SplashLogoutHelper");
+            MakeSplashLogin(splash);
             // The play and login panels are the splash's content window, which ShowLoading hides.
             var content = ObjectOf(Field(splash, "contentWindow")).transform;
             foreach (var f in new[] { "playButton", "loginRoot", "logoutRoot", "midRoot" }) ObjectOf(Field(splash, f)).transform.SetParent(content, false);
@@ -232,6 +233,7 @@ namespace GamePlayer
             MakeGarage(menus);
             MakeClans(menus);
             MakeOptions(menus);
+            MakeProfile(menus);
             AttachTo(menus, "bottomBar", "tabController", "MenuTabController");
             MakeRaceMenus(menus);
             var hint = Attach(menus, "bottomBar", "MainMenuTutorial");
