@@ -71,7 +71,7 @@ public class AccountTests
     {
         string data = PlayerRun.NewDataFolder();
         Directory.CreateDirectory(Path.Combine(data, "server"));
-        File.WriteAllText(Path.Combine(data, "server", "accounts.json"), "{\"nextId\":3,\"accounts\":[{\"id\":2,\"device\":\"" + SystemInfo.deviceUniqueIdentifier
+        File.WriteAllText(Path.Combine(data, "server", "accounts.json"), "{\"nextId\":3,\"accounts\":[{\"id\":2,\"device\":\"" + PlayerRun.DeviceId(data)
             + "\",\"facebook\":\"\",\"social\":\"\",\"token\":\"\",\"player\":{\"username\":\"Speedy\",\"profile\":{},\"economy\":{}},\"prefs\":{},"
             + "\"friends\":[],\"invites\":[],\"messages\":[],\"cheatReports\":0,\"banned\":true}]}");
         string output = PlayerRun.Play(data, "wait 15\nscreen\nclick YesButton\nwait 15\nscreen\nquit\n");

@@ -47,4 +47,10 @@ public static class PlayerRun
         File.WriteAllText(Path.Combine(d, "PlayerPrefs.json"), playerPrefs);
         return d;
     }
+
+    /// <summary>The device id the Player gives a data folder (this machine and the folder).</summary>
+    public static string DeviceId(string data)
+    {
+        return System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(System.Environment.MachineName + Path.GetFullPath(data)))).ToLowerInvariant();
+    }
 }
