@@ -15,6 +15,7 @@ namespace GamePlayer
                 case "BaseCar": return BaseCar();
                 case "Car": return Car();
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
+                case "MessageItem": return Model(kind, typeof(RectTransform), typeof(MessageItemController));
                 default: return null;
             }
         }

@@ -167,6 +167,7 @@ namespace GamePlayer
                 "ProfanityFilter", "CarManager", "MusicManager", "VersionChangeManager");
             managers.GetComponent<SettingsManager>().settings = Settings();
             ShopCatalogue(managers.GetComponent<InappHelper>());
+            MakeActivityData(managers);
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
             // The share SDK's bridge (EvriRixUtils finds it by name and keeps it across loads), with the screenshot tool.
@@ -260,6 +261,7 @@ namespace GamePlayer
                 }
             }
             sub.AddComponent(GameType("SubMenuStateController"));
+            MakeMessages(menus);
         }
 
         static T Menu<T>(MenuStateController menus, string field) where T : Component

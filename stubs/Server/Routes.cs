@@ -216,6 +216,7 @@ namespace StandInServer
                     // No clans are kept yet: the player's own clan is the one its record names.
                     return Reply.Json(Ok(new JsonObject { ["isPlayerInClan"] = Num(player["clanId"]) > 0, ["members"] = new JsonArray() }));
             }
+            if (path.StartsWith("/activity/")) return Activity(path, req, me);
             return Reply.Error("unknown route " + path, 404);
         }
 
@@ -233,6 +234,8 @@ namespace StandInServer
             a["token"] = Guid.NewGuid().ToString("N");
             var p = a["player"].AsObject();
             p["last_login"] = DateTime.UtcNow.ToString("o");
+            // A player in no clan has no clan tag (the game reads a missing tag as no clan; the client's own record says "").
+            if (string.IsNullOrEmpty((string)p["clanTag"])) p.Remove("clanTag");
             var vs = VersionState((string)req["version"]);
             p["isOldVersion"] = (bool)vs["isOldVersion"];
             p["forceUpdate"] = (bool)vs["forceUpdate"];
