@@ -31,7 +31,7 @@ namespace GamePlayer
             // These windows animate in and out: the activity the main menu opens once it is in (SIGNIN) finds it open and closes
             // it, and the button of a tutorial step that leaves a window is still there when its click ends the step.
             foreach (var window in new[] { "mainMenu", "garage", "careerMenu" })
-                ObjectOf(Field(menus, window)).GetComponent<BaseMenuController>().contentWindow.AddComponent<ContentAnimation>();
+                ObjectOf(Field(menus, window)).GetComponent<BaseMenuController>().contentWindow.AddComponent<ContentAnimation>().duration = 0.05f;
 
             // MESSAGES lists the news, one item each.
             var messages = Menu<MessageMenuController>(menus, "messageView");
