@@ -132,11 +132,24 @@ namespace GamePlayer
             talk.gameObject.SetActive(false);
 
             var garageButton = AddButton(main.transform, "GarageButton", main.OnGarageButton);
-            AddButton(main.transform, "CareerButton", main.OnCareerButton);
+            var careerButton = AddButton(main.transform, "CareerButton", main.OnCareerButton);
+            var careerPage = Menu<CareerPageMenuController>(menus, "careerPage");
+            var raceButton = AddButton(careerPage.transform, "RaceButton", careerPage.OnRaceButton);
+
+            // The hints: the main menu's own on its career button; the tab bar's copy on the SINGLE and MULTI tabs.
+            var tabs = ((MenuTabController)Field(menus, "tabController")).transform;
+            var hints = menus.bottomBar.GetComponent<MainMenuTutorial>();
+            hints.tabButton = true;
+            Under(tabs.Find(MenuState.SINGLE.ToString()), hints.careerHintObj.transform);
+            Under(tabs.Find(MenuState.MULTI.ToString()), hints.multiHintObj.transform);
+            Under(hints.multiHintObj.transform, hints.multiHindHand.transform);
+            main.mainMenuTutorial = careerButton.gameObject.AddComponent<MainMenuTutorial>();
+            Object.DestroyImmediate(main.mainMenuTutorial.multiHintObj);
+            Object.DestroyImmediate(main.mainMenuTutorial.multiHindHand);
             var garage = Menu<GarageController>(menus, "garage").normalRoot.transform;
             var upgrade = Menu<UpgradeMenuController>(menus, "upgrade").upgradeItems.First(u => u.upgradeType == CarUpgradeManager.UpgradeType.SPEED);
-            var tabs = ((MenuTabController)Field(menus, "tabController")).transform;
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_01", Menu<CareerMenuController>(menus, "careerMenu").content.transform, true);
+            Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_01_2", raceButton.transform, false);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_02", garageButton.transform, true);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_02_2", garage.Find("UpgradeButton"), false);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_03", upgrade.buyButton.transform, true);
