@@ -19,6 +19,7 @@ namespace GamePlayer
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
                 case "Video/AVProVideo": return Video();
                 case "ClanBrowseItem": case "ClanMemberItem": case "RequestItem": return Scenes.ClanItem(kind);
+                case "MessageItem": return Model(kind, typeof(RectTransform), typeof(MessageItemController));
                 default: return null;
             }
         }

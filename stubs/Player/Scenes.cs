@@ -169,6 +169,7 @@ namespace GamePlayer
             // The word list the profanity filter reads (names, clan names, chat).
             managers.GetComponent<ProfanityFilter>().source.Add(Resources.Load<TextAsset>("ProfanityWords"));
             ShopCatalogue(managers.GetComponent<InappHelper>());
+            MakeActivityData(managers);
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
             // The share SDK's bridge (EvriRixUtils finds it by name and keeps it across loads), with the screenshot tool.
@@ -265,6 +266,7 @@ namespace GamePlayer
                 }
             }
             sub.AddComponent(GameType("SubMenuStateController"));
+            MakeMessages(menus);
         }
 
         static T Menu<T>(MenuStateController menus, string field) where T : Component

@@ -220,6 +220,7 @@ namespace StandInServer
                     return Reply.Json(Ok());
             }
             if (path.StartsWith("/clan/")) return Clan(path, me, req);
+            if (path.StartsWith("/activity/")) return Activity(path, req, me);
             return Reply.Error("unknown route " + path, 404);
         }
 
@@ -237,6 +238,8 @@ namespace StandInServer
             a["token"] = Guid.NewGuid().ToString("N");
             var p = a["player"].AsObject();
             p["last_login"] = DateTime.UtcNow.ToString("o");
+            // A player in no clan has no clan tag (the game reads a missing tag as no clan; the client's own record says "").
+            if (string.IsNullOrEmpty((string)p["clanTag"])) p.Remove("clanTag");
             var vs = VersionState((string)req["version"]);
             p["isOldVersion"] = (bool)vs["isOldVersion"];
             p["forceUpdate"] = (bool)vs["forceUpdate"];
