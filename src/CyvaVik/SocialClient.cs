@@ -1,9 +1,9 @@
 // TCP client of the social platform: framed packets (6-int header, body, tail), listeners by command, presence beats.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Sockets;
 using System.Threading;
-using SimpleJson;
 using UnityEngine;
 
 namespace CyvaVik
@@ -30,23 +30,9 @@ namespace CyvaVik
         bool _inited;
         int _key;
         float _retryAt, _actAt;
-        string _host;
-        int _port;
 
         void Start()
         {
-            // The address comes from the settings (127.0.0.1 here), never the host written in SocialConfig.
-            _host = Environment.GetEnvironmentVariable("GAME_SOCIAL_HOST");
-            _port = SocialConfig.port;
-            var settings = Resources.Load<TextAsset>("ServerSettings");
-            if (settings != null)
-            {
-                JsonObject json = SimpleJson.SimpleJson.DeserializeObject<JsonObject>(settings.text);
-                object v;
-                if (string.IsNullOrEmpty(_host) && json.TryGetValue("SocialHost", out v)) _host = Convert.ToString(v);
-                if (json.TryGetValue("SocialPort", out v)) _port = Convert.ToInt32(v);
-            }
-            if (string.IsNullOrEmpty(_host)) _host = "127.0.0.1";
             _inited = true;
             if (OnInit != null) OnInit();
         }
@@ -87,8 +73,7 @@ namespace CyvaVik
 
         bool Write(int cmd, byte[] data)
         {
-            data = data ?? new byte[0];
-            byte[] packet = BytesUtil.ToBytes(SocialConfig.HEADER_FLAG_VALUE, data.Length, cmd, SocialConfig.GameID, SocialConfig.Version, ++_key, data, SocialConfig.TAILER_FLAG_VALUE);
+            byte[] packet = Frame(cmd, ++_key, data);
             try
             {
                 _stream.Write(packet, 0, packet.Length);
@@ -102,6 +87,32 @@ namespace CyvaVik
             }
         }
 
+        // One packet: the header (flag, body length, command, game id, version, key), the body, the tail flag.
+        public static byte[] Frame(int cmd, int key, byte[] data)
+        {
+            data = data ?? new byte[0];
+            return BytesUtil.ToBytes(SocialConfig.HEADER_FLAG_VALUE, data.Length, cmd, SocialConfig.GameID, SocialConfig.Version, key, data, SocialConfig.TAILER_FLAG_VALUE);
+        }
+
+        // Reads one packet; false at the end of the stream or on a packet whose flags are wrong.
+        public static bool ReadFrame(Stream stream, out int cmd, out byte[] body)
+        {
+            cmd = 0;
+            body = null;
+            byte[] header = new byte[SocialConfig.HEADER_LENTH];
+            if (!ReadFull(stream, header)) return false;
+            int i = 0;
+            int flag = header.Read<int>(ref i);
+            int len = header.Read<int>(ref i);
+            cmd = header.Read<int>(ref i);
+            if (flag != SocialConfig.HEADER_FLAG_VALUE || len < 0) return false;
+            body = new byte[len];
+            byte[] tail = new byte[SocialConfig.TAILER_LENTH];
+            if (!ReadFull(stream, body) || !ReadFull(stream, tail)) return false;
+            int t = 0;
+            return tail.Read<int>(ref t) == SocialConfig.TAILER_FLAG_VALUE;
+        }
+
         void Update()
         {
             if (!_inited) return;
@@ -111,7 +122,7 @@ namespace CyvaVik
                 _retryAt = Time.realtimeSinceStartup + 5f;
                 _connecting = true;
                 _thread = new Thread(ConnectAndReceive) { IsBackground = true };
-                _thread.Start();
+                _thread.Start(Backend.GetIPFromDns(SocialConfig.host));
             }
             if (_justConnected)
             {
@@ -140,29 +151,23 @@ namespace CyvaVik
             }
         }
 
-        void ConnectAndReceive()
+        // The platform's address: SocialConfig's host through the backend's domain table; its port, unless
+        // GAME_SOCIAL_PORT sets another (two stand-ins on one machine).
+        void ConnectAndReceive(object host)
         {
             try
             {
+                string port = Environment.GetEnvironmentVariable("GAME_SOCIAL_PORT");
                 var client = new TcpClient();
-                client.Connect(_host, _port);
+                client.Connect((string)host, string.IsNullOrEmpty(port) ? SocialConfig.port : int.Parse(port));
                 _client = client;
                 _stream = client.GetStream();
                 _connected = true;
                 _justConnected = true;
-                byte[] header = new byte[SocialConfig.HEADER_LENTH];
-                while (ReadFull(header))
+                int cmd;
+                byte[] body;
+                while (ReadFrame(_stream, out cmd, out body))
                 {
-                    int i = 0;
-                    int flag = header.Read<int>(ref i);
-                    int len = header.Read<int>(ref i);
-                    int cmd = header.Read<int>(ref i);
-                    if (flag != SocialConfig.HEADER_FLAG_VALUE || len < 0) break;
-                    byte[] body = new byte[len];
-                    byte[] tail = new byte[SocialConfig.TAILER_LENTH];
-                    if (!ReadFull(body) || !ReadFull(tail)) break;
-                    int t = 0;
-                    if (tail.Read<int>(ref t) != SocialConfig.TAILER_FLAG_VALUE) break;
                     lock (_lock) _received.Enqueue(new KeyValuePair<int, byte[]>(cmd, body));
                 }
             }
@@ -174,12 +179,12 @@ namespace CyvaVik
             _connecting = false;
         }
 
-        bool ReadFull(byte[] buf)
+        static bool ReadFull(Stream stream, byte[] buf)
         {
             int off = 0;
             while (off < buf.Length)
             {
-                int n = _stream.Read(buf, off, buf.Length - off);
+                int n = stream.Read(buf, off, buf.Length - off);
                 if (n <= 0) return false;
                 off += n;
             }

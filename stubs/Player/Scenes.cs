@@ -260,6 +260,7 @@ namespace GamePlayer
                 }
             }
             sub.AddComponent(GameType("SubMenuStateController"));
+            MakeFriends(menus, sub.transform);
         }
 
         static T Menu<T>(MenuStateController menus, string field) where T : Component

@@ -80,7 +80,7 @@ namespace StandInServer
                 ["playerId"] = (int)a["id"], ["deviceID"] = (string)a["device"],
                 ["fbId"] = (string)a["facebook"], ["socialId"] = (string)a["social"],
                 ["username"] = (string)p["username"], ["clan"] = (string)p["clanName"] ?? "",
-                ["country"] = (string)p["country"] ?? "", ["status"] = 0,
+                ["country"] = (string)p["country"] ?? "", ["status"] = SocialServer.StatusOf((int)a["id"]),
                 ["level"] = xp != null && xp["level"] != null ? (int)Routes.Num(xp["level"]) : 0,
                 ["rank"] = p["rank"] != null ? (int)Routes.Num(p["rank"]) : 0,
             };

@@ -25,6 +25,7 @@ namespace StandInServer
             var files = new Files(baseDir, dataDir);
             var accounts = new Accounts(Path.Combine(dataDir, "accounts.json"));
             var routes = new Routes(files, accounts);
+            new SocialServer(accounts).Start(int.Parse(Environment.GetEnvironmentVariable("GAME_SOCIAL_PORT") ?? "9008"));
 
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

@@ -23,7 +23,9 @@ namespace StandInServer
             if (n == null) return 0;
             var v = n.AsValue();
             double d;
+            int i;
             if (v.TryGetValue(out d)) return d;
+            if (v.TryGetValue(out i)) return i;
             string s;
             return v.TryGetValue(out s) && double.TryParse(s, out d) ? d : 0;
         }
@@ -181,7 +183,12 @@ namespace StandInServer
                 case "/social/friends":
                     return Reply.Json(Ok(Page(me["friends"].AsArray().Select(n => _accounts.ById((int)Num(n))).Where(a => a != null), req)));
                 case "/social/invite":
-                    return Reply.Json(Ok(Page(me["invites"].AsArray().Select(n => _accounts.ById((int)Num(n))).Where(a => a != null), req)));
+                    {
+                        // Each request with the words its sender wrote (kept by the social platform).
+                        var page = Page(me["invites"].AsArray().Select(n => _accounts.ById((int)Num(n))).Where(a => a != null), req);
+                        foreach (var p in page["data"].AsArray()) p["inviteReason"] = (string)me["inviteReasons"]?[p["playerId"].ToString()] ?? "";
+                        return Reply.Json(Ok(page));
+                    }
                 case "/social/ignoreInvite":
                     me["invites"] = new JsonArray();
                     return Reply.Json(Ok());
