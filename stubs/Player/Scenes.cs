@@ -267,6 +267,7 @@ namespace GamePlayer
             }
             sub.AddComponent(GameType("SubMenuStateController"));
             MakeMessages(menus);
+            MakeFriends(menus, sub.transform);
         }
 
         static T Menu<T>(MenuStateController menus, string field) where T : Component
