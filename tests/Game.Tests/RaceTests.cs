@@ -66,6 +66,7 @@ public class RaceTests
     [Fact]
     public void ALapCountsOnlyWhenTheCheckpointsArePassedInOrderAndTheLineIsCrossedAgain()
     {
+        PlayerLoop.Reset();
         var track = new GameObject("SceneReferences");
         track.SetActive(false);
         var refs = track.AddComponent<SceneReferences>();

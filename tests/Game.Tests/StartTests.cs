@@ -50,7 +50,7 @@ public class StartTests
     [Fact]
     public void AnOptionalUpdateCanBeSkippedAndTheResourceCheckGoesOn()
     {
-        string output = PlayerRun.Play(WithServerVersion("2.0", "1.0"), "wait 10\nscreen\nclick NoButton\nwait 10\nquit\n");
+        string output = PlayerRun.Play(WithServerVersion("2.0", "1.0"), "until SKIP 30\nscreen\nclick NoButton\nwait 10\nquit\n");
         Assert.Contains("PopupController/NoButton/Label: SKIP", output);
         Assert.Contains("BundleManager state LoadBundleFiles -> Finished", output);
     }
@@ -58,7 +58,7 @@ public class StartTests
     [Fact]
     public void AForcedUpdateKeepsTheUpdatePopupAndGoesNoFurther()
     {
-        string output = PlayerRun.Play(WithServerVersion("2.0", "2.0"), "wait 10\nclick YesButton\nwait 3\nscreen\nquit\n");
+        string output = PlayerRun.Play(WithServerVersion("2.0", "2.0"), "until NEW_VERSION_AVAILABLE 30\nclick YesButton\nwait 3\nscreen\nquit\n");
         Assert.Contains("PopupController/popupHeader: NEW_VERSION_AVAILABLE", output);
         Assert.DoesNotContain("PopupController/NoButton [button]", output);
         Assert.DoesNotContain("BundleManager state CheckForceUpdate -> Decompress", output);
