@@ -50,7 +50,7 @@ public class StartTests
     [Fact]
     public void AnOptionalUpdateCanBeSkippedAndTheResourceCheckGoesOn()
     {
-        string output = PlayerRun.Play(WithServerVersion("2.0", "1.0"), "until SKIP 30\nscreen\nclick NoButton\nwait 10\nquit\n");
+        string output = PlayerRun.Play(WithServerVersion("2.0", "1.0"), "until SKIP 30\nwait 2\nscreen\nclick NoButton\nwait 10\nquit\n");
         Assert.Contains("PopupController/NoButton/Label: SKIP", output);
         Assert.Contains("BundleManager state LoadBundleFiles -> Finished", output);
     }
