@@ -106,6 +106,7 @@ namespace GamePlayer
 
         public void Stop()
         {
+            PlayerLoop.Quit();
             if (server != null) server.Stop();
         }
 

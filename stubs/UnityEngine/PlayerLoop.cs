@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         public static void RunFrame() { Engine.RunFrame(); }
         public static void Reset() { Engine.Reset(); }
+        public static void Quit() { Engine.Quit(); }
     }
 
     internal static class Engine
@@ -91,6 +92,20 @@ namespace UnityEngine
                 if (done) { operations.Remove(op); op.Complete(); }
             }
             live.RemoveAll(c => c.m_Destroyed);
+        }
+
+        // Unity's quit: OnApplicationQuit to every live component, then every object is disabled and
+        // destroyed; what they send on the way out is given time to arrive.
+        internal static void Quit()
+        {
+            foreach (Component c in live.ToArray())
+                if (!c.m_Destroyed && c.m_Awoken) Message(c, "OnApplicationQuit");
+            // The newest objects go first, so the long-lived services they call on the way out are still there.
+            GameObject[] all = gameObjects.ToArray();
+            Array.Reverse(all);
+            foreach (GameObject go in all)
+                if (Object.Alive(go) && go.transform.parent == null) DestroyNow(go);
+            Networking.WebFetch.Drain(3000);
         }
 
         internal static void Reset()

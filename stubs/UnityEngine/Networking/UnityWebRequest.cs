@@ -66,11 +66,28 @@ namespace UnityEngine.Networking
             public Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         }
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        static int s_InFlight;
+
+        // Waits (at most maxMs) for the requests already sent to be answered.
+        internal static void Drain(int maxMs)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (Volatile.Read(ref s_InFlight) > 0 && clock.ElapsedMilliseconds < maxMs) Thread.Sleep(10);
+        }
 
         internal static Task<Result> Start(string method, string url, byte[] body, Dictionary<string, string> headers, int timeoutSeconds)
         {
             var sendHeaders = new Dictionary<string, string>(headers ?? new Dictionary<string, string>());
+            Interlocked.Increment(ref s_InFlight);
             return Task.Run(async () =>
+            {
+                try { return await Fetch(method, url, body, sendHeaders, timeoutSeconds); }
+                finally { Interlocked.Decrement(ref s_InFlight); }
+            });
+        }
+
+        static async Task<Result> Fetch(string method, string url, byte[] body, Dictionary<string, string> sendHeaders, int timeoutSeconds)
+        {
             {
                 var r = new Result();
                 Uri uri;
@@ -115,7 +132,7 @@ namespace UnityEngine.Networking
                     catch (Exception e) { r.networkError = e.Message; }
                 }
                 return r;
-            });
+            }
         }
     }
 }
