@@ -111,6 +111,12 @@ public class ArcadeCarController : MonoBehaviour
     {
         if (isSleeping || carRigidBody == null) return;
         float dt = Time.fixedDeltaTime;
+        // A ghost has no engine: its replay sets the recorded velocity and pulls it towards the recorded positions.
+        if (carType == CarType.GHOST)
+        {
+            transform.position += carRigidBody.velocity * dt;
+            return;
+        }
         bool drive = engineRunning && (Race.Instance == null || Race.Instance.RaceState == Race.State.STARTED);
         float limit = GetMaxSpeed() * (boosting ? boostSpeed : 1f) * (_drifting ? 0.9f : 1f);
         _speed = drive ? Mathf.MoveTowards(_speed, limit, acceleration * (boosting ? 2f : 1f) * dt) : Mathf.MoveTowards(_speed, 0f, acceleration * dt);

@@ -1,5 +1,6 @@
-// Starts races (single, career, multiplayer, tutorial) by loading the track scene, then spawns and tracks the cars there.
+// Starts races (single, time trial, career, multiplayer, tutorial) by loading the track scene, then spawns and tracks the cars there, replays ghosts and records the player's run.
 using System.Collections.Generic;
+using SimpleJson;
 using UnityEngine;
 
 public class GameManager : MonoBehaviour
@@ -29,12 +30,34 @@ public class GameManager : MonoBehaviour
     public ArcadeCarController PlayerCar;
 
     const int OfflineBots = 3;
+    // A recorded run keeps the car's state ten times a second.
+    const float GhostFrameTime = 0.1f;
+
+    readonly List<float> _ghostFrameTimes = new List<float>();
+    readonly List<byte> _run = new List<byte>();
+    float _raceClock;
 
     public static void SingleRace()
     {
         currentCupTrack = null;
         SceneConfig sc = LevelManager.Instance.GetSelectSceneConfig();
         StartRace(RaceType.SINGLERACE, sc.sceneName, false, 3, null);
+    }
+
+    // Against the clock on the selected track (its career laps), with the track's best time as a ghost when the server has its run.
+    public static void TimeTrial()
+    {
+        currentCupTrack = null;
+        string scene = LevelManager.Instance.GetSelectSceneConfig().sceneName;
+        TrackDef track = LevelManager.Instance.tracks.Find(t => t.trackName == scene);
+        int laps = track != null ? track.lapCount : 3;
+        HighscoreHelper.FetchHighscores(scene, "ALL", 1, 1, "0", best =>
+        {
+            if (best.Count == 0 || best[0].highscoreID <= 0)
+                StartRace(RaceType.TIMETRIAL, scene, false, laps, null);
+            else
+                best[0].FetchMetadata(run => StartRace(RaceType.TIMETRIAL, scene, false, laps, run != null ? new[] { best[0] } : null));
+        });
     }
 
     public static void GrandPrix(TrackDef track)
@@ -75,11 +98,19 @@ public class GameManager : MonoBehaviour
     {
         Instance = this;
         Race.OnPlayerFinished += OnPlayerFinished;
+        Race.OnResetGame += OnResetGame;
     }
 
     void OnDestroy()
     {
         Race.OnPlayerFinished -= OnPlayerFinished;
+        Race.OnResetGame -= OnResetGame;
+    }
+
+    void OnResetGame()
+    {
+        _raceClock = 0f;
+        _run.Clear();
     }
 
     // A racer who completes the last lap is finished with that time; the player's car drives on by itself.
@@ -102,6 +133,44 @@ public class GameManager : MonoBehaviour
             int slot = (order != null && i < order.Length ? order[i] : i) % Mathf.Max(1, spawns);
             SpawnPlayer(players[i], slot);
         }
+        if (Settings.Ghosts != null)
+            foreach (Highscore ghost in Settings.Ghosts) SpawnGhost(ghost);
+    }
+
+    // A recorded run on the first grid slot: a ghost car that neither races nor places.
+    void SpawnGhost(Highscore ghost)
+    {
+        Highscore.Metadata run = ghost.metadata;
+        if (run == null || run.ghost == null || run.fixedFrameTime <= 0f) return;
+        CarInfo info = CarManager.Instance.GetCarByName(run.car) ?? CarManager.Instance.GetSelectedCar();
+        ArcadeCarController car = CarManager.Instance.SpawnCar(info.prefabName, run.skin, SceneReferences.Instance.GetSpawnPosition(0),
+            SceneReferences.Instance.GetSpawnOrientation(0), ArcadeCarController.CarType.GHOST);
+        car.name = "Ghost " + ghost.player;
+        car.aiController.LoadData(run.ghost, run.fixedFrameTime);
+        ghostCars.Add(car);
+        _ghostFrameTimes.Add(run.fixedFrameTime);
+    }
+
+    // On the race clock the ghosts follow their recorded frames and the player's car is recorded.
+    void FixedUpdate()
+    {
+        if (Race.Instance == null || Race.Instance.RaceState != Race.State.STARTED) return;
+        for (int i = 0; i < ghostCars.Count; i++)
+        {
+            CarAIController replay = ghostCars[i].aiController;
+            int frame = (int)(_raceClock / _ghostFrameTimes[i]);
+            if (frame < replay.positionData.Count) replay.UpdateGhost(frame, _raceClock / _ghostFrameTimes[i] - frame);
+            else ghostCars[i].carRigidBody.velocity = Vector3.zero;
+        }
+        if (PlayerCar != null && !PlayerCar.player.IsFinished && _run.Count / 17 * GhostFrameTime <= _raceClock)
+            _run.AddRange(PlayerCar.multiplayerCar.GetWriteData());
+        _raceClock += Time.fixedDeltaTime;
+    }
+
+    // The player's run so far, as a highscore's ghost.
+    public JsonObject RecordedRun()
+    {
+        return new JsonObject { { "ghost", System.Convert.ToBase64String(_run.ToArray()) }, { "fixedFrameTime", GhostFrameTime } };
     }
 
     // A local room with the player and the track's bots (or a few random ones for a single race).
@@ -115,7 +184,8 @@ public class GameManager : MonoBehaviour
         room.Players.Add(MyPlayer.Me);
         room.MasterClient = MyPlayer.Me;
         List<AIDef> opponents = currentCupTrack != null ? currentCupTrack.opponents : null;
-        int count = opponents != null ? opponents.Count : (SceneManagerName().StartsWith("training") ? 0 : OfflineBots);
+        // Time trials and daily challenges race the clock alone.
+        int count = opponents != null ? opponents.Count : (SceneManagerName().StartsWith("training") || Settings.raceType != RaceType.SINGLERACE ? 0 : OfflineBots);
         for (int i = 0; i < count; i++)
         {
             MyPlayer bot = new MyPlayer(MyPlayer.Type.BOT);

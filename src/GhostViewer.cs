@@ -6,6 +6,8 @@ public class GhostViewer
 {
     public static Highscore GetGhostFromText(TextAsset text)
     {
-        return new Highscore(text == null ? new JsonObject() : (text.text.ToJson() ?? new JsonObject()));
+        Highscore ghost = new Highscore(text == null ? new JsonObject() : (text.text.ToJson() ?? new JsonObject()));
+        ghost.time = ghost.score;
+        return ghost;
     }
 }

@@ -41,7 +41,7 @@ public static class HighscoreHelper
         return Cache().Count;
     }
 
-    // Keeps a new personal best and posts the time; the callback gets the backend's reply (null when it could not be posted, the score then stays cached).
+    // Keeps a new personal best and posts the time with the recorded run; the callback gets the backend's reply (null when it could not be posted, the score then stays cached).
     internal static void PostScore(string track, float time, string car, Action<JsonObject> callback)
     {
         float best = GetBestTime(track);
@@ -56,6 +56,11 @@ public static class HighscoreHelper
             { "skin", info != null && info.GetSelectedSkin() != null ? info.GetSelectedSkin().uniqueID : string.Empty },
             { "country", Profile.GetProfile().root.GetString("country", string.Empty) }
         };
+        // The run itself, which the leaderboard hands out as the track's ghost.
+        JsonObject run = GameManager.Instance.RecordedRun();
+        run["car"] = car;
+        run["skin"] = score["skin"];
+        score["metadata"] = run;
         JsonArray cache = Cache();
         cache.Add(score);
         SetCache(cache);

@@ -71,6 +71,9 @@ public class LevelManager : MonoBehaviour
                 ai.upgrades = o.GetFloat("upgrades");
                 td.opponents.Add(ai);
             }
+            // The crown ghosts: recorded runs (highscore records) in Resources.
+            foreach (object g in t.GetArray("crownGhosts") ?? new JsonArray())
+                td.crownGhosts.Add(Resources.Load<TextAsset>((string)g));
             td.OnInit();
             tracks.Add(td);
         }
@@ -172,17 +175,19 @@ public class LevelManager : MonoBehaviour
         return GetTrackStarsByShowId(track.showId - 1) <= 0;
     }
 
-    // Keeps the best stars, adds crowns for beaten crown ghosts (placement 1..3 of 4 beats 3..1 ghosts).
-    public void CompleteTrack(TrackDef track, int placement, int stars)
+    // Stars by place (1st 3, 2nd 2, 3rd 1) and crowns by crown ghosts beaten each keep their best;
+    // the result goes to the economy's career command, which gives the chests of the new medals.
+    public void CompleteTrack(TrackDef track, int placement, int ghostsBeaten)
     {
+        int stars = Mathf.Clamp(4 - placement, 0, 3);
         bIsFirstPassEarlyBouns = GetTrackStars(track.trackID) <= 0 && stars > 0;
         if (stars > GetTrackStars(track.trackID))
             CloudPlayerPrefs.Instance.SetInt("career_track" + track.trackID + "_stars", stars);
-        int crowns = Mathf.Clamp(track.crownGhosts.Count + 1 - placement, 0, track.crownGhosts.Count);
-        if (crowns > GetTrackCrowns(track.trackID))
-            CloudPlayerPrefs.Instance.SetInt("career_track" + track.trackID + "_crowns", crowns);
+        if (ghostsBeaten > GetTrackCrowns(track.trackID))
+            CloudPlayerPrefs.Instance.SetInt("career_track" + track.trackID + "_crowns", ghostsBeaten);
         if (stars > 0) m_bShowRateFlag = true;
         CloudPlayerPrefs.Instance.Save();
+        EconomyHelper.Send("/career/finishNew", new JsonObject { { "trackId", track.trackID }, { "showPos", placement }, { "stars", ghostsBeaten } }, null);
     }
 
     int Sum(int season, Func<TrackDef, int> f)

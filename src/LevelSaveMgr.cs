@@ -20,14 +20,14 @@ public class LevelSaveMgr : Singleton<LevelSaveMgr>
         PlayerPrefs.Save();
     }
 
-    // Re-sends a career finish to the backend; the callback gets (ok, code).
+    // Re-sends a career finish to the economy's career command; the callback gets (ok, code).
     public void FinishCareerRaceRepair(int showPos, int stars, int trackId, Action<bool, int> callback)
     {
         var body = new SimpleJson.JsonObject();
         body["trackId"] = trackId;
         body["showPos"] = showPos;
         body["stars"] = stars;
-        Backend.Instance.Request("/career/finishNew", body, r =>
+        EconomyHelper.Send("/career/finishNew", body, r =>
         {
             if (callback != null) callback(r.success, r.json.GetInt("code", r.success ? 0 : -1));
         });

@@ -116,12 +116,12 @@ public class NetOparateChestCommand : Singleton<NetOparateChestCommand>
         Store(chest);
     }
 
-    // "/career/finishNew" {track, placement, stars}: raises the track rating (placement medals + ghost stars, at most 6)
-    // and gives one chest per new medal: the track's regular chest first, then the special (sack) chests.
+    // "/career/finishNew" {trackId, showPos (the place), stars (crown ghosts beaten)}: raises the track rating (placement
+    // medals + ghost stars, at most 6) and gives one chest per new medal: the track's regular chest first, then the special (sack) chests.
     public void OparateCareerChest(string command, JsonObject param, Action<Backend.JsonResponse> callback)
     {
-        int track = param.GetInt("track", 0);
-        int placement = param.GetInt("placement", 4);
+        int track = param.GetInt("trackId", 0);
+        int placement = param.GetInt("showPos", 4);
         int rating = Mathf.Clamp(Mathf.Clamp(4 - placement, 0, 3) + param.GetInt("stars", 0), 0, 6);
         if (placement < 1 || placement > 3)
         {

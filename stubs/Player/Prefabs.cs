@@ -15,7 +15,7 @@ namespace GamePlayer
                 case "BaseCar": return BaseCar();
                 case "Car": return Car();
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
-                default: return null;
+                default: return Scenes.CareerPrefab(kind);
             }
         }
 
@@ -72,7 +72,7 @@ namespace GamePlayer
             stored.carSkin = stored.CarMesh.gameObject;
             stored.fireLeft = Child(model, "FireLeft").transform;
             stored.fireRight = Child(model, "FireRight").transform;
-            foreach (var tire in new[] { "RearLeft", "RearRight", "FrontLeft", "FrontRight" }) Child(car, tire, typeof(TireController));
+            foreach (var tire in new[] { "RearLeft", "RearRight", "FrontLeft", "FrontRight" }) Child(car, tire, typeof(TireController), typeof(MeshRenderer));
             Child(car, "Sounds", typeof(CarSoundController));
             Wire(car);
             return car;

@@ -73,6 +73,8 @@ namespace GamePlayer
             Directory.CreateDirectory(dataPath);
             PlayerLoop.Reset();
             Application.persistentDataPath = dataPath;
+            // Each data folder is a device of its own.
+            SystemInfo.deviceUniqueIdentifier = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Path.GetFullPath(dataPath)))).ToLowerInvariant();
             Resources.Root = Path.Combine(RepoRoot, "src", "Resources");
             Resources.PrefabFactory = Prefabs.Make;
             Application.streamingAssetsPath = StreamingAssets();

@@ -203,7 +203,7 @@ namespace GamePlayer
         static readonly string[,] Menus = {
             { "mainMenu", "MainMenuController" }, { "singleMenu", "SingleplayerMenuController" }, { "multiMenu", "MultiplayerMenuController" },
             { "garage", "GarageController" }, { "upgrade", "UpgradeMenuController" }, { "paint", "CarPaintController" },
-            { "decorate", "CarDecorateController" }, { "options", "OptionsController" }, { "timeTrial", "LeaderboardController" },
+            { "decorate", "CarDecorateController" }, { "options", "OptionsController" }, { "timeTrial", "SingleRaceMenuController" },
             { "singleRace", "SingleRaceMenuController" }, { "singleRaceOptions", "SingleRaceOptionsController" }, { "careerMenu", "CareerMenuController" },
             { "careerPage", "CareerPageMenuController" }, { "profile", "ProfileMenuController" }, { "topPlayers", "LeagueViewController" },
             { "leaderboards", "LeaderboardController" }, { "trackSelect", "EmptyMenuController" }, { "joinCreate", "RoomMenuController" },
@@ -240,6 +240,7 @@ namespace GamePlayer
             foreach (var type in new[] { CurrencyManager.CurrencyType.SOFT, CurrencyManager.CurrencyType.HARD })
                 ((CurrencyHelper)AttachChild(menus, "topBar", type == CurrencyManager.CurrencyType.SOFT ? "Coins" : "Diamonds", typeof(CurrencyHelper))).type = type;
             MakeShop(menus);
+            MakeCareer(menus);
             var version = new GameObject("Version");
             version.transform.SetParent(ObjectOf(Field(menus, "mainMenu")).transform, false);
             version.AddComponent<TMPro.TextMeshProUGUI>();

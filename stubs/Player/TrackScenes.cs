@@ -83,6 +83,10 @@ namespace GamePlayer
             Vector3 centre = Vector3.zero;
             foreach (var p in road) centre += p / road.Count;
             refs.NetworkZone.position = centre;
+            // The box the cars' positions are packed in (network states, ghosts): the whole track and its run-off.
+            float reach = 0f;
+            foreach (var p in road) reach = Mathf.Max(reach, (p - centre).magnitude);
+            refs.NetworkZone.localScale = Vector3.one * (2f * reach + 60f);
 
             Obj("GameManager", "GameManager");
             Obj("ParticleManager", "ParticleManager");

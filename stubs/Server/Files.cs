@@ -35,6 +35,9 @@ namespace StandInServer
             }
         }
 
+        // The server's own data folder (--data), where it keeps what players send.
+        public string DataDir { get { return _overrides; } }
+
         public JsonNode Load(string name)
         {
             string own = Path.Combine(_overrides, name);

@@ -206,8 +206,6 @@ namespace StandInServer
                 case "/cheat":
                     me["cheatReports"] = (int)me["cheatReports"] + 1;
                     return Reply.Json(Ok());
-                case "/metadata":
-                    return Reply.Error("no such highscore");
                 case "/matchmaking":
                     return Reply.Error("matchmaking is not served");
                 case "/match/stage":
@@ -216,7 +214,7 @@ namespace StandInServer
                     // No clans are kept yet: the player's own clan is the one its record names.
                     return Reply.Json(Ok(new JsonObject { ["isPlayerInClan"] = Num(player["clanId"]) > 0, ["members"] = new JsonArray() }));
             }
-            return Reply.Error("unknown route " + path, 404);
+            return Highscores(path, req, me) ?? Reply.Error("unknown route " + path, 404);
         }
 
         Reply Login(JsonObject req)

@@ -416,7 +416,12 @@ namespace UnityEngine
         {
             if (v == null || v is Object) return Remap(v, map);
             Type t = v.GetType();
-            if (v is Events.UnityEventBase && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
+            if (v is Events.UnityEventBase && t.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(t);
+                ((Events.UnityEventBase)v).CopyCallsInto(copy, o => { Object m; return map.TryGetValue(o, out m) ? m : null; });
+                return copy;
+            }
             if (t.IsArray)
             {
                 var a = (Array)((Array)v).Clone();

@@ -23,6 +23,16 @@ namespace UnityEngine.Events
             return m_Calls.ToArray();
         }
 
+        // What Instantiate keeps of a copied event: the editor's calls to components of the copied object, pointed at their copies.
+        internal void CopyCallsInto(UnityEventBase copy, Func<Object, Object> inCopy)
+        {
+            foreach (Delegate call in m_Calls)
+            {
+                Object target = call.Target as Object, mapped = target != null ? inCopy(target) : null;
+                if (mapped != null) copy.m_Calls.Add(Delegate.CreateDelegate(call.GetType(), mapped, call.Method));
+            }
+        }
+
         public void RemoveAllListeners()
         {
             m_Calls.Clear();
