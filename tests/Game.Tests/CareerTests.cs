@@ -51,7 +51,7 @@ public class CareerTests
     /// <summary>A time trial from TIME_TRIAL: the race, its result screen, and back through REWARDS.</summary>
     static string TimeTrial(string driving)
     {
-        return "click StartButton\nuntil GO! 30\nspeed 8\n" + driving + "until Your time 200\nwait 8\nscreen\nclick continueButton\nspeed 1\nwait 8\n";
+        return "speed 4\nclick StartButton\nuntil GO! 30\nspeed 8\n" + driving + "until Your time 200\nwait 8\nscreen\nclick continueButton\nspeed 4\nwait 8\nspeed 1\n";
     }
 
     const string Leaderboard = "click LeaderboardsButton\nwait 3\nscreen\ncall MenuStateController.OnBackButtonPressed\nwait 2\n";
