@@ -20,7 +20,7 @@ namespace GamePlayer
                 case "Video/AVProVideo": return Video();
                 case "ClanBrowseItem": case "ClanMemberItem": case "RequestItem": return Scenes.ClanItem(kind);
                 case "MessageItem": return Model(kind, typeof(RectTransform), typeof(MessageItemController));
-                default: return null;
+                default: return Scenes.CareerPrefab(kind);
             }
         }
 
@@ -85,7 +85,7 @@ namespace GamePlayer
             stored.carSkin = stored.CarMesh.gameObject;
             stored.fireLeft = Child(model, "FireLeft").transform;
             stored.fireRight = Child(model, "FireRight").transform;
-            foreach (var tire in new[] { "RearLeft", "RearRight", "FrontLeft", "FrontRight" }) Child(car, tire, typeof(TireController));
+            foreach (var tire in new[] { "RearLeft", "RearRight", "FrontLeft", "FrontRight" }) Child(car, tire, typeof(TireController), typeof(MeshRenderer));
             // The body's box (a child, which SpawnCar moves under the base car with its Rigidbody): what track triggers meet.
             Child(car, "Body", typeof(BoxCollider)).transform.localScale = new Vector3(2f, 1.4f, 4.2f);
             Child(car, "Sounds", typeof(CarSoundController));

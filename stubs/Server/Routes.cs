@@ -217,8 +217,6 @@ namespace StandInServer
                 case "/cheat":
                     me["cheatReports"] = (int)me["cheatReports"] + 1;
                     return Reply.Json(Ok());
-                case "/metadata":
-                    return Reply.Error("no such highscore");
                 case "/matchmaking":
                     return Reply.Error("matchmaking is not served");
                 case "/match/stage":
@@ -226,7 +224,7 @@ namespace StandInServer
             }
             if (path.StartsWith("/clan/")) return Clan(path, me, req);
             if (path.StartsWith("/activity/")) return Activity(path, req, me);
-            return Reply.Error("unknown route " + path, 404);
+            return Highscores(path, req, me) ?? Reply.Error("unknown route " + path, 404);
         }
 
         Reply Login(JsonObject req)
