@@ -172,8 +172,8 @@ namespace GamePlayer
             MakeActivityData(managers);
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
-            // The share SDK's bridge (EvriRixUtils finds it by name and keeps it across loads), with the screenshot tool.
-            Obj("LoginUtil", "EvriRixUtils", "ScreenshotHelper");
+            // The share SDK's bridge (EvriRixUtils finds it by name and keeps it across loads).
+            Obj("LoginUtil", "EvriRixUtils");
         }
 
         /// <summary>The settings list the init scene's SettingsManager held: each setting the code names, with its values.</summary>
