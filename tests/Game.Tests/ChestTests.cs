@@ -237,7 +237,8 @@ public class ChestTests
         Shared("experienceLevels", new[] { 220, 370, 560, 800 });
         Shared("ChestRandomizationManager", new { goldChest = new { goldMin = 300, goldMax = 300, premiumMin = 2, premiumMax = 2 } });
         // The purchase is reported to analytics last, for the player the game shows.
-        if (InfocNativeUtil.Instance == null) new GameObject("InfocNativeUtil").AddComponent<InfocNativeUtil>();
+        var infoc = new GameObject("InfocNativeUtil");
+        infoc.AddComponent<InfocNativeUtil>();
         MyPlayer.Me = new MyPlayer(MyPlayer.Type.PLAYER);
         // Level 3 runs from 220 + 370 to 220 + 370 + 560 total XP.
         var econ = Economy(new { diamonds = 50, xp = new { level = 3, totalXP = 1000, totalXPToday = 0 } });
@@ -262,5 +263,6 @@ public class ChestTests
 
         Command("unlock", new { car = "Lancia", type = 2 });
         Assert.Single(econ.chests);
+        UnityEngine.Object.DestroyImmediate(infoc);
     }
 }

@@ -66,7 +66,6 @@ public class RaceTests
     [Fact]
     public void ALapCountsOnlyWhenTheCheckpointsArePassedInOrderAndTheLineIsCrossedAgain()
     {
-        PlayerLoop.Reset();
         var track = new GameObject("SceneReferences");
         track.SetActive(false);
         var refs = track.AddComponent<SceneReferences>();
@@ -107,13 +106,14 @@ public class RaceTests
         Assert.Same(refs.Checkpoints[0], lap.LastCheckpoint);
         Visit(1, 2, 3, 0);
         Assert.Equal(2, lap.CurrentLap);
-        Object.DestroyImmediate(track);
+        foreach (var go in new[] { track, manager, race.gameObject, lap.gameObject }) Object.DestroyImmediate(go);
     }
 
     [Fact]
     public void FinishersArePlacedByTimeAndRacersStillOnTheTrackAfterThem()
     {
         MyPlayer.Me = new MyPlayer(MyPlayer.Type.PLAYER);
+        ResultsHelper.Instance = null;
         var results = new GameObject("Results").AddComponent<ResultsHelper>();
         var racers = new[] { "Slow", "Running", "Fast", "Also running" }.Select((n, i) => new MyPlayer(MyPlayer.Type.BOT) { ID = -(i + 1), Username = n }).ToList();
         results.Results.Clear();
@@ -125,5 +125,6 @@ public class RaceTests
         Assert.Equal("Fast,Slow,Also running,Running", order);
         Assert.Equal(0, results.GetPlacement(racers[2]));
         Assert.Equal(1, results.GetPlacement(racers[0]));
+        Object.DestroyImmediate(results.gameObject);
     }
 }

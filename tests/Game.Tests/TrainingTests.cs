@@ -41,7 +41,6 @@ public class TrainingTests
     /// <summary>A started race with its tutorial manager; run, then everything is destroyed again.</summary>
     static void InARace(System.Action<TutorialManagerInFight> run)
     {
-        PlayerLoop.Reset();
         var manager = new GameObject("GameManager");
         manager.SetActive(false);
         GameManager.Instance = manager.AddComponent<GameManager>();
