@@ -336,6 +336,18 @@ public class Backend : MonoBehaviour
         Request("/matchmaking", Body("region", MultiplayerHelper.CurrentRegion, "version", MultiplayerVersion), callback);
     }
 
+    // A ranked race's standings; the reply holds the player's "deltaRank" and new "rank".
+    public void MatchResult(string gameId, JsonArray results, Action<JsonResponse> callback)
+    {
+        Request("/match/result", Body("gameId", gameId, "results", results), callback);
+    }
+
+    // A ranked race left before its result: the backend takes the disconnect penalty.
+    public void MatchLeave(string gameId, Action<JsonResponse> callback)
+    {
+        Request("/match/leave", Body("gameId", gameId), callback);
+    }
+
     public void reportMatchCurrentStage(string gameId, int stage)
     {
         Request("/match/stage", Body("gameId", gameId, "stage", stage), null);

@@ -209,6 +209,15 @@ public class CheetahImplementation : MonoBehaviour {
                     MultiplayerHelper.PingShow = (int)(serverDelayTime * 1000);
 			    break;
 
+			    // [3] a player's metadata (JSON), handed on by the room
+			    case 3:
+                        JsonObject playerMetadata = Encoding.UTF8.GetString(data, 2, data.Length - 2).ToJson();
+                        int metadataId = playerMetadata != null ? playerMetadata.GetInt("id", -1) : -1;
+                        if (metadataId > 1 && metadataId != MyPlayer.Me.ID) {
+                            UpdatePlayer(metadataId, playerMetadata);
+                        }
+				break;
+
 			    // [8] a player connected (long: connecterID)
 			    case 8:
                         int playerInId = (int)BitConverter.ToInt64(data, 2);

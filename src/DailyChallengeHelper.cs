@@ -92,9 +92,10 @@ public class DailyChallengeHelper
         return car.player.TotalTime > TargetTime;
     }
 
-    // A rank change outside a ranked result (the disconnect penalty): kept in the save's economy and announced like a ranked result.
+    // A rank change outside a ranked result (the disconnect penalty): kept in the save's economy, taken by the backend and announced like a ranked result.
     public void OnRankUpdate(int deltaRank)
     {
+        Backend.Instance.MatchLeave(MatchmakingHelper.Instance.GameId, null);
         NetCacheDataManager cache = Singleton<NetCacheDataManager>.Instance;
         cache.readJson("rankPenalty");
         cache.setRank(Math.Max(0, Profile.GetProfile().root.GetInt("rank", 0)));

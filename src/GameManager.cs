@@ -88,13 +88,17 @@ public class GameManager : MonoBehaviour
         if (car.player == null || car.player.IsFinished) return;
         car.player.TotalTime = time;
         if (car == PlayerCar) car.SwitchToAI();
+        // Online, the room hands the player's time on to the others.
+        if (car == PlayerCar && Settings.IsMultiplayer && CheetahImplementation.Instance != null) CheetahImplementation.Instance.handlePlayerFinish(false, time);
     }
 
     void Start()
     {
         if (!Settings.IsMultiplayer || GameRoom.CurrentRoom == null)
             CreateOfflineRoom();
-        List<MyPlayer> players = GameRoom.CurrentRoom.Players;
+        List<MyPlayer> players = new List<MyPlayer>(GameRoom.CurrentRoom.Players);
+        // Online every client takes the room's players in the same order, by id, for the room's spawn order.
+        if (Settings.IsMultiplayer) players.Sort((a, b) => a.ID.CompareTo(b.ID));
         int[] order = GameRoom.CurrentRoom.SpawnOrder;
         int spawns = SceneReferences.Instance.GetSpawnCount();
         for (int i = 0; i < players.Count; i++)

@@ -107,6 +107,7 @@ public static class MultiplayerHelper
         if (old != null && old.ID == id) room.Metadata = old.Metadata;
         else room.MaxPlayers = maxPlayers;
         GameRoom.CurrentRoom = room;
+        MyPlayer.Me.SetBasicMetadata();
         MyPlayer.Me.ClearMetadata();
         MyPlayer.Me.IsConnected = true;
         room.Players.Add(MyPlayer.Me);

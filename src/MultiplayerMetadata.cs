@@ -71,8 +71,9 @@ public abstract class MultiplayerMetadata {
 
 	public void UpdateMetadata()
 	{
-		// Only clears the flag; the upload itself is not done here.
+		// Uploads the metadata and clears the flag.
 		if (CanEditMetadata()) {
+			UploadMetadata();
 			HasChanged = false;
 		} else {
 			Debug.LogError("No permission to upload metadata");

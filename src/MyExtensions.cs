@@ -71,6 +71,13 @@ public static class MyExtensions
             object parsed;
             return SimpleJson.SimpleJson.TryDeserializeObject((string)value, out parsed) ? parsed as JsonArray : null;
         }
+        // An array set as metadata (SetMetadataItem) is kept as it was given.
+        if (value is System.Collections.IEnumerable && !(value is JsonArray))
+        {
+            var list = new JsonArray();
+            foreach (object item in (System.Collections.IEnumerable)value) list.Add(item);
+            return list;
+        }
         return value as JsonArray;
     }
 

@@ -1,5 +1,6 @@
-// Race results that change the player's standing: the ranked (league) trophy result from the room and the time-trial highscore posting.
+// Race results that change the player's standing: the ranked (league) trophy result from the backend and the time-trial highscore posting.
 using System;
+using SimpleJson;
 using UnityEngine;
 
 public class RankSystem
@@ -18,6 +19,7 @@ public class RankSystem
         Race.OnRaceStart += OnRaceStart;
         Race.OnResetGame += OnRaceStart;
         Race.OnPlayerFinished += OnPlayerFinished;
+        Race.OnRaceEnd += OnRaceEnd;
         MyPlayer.OnMetadataChanged += OnMetadataChanged;
     }
 
@@ -34,13 +36,46 @@ public class RankSystem
         IsNewWorldRecord = false;
     }
 
-    // The room hands each player's trophy change out as the "deltaRank" metadata; the local player's is kept in the save.
+    // The standings of a ranked race (each racer's id and time) go to the backend, which changes the
+    // players' ranks; the local player's change comes back and is its "deltaRank".
+    void OnRaceEnd()
+    {
+        if (!IsRankedGame || RankReceived)
+        {
+            return;
+        }
+        JsonArray results = new JsonArray();
+        foreach (ResultsHelper.Item item in ResultsHelper.Instance.Results)
+        {
+            results.Add(new JsonObject { { "id", item.ID }, { "time", item.TotalTime } });
+        }
+        Backend.Instance.MatchResult(MatchmakingHelper.Instance.GameId, results, reply =>
+        {
+            if (!reply.success || RankReceived)
+            {
+                return;
+            }
+            MyPlayer.Me.DeltaRank = reply.json.GetInt("deltaRank", 0);
+            // A change of 0 is no change of the metadata.
+            if (!RankReceived)
+            {
+                ApplyDeltaRank(MyPlayer.Me);
+            }
+        });
+    }
+
+    // The local player's trophy change ("deltaRank") is kept in the save.
     void OnMetadataChanged(MyPlayer player, string key)
     {
         if (key != "deltaRank" || !player.IsMe || !IsRankedGame || RankReceived)
         {
             return;
         }
+        ApplyDeltaRank(player);
+    }
+
+    void ApplyDeltaRank(MyPlayer player)
+    {
         RankReceived = true;
         int delta = player.DeltaRank;
         NetCacheDataManager cache = Singleton<NetCacheDataManager>.Instance;

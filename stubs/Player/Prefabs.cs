@@ -15,6 +15,7 @@ namespace GamePlayer
                 case "BaseCar": return BaseCar();
                 case "Car": return Car();
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
+                case "LeagueHeader": return LeagueHeader();
                 default: return null;
             }
         }
@@ -60,6 +61,14 @@ namespace GamePlayer
             effects.tireMarkLeft = marks[0];
             effects.tireMarkRight = marks[1];
             return car;
+        }
+
+        /// <summary>A league's header in the league lists: the league is set by the list, not the player's own.</summary>
+        static GameObject LeagueHeader()
+        {
+            var header = Model("LeagueHeader", typeof(RectTransform), typeof(LeagueHeaderController));
+            header.GetComponent<LeagueHeaderController>().manualUpdate = true;
+            return header;
         }
 
         /// <summary>A car's look (model, tires, exhausts, sounds) that SpawnCar moves onto the base car.</summary>

@@ -167,6 +167,7 @@ namespace GamePlayer
                 "ProfanityFilter", "CarManager", "MusicManager", "VersionChangeManager");
             managers.GetComponent<SettingsManager>().settings = Settings();
             ShopCatalogue(managers.GetComponent<InappHelper>());
+            MakeMultiplayerData(managers);
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
             // The share SDK's bridge (EvriRixUtils finds it by name and keeps it across loads), with the screenshot tool.
@@ -235,6 +236,7 @@ namespace GamePlayer
             ObjectOf(Field(menus, "mainMenu")).GetComponent<MainMenuController>().mainMenuTutorial = (MainMenuTutorial)hint;
             AttachTo(menus, "rewards", "rewardsController", "RaceRewardsController");
             MakeChests(menus);
+            MakeMultiplayer(menus);
             Attach(menus, "topBar", "MenuHeaderController");
             AttachChild(menus, "topBarWindow", "Title", typeof(TMPro.TextMeshProUGUI));
             foreach (var type in new[] { CurrencyManager.CurrencyType.SOFT, CurrencyManager.CurrencyType.HARD })

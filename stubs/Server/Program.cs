@@ -29,11 +29,12 @@ namespace StandInServer
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
+            RoomServer.Instance.Start(port);
             Console.WriteLine("server: listening on http://127.0.0.1:" + port + "/ (data " + dataDir + ")");
             while (listener.IsListening)
             {
                 HttpListenerContext ctx = listener.GetContext();
-                Task.Run(() => Handle(routes, ctx));
+                Task.Run(() => { if (ctx.Request.IsWebSocketRequest) RoomServer.Instance.Accept(ctx); else Handle(routes, ctx); });
             }
             return 0;
         }

@@ -115,6 +115,7 @@ namespace StandInServer
                         return Reply.Json(Ok(new JsonObject { ["news"] = news }));
                     }
             }
+            if (path.StartsWith("/room/") && path.EndsWith("/join")) return RoomServer.Instance.Join(path, req);
             lock (_accounts.Lock)
             {
                 Reply r = Backend(path, req);
@@ -209,7 +210,10 @@ namespace StandInServer
                 case "/metadata":
                     return Reply.Error("no such highscore");
                 case "/matchmaking":
-                    return Reply.Error("matchmaking is not served");
+                    return Matchmaking(me, req);
+                case "/match/result":
+                case "/match/leave":
+                    return MatchResult(path, me, req);
                 case "/match/stage":
                     return Reply.Json(Ok());
                 case "/clan/refresh":
