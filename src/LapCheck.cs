@@ -22,6 +22,8 @@ public class LapCheck : MonoBehaviour
     void FixedUpdate()
     {
         if (Race.Instance == null || Race.Instance.RaceState != Race.State.STARTED || SceneReferences.Instance == null) return;
+        // Another player's car: its laps are counted by its owner and come with its state (SetLap).
+        if (car != null && !car.IsLocal()) return;
         TotalTime += Time.fixedDeltaTime;
         List<Checkpoint> cps = SceneReferences.Instance.Checkpoints;
         if (cps.Count == 0) return;

@@ -103,6 +103,7 @@ public static class MultiplayerHelper
     static GameRoom EnterRoom(string id, int maxPlayers)
     {
         GameRoom old = GameRoom.CurrentRoom;
+        if (CheetahImplementation.Instance != null) CheetahImplementation.Instance.resetData();
         GameRoom room = new GameRoom(id);
         if (old != null && old.ID == id) room.Metadata = old.Metadata;
         else room.MaxPlayers = maxPlayers;

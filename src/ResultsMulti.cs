@@ -19,6 +19,12 @@ public class ResultsMulti : MonoBehaviour
         standings.text = Standings();
     }
 
+    // While shown, the standings follow the racers who finish after the player.
+    void Update()
+    {
+        standings.text = Standings();
+    }
+
     /// <summary>The racers in finishing order (unfinished ones last), a line each: place, name, time.</summary>
     public static string Standings()
     {

@@ -283,6 +283,8 @@ namespace GamePlayer
             foreach (var t in Active<TMPro.TMP_Text>()) sb.AppendLine(PathOf(t.transform) + ": " + t.text);
             foreach (var b in Active<UnityEngine.UI.Button>()) sb.AppendLine(PathOf(b.transform) + (b.interactable ? " [button]" : " [button, disabled]"));
             foreach (var t in Active<UnityEngine.UI.Toggle>()) sb.AppendLine(PathOf(t.transform) + (t.isOn ? " [toggle on]" : " [toggle off]"));
+            // The race's cars where the camera sees them: each racer's car and its place on the track (x, z).
+            foreach (var c in Active<ArcadeCarController>()) sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "car {0} ({1}): {2:0.0}, {3:0.0}", c.name, c.carType, c.transform.position.x, c.transform.position.z));
             sb.AppendLine("menu: " + Scenes.OpenMenu());
             return sb.ToString();
         }

@@ -83,6 +83,10 @@ namespace GamePlayer
             Vector3 centre = Vector3.zero;
             foreach (var p in road) centre += p / road.Count;
             refs.NetworkZone.position = centre;
+            // The zone the cars' positions are sent in (its half size maps to the packed range): the track and its verges.
+            float reach = 0f;
+            foreach (var p in road) reach = Mathf.Max(reach, Mathf.Max(Mathf.Abs(p.x - centre.x), Mathf.Abs(p.z - centre.z)));
+            refs.NetworkZone.localScale = new Vector3(2f * reach + 60f, 20f, 2f * reach + 60f);
 
             Obj("GameManager", "GameManager");
             Obj("ParticleManager", "ParticleManager");
@@ -118,7 +122,9 @@ namespace GamePlayer
             AddButton(pauseWindow, "RestartButton", pause.Restart);
             AddButton(pauseWindow, "ExitButton", pause.Exit);
             Under(ui.resultsRoot.transform, ui.continueButton, ui.results);
-            Wire(ui, "ResultsMulti", "ResultsMulti").gameObject.SetActive(false);
+            var multi = Wire(ui, "ResultsMulti", "ResultsMulti");
+            multi.gameObject.SetActive(false);
+            AddButton(multi.transform, "continueButton", ui.OnContinueButton);
             var minimap = Child(hud, "MinimapRoot").AddComponent<RectTransform>().gameObject.AddComponent<Minimap>();
             minimap.minimapLine.sharedMaterial = new Material(refs.propMaterial);
             MakeTutorial(ui);

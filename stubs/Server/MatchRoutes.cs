@@ -45,7 +45,7 @@ namespace StandInServer
             else return Reply.Json(Ok(new JsonObject { ["match"] = new JsonObject { ["isReady"] = false } }));
             _searching.RemoveAll(players.Contains);
             match = MakeMatch(cfg, players, players.Count == 1 ? (int)Num(cfg["bots"]) : 0, (int)Num(me["player"]["rank"]));
-            foreach (var p in players.Where(p => p != mine)) _found[p.Id] = match;
+            foreach (var p in players.Where(p => p != mine)) _found[p.Id] = match.DeepClone().AsObject();
             return Reply.Json(Ok(new JsonObject { ["match"] = match }));
         }
 
