@@ -24,6 +24,8 @@ namespace StandInServer
             var v = n.AsValue();
             double d;
             if (v.TryGetValue(out d)) return d;
+            // A number set here (not parsed) is read through its JSON text.
+            if (v.GetValueKind() == System.Text.Json.JsonValueKind.Number) return double.Parse(v.ToJsonString(), System.Globalization.CultureInfo.InvariantCulture);
             string s;
             return v.TryGetValue(out s) && double.TryParse(s, out d) ? d : 0;
         }

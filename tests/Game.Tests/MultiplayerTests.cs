@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+/// <summary>Multiplayer from the start: two devices race each other online, a lone player races the bots, and the rules they rest on (pairing by region, the rank change, the disconnect penalty).</summary>
+public class MultiplayerTests
+{
+    const string ToMulti = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nclick MULTI/button\nwait 2\n";
+
+    /// <summary>A returning player's device whose save holds a name (or none, the default) and a rank; trained players get the menu's name check.</summary>
+    static string Device(string name, int rank, bool trained = false)
+    {
+        var economy = new Dictionary<string, object>
+        {
+            { "coins", 5000 }, { "diamonds", 100 }, { "rank", rank },
+            { "xp", new { level = 2, totalXP = 300, totalXPToday = 0 } },
+            { "cars", new Dictionary<string, object> { { "2.Datsun", new { upgradePrices = new int[5], parts = new[] { true, true, true, true, true } } } } },
+            // No free disconnects left this week.
+            { "freeDisconnects", new { lastUpdate = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), lastValue = 0 } },
+        };
+        var player = new Dictionary<string, object> { { "economy", economy }, { "rank", rank } };
+        if (name != null) player["username"] = name;
+        string save = JsonSerializer.Serialize(new { player });
+        return PlayerRun.NewDataFolder(JsonSerializer.Serialize(new { ints = new { finishTrainScene = trained ? 1 : 0 }, strings = new { ss_playerarchiving = save } }));
+    }
+
+    /// <summary>The server's matchmaking settings for a try: the track and how long a player waits before the bots come.</summary>
+    static void Matchmaking(string serverData, int botWait)
+    {
+        Directory.CreateDirectory(serverData);
+        File.WriteAllText(Path.Combine(serverData, "matchmaking.json"), "{\"botWaitSeconds\":" + botWait + ",\"bots\":3,\"scenes\":[\"track01\"],\"botNames\":[\"Viper\",\"Nova\",\"Blaze\"],\"rankWin\":30,\"rankLoss\":-20}");
+    }
+
+    static JsonNode Account(string serverData, string name)
+    {
+        return JsonNode.Parse(File.ReadAllText(Path.Combine(serverData, "accounts.json")))["accounts"].AsArray().First(a => (string)a["player"]["username"] == name)["player"];
+    }
+
+    static int SavedRank(string data)
+    {
+        var prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
+        return (int)JsonNode.Parse((string)prefs["strings"]["ss_playerarchiving"])["player"]["economy"]["rank"];
+    }
+
+    /// <summary>The place of a car in a screen: "car NAME (TYPE): x, z".</summary>
+    static string CarAt(string screen, string name)
+    {
+        return Regex.Match(screen, "car " + name + @" \(ONLINE\): (\S+, \S+)").Groups[1].Value;
+    }
+
+    /// <summary>The touches round track01 (RaceTests.Drive), with a screen after the first and third bends.</summary>
+    static string Drive()
+    {
+        var s = new StringBuilder("wait 5.25\n");
+        for (int b = 0; b < 6; b++)
+        {
+            for (int p = 0; p < 8; p++) s.Append("hold right 0.21\nwait 0.73\n");
+            s.Append("wait 5.7\n");
+            if (b == 0 || b == 2) s.Append("screen\n");
+        }
+        return s.ToString();
+    }
+
+    [Fact]
+    public void TwoDevicesMeetInOneRoomRaceEachOtherThroughTheRelayAndTheWinnerGainsRankTheLoserLoses()
+    {
+        string serverData = PlayerRun.NewDataFolder();
+        Matchmaking(serverData, 30);
+        var server = GamePlayer.ServerProcess.EnsureRunning(GamePlayer.Game.RepoRoot, serverData);
+        string alice = Device("Alice", 400), bob = Device("Bob", 450);
+        string script = ToMulti + "click FindMatchButton\nuntil GO! 90\nscreen\n" + Drive()
+            + "wait 30\nscreen\nclick continueButton\nwait 8\nscreen\nclick TopPlayersButton\nwait 2\nscreen\nquit\n";
+        string a, b;
+        try
+        {
+            var first = Task.Run(() => PlayerRun.Play(alice, script, server: false));
+            Thread.Sleep(1000);
+            b = PlayerRun.Play(bob, script, server: false);
+            a = first.Result;
+        }
+        finally
+        {
+            if (server != null) server.Stop();
+        }
+        foreach (string output in new[] { a, b })
+        {
+            Assert.Contains("GameManager: RACINGLEAGUE on track01", output);
+            Assert.Contains("roomId = m1", output);
+            Assert.Contains("Race/startStripe/countDown: GO!", output);
+        }
+        string[] sa = a.Split("> screen"), sb = b.Split("> screen");
+        // Each sees the other's car where the relay puts it, moving on.
+        Assert.Matches(@"\S", CarAt(sa[2], "Bob"));
+        Assert.NotEqual(CarAt(sa[2], "Bob"), CarAt(sa[3], "Bob"));
+        Assert.Matches(@"\S", CarAt(sb[2], "Alice"));
+        Assert.NotEqual(CarAt(sb[2], "Alice"), CarAt(sb[3], "Alice"));
+        // Both finished; both results list both in the same order by time.
+        var standings = new Regex(@"UI/ResultsMulti/standings: 1\. (\w+)  \d:\d\d\.\d\d\d\n2\. (\w+)  \d:\d\d\.\d\d\d");
+        Match ra = standings.Match(sa[4]), rb = standings.Match(sb[4]);
+        Assert.True(ra.Success && rb.Success, sa[4] + sb[4]);
+        Assert.Equal(ra.Value, rb.Value);
+        string winner = ra.Groups[1].Value, loser = ra.Groups[2].Value;
+        var start = new Dictionary<string, int> { { "Alice", 400 }, { "Bob", 450 } };
+        int won = start[winner] + 30, lost = start[loser] - 20;
+        Assert.Equal(won, (int)Account(serverData, winner)["rank"]);
+        Assert.Equal(lost, (int)Account(serverData, loser)["rank"]);
+        Assert.Equal(won, SavedRank(winner == "Alice" ? alice : bob));
+        Assert.Equal(lost, SavedRank(loser == "Alice" ? alice : bob));
+        // Back in MULTI and in TOP_PLAYERS the silver league shows each one's new trophies.
+        string Progress(int rank) => "leagueName: SILVER LEAGUE\n" + ".*trophyRange: 300 - 599\n.*nextLeagueProgress: " + (rank - 300) * 100 / 300 + "%";
+        Assert.Matches(Progress(winner == "Alice" ? won : lost), sa[5]);
+        Assert.Matches(Progress(winner == "Bob" ? won : lost), sb[5]);
+        Assert.Contains("menu: TOP_PLAYERS", sa[6]);
+        Assert.Matches(Progress(winner == "Alice" ? won : lost), sa[6]);
+    }
+
+    [Fact]
+    public void ANameIsCheckedBeforeMatchmakingALonePlayerRacesTheBotsAndLeavingTheRankedRaceCostsThePenalty()
+    {
+        string data = Device(null, 400, trained: true);
+        Matchmaking(Path.Combine(data, "server"), 3);
+        string output = PlayerRun.Play(data, ToMulti + "click FindMatchButton\nwait 2\nscreen\n"
+            + "type inputFieldName Bob\nclick YesButton\nwait 1\nscreen\nclick YesButton\nwait 1\n"
+            + "type inputFieldName Shithead\nclick YesButton\nwait 1\nscreen\nclick YesButton\nwait 1\n"
+            + "type inputFieldName Carol\nclick YesButton\nwait 3\nscreen\nuntil GO! 60\nscreen\n"
+            + "wait 3\nclick PauseButton\nclick ExitButton\nwait 8\nscreen\nquit\n");
+        string[] screens = output.Split("> screen");
+        Assert.Contains("PopupController/popupHeader: Player name", screens[1]);
+        foreach (string refused in new[] { screens[2], screens[3] })
+            Assert.Contains("PopupController/plainMessage: Names need more than 3 letters and no bad words.", refused);
+        Assert.Contains("menu: MATCHMAKING", screens[4]);
+        Assert.Contains("car Carol (PLAYER)", screens[5]);
+        Assert.Equal(3, Regex.Matches(screens[5], @"car (Viper|Nova|Blaze) \(AI\)").Count);
+        Assert.Contains("UI/hud/Info/Frame/Position: 1/4", screens[5]);
+        // Left before the result, in the silver league with no free disconnects: the game's popup and 30 trophies less.
+        Assert.Contains("PopupController/plainMessage: Disconnected from the server.", screens[6]);
+        Assert.Contains("menu: MULTI", screens[6]);
+        Assert.Contains("nextLeagueProgress: 23%", screens[6]);
+        Assert.Equal(370, SavedRank(data));
+        Assert.Equal(370, (int)Account(Path.Combine(data, "server"), "Carol")["rank"]);
+    }
+
+    static readonly HttpClient Http = new HttpClient();
+
+    static JsonNode Post(string path, object body)
+    {
+        var content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
+        return JsonNode.Parse(Http.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + path, content).Result.Content.ReadAsStringAsync().Result);
+    }
+
+    [Fact]
+    public void MatchmakingPairsPlayersOfOneRegionAndVersionAndAResultMovesTheirRanksOnceByPlace()
+    {
+        string serverData = PlayerRun.NewDataFolder();
+        Matchmaking(serverData, 1);
+        var server = GamePlayer.ServerProcess.EnsureRunning(GamePlayer.Game.RepoRoot, serverData);
+        try
+        {
+            var token = new Dictionary<string, string>();
+            var id = new Dictionary<string, int>();
+            foreach (string name in new[] { "Ann", "Ben", "Cid", "Dan" })
+            {
+                var login = Post("/login", new { device = "device-" + name, version = "1.0", player = new { username = name, rank = 200 } });
+                token[name] = (string)login["token"];
+                id[name] = (int)login["player"]["id"];
+            }
+            JsonNode Search(string name, string region, string version = "1") => Post("/matchmaking", new { token = token[name], region, version })["match"];
+
+            Assert.False((bool)Search("Ann", "us")["isReady"]);
+            Assert.False((bool)Search("Cid", "eu")["isReady"]);
+            Assert.False((bool)Search("Dan", "us", "2")["isReady"]);
+            JsonNode ben = Search("Ben", "us"), ann = Search("Ann", "us");
+            Assert.True((bool)ben["isReady"]);
+            Assert.Equal((string)ben["gameId"], (string)ann["gameId"]);
+            Assert.Equal(new[] { id["Ann"], id["Ben"] }, ben["playerList"].AsArray().Select(p => (int)p["id"]));
+            Assert.Empty(ben["playerInfo"].AsArray());
+            Thread.Sleep(1200);
+            JsonNode cid = Search("Cid", "eu");
+            Assert.True((bool)cid["isReady"]);
+            Assert.Equal(new[] { id["Cid"] }, cid["playerList"].AsArray().Select(p => (int)p["id"]));
+            Assert.Equal(3, cid["playerInfo"].AsArray().Count);
+
+            string game = (string)ann["gameId"];
+            var times = new[] { new { id = id["Ann"], time = 80f }, new { id = id["Ben"], time = 85f } };
+            JsonNode Result(string name, string gameId, object results) => Post("/match/result", new { token = token[name], gameId, results });
+            Assert.Equal(30, (int)Result("Ann", game, times)["deltaRank"]);
+            Assert.Equal(-20, (int)Result("Ben", game, times)["deltaRank"]);
+            Assert.Equal(230, (int)Result("Ann", game, times)["rank"]);
+            Assert.Equal(180, (int)Post("/match/leave", new { token = token["Ben"], gameId = game })["rank"]);
+            Assert.Equal("error", (string)Result("Cid", game, times)["status"]);
+            // Second of four behind a bot: a third of the way from the winner's gain to the loser's loss.
+            var bots = cid["playerInfo"].AsArray().Select(p => (int)p["id"]).ToArray();
+            var race = new[] { new { id = bots[0], time = 70f }, new { id = id["Cid"], time = 75f }, new { id = bots[1], time = 90f }, new { id = bots[2], time = -1f } };
+            Assert.Equal(13, (int)Result("Cid", (string)cid["gameId"], race)["deltaRank"]);
+        }
+        finally
+        {
+            if (server != null) server.Stop();
+        }
+    }
+}
