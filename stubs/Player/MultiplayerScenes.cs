@@ -8,10 +8,9 @@ namespace GamePlayer
 {
     public static partial class Scenes
     {
-        /// <summary>The word list of the profanity filter and the matchmaking wait table (the estimate the waiting view plays by rank).</summary>
+        /// <summary>The matchmaking wait table (the estimate the waiting view plays by rank).</summary>
         static void MakeMultiplayerData(GameObject managers)
         {
-            managers.GetComponent<ProfanityFilter>().source.Add(Resources.Load<TextAsset>("ProfanityFilter"));
             var wait = ScriptableObject.CreateInstance<MatchingTimeDataList>();
             wait.dataList.Add(new MatchingTimeData { id = 1, matchMin = 0, matchMax = int.MaxValue, timeMin = 5, timeMax = 10 });
             managers.GetComponent<LocalDataManager>().matchingTimeDataList = wait;

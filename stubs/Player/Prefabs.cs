@@ -14,10 +14,23 @@ namespace GamePlayer
                 case "GarageCar": return Model(kind, typeof(GarageCar), typeof(CarBaseSkin));
                 case "BaseCar": return BaseCar();
                 case "Car": return Car();
+                case "AccountMenuItem": return Model(kind, typeof(AccountMenuItem));
+                case "ProfileStatsItem": return StatsRow();
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
                 case "LeagueHeader": return LeagueHeader();
+                case "Video/AVProVideo": return Video();
+                case "ClanBrowseItem": case "ClanMemberItem": case "RequestItem": return Scenes.ClanItem(kind);
+                case "MessageItem": return Model(kind, typeof(RectTransform), typeof(MessageItemController));
                 default: return null;
             }
+        }
+
+        /// <summary>A row of the profile's stats list: its label, then its value.</summary>
+        static GameObject StatsRow()
+        {
+            var row = Model("ProfileStatsItem");
+            foreach (var part in new[] { "description", "value" }) Child(row, part, typeof(TMPro.TextMeshProUGUI));
+            return row;
         }
 
         static GameObject Labelled(GameObject button)
@@ -82,9 +95,21 @@ namespace GamePlayer
             stored.fireLeft = Child(model, "FireLeft").transform;
             stored.fireRight = Child(model, "FireRight").transform;
             foreach (var tire in new[] { "RearLeft", "RearRight", "FrontLeft", "FrontRight" }) Child(car, tire, typeof(TireController));
+            // The body's box (a child, which SpawnCar moves under the base car with its Rigidbody): what track triggers meet.
+            Child(car, "Body", typeof(BoxCollider)).transform.localScale = new Vector3(2f, 1.4f, 4.2f);
             Child(car, "Sounds", typeof(CarSoundController));
             Wire(car);
             return car;
+        }
+
+        /// <summary>The video view VideoManager places in a screen: a media player on a rectangle.</summary>
+        static GameObject Video()
+        {
+            var video = Model("AVProVideo", typeof(RectTransform), typeof(RenderHeads.Media.AVProVideo.MediaPlayer), typeof(VideoController));
+            var controller = video.GetComponent<VideoController>();
+            controller.mediaPlayer = video.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
+            controller.rectTrans = (RectTransform)video.transform;
+            return video;
         }
 
         /// <summary>The editor's references inside a prefab: each null field of the game's own component types points at one in the prefab.</summary>

@@ -166,7 +166,10 @@ namespace GamePlayer
                 "NewsHelper", "RegionSelector", "SoundManager", "CarUpgradeManager", "ResultsHelper", "RewardManager", "StatsHelper",
                 "ProfanityFilter", "CarManager", "MusicManager", "VersionChangeManager");
             managers.GetComponent<SettingsManager>().settings = Settings();
+            // The word list the profanity filter reads (names, clan names, chat).
+            managers.GetComponent<ProfanityFilter>().source.Add(Resources.Load<TextAsset>("ProfanityWords"));
             ShopCatalogue(managers.GetComponent<InappHelper>());
+            MakeActivityData(managers);
             MakeMultiplayerData(managers);
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
@@ -196,6 +199,7 @@ namespace GamePlayer
         {
             var splash = Obj("SplashMenu", "SplashMenuController").GetComponent<SplashMenuController>();
             Attach(splash, "logoutRoot", "SplashLogoutHelper");
+            MakeSplashLogin(splash);
             // The play and login panels are the splash's content window, which ShowLoading hides.
             var content = ObjectOf(Field(splash, "contentWindow")).transform;
             foreach (var f in new[] { "playButton", "loginRoot", "logoutRoot", "midRoot" }) ObjectOf(Field(splash, f)).transform.SetParent(content, false);
@@ -229,7 +233,9 @@ namespace GamePlayer
             }
             foreach (var bar in new[] { "topBar", "bottomBar", "topBarWindow" }) ObjectOf(Field(menus, bar)).AddComponent<RectTransform>();
             MakeGarage(menus);
+            MakeClans(menus);
             MakeOptions(menus);
+            MakeProfile(menus);
             AttachTo(menus, "bottomBar", "tabController", "MenuTabController");
             MakeRaceMenus(menus);
             var hint = Attach(menus, "bottomBar", "MainMenuTutorial");
@@ -262,6 +268,8 @@ namespace GamePlayer
                 }
             }
             sub.AddComponent(GameType("SubMenuStateController"));
+            MakeMessages(menus);
+            MakeFriends(menus, sub.transform);
         }
 
         static T Menu<T>(MenuStateController menus, string field) where T : Component

@@ -1,4 +1,4 @@
-// Stand-in for the backend's player database: guest accounts by device id, kept in a JSON file.
+// Stand-in for the backend's player database: guest accounts by device id and the clans, kept in a JSON file.
 using System;
 using System.IO;
 using System.Linq;
@@ -24,6 +24,23 @@ namespace StandInServer
 
         public JsonObject[] List() { return All.Select(a => a.AsObject()).ToArray(); }
 
+        // The clans, kept in the same file: each with its members and the requests to join it.
+        public JsonArray Clans
+        {
+            get
+            {
+                if (!(_db["clans"] is JsonArray)) _db["clans"] = new JsonArray();
+                return _db["clans"].AsArray();
+            }
+        }
+
+        public int NextClanId()
+        {
+            int id = (int?)_db["nextClanId"] ?? 1;
+            _db["nextClanId"] = id + 1;
+            return id;
+        }
+
         public JsonObject ByDevice(string device)
         {
             return List().FirstOrDefault(a => (string)a["device"] == device);
@@ -46,6 +63,7 @@ namespace StandInServer
             int id = (int)_db["nextId"];
             _db["nextId"] = id + 1;
             var p = player != null ? player.DeepClone().AsObject() : new JsonObject();
+            foreach (var k in Routes.ClanFields) p.Remove(k);
             p["id"] = id;
             p["device"] = device;
             if (string.IsNullOrEmpty((string)p["username"])) p["username"] = "Player";
@@ -80,7 +98,7 @@ namespace StandInServer
                 ["playerId"] = (int)a["id"], ["deviceID"] = (string)a["device"],
                 ["fbId"] = (string)a["facebook"], ["socialId"] = (string)a["social"],
                 ["username"] = (string)p["username"], ["clan"] = (string)p["clanName"] ?? "",
-                ["country"] = (string)p["country"] ?? "", ["status"] = 0,
+                ["country"] = (string)p["country"] ?? "", ["status"] = SocialServer.StatusOf((int)a["id"]),
                 ["level"] = xp != null && xp["level"] != null ? (int)Routes.Num(xp["level"]) : 0,
                 ["rank"] = p["rank"] != null ? (int)Routes.Num(p["rank"]) : 0,
             };

@@ -25,12 +25,14 @@ namespace StandInServer
             var files = new Files(baseDir, dataDir);
             var accounts = new Accounts(Path.Combine(dataDir, "accounts.json"));
             var routes = new Routes(files, accounts);
+            new SocialServer(accounts).Start(int.Parse(Environment.GetEnvironmentVariable("GAME_SOCIAL_PORT") ?? "9008"));
 
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             RoomServer.Instance.Start(port);
             Console.WriteLine("server: listening on http://127.0.0.1:" + port + "/ (data " + dataDir + ")");
+            ChatServer.Start();
             while (listener.IsListening)
             {
                 HttpListenerContext ctx = listener.GetContext();

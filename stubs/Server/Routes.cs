@@ -23,9 +23,9 @@ namespace StandInServer
             if (n == null) return 0;
             var v = n.AsValue();
             double d;
+            int i;
             if (v.TryGetValue(out d)) return d;
-            // A number set here (not parsed) is read through its JSON text.
-            if (v.GetValueKind() == System.Text.Json.JsonValueKind.Number) return double.Parse(v.ToJsonString(), System.Globalization.CultureInfo.InvariantCulture);
+            if (v.TryGetValue(out i)) return i;
             string s;
             return v.TryGetValue(out s) && double.TryParse(s, out d) ? d : 0;
         }
@@ -148,6 +148,9 @@ namespace StandInServer
 
             var me = _accounts.ByToken((string)req["token"]);
             if (me == null) return Reply.Error("invalid token", 401);
+            // An account marked in the data with a state (InUse, InSwitched, InOverdue, HotFix) gets it as the answer to each request.
+            string state = (string)me["state"];
+            if (!string.IsNullOrEmpty(state)) return Reply.Json(new JsonObject { ["status"] = "error", ["error"] = "account " + state, ["accountState"] = state });
             var player = me["player"].AsObject();
             switch (path)
             {
@@ -160,12 +163,13 @@ namespace StandInServer
                 case "/status":
                     return Reply.Json(Ok(new JsonObject { ["online"] = !(bool)me["banned"] }));
                 case "/profile/update":
+                    return ProfileUpdate(player, req["player"] as JsonObject);
                 case "/account/sync":
                     {
                         var sent = req["player"] as JsonObject;
                         if (sent == null) return Reply.Error("no player");
                         foreach (var kv in sent.ToArray())
-                            if (kv.Key != "id" && kv.Key != "device" && kv.Key != "created") player[kv.Key] = kv.Value?.DeepClone();
+                            if (kv.Key != "id" && kv.Key != "device" && kv.Key != "created" && kv.Key != "username" && !ClanFields.Contains(kv.Key)) player[kv.Key] = kv.Value?.DeepClone();
                         return Reply.Json(Ok(new JsonObject { ["player"] = player.DeepClone() }));
                     }
                 case "/account/bind":
@@ -184,7 +188,12 @@ namespace StandInServer
                 case "/social/friends":
                     return Reply.Json(Ok(Page(me["friends"].AsArray().Select(n => _accounts.ById((int)Num(n))).Where(a => a != null), req)));
                 case "/social/invite":
-                    return Reply.Json(Ok(Page(me["invites"].AsArray().Select(n => _accounts.ById((int)Num(n))).Where(a => a != null), req)));
+                    {
+                        // Each request with the words its sender wrote (kept by the social platform).
+                        var page = Page(me["invites"].AsArray().Select(n => _accounts.ById((int)Num(n))).Where(a => a != null), req);
+                        foreach (var p in page["data"].AsArray()) p["inviteReason"] = (string)me["inviteReasons"]?[p["playerId"].ToString()] ?? "";
+                        return Reply.Json(Ok(page));
+                    }
                 case "/social/ignoreInvite":
                     me["invites"] = new JsonArray();
                     return Reply.Json(Ok());
@@ -218,10 +227,9 @@ namespace StandInServer
                     return MatchResult(path, me, req);
                 case "/match/stage":
                     return Reply.Json(Ok());
-                case "/clan/refresh":
-                    // No clans are kept yet: the player's own clan is the one its record names.
-                    return Reply.Json(Ok(new JsonObject { ["isPlayerInClan"] = Num(player["clanId"]) > 0, ["members"] = new JsonArray() }));
             }
+            if (path.StartsWith("/clan/")) return Clan(path, me, req);
+            if (path.StartsWith("/activity/")) return Activity(path, req, me);
             return Reply.Error("unknown route " + path, 404);
         }
 
@@ -239,6 +247,8 @@ namespace StandInServer
             a["token"] = Guid.NewGuid().ToString("N");
             var p = a["player"].AsObject();
             p["last_login"] = DateTime.UtcNow.ToString("o");
+            // A player in no clan has no clan tag (the game reads a missing tag as no clan; the client's own record says "").
+            if (string.IsNullOrEmpty((string)p["clanTag"])) p.Remove("clanTag");
             var vs = VersionState((string)req["version"]);
             p["isOldVersion"] = (bool)vs["isOldVersion"];
             p["forceUpdate"] = (bool)vs["forceUpdate"];

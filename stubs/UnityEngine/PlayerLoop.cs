@@ -36,7 +36,7 @@ namespace UnityEngine
             {
                 Time.AdvanceFixed();
                 Time.inFixed = true;
-                try { Phase("FixedUpdate"); } finally { Time.inFixed = false; }
+                try { Phase("FixedUpdate"); Physics.Simulate(); } finally { Time.inFixed = false; }
             }
             Phase("Update");
             foreach (Invocation inv in invokes.ToArray())
@@ -416,7 +416,7 @@ namespace UnityEngine
         {
             if (v == null || v is Object) return Remap(v, map);
             Type t = v.GetType();
-            if (v is Events.UnityEventBase && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
+            if (v is Events.UnityEventBase && t.GetConstructor(Type.EmptyTypes) != null) return ((Events.UnityEventBase)v).CopyFor(o => (Object)Remap(o, map));
             if (t.IsArray)
             {
                 var a = (Array)((Array)v).Clone();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SystemInfo: device facts (a stable id per device: the machine name and the app's data folder, so two data folders are two devices).
+// Stand-in for UnityEngine.SystemInfo: device facts (a stable id derived from the machine name and the data folder).
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -6,11 +6,12 @@ namespace UnityEngine
 {
     public sealed class SystemInfo
     {
-        static string s_Id;
+        static string _id;
+        // Two data folders are two devices.
         public static string deviceUniqueIdentifier
         {
-            get { return s_Id ?? Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Application.persistentDataPath))).ToLowerInvariant(); }
-            set { s_Id = value; }
+            get { return _id ?? Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Application.persistentDataPath))).ToLowerInvariant(); }
+            set { _id = value; }
         }
         public static int processorCount { get { return Environment.ProcessorCount; } }
     }

@@ -136,7 +136,7 @@ public class MultiplayerTests
         string[] screens = output.Split("> screen");
         Assert.Contains("PopupController/popupHeader: Player name", screens[1]);
         foreach (string refused in new[] { screens[2], screens[3] })
-            Assert.Contains("PopupController/plainMessage: Names need more than 3 letters and no bad words.", refused);
+            Assert.Contains("PopupController/plainMessage: This name can't be used: it must be longer than 3 letters and polite.", refused);
         Assert.Contains("menu: MATCHMAKING", screens[4]);
         Assert.Contains("car Carol (PLAYER)", screens[5]);
         Assert.Equal(3, Regex.Matches(screens[5], @"car (Viper|Nova|Blaze) \(AI\)").Count);
