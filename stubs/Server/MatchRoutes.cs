@@ -50,7 +50,7 @@ namespace StandInServer
         }
 
         // The match the game reads (MatchmakingHelper): its room on the room server, the track, the players,
-        // their spawn order, the UDP relay and the bots (playerInfo).
+        // their spawn order (drawn, unless matchmaking.json sets spawnOrder), the UDP relay and the bots (playerInfo).
         JsonObject MakeMatch(JsonNode cfg, List<Searcher> players, int botCount, int rank)
         {
             var scenes = cfg["scenes"].AsArray();
@@ -71,7 +71,7 @@ namespace StandInServer
             {
                 ["isReady"] = true, ["gameId"] = gameId, ["room"] = gameId, ["server"] = "127.0.0.1", ["key"] = "6", ["scene"] = scene,
                 ["playerList"] = new JsonArray(players.Select(p => (JsonNode)new JsonObject { ["id"] = p.Id, ["name"] = (string)_accounts.ById(p.Id)["player"]["username"] }).ToArray()),
-                ["pos"] = new JsonArray(Enumerable.Range(0, 8).OrderBy(i => _random.Next()).Select(i => (JsonNode)i).ToArray()),
+                ["pos"] = cfg["spawnOrder"]?.DeepClone() ?? new JsonArray(Enumerable.Range(0, 8).OrderBy(i => _random.Next()).Select(i => (JsonNode)i).ToArray()),
                 ["udpServer"] = "127.0.0.1:" + RoomServer.Instance.Port,
                 ["playerInfo"] = new JsonArray(bots.Select(b => (JsonNode)b.DeepClone()).ToArray()),
             };

@@ -141,7 +141,13 @@ namespace StandInServer
                 ctx.Response.Close();
                 return;
             }
-            WebSocket ws = (await ctx.AcceptWebSocketAsync(null)).WebSocket;
+            WebSocket ws;
+            try { ws = (await ctx.AcceptWebSocketAsync(null)).WebSocket; }
+            catch (Exception e)
+            {
+                Console.WriteLine("server: room socket failed: " + e.Message);
+                return;
+            }
             var member = new Member { Id = user, Ws = ws };
             Console.WriteLine("server: player " + user + " in room " + room.Id);
             lock (room) Connect(room, member);

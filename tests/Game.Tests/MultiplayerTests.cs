@@ -33,11 +33,12 @@ public class MultiplayerTests
         return PlayerRun.NewDataFolder(JsonSerializer.Serialize(new { ints = new { finishTrainScene = trained ? 1 : 0 }, strings = new { ss_playerarchiving = save } }));
     }
 
-    /// <summary>The server's matchmaking settings for a try: the track and how long a player waits before the bots come.</summary>
+    /// <summary>The server's matchmaking settings for a try: the track, the grid's front row first, and how long a player waits before the bots come.</summary>
     static void Matchmaking(string serverData, int botWait)
     {
         Directory.CreateDirectory(serverData);
-        File.WriteAllText(Path.Combine(serverData, "matchmaking.json"), "{\"botWaitSeconds\":" + botWait + ",\"bots\":3,\"scenes\":[\"track01\"],\"botNames\":[\"Viper\",\"Nova\",\"Blaze\"],\"rankWin\":30,\"rankLoss\":-20}");
+        File.WriteAllText(Path.Combine(serverData, "matchmaking.json"), "{\"botWaitSeconds\":" + botWait + ",\"bots\":3,\"scenes\":[\"track01\"],\"spawnOrder\":[0,1,2,3,4,5,6,7],"
+            + "\"botNames\":[\"Viper\",\"Nova\",\"Blaze\"],\"rankWin\":30,\"rankLoss\":-20}");
     }
 
     static JsonNode Account(string serverData, string name)
