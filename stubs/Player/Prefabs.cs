@@ -17,6 +17,7 @@ namespace GamePlayer
                 case "AccountMenuItem": return Model(kind, typeof(AccountMenuItem));
                 case "ProfileStatsItem": return StatsRow();
                 case "SelectionOption": return Labelled(Model(kind, typeof(UnityEngine.UI.Button), typeof(ButtonHelper)));
+                case "LeagueHeader": return LeagueHeader();
                 case "Video/AVProVideo": return Video();
                 case "ClanBrowseItem": case "ClanMemberItem": case "RequestItem": return Scenes.ClanItem(kind);
                 case "MessageItem": return Model(kind, typeof(RectTransform), typeof(MessageItemController));
@@ -73,6 +74,14 @@ namespace GamePlayer
             effects.tireMarkLeft = marks[0];
             effects.tireMarkRight = marks[1];
             return car;
+        }
+
+        /// <summary>A league's header in the league lists: the league is set by the list, not the player's own.</summary>
+        static GameObject LeagueHeader()
+        {
+            var header = Model("LeagueHeader", typeof(RectTransform), typeof(LeagueHeaderController));
+            header.GetComponent<LeagueHeaderController>().manualUpdate = true;
+            return header;
         }
 
         /// <summary>A car's look (model, tires, exhausts, sounds) that SpawnCar moves onto the base car.</summary>

@@ -170,6 +170,7 @@ namespace GamePlayer
             managers.GetComponent<ProfanityFilter>().source.Add(Resources.Load<TextAsset>("ProfanityWords"));
             ShopCatalogue(managers.GetComponent<InappHelper>());
             MakeActivityData(managers);
+            MakeMultiplayerData(managers);
             managers.transform.SetParent(persistent, false);
             Obj("ChatClient", "VallaNex.ChatClient").transform.SetParent(persistent, false);
             // The share SDK's bridge (EvriRixUtils finds it by name and keeps it across loads).
@@ -241,6 +242,7 @@ namespace GamePlayer
             ObjectOf(Field(menus, "mainMenu")).GetComponent<MainMenuController>().mainMenuTutorial = (MainMenuTutorial)hint;
             AttachTo(menus, "rewards", "rewardsController", "RaceRewardsController");
             MakeChests(menus);
+            MakeMultiplayer(menus);
             Attach(menus, "topBar", "MenuHeaderController");
             AttachChild(menus, "topBarWindow", "Title", typeof(TMPro.TextMeshProUGUI));
             foreach (var type in new[] { CurrencyManager.CurrencyType.SOFT, CurrencyManager.CurrencyType.HARD })

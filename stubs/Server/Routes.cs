@@ -117,6 +117,7 @@ namespace StandInServer
                         return Reply.Json(Ok(new JsonObject { ["news"] = news }));
                     }
             }
+            if (path.StartsWith("/room/") && path.EndsWith("/join")) return RoomServer.Instance.Join(path, req);
             lock (_accounts.Lock)
             {
                 Reply r = Backend(path, req);
@@ -218,7 +219,10 @@ namespace StandInServer
                     me["cheatReports"] = (int)me["cheatReports"] + 1;
                     return Reply.Json(Ok());
                 case "/matchmaking":
-                    return Reply.Error("matchmaking is not served");
+                    return Matchmaking(me, req);
+                case "/match/result":
+                case "/match/leave":
+                    return MatchResult(path, me, req);
                 case "/match/stage":
                     return Reply.Json(Ok());
             }
