@@ -294,11 +294,13 @@ public class Backend : MonoBehaviour
     }
 
     // The economy lives in the local save; a refresh reads it from there, as plain JSON like the
-    // local commands' replies.
+    // local commands' replies, and the client's copy (EconomyHelper) takes it.
     public void Refresh(Action<JsonResponse> callback)
     {
         var reply = Body("status", "ok", "economy", Singleton<NetCacheDataManager>.Instance.getEconomyJsonObject().ToString().ToJson());
-        if (callback != null) callback(new JsonResponse(reply, "/refresh", 200));
+        var response = new JsonResponse(reply, "/refresh", 200);
+        EconomyHelper.Apply(response);
+        if (callback != null) callback(response);
     }
     #endregion
 

@@ -23,7 +23,7 @@ public class EconomyHelper
     }
 
     // Takes the economy out of a reply ("economy", or "player.economy" for a login reply) and tells the listeners.
-    static void Apply(Backend.JsonResponse response)
+    internal static void Apply(Backend.JsonResponse response)
     {
         if (response == null || response.json == null)
         {
@@ -153,14 +153,7 @@ public class EconomyHelper
 
     public static void Refresh(Action<Backend.JsonResponse> callback)
     {
-        Backend.Instance.Refresh(response =>
-        {
-            Apply(response);
-            if (callback != null)
-            {
-                callback(response);
-            }
-        });
+        Backend.Instance.Refresh(callback);
     }
 
     public static IntervalHelper GetChestBoost() { return GetHandler("chestBoost"); }

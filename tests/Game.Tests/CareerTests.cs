@@ -116,7 +116,7 @@ public class CareerTests
             + claim + claim + claim + claim + "speed 1\nwait 3\nscreen\ncall MenuStateController.OnBackButtonPressed\nwait 3\nscreen\nquit\n");
         string[] screens = output.Split("> screen");
         const string tiles = "MenuState/careerMenu/content/CareerSeason(Clone)/CareerButtons/CareerButton(Clone)";
-        Assert.Contains("CareerSeasonBar(Clone)/Stats/text: <color=yellow>0</color><size=24>/9</size>", screens[1]);
+        Assert.Contains("CareerSeasonBar(Clone)/Stats/text: <color=yellow>0</color><size=24>/18</size>", screens[1]);
         Assert.Contains(tiles + "/levelName: Harbour", screens[1]);
         Assert.Contains(tiles + " [button]\n" + tiles + " [button, disabled]\n" + tiles + " [button, disabled]", screens[1]);
         // The track page: its three crown ghosts' times, slowest first.
@@ -142,6 +142,29 @@ public class CareerTests
         Assert.Equal(coins, economy.GetProperty("coins").GetInt32());
         Assert.Contains("topBar/Coins/currencyText: " + coins, screens[5]);
         Assert.Equal(100 + (medals >= 3 ? 1 : 0), economy.GetProperty("diamonds").GetInt32());
+    }
+
+    [Fact]
+    public void TheGarageGivesTheCareerRewardCarAPartForEachTrackClearedInARow()
+    {
+        var economy = new
+        {
+            coins = 1000,
+            xp = new { level = 2, totalXP = 300, totalXPToday = 0 },
+            careerLevelInfo = new[] { 1, 1, 1, 1, 0, 0 },
+            cars = new Dictionary<string, object> { { "2.Datsun", new { upgradePrices = new int[5], parts = new[] { true, true, true, true, true } } } },
+        };
+        var strings = new Dictionary<string, string>
+        {
+            { "ss_playerarchiving", JsonSerializer.Serialize(new { player = new { username = "Erin", economy } }) },
+            { "cloudprefs", JsonSerializer.Serialize(Enumerable.Range(0, 4).ToDictionary(i => "career_track" + i + "_stars", i => 1)) },
+        };
+        string data = PlayerRun.NewDataFolder(JsonSerializer.Serialize(new { strings }));
+        string output = PlayerRun.Play(data, ToMenu + "call MainMenuController.OnGarageButton\nwait 3\nclick NextButton\nwait 2\nscreen\nquit\n");
+        // Four tracks cleared from the first: the reward track's car (Lancia) has its engine, transmission and exhaust.
+        Assert.Contains("garage/header/carName: Lancia", output);
+        Assert.Contains("partText: Parts gained: 3/5", output);
+        Assert.Equal("[true,true,true,false,false]", Economy(data).GetProperty("cars").GetProperty("Lancia").GetProperty("parts").GetRawText().Replace(" ", ""));
     }
 
     /// <summary>The day's challenge from the shared table (a row a day, by days since 2000), as DAILY_CHALLENGE shows it.</summary>
@@ -188,8 +211,8 @@ public class CareerTests
         return cache.getEconomy();
     }
 
-    /// <summary>The player finishes a career race on track01 (crown ghosts 40.161, 51.461, 79.339 s) in time, behind racers with these times.</summary>
-    static void FinishCareerRace(float time, params float[] others)
+    /// <summary>The player finishes a career race (show id 0: track01, crown ghosts 40.161, 51.461, 79.339 s) in time, behind racers with these times.</summary>
+    static void FinishCareerRace(int showId, float time, params float[] others)
     {
         MyPlayer.Me = new MyPlayer(MyPlayer.Type.PLAYER);
         var racers = others.Select((t, i) => new MyPlayer(MyPlayer.Type.BOT) { ID = -(i + 1) }).Prepend(MyPlayer.Me).ToList();
@@ -197,7 +220,7 @@ public class CareerTests
         results.Results.Clear();
         foreach (MyPlayer racer in racers) results.Results.Add(new ResultsHelper.Item(racer));
         for (int i = 0; i < racers.Count; i++) racers[i].TotalTime = i == 0 ? time : others[i - 1];
-        TrackDef track = LevelManager.Instance.GetTrackByShowId(0);
+        TrackDef track = LevelManager.Instance.GetTrackByShowId(showId);
         GameManager.currentCupTrack = track;
         GameManager.GlobalSettings.Ghosts = track.crownGhosts.Select(GhostViewer.GetGhostFromText).ToArray();
         (Race.Instance ?? new GameObject("Race").AddComponent<Race>()).FinishCareerRace();
@@ -213,12 +236,12 @@ public class CareerTests
         manager.SetActive(false);
         GameManager.Instance = manager.AddComponent<GameManager>();
         var levels = LevelManager.Instance;
-        foreach (string key in new[] { "career_track0_stars", "career_track0_crowns", "career_track1_stars" }) CloudPlayerPrefs.Instance.SetInt(key, 0);
+        foreach (string key in new[] { "career_track0_stars", "career_track0_crowns", "career_track1_stars", "career_track4_stars" }) CloudPlayerPrefs.Instance.SetInt(key, 0);
         TrackDef second = levels.GetTrackByShowId(1), third = levels.GetTrackByShowId(2);
         Assert.True(levels.IsTrackLocked(second));
 
         // Third of three, beating the bronze ghost: one star, one crown, the track's chest and the first sack; the next track opens.
-        FinishCareerRace(60f, 50f, 55f);
+        FinishCareerRace(0, 60f, 50f, 55f);
         Assert.Equal(1, levels.GetTrackStars(0));
         Assert.Equal(1, levels.GetTrackCrowns(0));
         Assert.Equal(new[] { "career_chest:100", "career_sack:1" }, econ.chests.Select(c => c.source + ":" + c.coins));
@@ -227,19 +250,25 @@ public class CareerTests
         Assert.True(levels.IsTrackLocked(third));
 
         // Second, beating two ghosts: four medals, so only the second and third sacks are new.
-        FinishCareerRace(45f, 44f, 50f);
+        FinishCareerRace(0, 45f, 44f, 50f);
         Assert.Equal(2, levels.GetTrackStars(0));
         Assert.Equal(2, levels.GetTrackCrowns(0));
         Assert.Equal(new[] { 100, 1, 2, 3 }, econ.chests.Select(c => c.coins));
         Assert.Equal(4, econ.careerLevelInfo[0]);
 
         // Third again, and fourth of four: the stars, crowns, rating and chests stay.
-        FinishCareerRace(60f, 50f, 55f);
-        FinishCareerRace(30f, 20f, 25f, 28f);
+        FinishCareerRace(0, 60f, 50f, 55f);
+        FinishCareerRace(0, 30f, 20f, 25f, 28f);
         Assert.Equal(2, levels.GetTrackStars(0));
         Assert.Equal(3, levels.GetTrackCrowns(0));
         Assert.Equal(4, econ.chests.Count);
         Assert.Equal(4, econ.careerLevelInfo[0]);
+
+        // The reward car's track (show id 4) counts a win alone, with three stars whatever the ghosts.
+        FinishCareerRace(4, 60f, 50f, 55f);
+        Assert.Equal(0, levels.GetTrackStars(4));
+        FinishCareerRace(4, 200f, 250f, 260f);
+        Assert.Equal(3, levels.GetTrackStars(4));
     }
 
     static Backend.JsonResponse Command(string action, object param)
