@@ -216,14 +216,15 @@ public class CareerTests
     {
         MyPlayer.Me = new MyPlayer(MyPlayer.Type.PLAYER);
         var racers = others.Select((t, i) => new MyPlayer(MyPlayer.Type.BOT) { ID = -(i + 1) }).Prepend(MyPlayer.Me).ToList();
-        var results = ResultsHelper.Instance ?? new GameObject("Results").AddComponent<ResultsHelper>();
+        // A results helper another test destroyed no longer hears the times: a live one, as in a race.
+        var results = ResultsHelper.Instance != null ? ResultsHelper.Instance : new GameObject("Results").AddComponent<ResultsHelper>();
         results.Results.Clear();
         foreach (MyPlayer racer in racers) results.Results.Add(new ResultsHelper.Item(racer));
         for (int i = 0; i < racers.Count; i++) racers[i].TotalTime = i == 0 ? time : others[i - 1];
         TrackDef track = LevelManager.Instance.GetTrackByShowId(showId);
         GameManager.currentCupTrack = track;
         GameManager.GlobalSettings.Ghosts = track.crownGhosts.Select(GhostViewer.GetGhostFromText).ToArray();
-        (Race.Instance ?? new GameObject("Race").AddComponent<Race>()).FinishCareerRace();
+        (Race.Instance != null ? Race.Instance : new GameObject("Race").AddComponent<Race>()).FinishCareerRace();
     }
 
     [Fact]
