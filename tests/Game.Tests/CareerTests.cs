@@ -287,7 +287,8 @@ public class CareerTests
         Shared("experienceLevels", new[] { 220, 370, 560 });
         Shared("ChestRandomizationManager", new { goldChest = new { goldMin = 300, goldMax = 300 } });
         if (LocalDataManager.Instance == null) new GameObject("LocalDataManager").AddComponent<LocalDataManager>();
-        if (InfocNativeUtil.Instance == null) new GameObject("InfocNativeUtil").AddComponent<InfocNativeUtil>();
+        var infoc = new GameObject("InfocNativeUtil");
+        infoc.AddComponent<InfocNativeUtil>();
         MyPlayer.Me = new MyPlayer(MyPlayer.Type.PLAYER);
         bool Completed(Backend.JsonResponse r) => r.json.GetJson("economy").GetBool("dailyChallengeCompleted", false);
 
@@ -310,5 +311,6 @@ public class CareerTests
         econ.latestDailyChallengeDate = "20000101";
         Assert.True(Completed(Command("dailychallenge", new { time = 60f })));
         Assert.Equal(2, econ.chests.Count);
+        UnityEngine.Object.DestroyImmediate(infoc);
     }
 }
