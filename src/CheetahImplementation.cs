@@ -209,6 +209,14 @@ public class CheetahImplementation : MonoBehaviour {
                     MultiplayerHelper.PingShow = (int)(serverDelayTime * 1000);
 			    break;
 
+			    // [1] the room's metadata (JSON), handed on from its master
+			    case 1:
+                        JsonObject roomMetadata = Encoding.UTF8.GetString(data, 2, data.Length - 2).ToJson();
+                        if (roomMetadata != null && !MyPlayer.Me.IsMaster) {
+                            GameRoom.CurrentRoom.SetMetadata(roomMetadata);
+                        }
+				break;
+
 			    // [3] a player's metadata (JSON), handed on by the room
 			    case 3:
                         JsonObject playerMetadata = Encoding.UTF8.GetString(data, 2, data.Length - 2).ToJson();

@@ -42,6 +42,13 @@ public static class GameConfig
         return ServerUrl + "/room/" + region + "/join";
     }
 
+    // The UDP relay of a custom room: the room server's own host and port.
+    public static string GetUdpServer(string region)
+    {
+        Uri url = new Uri(ServerUrl);
+        return url.Host + ":" + url.Port;
+    }
+
     public static string GetSocketUrl(string region)
     {
         // http -> ws, https -> wss

@@ -105,9 +105,14 @@ public static class MultiplayerHelper
         GameRoom old = GameRoom.CurrentRoom;
         if (CheetahImplementation.Instance != null) CheetahImplementation.Instance.resetData();
         GameRoom room = new GameRoom(id);
-        if (old != null && old.ID == id) room.Metadata = old.Metadata;
+        if (old != null && old.ID == id)
+        {
+            room.Metadata = old.Metadata;
+            if (old.MasterClient == MyPlayer.Me) room.MasterClient = MyPlayer.Me;
+        }
         else room.MaxPlayers = maxPlayers;
         GameRoom.CurrentRoom = room;
+        if (JoinRoomType == MultiplayerMenuType.USER_SELECT) MatchmakingHelper.Instance.setUdpServer(GameConfig.GetUdpServer(CurrentRegion));
         MyPlayer.Me.SetBasicMetadata();
         MyPlayer.Me.ClearMetadata();
         MyPlayer.Me.IsConnected = true;
@@ -352,13 +357,19 @@ public static class MultiplayerHelper
         }
     }
 
-    // Until the server names another master the local player leads the room.
+    // Until the server names another master the local player leads the room. The master of a custom room opens it
+    // with the settings of the create menu.
     public static void _OnJoinedRoom()
     {
         IsInRoom = true;
         IsJoinedRoom = true;
         IsJoiningRoom = false;
         GameRoom room = GameRoom.CurrentRoom;
+        if (room.MasterClient == MyPlayer.Me && JoinRoomType == MultiplayerMenuType.USER_SELECT)
+        {
+            room.IsOpen = true;
+            CustomRaceHelper.Instance.SetRoomSettings();
+        }
         if (room.MasterClient == null) room.MasterClient = MyPlayer.Me;
         if (MyPlayer.Me.IsMaster && !room.IsInited()) room.InitRoom();
         if (OnJoinedRoom != null) OnJoinedRoom();
@@ -371,10 +382,17 @@ public static class MultiplayerHelper
         if (OnJoinRoomFailed != null) OnJoinRoomFailed();
     }
 
+    // A player the master sent away (the room's kickPlayers) leaves the lobby and is told why.
     public static void _OnDisconnected()
     {
         ResetFlags();
         if (OnDisconnected != null) OnDisconnected();
+        if (GameRoom.CurrentRoom != null && GameRoom.CurrentRoom.IsPlayerKicked(MyPlayer.Me) && MenuStateController.Instance != null
+            && MenuStateController.Instance.CurrentMenuState == MenuState.CUSTOMRACE_LOBBY)
+        {
+            UnityEngine.Object.FindObjectOfType<CustomRaceController>().OnBackButton();
+            PopupController.Instance.ShowPlainText("Cannot join room", "You are banned from room.", null, true);
+        }
     }
 
     public static void _OnConnectionDropped()
@@ -388,6 +406,8 @@ public static class MultiplayerHelper
         room.DisconnectedPlayers.Remove(player);
         if (!room.Players.Contains(player)) room.Players.Add(player);
         player.IsConnected = true;
+        // The master of a custom room keeps its player count current and hands its settings to the newcomer.
+        if (MyPlayer.Me.IsMaster && JoinRoomType == MultiplayerMenuType.USER_SELECT) UpdateRoomMetadata();
         if (OnRefreshCustomRaceController != null) OnRefreshCustomRaceController();
     }
 

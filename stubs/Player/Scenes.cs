@@ -243,6 +243,7 @@ namespace GamePlayer
             AttachTo(menus, "rewards", "rewardsController", "RaceRewardsController");
             MakeChests(menus);
             MakeMultiplayer(menus);
+            MakeRooms(menus);
             Attach(menus, "topBar", "MenuHeaderController");
             AttachChild(menus, "topBarWindow", "Title", typeof(TMPro.TextMeshProUGUI));
             foreach (var type in new[] { CurrencyManager.CurrencyType.SOFT, CurrencyManager.CurrencyType.HARD })

@@ -32,6 +32,8 @@ namespace StandInServer
         public long StartMs;
         public Dictionary<int, float> Finish = new Dictionary<int, float>();
         public Dictionary<int, int> Results = new Dictionary<int, int>(); // account id -> rank change given
+        public HashSet<int> Kicked = new HashSet<int>();  // custom rooms: players the master sent away
+        public bool Closed;                              // custom rooms: started, no one new joins
     }
 
     public class Member
@@ -43,7 +45,7 @@ namespace StandInServer
         public DateTime LastResend;
     }
 
-    public class RoomServer
+    public partial class RoomServer
     {
         public static readonly RoomServer Instance = new RoomServer();
         // Players wait this long after the first is ready for the others the matchmaker named.
@@ -90,7 +92,7 @@ namespace StandInServer
             string name = (string)req["roomName"] ?? (string)req["roomId"] ?? "";
             string version = (string)req["version"] ?? "";
             if (p.Length != 3 || user <= 1 || name == "") return Reply.Json(new JsonObject { ["code"] = -1, ["error"] = "bad join" });
-            Room room = ByName(name);
+            Room room = ByName(name) ?? ById(long.TryParse(name, out long id) ? id : 0);
             if (room == null)
             {
                 room = Create(name, p[1], version, false, null, new[] { user }, new JsonObject[0]);
@@ -102,6 +104,8 @@ namespace StandInServer
                 if (room.Expected.Count > 0 && !room.Expected.Contains(user) && room.Ranked) return Reply.Json(new JsonObject { ["code"] = -8 });
                 if (room.Version != version) return Reply.Json(new JsonObject { ["code"] = -3, ["error"] = "version " + room.Version });
                 if (room.Password != "" && room.Password != ((string)req["password"] ?? "")) return Reply.Json(new JsonObject { ["code"] = -4, ["error"] = "password" });
+                Reply refused = JoinCustom(room, user);
+                if (refused != null) return refused;
                 room.Joined.Add(user);
                 return Reply.Json(new JsonObject { ["code"] = 0, ["roomId"] = room.Id, ["masterId"] = room.Master, ["scene"] = room.Scene });
             }
@@ -217,7 +221,8 @@ namespace StandInServer
             Member old;
             if (room.Members.TryGetValue(m.Id, out old))
             {
-                foreach (var kv in old.Pending) m.Pending[kv.Key] = kv.Value;
+                // Who is in is sent afresh below; the old socket's unacknowledged ins and outs would now come out of order.
+                foreach (var kv in old.Pending.Where(kv => BitConverter.ToInt16(kv.Value, 0) != 8 && BitConverter.ToInt16(kv.Value, 0) != 9)) m.Pending[kv.Key] = kv.Value;
                 m.Udp = old.Udp;
                 try { old.Ws.Abort(); } catch (Exception) { }
             }
@@ -246,8 +251,10 @@ namespace StandInServer
             short op = BitConverter.ToInt16(b, 0);
             switch (op)
             {
-                case 1: // the room's metadata (JSON) from its master
-                    if (m.Id == room.Master) room.RoomMetadata = b.Skip(2).ToArray();
+                case 1: // the room's metadata (JSON) from its master, handed on to the others
+                    if (m.Id != room.Master) break;
+                    room.RoomMetadata = b.Skip(2).ToArray();
+                    foreach (var o in Others(room, m)) Send(o, b);
                     break;
                 case 2: // the room's metadata asked for
                     if (room.RoomMetadata != null) Send(m, Frame(1, room.RoomMetadata));
@@ -305,6 +312,7 @@ namespace StandInServer
             bool allIn = room.Expected.All(id => room.Members.ContainsKey(id) || room.Left.Contains(id));
             if (!allIn && (DateTime.UtcNow - room.FirstReady).TotalSeconds < StartWaitSeconds) return;
             room.StartMs = NowMs;
+            room.Finish.Clear();
             Console.WriteLine("server: room " + room.Id + " starts at " + room.StartMs);
             foreach (var m in room.Members.Values) Instance.SendReliable(m, k => Frame(13, L(room.StartMs), L(k)));
         }

@@ -227,6 +227,7 @@ namespace StandInServer
                     return Reply.Json(Ok());
             }
             if (path.StartsWith("/clan/")) return Clan(path, me, req);
+            if (path.StartsWith("/room/")) return Rooms(path, me, req);
             if (path.StartsWith("/activity/")) return Activity(path, req, me);
             return Highscores(path, req, me) ?? Reply.Error("unknown route " + path, 404);
         }
