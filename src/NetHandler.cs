@@ -178,7 +178,8 @@ public class NetHandler
             string reason = await ReceiveWs(name, ws);
             if (ws.closedBySelf || ws.cts.IsCancellationRequested)
             {
-                Post(() => { if (OnDisconnected != null) OnDisconnected(name); });
+                // A socket that a new connection of the same name replaced ends without a word: the new one is the link now.
+                Post(() => { Ws now; if (_ws.TryGetValue(name, out now) && now != ws) return; if (OnDisconnected != null) OnDisconnected(name); });
                 return;
             }
             bool back = false;

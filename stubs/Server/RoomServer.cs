@@ -215,7 +215,8 @@ namespace StandInServer
             return room.Members.Values.Where(o => o != m).ToArray();
         }
 
-        // 8: a player connected (its id and the message key); a player back on a new socket keeps what it had not acknowledged.
+        // 8: a player connected (its id and the message key), told again when it is back on a new socket (it may have a fresh
+        // room, e.g. back in a custom room's lobby after the race); it keeps what it had not acknowledged.
         void Connect(Room room, Member m)
         {
             Member old;
@@ -232,7 +233,7 @@ namespace StandInServer
             {
                 int id = o.Id;
                 SendReliable(m, key => Frame(8, L(id), L(key)));
-                if (old == null) SendReliable(o, key => Frame(8, L(m.Id), L(key)));
+                SendReliable(o, key => Frame(8, L(m.Id), L(key)));
             }
         }
 

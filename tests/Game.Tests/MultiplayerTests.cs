@@ -17,7 +17,7 @@ public class MultiplayerTests
     const string ToMulti = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nclick MULTI/button\nwait 2\n";
 
     /// <summary>A returning player's device whose save holds a name (or none, the default) and a rank; trained players get the menu's name check.</summary>
-    static string Device(string name, int rank, bool trained = false)
+    internal static string Device(string name, int rank, bool trained = false)
     {
         var economy = new Dictionary<string, object>
         {
