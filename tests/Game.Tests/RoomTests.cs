@@ -40,7 +40,7 @@ public class RoomTests
             + "until Bob 90\nwait 3\nscreen\nclick readyButton\n" + race + "type chatInput Hello shithead\nclick SendButton\nwait 8\nquit\n";
         string scriptB = ToRooms + "until Alice 60\nwait 1\nscreen\nclick roomPrefab(Clone)\nwait 1\ntype inputField wrong\nclick YesButton\nwait 2\nscreen\n"
             + "click YesButton\nwait 1\nclick roomPrefab(Clone)\nwait 1\ntype inputField secret\nclick YesButton\nwait 4\nscreen\nclick readyButton\n"
-            + race + "quit\n";
+            + race + "until Hello 20\nscreen\nquit\n";
         string a, b;
         try
         {
@@ -84,7 +84,7 @@ public class RoomTests
             Assert.Contains("customRaceLobby/infoText: Alice\n", back);
             Assert.Contains("Players: 2/6", back);
         }
-        Assert.Contains("chatText: <color=#808080>Alice: </color><color=#FFFFFF>Hello ****head</color>", sb[6]);
+        Assert.Contains("chatText: <color=#808080>Alice: </color><color=#FFFFFF>Hello ****head</color>", sb[7]);
     }
 
     static readonly HttpClient Http = new HttpClient();
