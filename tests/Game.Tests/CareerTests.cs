@@ -37,16 +37,7 @@ public class CareerTests
     }
 
     /// <summary>RaceTests' touches round track01, two bends a lap (53.441 s for two laps); without them the car scrapes along the barriers (79.338 s).</summary>
-    static string Drive(int bends)
-    {
-        var s = new StringBuilder("wait 5.25\n");
-        for (int b = 0; b < bends; b++)
-        {
-            for (int p = 0; p < 8; p++) s.Append("hold right 0.21\nwait 0.73\n");
-            s.Append("wait 5.7\n");
-        }
-        return s.ToString();
-    }
+    static string Drive(int bends) => RaceTests.Drive(bends);
 
     /// <summary>A time trial from TIME_TRIAL: the race, its result screen, and back through REWARDS.</summary>
     static string TimeTrial(string driving)

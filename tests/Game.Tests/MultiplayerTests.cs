@@ -76,22 +76,10 @@ public class MultiplayerTests
     {
         string serverData = PlayerRun.NewDataFolder();
         Matchmaking(serverData, 30);
-        var server = GamePlayer.ServerProcess.EnsureRunning(GamePlayer.Game.RepoRoot, serverData);
         string alice = Device("Alice", 400), bob = Device("Bob", 450);
         string script = ToMulti + "click FindMatchButton\nuntil GO! 90\nscreen\n" + Drive()
             + "wait 30\nscreen\nclick continueButton\nwait 8\nscreen\nclick TopPlayersButton\nwait 2\nscreen\nquit\n";
-        string a, b;
-        try
-        {
-            var first = Task.Run(() => PlayerRun.Play(alice, script, server: false));
-            Thread.Sleep(1000);
-            b = PlayerRun.Play(bob, script, server: false);
-            a = first.Result;
-        }
-        finally
-        {
-            if (server != null) server.Stop();
-        }
+        var (a, b) = PlayerRun.PlayTogether(serverData, alice, script, bob, script);
         foreach (string output in new[] { a, b })
         {
             Assert.Contains("GameManager: RACINGLEAGUE on track01", output);

@@ -33,6 +33,23 @@ public static class PlayerRun
         }
     }
 
+    /// <summary>Two Players at once against one server stand-in on serverData, the second a second after the first; their outputs.</summary>
+    public static (string, string) PlayTogether(string serverData, string first, string firstScript, string second, string secondScript)
+    {
+        var server = GamePlayer.ServerProcess.EnsureRunning(GamePlayer.Game.RepoRoot, serverData);
+        try
+        {
+            var firstRun = System.Threading.Tasks.Task.Run(() => Play(first, firstScript, server: false));
+            System.Threading.Thread.Sleep(1000);
+            string secondOutput = Play(second, secondScript, server: false);
+            return (firstRun.Result, secondOutput);
+        }
+        finally
+        {
+            if (server != null) server.Stop();
+        }
+    }
+
     /// <summary>A device whose save (ss_playerarchiving) holds this economy.</summary>
     public static string Device(object economy)
     {

@@ -13,7 +13,7 @@ public class RaceTests
     /// circles, driven clockwise): from the grid to the first bend, then each bend taken in
     /// short presses on the right half of the screen.
     /// </summary>
-    static string Drive(int bends)
+    internal static string Drive(int bends)
     {
         var s = new StringBuilder("wait 5.25\n");
         for (int b = 0; b < bends; b++)

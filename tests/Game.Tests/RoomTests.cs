@@ -16,43 +16,18 @@ public class RoomTests
 {
     const string ToRooms = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nclick MULTI/button\nwait 2\nclick CustomButton\nwait 3\n";
 
-    /// <summary>The touches of two laps round track01 (MultiplayerTests.Drive).</summary>
-    static string Drive()
-    {
-        var s = new StringBuilder("wait 5.25\n");
-        for (int b = 0; b < 4; b++)
-        {
-            for (int p = 0; p < 8; p++) s.Append("hold right 0.21\nwait 0.73\n");
-            s.Append("wait 5.7\n");
-        }
-        return s.ToString();
-    }
-
     [Fact]
     public void ARoomWithAPasswordRefusesTheWrongOneRacesItsTrackForItsLapsWhenAllAreReadyAndComesBackToItsLobbyAndChat()
     {
-        string serverData = PlayerRun.NewDataFolder();
-        var server = GamePlayer.ServerProcess.EnsureRunning(GamePlayer.Game.RepoRoot, serverData);
         string alice = MultiplayerTests.Device("Alice", 400), bob = MultiplayerTests.Device("Bob", 400);
-        string race = "until GO! 60\nscreen\n" + Drive() + "wait 30\nscreen\nclick continueButton\nwait 10\nscreen\n";
+        string race = "until GO! 60\nscreen\n" + RaceTests.Drive(4) + "wait 30\nscreen\nclick continueButton\nwait 10\nscreen\n";
         string scriptA = ToRooms + "click CreateRoomButton\nwait 2\nclick TrackButton\nwait 1\nclick track01\nwait 1\n"
             + "click customRaceLapCount/buttonRoot/SelectionOption(Clone) 2\nclick enableButton\ntype passwordEdit secret\nclick CreateButton\n"
             + "until Bob 90\nwait 3\nscreen\nclick readyButton\n" + race + "type chatInput Hello shithead\nclick SendButton\nwait 8\nquit\n";
         string scriptB = ToRooms + "until Alice 60\nwait 1\nscreen\nclick roomPrefab(Clone)\nwait 1\ntype inputField wrong\nclick YesButton\nwait 2\nscreen\n"
             + "click YesButton\nwait 1\nclick roomPrefab(Clone)\nwait 1\ntype inputField secret\nclick YesButton\nwait 4\nscreen\nclick readyButton\n"
             + race + "until Hello 20\nscreen\nquit\n";
-        string a, b;
-        try
-        {
-            var first = Task.Run(() => PlayerRun.Play(alice, scriptA, server: false));
-            Thread.Sleep(1000);
-            b = PlayerRun.Play(bob, scriptB, server: false);
-            a = first.Result;
-        }
-        finally
-        {
-            if (server != null) server.Stop();
-        }
+        var (a, b) = PlayerRun.PlayTogether(PlayerRun.NewDataFolder(), alice, scriptA, bob, scriptB);
         string[] sa = a.Split("> screen"), sb = b.Split("> screen");
         // B's list shows A's locked room; the wrong password gets the game's answer, the right one the lobby with both.
         Assert.Contains("itemRoot/roomPrefab(Clone)/friendlyName: Alice", sb[1]);
