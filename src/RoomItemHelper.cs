@@ -88,9 +88,7 @@ public class RoomItemHelper : MonoBehaviour
             PopupController.Instance.ShowPlainText("Cannot join room", "You are banned from room.", null, true);
             return;
         }
-        // Capacity here is checked against RoomMaxPlayers, while CanQuickJoin and CanShow use
-        // MaxPlayers.
-        if (roomInfo.PlayerCount < roomInfo.RoomMaxPlayers)
+        if (roomInfo.PlayerCount < roomInfo.MaxPlayers)
         {
             if (roomInfo.HasPassword){
                 PopupController.Instance.ShowInput(I2.Loc.ScriptLocalization.Get("ROOM_LOCKED"), I2.Loc.ScriptLocalization.Get("ROOM_PASSWORD_ENTER"), (ok)=> 
@@ -113,7 +111,7 @@ public class RoomItemHelper : MonoBehaviour
     public void SetInfo(GameRoom room)
     {
         roomInfo = room;
-        players.text = roomInfo.PlayerCount + "/" + room.RoomMaxPlayers;
+        players.text = roomInfo.PlayerCount + "/" + room.MaxPlayers;
         // Closed rooms keep their name and gain an upper-cased in-progress suffix, e.g. "Track
         // (RACE IN PROGRESS)".
         friendlyName.text = room.FriendlyName + (room.IsOpen ? "" : " (" + I2.Loc.ScriptLocalization.Get("RACE_IN_PROGRESS").ToUpper() + ")");

@@ -36,13 +36,24 @@ public static class PlayerRun
     /// <summary>Two Players at once against one server stand-in on serverData, the second a second after the first; their outputs.</summary>
     public static (string, string) PlayTogether(string serverData, string first, string firstScript, string second, string secondScript)
     {
+        string[] outputs = PlayTogether(serverData, (first, firstScript), (second, secondScript));
+        return (outputs[0], outputs[1]);
+    }
+
+    /// <summary>Players (data folder, script) at once against one server stand-in on serverData, each a second after the one before; their outputs.</summary>
+    public static string[] PlayTogether(string serverData, params (string data, string script)[] players)
+    {
         var server = GamePlayer.ServerProcess.EnsureRunning(GamePlayer.Game.RepoRoot, serverData);
         try
         {
-            var firstRun = System.Threading.Tasks.Task.Run(() => Play(first, firstScript, server: false));
-            System.Threading.Thread.Sleep(1000);
-            string secondOutput = Play(second, secondScript, server: false);
-            return (firstRun.Result, secondOutput);
+            var runs = new System.Threading.Tasks.Task<string>[players.Length];
+            for (int i = 0; i < players.Length; i++)
+            {
+                var (data, script) = players[i];
+                runs[i] = System.Threading.Tasks.Task.Run(() => Play(data, script, server: false));
+                System.Threading.Thread.Sleep(1000);
+            }
+            return System.Array.ConvertAll(runs, r => r.Result);
         }
         finally
         {

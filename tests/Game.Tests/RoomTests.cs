@@ -17,6 +17,25 @@ public class RoomTests
     const string ToRooms = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nclick MULTI/button\nwait 2\nclick CustomButton\nwait 3\n";
 
     [Fact]
+    public void ARoomForSixIsListedWithItsOwnCountAndTakesAThirdPlayerFromTheList()
+    {
+        string lobby = "until Players: 3/6 90\nwait 2\nscreen\nwait 8\nquit\n";
+        string join = ToRooms + "until Alice 60\nwait 1\nscreen\nclick roomPrefab(Clone)\n" + lobby;
+        string[] outputs = PlayerRun.PlayTogether(PlayerRun.NewDataFolder(), (MultiplayerTests.Device("Alice", 400), ToRooms + "click CreateRoomButton\nwait 2\nclick CreateButton\n" + lobby),
+            (MultiplayerTests.Device("Bob", 400), join), (MultiplayerTests.Device("Carol", 400), join));
+        foreach (string output in outputs)
+        {
+            string[] screens = output.Split("> screen");
+            Assert.Contains("customRaceLobby/playerCount: Players: 3/6", screens[screens.Length - 1]);
+            foreach (string name in new[] { "Alice", "Bob", "Carol" })
+                Assert.Matches("customRaceLobby/Player[0-2]/playerName: " + name + "\n", screens[screens.Length - 1]);
+        }
+        // B and C saw A's room for 6 in the list (with A alone, or with the other one too).
+        Assert.Matches(@"itemRoot/roomPrefab\(Clone\)/players: [12]/6", outputs[1].Split("> screen")[1]);
+        Assert.Matches(@"itemRoot/roomPrefab\(Clone\)/players: [12]/6", outputs[2].Split("> screen")[1]);
+    }
+
+    [Fact]
     public void ARoomWithAPasswordRefusesTheWrongOneRacesItsTrackForItsLapsWhenAllAreReadyAndComesBackToItsLobbyAndChat()
     {
         string alice = MultiplayerTests.Device("Alice", 400), bob = MultiplayerTests.Device("Bob", 400);
@@ -31,7 +50,7 @@ public class RoomTests
         string[] sa = a.Split("> screen"), sb = b.Split("> screen");
         // B's list shows A's locked room; the wrong password gets the game's answer, the right one the lobby with both.
         Assert.Contains("itemRoot/roomPrefab(Clone)/friendlyName: Alice", sb[1]);
-        Assert.Contains("itemRoot/roomPrefab(Clone)/players: 1/2", sb[1]);
+        Assert.Contains("itemRoot/roomPrefab(Clone)/players: 1/6", sb[1]);
         Assert.Contains("PopupController/popupHeader: Room locked\nPopupController/plainMessage: Enter the room's password", sb[2]);
         Assert.Contains("menu: JOIN_CREATE", sb[2]);
         foreach (string lobby in new[] { sa[1], sb[3] })
