@@ -161,6 +161,24 @@ public class EconomyHelper
     public static IntervalHelper GetFreeDiamonds() { return GetHandler("freeDiamonds"); }
     public static IntervalHelper GetFreeDisconnects() { return GetHandler("freeDisconnects"); }
 
+    // A ranked race left before its result with a free disconnect: the backend takes it, and the save keeps what it left.
+    public static void UseFreeDisconnect()
+    {
+        Backend.Instance.MatchLeave(MatchmakingHelper.Instance.GameId, response =>
+        {
+            JsonObject left = response.success ? response.json.GetJson("freeDisconnects") : null;
+            if (left == null)
+            {
+                return;
+            }
+            IntervalHandler handler = Singleton<NetCacheDataManager>.Instance.getEconomy().freeDisconnectsHandler;
+            handler.parse(left);
+            handler.maxValue = IntervalHandler.FreeDisconnectMaxValue;
+            Singleton<NetCacheDataManager>.Instance.writeJson(false, "UseFreeDisconnect");
+            Refresh(null);
+        });
+    }
+
     // One helper per handler and economy reply, so local changes (e.g. an expired boost) last until the next reply.
     static IntervalHelper GetHandler(string key)
     {

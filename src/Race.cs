@@ -93,6 +93,9 @@ public class Race : MonoBehaviour {
 
 						DailyChallengeHelper.Instance.OnRankUpdate(matchmakingPenalty);
                     }
+					else if (LeagueManager.Instance.GetCurrentLeague().leagueNumber > 1) {
+						EconomyHelper.UseFreeDisconnect();
+					}
 					
 
 					// Remove menu popup from disconnect reasons

@@ -1,7 +1,8 @@
 // Stand-in for the backend's matchmaking and ranked results: players searching in the same region (and
 // multiplayer version) are put in one room; one left alone past the wait gets bots for the game to fill
 // the race with; a ranked room's standings change the players' ranks (data/matchmaking.json), and a
-// player who leaves it before the result loses the shared config's matchmakingPenalty.
+// player who leaves it before the result uses one of the economy's free disconnects, or with none left loses the
+// shared config's matchmakingPenalty.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -97,7 +98,8 @@ namespace StandInServer
             {
                 if (!room.Results.TryGetValue(id, out delta))
                 {
-                    if (path == "/match/leave")
+                    if (path == "/match/leave" && TakeFreeDisconnect(player["economy"]?["freeDisconnects"] as JsonObject)) delta = 0;
+                    else if (path == "/match/leave")
                     {
                         var penalty = _files.Load("shared.json")["matchmakingPenalty"];
                         delta = penalty != null ? (int)Num(penalty) : -30;
@@ -118,7 +120,20 @@ namespace StandInServer
                     Console.WriteLine("server: " + path + " " + room.Name + " player " + id + ": " + delta + " -> rank " + rank);
                 }
             }
-            return Reply.Json(Ok(new JsonObject { ["deltaRank"] = delta, ["rank"] = (int)Num(player["rank"]) }));
+            return Reply.Json(Ok(new JsonObject { ["deltaRank"] = delta, ["rank"] = (int)Num(player["rank"]), ["freeDisconnects"] = player["economy"]?["freeDisconnects"]?.DeepClone() }));
+        }
+
+        // A free disconnect, when the economy has one left (IntervalHandler.FreeDisconnect's rule: lastValue and one more a
+        // week since lastUpdate, up to 3); taking one keeps the time already run towards the next.
+        static bool TakeFreeDisconnect(JsonObject free)
+        {
+            if (free == null) return false;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), interval = 604800, max = 3;
+            long since = Math.Max(0, now - (long)Num(free["lastUpdate"])), value = Math.Min(max, (long)Num(free["lastValue"]) + since / interval);
+            if (value <= 0) return false;
+            free["lastUpdate"] = value >= max ? now : now - since % interval;
+            free["lastValue"] = value - 1;
+            return true;
         }
     }
 }

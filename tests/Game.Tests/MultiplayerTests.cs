@@ -16,16 +16,15 @@ public class MultiplayerTests
 {
     const string ToMulti = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nclick MULTI/button\nwait 2\n";
 
-    /// <summary>A returning player's device whose save holds a name (or none, the default) and a rank; trained players get the menu's name check.</summary>
-    internal static string Device(string name, int rank, bool trained = false)
+    /// <summary>A returning player's device whose save holds a name (or none, the default), a rank and the free disconnects left this week; trained players get the menu's name check.</summary>
+    internal static string Device(string name, int rank, bool trained = false, int freeDisconnects = 0)
     {
         var economy = new Dictionary<string, object>
         {
             { "coins", 5000 }, { "diamonds", 100 }, { "rank", rank },
             { "xp", new { level = 2, totalXP = 300, totalXPToday = 0 } },
             { "cars", new Dictionary<string, object> { { "2.Datsun", new { upgradePrices = new int[5], parts = new[] { true, true, true, true, true } } } } },
-            // No free disconnects left this week.
-            { "freeDisconnects", new { lastUpdate = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), lastValue = 0 } },
+            { "freeDisconnects", new { lastUpdate = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), lastValue = freeDisconnects } },
         };
         var player = new Dictionary<string, object> { { "economy", economy }, { "rank", rank } };
         if (name != null) player["username"] = name;
@@ -110,6 +109,22 @@ public class MultiplayerTests
         Assert.Matches(Progress(winner == "Bob" ? won : lost), sb[5]);
         Assert.Contains("menu: TOP_PLAYERS", sa[6]);
         Assert.Matches(Progress(winner == "Alice" ? won : lost), sa[6]);
+    }
+
+    [Fact]
+    public void LeavingARankedRaceWithFreeDisconnectsLeftCostsNoTrophiesAndUsesOne()
+    {
+        string data = Device("Carol", 400, freeDisconnects: 2);
+        Matchmaking(Path.Combine(data, "server"), 3);
+        string output = PlayerRun.Play(data, ToMulti + "click FindMatchButton\nuntil GO! 60\nwait 3\nclick PauseButton\nclick ExitButton\nwait 8\nscreen\nquit\n");
+        Assert.Contains("GameManager: RACINGLEAGUE on track01", output);
+        Assert.Contains("nextLeagueProgress: 33%", output.Split("> screen")[1]);
+        Assert.Equal(400, SavedRank(data));
+        Assert.Equal(400, (int)Account(Path.Combine(data, "server"), "Carol")["rank"]);
+        // The backend took one of the two, and the save (the next start's economy) keeps the one left.
+        var prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
+        Assert.Equal(1, (int)JsonNode.Parse((string)prefs["strings"]["ss_playerarchiving"])["player"]["economy"]["freeDisconnects"]["lastValue"]);
+        Assert.Equal(1, (int)Account(Path.Combine(data, "server"), "Carol")["economy"]["freeDisconnects"]["lastValue"]);
     }
 
     [Fact]
