@@ -98,8 +98,8 @@ public class GarageController : BaseMenuController {
 
 
     /// <summary>
-    /// Grants parts cumulatively: nType 2 gives ENGINE (part 0), each step up adds the next part,
-    /// up to 6 giving all five. Values outside 2..6 change nothing but still write the cache and refresh.
+    /// Grants parts cumulatively: nType 2 gives BODY, each step up adds one more part, up to 6
+    /// giving all five. Values outside 2..6 change nothing but still write the cache and refresh.
     /// </summary>
     private void unlockCareerPart(string carName,int nType)
     {
@@ -110,29 +110,29 @@ public class GarageController : BaseMenuController {
         switch (nType)
         {
             case 2:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
                 break;
             case 3:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.TRANSMISSION);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.SPOILER);
                 break;
             case 4:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.TRANSMISSION);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.EXHAUST);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.SPOILER);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.EXHAUST);
                 break;
             case 5:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.TRANSMISSION);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.EXHAUST);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.NITROUS);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.SPOILER);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.EXHAUST);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.WING);
                 break;
             case 6:
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.ENGINE);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.TRANSMISSION);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.EXHAUST);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.NITROUS);
-                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPart.BODY);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.BODY);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.SPOILER);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.EXHAUST);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.WING);
+                NetCacheDataManager.Instance.unlockPart(carName, (int)CarManager.CarPartType.WHEEL);
                 break;
             default:
                 break;
@@ -198,29 +198,29 @@ public class GarageController : BaseMenuController {
                 switch (nContinueTrail)
                 {
                     case 2:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
                         break;
                     case 3:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.TRANSMISSION);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.SPOILER);
                         break;
                     case 4:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.TRANSMISSION);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.EXHAUST);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.SPOILER);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.EXHAUST);
                         break;
                     case 5:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.TRANSMISSION);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.EXHAUST);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.NITROUS);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.SPOILER);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.EXHAUST);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.WING);
                         break;
                     case 6:
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.ENGINE);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.TRANSMISSION);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.EXHAUST);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.NITROUS);
-                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPart.BODY);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.BODY);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.SPOILER);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.EXHAUST);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.WING);
+                        antoUnlock &= NetCacheDataManager.Instance.isPartUnlock(_carName, (int)CarManager.CarPartType.WHEEL);
                         break;
                     default:
                         break;

@@ -171,7 +171,7 @@ public class LevelManager : MonoBehaviour
     public bool IsTrackLocked(TrackDef track)
     {
         if (track == null) return true;
-        if (track.showId == 0 || PlayerPrefs.GetInt("UnlockAllLevel", 0) > 0) return false;
+        if (track.showId == 0) return false;
         return GetTrackStarsByShowId(track.showId - 1) <= 0;
     }
 
