@@ -211,19 +211,13 @@ public class CheetahImplementation : MonoBehaviour {
 
 			    // [1] the room's metadata (JSON), handed on from its master
 			    case 1:
-                        JsonObject roomMetadata = Encoding.UTF8.GetString(data, 2, data.Length - 2).ToJson();
-                        if (roomMetadata != null && !MyPlayer.Me.IsMaster) {
-                            GameRoom.CurrentRoom.SetMetadata(roomMetadata);
-                        }
+                        GameRoom.CurrentRoom.SetMetadata(Encoding.UTF8.GetString(data, 2, data.Length - 2).ToJson());
 				break;
 
 			    // [3] a player's metadata (JSON), handed on by the room
 			    case 3:
                         JsonObject playerMetadata = Encoding.UTF8.GetString(data, 2, data.Length - 2).ToJson();
-                        int metadataId = playerMetadata != null ? playerMetadata.GetInt("id", -1) : -1;
-                        if (metadataId > 1 && metadataId != MyPlayer.Me.ID) {
-                            UpdatePlayer(metadataId, playerMetadata);
-                        }
+                        UpdatePlayer(playerMetadata.GetInt("id", -1), playerMetadata);
 				break;
 
 			    // [8] a player connected (long: connecterID)
