@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Net.WebSockets;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -297,11 +296,6 @@ public class NetHandler
     void Deliver(string name, byte[] data)
     {
         long time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-        Post(() =>
-        {
-            var field = typeof(ReceiveSocketData).GetField("OnReceivedData", BindingFlags.Static | BindingFlags.NonPublic);
-            var handler = field == null ? null : field.GetValue(null) as Action<string, byte[], long>;
-            if (handler != null) handler(name, data, time);
-        });
+        Post(() => ReceiveSocketData.Receive(name, data, time));
     }
 }
