@@ -280,7 +280,7 @@ public class CarInputController : MonoBehaviour
                     }
                 }
                 bool flag = true;
-                // Boost is blocked before the race reaches RUNNING; with no Race instance it is
+                // Boost is blocked before the race reaches STARTED; with no Race instance it is
                 // always allowed.
                 if (null != Race.Instance && Race.Instance.RaceState < Race.State.STARTED)
                 {
