@@ -649,4 +649,14 @@ public class CarManager : MonoBehaviour
         NITROUS = 3,
         BODY = 4
     }
+
+    // The parts the career hands out in turn, by their part index.
+    public enum CarPartType
+    {
+        BODY = 0,
+        SPOILER = 1,
+        EXHAUST = 2,
+        WING = 3,
+        WHEEL = 4
+    }
 }
