@@ -88,14 +88,14 @@ namespace CyvaVik
         }
 
         // One packet: the header (flag, body length, command, game id, version, key), the body, the tail flag.
-        public static byte[] Frame(int cmd, int key, byte[] data)
+        static byte[] Frame(int cmd, int key, byte[] data)
         {
             data = data ?? new byte[0];
             return BytesUtil.ToBytes(SocialConfig.HEADER_FLAG_VALUE, data.Length, cmd, SocialConfig.GameID, SocialConfig.Version, key, data, SocialConfig.TAILER_FLAG_VALUE);
         }
 
         // Reads one packet; false at the end of the stream or on a packet whose flags are wrong.
-        public static bool ReadFrame(Stream stream, out int cmd, out byte[] body)
+        static bool ReadFrame(Stream stream, out int cmd, out byte[] body)
         {
             cmd = 0;
             body = null;

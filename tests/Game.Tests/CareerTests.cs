@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using SimpleJson;
 using UnityEngine;
 using Xunit;
+using static PlayerRun;
 
 /// <summary>The time trial with its ghost and leaderboard, the career and the daily challenge from the start, and the rules they rest on.</summary>
 public class CareerTests
@@ -189,11 +190,6 @@ public class CareerTests
 
     // ---- the rules, on the game's own classes ----
 
-    static void Shared(string key, object value)
-    {
-        CloudPlayerPrefs.SharedInstance.SetString(key, JsonSerializer.Serialize(value));
-    }
-
     static economy NewEconomy(object value)
     {
         Application.persistentDataPath = PlayerRun.NewDataFolder();
@@ -261,13 +257,6 @@ public class CareerTests
         Assert.Equal(0, levels.GetTrackStars(4));
         FinishCareerRace(4, 200f, 250f, 260f);
         Assert.Equal(3, levels.GetTrackStars(4));
-    }
-
-    static Backend.JsonResponse Command(string action, object param)
-    {
-        Backend.JsonResponse reply = null;
-        NetCheckCommand.Instance.oparateCommand("/economy/" + action, action, SimpleJson.SimpleJson.DeserializeObject<JsonObject>(JsonSerializer.Serialize(param)), r => reply = r);
-        return reply;
     }
 
     [Fact]

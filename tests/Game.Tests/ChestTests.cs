@@ -7,6 +7,7 @@ using System.Text.Json;
 using SimpleJson;
 using UnityEngine;
 using Xunit;
+using static PlayerRun;
 
 /// <summary>The parts and chests jobs from the start (a chest opened and claimed, a car built from its parts) and the rules they rest on.</summary>
 public class ChestTests
@@ -116,11 +117,6 @@ public class ChestTests
 
     // ---- the rules, on the local economy and the shared tables ----
 
-    static void Shared(string key, object value)
-    {
-        CloudPlayerPrefs.SharedInstance.SetString(key, JsonSerializer.Serialize(value));
-    }
-
     static Dictionary<string, object> Pool(int id, params int[] partAndWeight)
     {
         var pool = new Dictionary<string, object> { { "id", id } };
@@ -164,13 +160,6 @@ public class ChestTests
             if (drawn[0].id == 3) threes++;
         }
         Assert.InRange(threes, 1350, 1650);
-    }
-
-    static Backend.JsonResponse Command(string action, object param)
-    {
-        Backend.JsonResponse reply = null;
-        NetCheckCommand.Instance.oparateCommand("/economy/" + action, action, SimpleJson.SimpleJson.DeserializeObject<JsonObject>(JsonSerializer.Serialize(param)), r => reply = r);
-        return reply;
     }
 
     static economy Economy(object value)

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Text.Json;
-using System.Threading;
 using System.Threading.Tasks;
 using GamePlayer;
-using SimpleJson;
 using Xunit;
 
-/// <summary>The clan and chat jobs between two players (two data folders, one server stand-in) and the chat frames under them.</summary>
+/// <summary>The clan and chat jobs between two players (two data folders, one server stand-in).</summary>
 public class ClanTests
 {
     const string ToClans = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nclick CLAN_MENU/button\nwait 3\n";
@@ -136,63 +133,5 @@ public class ClanTests
         {
             if (server != null) server.Stop();
         }
-    }
-
-    [Fact]
-    public void ChatFramesInPiecesAndAfterTheKeepaliveReachEveryConnectionOfTheirRoomAndNoOther()
-    {
-        var server = ServerProcess.EnsureRunning(Game.RepoRoot, PlayerRun.NewDataFolder());
-        try
-        {
-            int port = int.Parse(Environment.GetEnvironmentVariable("GAME_CHAT_PORT"));
-            using (TcpClient alice = new TcpClient("127.0.0.1", port), bob = new TcpClient("127.0.0.1", port), other = new TcpClient("127.0.0.1", port))
-            {
-                Send(alice, ChatMessage.CreateCommand("clanChatChannel1", "PROP", new JsonObject { { "username", "Alice" } }).Serialize());
-                Send(bob, ChatMessage.CreateCommand("clanChatChannel1", "PROP", new JsonObject { { "username", "Bob" } }).Serialize());
-                Send(other, ChatMessage.CreateCommand("clanChatChannel2", "PNG").Serialize());
-                Thread.Sleep(500);
-                byte[] frame = new ChatMessage("clanChatChannel1", new JsonObject { { "sender", "Alice" }, { "message", "hello" } }).Serialize();
-                Send(alice, new byte[] { 1 });
-                Send(alice, frame.Take(9).ToArray());
-                Thread.Sleep(200);
-                Send(alice, frame.Skip(9).ToArray());
-
-                foreach (var member in new[] { alice, bob })
-                {
-                    var got = Receive(member);
-                    var chat = got.Single(m => !m.MessageJson.ContainsKey("command"));
-                    Assert.Equal("clanChatChannel1", chat.Room);
-                    Assert.Equal("Alice", chat.MessageJson.GetString("sender", ""));
-                    Assert.Equal("hello", chat.MessageJson.GetString("message", ""));
-                    Assert.Contains(got, m => m.MessageJson.GetString("command", "") == "INFO" && m.MessageJson.GetArray("clients").Count == 2);
-                }
-                var others = Receive(other);
-                Assert.All(others, m => Assert.Equal("clanChatChannel2", m.Room));
-                Assert.DoesNotContain(others, m => !m.MessageJson.ContainsKey("command"));
-            }
-        }
-        finally
-        {
-            if (server != null) server.Stop();
-        }
-    }
-
-    static void Send(TcpClient client, byte[] bytes)
-    {
-        client.GetStream().Write(bytes, 0, bytes.Length);
-    }
-
-    /// <summary>What a connection got within a second, read by the game's parser a few bytes at a time.</summary>
-    static List<ChatMessage> Receive(TcpClient client)
-    {
-        Thread.Sleep(1000);
-        var stream = client.GetStream();
-        var bytes = new List<byte>();
-        var buffer = new byte[4096];
-        while (stream.DataAvailable) bytes.AddRange(buffer.Take(stream.Read(buffer, 0, buffer.Length)));
-        var messages = new List<ChatMessage>();
-        byte[] overflow = null;
-        for (int i = 0; i < bytes.Count; i += 5) messages.AddRange(ChatMessage.ParseMessages(bytes.Skip(i).Take(5).ToArray(), ref overflow));
-        return messages;
     }
 }

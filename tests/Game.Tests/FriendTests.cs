@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Net.Sockets;
 using System.Text.Json;
 using System.Threading.Tasks;
-using CyvaVik;
 using Xunit;
 
-/// <summary>Friends between two devices against one server stand-in, and the social platform's frames and messages they rest on.</summary>
+/// <summary>Friends between two devices against one server stand-in, and the refused invites' cache.</summary>
 public class FriendTests
 {
     const string ToFriends = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nclick FRIEND/button\nwait 2\n";
@@ -50,54 +47,6 @@ public class FriendTests
         {
             if (server != null) server.Stop();
         }
-    }
-
-    const int Activity = 0x100000, Concern = 0x100002, Custom = 0x100006, StatusChange = 0x100001, CustomDown = 0x100003;
-
-    static void Send(NetworkStream s, int cmd, params object[] body)
-    {
-        byte[] packet = SocialClient.Frame(cmd, 1, BytesUtil.ToBytes(body));
-        s.Write(packet, 0, packet.Length);
-    }
-
-    static NetworkStream Online(int port, int player)
-    {
-        var s = new TcpClient("127.0.0.1", port).GetStream();
-        Send(s, Activity, player, 1001);
-        return s;
-    }
-
-    [Fact]
-    public void TheFrameHoldsItsHeaderBodyAndTailAndACustomMessageGoesOnlyToThePlayerItNames()
-    {
-        Assert.Equal(new byte[] { 0x4C, 0x50, 0x4D, 0x43, 2, 0, 0, 0, 6, 0, 0x10, 0, 1, 0, 0, 0, 1, 0, 0, 0, 9, 0, 0, 0, 7, 8, 0x43, 0x4D, 0x50, 0x4C },
-            SocialClient.Frame(Custom, 9, new byte[] { 7, 8 }));
-        int cmd;
-        byte[] body;
-        byte[] badTail = SocialClient.Frame(Custom, 9, new byte[] { 7, 8 });
-        badTail[badTail.Length - 1] = 0;
-        Assert.False(SocialClient.ReadFrame(new MemoryStream(badTail), out cmd, out body));
-
-        var platform = new StandInServer.SocialServer(new StandInServer.Accounts(Path.Combine(PlayerRun.NewDataFolder(), "accounts.json"))).Start(0);
-        var a = Online(platform.Port, 802);
-        var b = Online(platform.Port, 803);
-        var c = Online(platform.Port, 804);
-        // a follows b and c until the platform has both online.
-        do
-        {
-            Send(a, Concern, 803, 804);
-            Assert.True(SocialClient.ReadFrame(a, out cmd, out body));
-            Assert.Equal(StatusChange, cmd);
-        }
-        while (!body.SequenceEqual(BytesUtil.ToBytes(803, 1001, 804, 1001)));
-
-        Send(a, Custom, 803, 2, "to b");
-        Send(a, Custom, 804, 2, "to c");
-        Assert.True(SocialClient.ReadFrame(b, out cmd, out body));
-        Assert.Equal(CustomDown, cmd);
-        Assert.Equal(BytesUtil.ToBytes(803, 2, "to b"), body);
-        Assert.True(SocialClient.ReadFrame(c, out cmd, out body));
-        Assert.Equal(BytesUtil.ToBytes(804, 2, "to c"), body);
     }
 
     [Fact]

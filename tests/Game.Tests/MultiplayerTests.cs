@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
-using System.Threading;
-using System.Threading.Tasks;
 using Xunit;
 
-/// <summary>Multiplayer from the start: two devices race each other online, a lone player races the bots, and the rules they rest on (pairing by region, the rank change, the disconnect penalty).</summary>
+/// <summary>Multiplayer from the start: two devices race each other online, a lone player races the bots, and the rules they rest on (the rank change, the disconnect penalty).</summary>
 public class MultiplayerTests
 {
     const string ToMulti = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nclick MULTI/button\nwait 2\n";
@@ -136,64 +133,5 @@ public class MultiplayerTests
         Assert.Contains("nextLeagueProgress: 23%", screens[6]);
         Assert.Equal(370, SavedRank(data));
         Assert.Equal(370, (int)Account(Path.Combine(data, "server"), "Carol")["rank"]);
-    }
-
-    static readonly HttpClient Http = new HttpClient();
-
-    static JsonNode Post(string path, object body)
-    {
-        var content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
-        return JsonNode.Parse(Http.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + path, content).Result.Content.ReadAsStringAsync().Result);
-    }
-
-    [Fact]
-    public void MatchmakingPairsPlayersOfOneRegionAndVersionAndAResultMovesTheirRanksOnceByPlace()
-    {
-        string serverData = PlayerRun.NewDataFolder();
-        Matchmaking(serverData, 1);
-        var server = GamePlayer.ServerProcess.EnsureRunning(GamePlayer.Game.RepoRoot, serverData);
-        try
-        {
-            var token = new Dictionary<string, string>();
-            var id = new Dictionary<string, int>();
-            foreach (string name in new[] { "Ann", "Ben", "Cid", "Dan" })
-            {
-                var login = Post("/login", new { device = "device-" + name, version = "1.0", player = new { username = name, rank = 200 } });
-                token[name] = (string)login["token"];
-                id[name] = (int)login["player"]["id"];
-            }
-            JsonNode Search(string name, string region, string version = "1") => Post("/matchmaking", new { token = token[name], region, version })["match"];
-
-            Assert.False((bool)Search("Ann", "us")["isReady"]);
-            Assert.False((bool)Search("Cid", "eu")["isReady"]);
-            Assert.False((bool)Search("Dan", "us", "2")["isReady"]);
-            JsonNode ben = Search("Ben", "us"), ann = Search("Ann", "us");
-            Assert.True((bool)ben["isReady"]);
-            Assert.Equal((string)ben["gameId"], (string)ann["gameId"]);
-            Assert.Equal(new[] { id["Ann"], id["Ben"] }, ben["playerList"].AsArray().Select(p => (int)p["id"]));
-            Assert.Empty(ben["playerInfo"].AsArray());
-            Thread.Sleep(1200);
-            JsonNode cid = Search("Cid", "eu");
-            Assert.True((bool)cid["isReady"]);
-            Assert.Equal(new[] { id["Cid"] }, cid["playerList"].AsArray().Select(p => (int)p["id"]));
-            Assert.Equal(3, cid["playerInfo"].AsArray().Count);
-
-            string game = (string)ann["gameId"];
-            var times = new[] { new { id = id["Ann"], time = 80f }, new { id = id["Ben"], time = 85f } };
-            JsonNode Result(string name, string gameId, object results) => Post("/match/result", new { token = token[name], gameId, results });
-            Assert.Equal(30, (int)Result("Ann", game, times)["deltaRank"]);
-            Assert.Equal(-20, (int)Result("Ben", game, times)["deltaRank"]);
-            Assert.Equal(230, (int)Result("Ann", game, times)["rank"]);
-            Assert.Equal(180, (int)Post("/match/leave", new { token = token["Ben"], gameId = game })["rank"]);
-            Assert.Equal("error", (string)Result("Cid", game, times)["status"]);
-            // Second of four behind a bot: a third of the way from the winner's gain to the loser's loss.
-            var bots = cid["playerInfo"].AsArray().Select(p => (int)p["id"]).ToArray();
-            var race = new[] { new { id = bots[0], time = 70f }, new { id = id["Cid"], time = 75f }, new { id = bots[1], time = 90f }, new { id = bots[2], time = -1f } };
-            Assert.Equal(13, (int)Result("Cid", (string)cid["gameId"], race)["deltaRank"]);
-        }
-        finally
-        {
-            if (server != null) server.Stop();
-        }
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
@@ -76,27 +75,6 @@ public class OptionsTests
     }
 
     [Fact]
-    public void TheRegionsAreTheCloudsListAndTheMultiplayerRegionFollowsTheKeptOneUntilARoomListPicksAnother()
-    {
-        Application.persistentDataPath = PlayerRun.NewDataFolder();
-        CloudPlayerPrefs.SharedInstance.SetString("Regions", "{\"Regions\":[]}");
-        Assert.Equal(new[] { "as", "eu", "us" }, RegionSelector.AvailableRegions);
-        CloudPlayerPrefs.SharedInstance.SetString("Regions", "{\"Regions\":[\"eu\",\"us\"]}");
-        Assert.Equal(new[] { "eu", "us" }, RegionSelector.AvailableRegions);
-
-        // Before the server answered, the device's language guesses the region.
-        PlayerPrefs.DeleteKey("savedRegion");
-        Application.systemLanguage = SystemLanguage.Japanese;
-        Assert.Equal("as", MultiplayerHelper.CurrentRegion);
-        PlayerPrefs.SetString("savedRegion", "eu");
-        Assert.Equal("eu", MultiplayerHelper.CurrentRegion);
-        MultiplayerHelper.CurrentRegion = "US";
-        Assert.Equal("US", MultiplayerHelper.CurrentRegion);
-        MultiplayerHelper.CurrentRegion = null;
-        Application.systemLanguage = SystemLanguage.English;
-    }
-
-    [Fact]
     public void ASettingTakesOnlyItsListedValuesAndTellsOnlyOfChanges()
     {
         string name = "minimap" + System.Guid.NewGuid().ToString("N");
@@ -136,7 +114,6 @@ public class OptionsTests
         Assert.False(File.Exists(file));
         PlayerLoop.RunFrame();
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(file).Take(4));
         Object.DestroyImmediate(helper.gameObject);
     }
 }

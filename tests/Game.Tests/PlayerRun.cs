@@ -70,4 +70,18 @@ public static class PlayerRun
     {
         return System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(System.Environment.MachineName + Path.GetFullPath(data)))).ToLowerInvariant();
     }
+
+    /// <summary>A value of the shared remote config (CloudPlayerPrefs.SharedInstance), as JSON.</summary>
+    public static void Shared(string key, object value)
+    {
+        CloudPlayerPrefs.SharedInstance.SetString(key, JsonSerializer.Serialize(value));
+    }
+
+    /// <summary>An economy command through the game's local command handler, and its reply.</summary>
+    public static Backend.JsonResponse Command(string action, object param)
+    {
+        Backend.JsonResponse reply = null;
+        NetCheckCommand.Instance.oparateCommand("/economy/" + action, action, SimpleJson.SimpleJson.DeserializeObject<SimpleJson.JsonObject>(JsonSerializer.Serialize(param)), r => reply = r);
+        return reply;
+    }
 }

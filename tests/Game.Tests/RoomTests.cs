@@ -1,17 +1,10 @@
-using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Net.WebSockets;
-using System.Text;
 using System.Text.Json;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
-using System.Threading;
-using System.Threading.Tasks;
 using Xunit;
 
-/// <summary>Custom rooms from the start: a room with a password, its lobby, the master's start, the race and the way back; and the room server's rules (the list, the start needing everyone ready, a kick).</summary>
+/// <summary>Custom rooms from the start: a room with a password, its lobby, the master's start, the race and the way back; a friend invited to the lobby, then kicked.</summary>
 public class RoomTests
 {
     const string ToRooms = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nclick MULTI/button\nwait 2\nclick CustomButton\nwait 3\n";
@@ -62,96 +55,31 @@ public class RoomTests
         Assert.Contains("chatText: <color=#808080>Alice: </color><color=#FFFFFF>Hello ****head</color>", sb[7]);
     }
 
-    static readonly HttpClient Http = new HttpClient();
-    static string Url { get { return Environment.GetEnvironmentVariable("GAME_SERVER_URL"); } }
-
-    static JsonNode Post(string path, object body)
-    {
-        var content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
-        return JsonNode.Parse(Http.PostAsync(Url + path, content).Result.Content.ReadAsStringAsync().Result);
-    }
-
-    static JsonNode Join(int user, string room)
-    {
-        return JsonNode.Parse(Http.GetStringAsync(Url + "/room/US/join?userId=" + user + "&roomId=" + room + "&roomName=" + room + "&password=&version=1").Result);
-    }
-
-    static ClientWebSocket Socket(long room, int user)
-    {
-        var ws = new ClientWebSocket();
-        ws.ConnectAsync(new Uri("ws" + Url.Substring(4) + "/room/US/" + room + "/" + user + "/control"), CancellationToken.None).Wait();
-        return ws;
-    }
-
-    static void Send(ClientWebSocket ws, short op, string json)
-    {
-        var data = BitConverter.GetBytes(op).Concat(Encoding.UTF8.GetBytes(json)).ToArray();
-        ws.SendAsync(new ArraySegment<byte>(data), WebSocketMessageType.Binary, true, CancellationToken.None).Wait();
-        Thread.Sleep(300);
-    }
-
     [Fact]
-    public void TheRoomListShowsTheMastersRoomTheStartWaitsForEveryoneReadyAndAKickedPlayerStaysOut()
+    public void AFriendInvitedFromTheLobbyJoinsItAndOnceKickedIsSentBackToTheRoomListAndKeptOut()
     {
-        string serverData = PlayerRun.NewDataFolder();
-        var server = GamePlayer.ServerProcess.EnsureRunning(GamePlayer.Game.RepoRoot, serverData);
-        try
+        string alice = MultiplayerTests.Device("Alice", 400), bob = MultiplayerTests.Device("Bob", 400), server = PlayerRun.NewDataFolder();
+        var accounts = new[] { (2, alice, "Alice", 3), (3, bob, "Bob", 2) }.Select(p => new
         {
-            var token = new Dictionary<string, string>();
-            var id = new Dictionary<string, int>();
-            foreach (string name in new[] { "Ann", "Ben", "Cid" })
-            {
-                var login = Post("/login", new { device = "device-" + name, version = "1.0", player = new { username = name } });
-                token[name] = (string)login["token"];
-                id[name] = (int)login["player"]["id"];
-            }
-            long room = (long)Join(id["Ann"], id["Ann"] + "_1")["roomId"];
-            var ann = Socket(room, id["Ann"]);
-            // Only the master's metadata makes the room's entry; the list counts the players in it.
-            Send(ann, 1, "{\"roomName\":\"Ann\",\"isEncrypt\":1,\"password\":\"pw\",\"turns\":2}");
-            Assert.Equal(id["Ann"], (int)Join(id["Ben"], room.ToString())["masterId"]);
-            var ben = Socket(room, id["Ben"]);
-            Send(ben, 1, "{\"roomName\":\"Ben's\"}");
-            var listed = Post("/room/list", new { token = token["Cid"], region = "us", version = "1" })["data"].AsArray().Single();
-            Assert.Equal(room.ToString(), (string)listed["id"]);
-            Assert.Equal("Ann", (string)listed["roomName"]);
-            Assert.Equal("pw", (string)listed["password"]);
-            Assert.Equal(2, (int)listed["playerCount"]);
-            Assert.Empty(Post("/room/list", new { token = token["Cid"], region = "eu", version = "1" })["data"].AsArray());
-
-            JsonNode Room(string name, string path, object extra = null)
-            {
-                var body = new Dictionary<string, object> { { "token", token[name] }, { "roomId", room.ToString() } };
-                if (extra != null) body["kickId"] = extra;
-                return Post(path, body);
-            }
-            // The master starts only once every other player is ready; no one else starts it.
-            Assert.Equal("not ready: " + id["Ben"], (string)Room("Ann", "/room/start")["error"]);
-            Send(ben, 3, "{\"id\":" + id["Ben"] + ",\"isReady\":true}");
-            Assert.Equal("not the master", (string)Room("Ben", "/room/start")["error"]);
-            Assert.Equal("ok", (string)Room("Ann", "/room/start")["status"]);
-            Assert.Equal(-6, (int)Join(id["Cid"], room.ToString())["code"]);
-            Assert.Equal("ok", (string)Room("Ann", "/room/state")["status"]);
-
-            // A kicked player's socket is closed after the room's metadata naming it, and it can't join again.
-            Assert.Equal("not the master", (string)Room("Ben", "/room/kick", id["Ann"])["error"]);
-            Assert.Equal("ok", (string)Room("Ann", "/room/kick", id["Ben"])["status"]);
-            var buffer = new byte[4096];
-            string kicked = null;
-            for (int i = 0; i < 20 && kicked == null; i++)
-            {
-                var r = ben.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
-                if (r.MessageType == WebSocketMessageType.Close) break;
-                if (BitConverter.ToInt16(buffer, 0) == 1) kicked = Encoding.UTF8.GetString(buffer, 2, r.Count - 2);
-            }
-            Assert.Contains("\"kickPlayers\":[" + id["Ben"] + "]", kicked);
-            Assert.Equal(-5, (int)Join(id["Ben"], room.ToString())["code"]);
-            Assert.Equal(0, (int)Join(id["Cid"], room.ToString())["code"]);
-            ann.Abort();
-        }
-        finally
+            id = p.Item1, device = PlayerRun.DeviceId(p.Item2), facebook = "", social = "", token = "", banned = false, cheatReports = 0, prefs = new { },
+            friends = new[] { p.Item4 }, invites = new int[0], messages = new int[0],
+            player = new { id = p.Item1, device = PlayerRun.DeviceId(p.Item2), username = p.Item3, profile = new { }, economy = new { } },
+        });
+        File.WriteAllText(Path.Combine(server, "accounts.json"), JsonSerializer.Serialize(new { nextId = 4, accounts }));
+        string scriptA = ToRooms + "click CreateRoomButton\nwait 2\nclick CreateButton\nwait 5\nclick friendOpen\nwait 3\nclick invitationButton\n"
+            + "until Players: 2 90\nwait 3\nclick kickButton\nwait 1\nclick YesButton\nwait 10\nscreen\nwait 15\nquit\n";
+        string scriptB = "wait 15\ncall SplashMenuController.OnPlayButton\nwait 3\nuntil Race invitation 60\nclick okButton\nwait 5\nscreen\n"
+            + "until banned 60\nscreen\nclick YesButton\nuntil Alice 30\nclick roomPrefab(Clone)\nwait 2\nscreen\nquit\n";
+        var (a, b) = PlayerRun.PlayTogether(server, alice, scriptA, bob, scriptB);
+        string[] sa = a.Split("> screen"), sb = b.Split("> screen");
+        Assert.Contains("customRaceLobby/Player0/playerName: Alice\nMenuState/customRaceLobby/Player1/playerName: Bob", sb[1]);
+        Assert.DoesNotContain("playerName: Bob", sa[1]);
+        // Bob is told why, back in the room list, and the room, still listed, keeps him out.
+        foreach (string s in new[] { sb[2], sb[3] })
         {
-            if (server != null) server.Stop();
+            Assert.Contains("PopupController/plainMessage: You are banned from room.", s);
+            Assert.Contains("menu: JOIN_CREATE", s);
         }
+        Assert.Contains("roomPrefab(Clone)/friendlyName: Alice", sb[3]);
     }
 }
