@@ -130,7 +130,10 @@ public class ArcadeCarController : MonoBehaviour
         if (!_drifting && Mathf.Abs(steeringInput) > 0.8f && _speed > maxSpeed * 0.5f) _driftTimer += dt; else if (!_drifting) _driftTimer = 0f;
         if (_driftTimer > 0.3f) _drifting = true;
         if (_drifting && Mathf.Abs(steeringInput) < 0.3f) { _drifting = false; _driftTimer = 0f; }
+        float filled = boostAmount;
         if (_drifting && drive) boostAmount = Mathf.Clamp01(boostAmount + dt * 0.25f);
+        // The race record counts the player's own nitro: what the drifts collect and each boost fired.
+        if (IsPlayer() && Race.Instance != null) Race.Instance.FloatNitroCollection += boostAmount - filled;
         if (boosting)
         {
             _boostLeft -= dt;
@@ -204,6 +207,7 @@ public class ArcadeCarController : MonoBehaviour
         if (boostAmount < 1f || boosting) return;
         boostAmount = 0f;
         SetBoost(true);
+        if (IsPlayer() && Race.Instance != null) Race.Instance.NitroUsage++;
     }
 
     public void SetBoost(bool on)

@@ -216,7 +216,7 @@ namespace GamePlayer
             { "dailyChallenge", "DailyChallengeMenuController" }, { "matchmaking", "MatchMakingController" }, { "customRaceLobby", "CustomRaceController" },
             { "leagueView", "LeagueViewController" }, { "chestUpgradeView", "ChestUpgradeMenuController" }, { "messageView", "MessageMenuController" },
             { "clanMenu", "ClanMenuController" }, { "clanProfileMenu", "ClanProfileMenuController" }, { "clanRequests", "RequestMenuController" },
-            { "accountSelect", "AccountSelectMenu" }, { "rewards", "RaceRewardsMenuController" }, { "carUnlock", "EmptyMenuController" },
+            { "accountSelect", "AccountSelectMenu" }, { "rewards", "RaceRewardsMenuController" },
             { "carBuild", "EmptyMenuController" }, { "signIn", "SignInController" }, { "empty", "EmptyMenuController" },
             { "friend", "FriendMenuController" }, { "ad", "ADMenu" } };
 
@@ -231,6 +231,9 @@ namespace GamePlayer
                 go.SetActive(false);
                 ((BaseMenuController)go.AddComponent(GameType(Menus[i, 1]))).menuTitle = Menus[i, 0].ToUpperInvariant();
             }
+            // CAR_UNLOCK is the garage's own view (its lock menu shows the car to unlock), not a window of its own.
+            UnityEngine.Object.DestroyImmediate(menus.carUnlock);
+            menus.carUnlock = menus.garage;
             foreach (var bar in new[] { "topBar", "bottomBar", "topBarWindow" }) ObjectOf(Field(menus, bar)).AddComponent<RectTransform>();
             MakeGarage(menus);
             MakeClans(menus);

@@ -11,7 +11,8 @@ public class TrainingTests
         string output = PlayerRun.Play(data, "wait 15\ncall SplashMenuController.OnPlayButton\nspeed 4\n"
             + "until Welcome 20\nclick buttonSkip\nscreen\nclick buttonFinish\nuntil Tap to continue 10\nwait 2\nscreen\nclick TipOperate\n"
             + "until right side 30\nwait 3\nscreen\nhold right 0.3\nuntil nitro is full 40\nwait 3\nscreen\nhold boost 0.3\n"
-            + "until left side 40\nwait 3\nscreen\nhold left 0.3\nuntil Training complete 40\nscreen\nwait 15\nscreen\nquit\n");
+            + "until left side 40\nwait 3\nscreen\nhold left 0.3\nuntil Training complete 40\nscreen\nwait 15\nscreen\n"
+            + "call MenuStateController.OnBackButtonPressed\nwait 3\ncall MenuStateController.OnBackButtonPressed\nwait 3\nscreen\nquit\n");
         string[] screens = output.Split("> screen");
         Assert.Contains("GameManager: SINGLERACE on training with 2.Datsun", output);
         Assert.Contains("Tutorial/Talk/parent/text: Welcome to the training track! Let's learn to drive.", screens[1]);
@@ -25,7 +26,13 @@ public class TrainingTests
         Assert.Contains("Tutorial/finishTrainObj/Label: Training complete!", screens[6]);
         Assert.Contains("Total time (lap: 1) for Player", screens[6]);
         Assert.Contains("open menu:REWARDS", screens[6]);
+        Assert.Contains("nitro_usage=1&", screens[6]);
+        // The car unlock is the garage's view of the car to build, with its part buttons; back leads on through the career to the main menu.
         Assert.Contains("menu: CAR_UNLOCK", screens[7]);
+        Assert.Contains("garage/header/carName: Datsun", screens[7]);
+        Assert.Contains("garage/unlockRoot/partRoot/ENGINE/button [button]", screens[7]);
+        Assert.Contains("Previous: CAREER -> MAINMENU", output);
+        Assert.Contains("menu: MAINMENU", screens[8]);
         Assert.Matches("\"finishTrainScene\": *1", System.IO.File.ReadAllText(System.IO.Path.Combine(data, "PlayerPrefs.json")));
 
         string second = PlayerRun.Play(data, "wait 15\ncall SplashMenuController.OnPlayButton\nwait 5\nscreen\nquit\n");
