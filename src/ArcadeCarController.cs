@@ -185,13 +185,14 @@ public class ArcadeCarController : MonoBehaviour
     public string GetUsername() { return player != null ? player.Username : name; }
     public TrackParameters GetTrackParameters() { return _track; }
 
-    // Distance driven in spline units: laps times track length plus the position on the lap.
+    // Distance driven: laps times track length plus the place on the lap, measured along the road from
+    // the nearest spline point (cars on the grid are behind point 0, the line, and keep their order).
     public int GetRaceProgress()
     {
         Spline s = SceneReferences.Instance != null ? SceneReferences.Instance.DefaultSpline : null;
         if (s == null || s.RealPoints.Count == 0) return 0;
         int lap = lapCheck != null ? lapCheck.CurrentLap : 0;
-        return (int)((lap * s.RealPoints.Count + lastSplineIndex) * s.PointInterval);
+        return (int)((lap * s.RealPoints.Count + lastSplineIndex) * s.PointInterval + Vector3.Dot(transform.position - s.GetPosition(lastSplineIndex), s.GetDirection(lastSplineIndex)));
     }
 
     // Position on the lap from 0 to 1 (the minimap asks for it with or without smoothing).

@@ -110,6 +110,31 @@ public class RaceTests
     }
 
     [Fact]
+    public void AtTheStartCarsArePlacedByTheirWayAlongTheRoadBehindTheLineAndAcrossIt()
+    {
+        var track = new GameObject("SceneReferences");
+        track.SetActive(false);
+        var refs = track.AddComponent<SceneReferences>();
+        refs.DefaultSpline = new GameObject("Road").AddComponent<Spline>();
+        refs.DefaultSpline.Points = new System.Collections.Generic.List<Vector3> { Vector3.zero, new Vector3(-30, 0, 0), new Vector3(-60, 0, 0), new Vector3(-90, 0, 0) };
+        refs.DefaultSpline.UpdateRealPoints();
+        track.SetActive(true);
+        // The line is the road's first point; the grid is behind it (x above 0), the road runs towards -x.
+        var cars = new[] { new Vector3(12, 0, 4), new Vector3(-14, 0, 0), new Vector3(6, 0, -4), new Vector3(-3, 0, 4) }.Select(p =>
+        {
+            var car = new GameObject("Car");
+            car.AddComponent<Rigidbody>();
+            car.transform.position = p;
+            return car.AddComponent<ArcadeCarController>();
+        }).ToList();
+        Frames(2);
+        Assert.Equal(new[] { -14f, -3f, 6f, 12f }, cars.OrderByDescending(c => c.GetRaceProgress()).Select(c => c.transform.position.x));
+        foreach (var car in cars) Object.DestroyImmediate(car.gameObject);
+        Object.DestroyImmediate(refs.DefaultSpline.gameObject);
+        Object.DestroyImmediate(track);
+    }
+
+    [Fact]
     public void FinishersArePlacedByTimeAndRacersStillOnTheTrackAfterThem()
     {
         MyPlayer.Me = new MyPlayer(MyPlayer.Type.PLAYER);
