@@ -130,7 +130,10 @@ public class ArcadeCarController : MonoBehaviour
         if (!_drifting && Mathf.Abs(steeringInput) > 0.8f && _speed > maxSpeed * 0.5f) _driftTimer += dt; else if (!_drifting) _driftTimer = 0f;
         if (_driftTimer > 0.3f) _drifting = true;
         if (_drifting && Mathf.Abs(steeringInput) < 0.3f) { _drifting = false; _driftTimer = 0f; }
+        float filled = boostAmount;
         if (_drifting && drive) boostAmount = Mathf.Clamp01(boostAmount + dt * 0.25f);
+        // The race record counts the player's own nitro: what the drifts collect and each boost fired.
+        if (IsPlayer() && Race.Instance != null) Race.Instance.FloatNitroCollection += boostAmount - filled;
         if (boosting)
         {
             _boostLeft -= dt;
@@ -182,13 +185,14 @@ public class ArcadeCarController : MonoBehaviour
     public string GetUsername() { return player != null ? player.Username : name; }
     public TrackParameters GetTrackParameters() { return _track; }
 
-    // Distance driven in spline units: laps times track length plus the position on the lap.
+    // Distance driven: laps times track length plus the place on the lap, measured along the road from
+    // the nearest spline point (cars on the grid are behind point 0, the line, and keep their order).
     public int GetRaceProgress()
     {
         Spline s = SceneReferences.Instance != null ? SceneReferences.Instance.DefaultSpline : null;
         if (s == null || s.RealPoints.Count == 0) return 0;
         int lap = lapCheck != null ? lapCheck.CurrentLap : 0;
-        return (int)((lap * s.RealPoints.Count + lastSplineIndex) * s.PointInterval);
+        return (int)((lap * s.RealPoints.Count + lastSplineIndex) * s.PointInterval + Vector3.Dot(transform.position - s.GetPosition(lastSplineIndex), s.GetDirection(lastSplineIndex)));
     }
 
     // Position on the lap from 0 to 1 (the minimap asks for it with or without smoothing).
@@ -204,6 +208,7 @@ public class ArcadeCarController : MonoBehaviour
         if (boostAmount < 1f || boosting) return;
         boostAmount = 0f;
         SetBoost(true);
+        if (IsPlayer() && Race.Instance != null) Race.Instance.NitroUsage++;
     }
 
     public void SetBoost(bool on)
