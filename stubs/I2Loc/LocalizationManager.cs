@@ -1,4 +1,4 @@
-// Stand-in for I2 Localization: LocalizationManager, the languages loaded from the "I2Languages" resource or loaded asset (CSV or JSON text) and the current one.
+// Stand-in for I2 Localization: LocalizationManager, the languages loaded from the "I2Languages" resource and loaded asset (CSV or JSON text) and the current one.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -22,7 +22,7 @@ namespace I2.Loc
         static readonly List<string> Languages = new List<string>();
         static readonly Dictionary<string, string> Codes = new Dictionary<string, string>();
         static readonly Dictionary<string, Dictionary<string, string>> Terms = new Dictionary<string, Dictionary<string, string>>();
-        static bool _initialized;
+        static bool _initialized, _bundleLoaded;
         static string _current;
 
         public static string CurrentLanguage
@@ -100,15 +100,26 @@ namespace I2.Loc
             return fixForRTL ? ApplyRTLfix(text) : text;
         }
 
-        // The source is the "I2Languages" resource, or that asset among the loaded ones (a game
-        // that ships it in an asset bundle keeps it loaded); until one is there, each call looks again.
+        // The sources are the "I2Languages" resource that the app ships, read at the first call, and then that
+        // asset among the loaded ones (a game that ships its table in an asset bundle keeps it loaded), whose
+        // terms join the resource's; until the loaded one is there, each call looks again.
         static void Initialize()
         {
-            if (_initialized) return;
-            var asset = Resources.Load<TextAsset>("I2Languages")
-                ?? Resources.FindObjectsOfTypeAll<TextAsset>().FirstOrDefault(a => string.Equals(a.name, "I2Languages", System.StringComparison.OrdinalIgnoreCase));
+            if (!_initialized)
+            {
+                _initialized = true;
+                Load(Resources.Load<TextAsset>("I2Languages"));
+            }
+            if (_bundleLoaded) return;
+            var asset = Resources.FindObjectsOfTypeAll<TextAsset>().FirstOrDefault(a => string.Equals(a.name, "I2Languages", System.StringComparison.OrdinalIgnoreCase));
+            if (asset == null) return;
+            _bundleLoaded = true;
+            Load(asset);
+        }
+
+        static void Load(TextAsset asset)
+        {
             if (asset == null || string.IsNullOrEmpty(asset.text)) return;
-            _initialized = true;
             string data = asset.text.TrimStart('\uFEFF', ' ', '\r', '\n', '\t');
             if (data.StartsWith("{")) LoadJson(data);
             else LoadCsv(data);

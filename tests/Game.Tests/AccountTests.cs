@@ -76,15 +76,14 @@ public class AccountTests
             + "\"friends\":[],\"invites\":[],\"messages\":[],\"cheatReports\":0,\"banned\":true}]}");
         string output = PlayerRun.Play(data, "wait 15\nscreen\nclick YesButton\nwait 15\nscreen\nquit\n");
         string[] screens = output.Split("> screen");
-        // The popup may come before the language table is loaded; its name and id are the backend's. It stays open.
+        // On a cold start the popup comes before the bundles' language table, and reads as after a restart; its name and id are the backend's. It stays open.
         foreach (var screen in screens.Skip(1))
         {
-            Assert.Contains("PopupController/popupHeader: ", screen);
-            Assert.Contains("\nName:Speedy Id:2", screen.Replace("\r", ""));
+            Assert.Contains("PopupController/popupHeader: Error", screen);
+            Assert.Contains("PopupController/plainMessage: This account has been banned.\nName:Speedy Id:2", screen.Replace("\r", ""));
         }
         Assert.DoesNotContain("playButton [button]", screens[1]);
         Assert.Contains("TokenErrorBackToSplash", screens[1]);
-        Assert.Contains("PopupController/plainMessage: This account has been banned.", screens[2]);
         Assert.DoesNotContain("Backend: logged in", output);
     }
 

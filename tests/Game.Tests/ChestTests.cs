@@ -47,19 +47,19 @@ public class ChestTests
             + "click UpgradeButton\nscreen\nclick unlockButton\nwait 1\nscreen\nclick NoButton\nclick SkipButton\nwait 4\nscreen\n"
             + "click ExitButtonObject\nwait 6\nscreen\nquit\n");
         string[] screens = output.Split("> screen");
-        Assert.Contains("ChestOpen/titleText: REWARD_RANKED", screens[1]);
+        Assert.Contains("ChestOpen/titleText: Ranked race reward", screens[1]);
         Assert.Contains("UnlockPanel/keyRoot/keyCount: 1/5", screens[1]);
-        Assert.Contains("UnlockPanel/contentText: KEY_OR_VIDEO", screens[1]);
-        Assert.Contains("UnlockPanel/keyRoot/KeyTimer/NextKey/timeLeft: NEXT_IN", screens[1]);
+        Assert.Contains("UnlockPanel/contentText: Open it with a key or a video.", screens[1]);
+        Assert.Contains("UnlockPanel/keyRoot/KeyTimer/NextKey/timeLeft: Next key in ", screens[1]);
         Assert.Contains("IronSourceHelper: no rewarded video to show", screens[1]);
         Assert.DoesNotContain("ClaimChest", screens[1]);
         Assert.Contains("ChestOpen/KeyNumText: 0/5", screens[3]);
         Assert.Contains("Item1/DisplayRoot/ChetsItem/amountText: 150", screens[3]);
         Assert.Contains("Item2/DisplayRoot/ChetsItem/amountText: 2", screens[3]);
-        Assert.Contains("Item3/DisplayRoot/ChetsItem/amountText: Lancia TURBO", screens[3]);
-        Assert.Contains("UnlockPanel/contentText: KEY_NOT_ENOUGH", screens[4]);
-        Assert.Contains("PopupController/popupHeader: OUT_OF_KEYS", screens[5]);
-        Assert.Contains("PopupController/plainMessage: GO_SHOP_KEYS", screens[5]);
+        Assert.Contains("Item3/DisplayRoot/ChetsItem/amountText: Lancia Turbo", screens[3]);
+        Assert.Contains("UnlockPanel/contentText: Not enough keys.", screens[4]);
+        Assert.Contains("PopupController/popupHeader: Out of keys", screens[5]);
+        Assert.Contains("PopupController/plainMessage: Get more keys in the shop.", screens[5]);
         Assert.Contains("Item1/DisplayRoot/ChetsItem/amountText: 80", screens[6]);
         Assert.Contains("menu: MAINMENU", screens[7]);
         // The key doubled the first chest: 1000 + 2 * 150 + 80 coins, 50 + 2 * 2 diamonds.
@@ -98,11 +98,11 @@ public class ChestTests
         Assert.Contains("partRoot/TRANSMISSION/priceRoot/priceText: 20", screens[3]);
         Assert.Contains("garage/header/Diamonds/currencyText: 20", screens[4]);
         Assert.Contains("rewards/levelRoot/ClaimButton [button]", screens[5]);
-        Assert.Contains("ChestOpen/titleText: REWARD_LEVEL_UP", screens[6]);
+        Assert.Contains("ChestOpen/titleText: Level up reward", screens[6]);
         // The level-up chest (gold tier) drew 300-500 coins, 2-5 diamonds and three parts from the tables.
-        Assert.Contains("Item1/DisplayRoot/ChetsItem/titleText: COINS", screens[7]);
-        Assert.Contains("Item2/DisplayRoot/ChetsItem/titleText: DIAMONDS", screens[7]);
-        Assert.Matches("Item3/DisplayRoot/ChetsItem/amountText: (Datsun|Lancia|Muscle) [A-Z]+", screens[7]);
+        Assert.Contains("Item1/DisplayRoot/ChetsItem/titleText: Coins", screens[7]);
+        Assert.Contains("Item2/DisplayRoot/ChetsItem/titleText: Diamonds", screens[7]);
+        Assert.Matches("Item3/DisplayRoot/ChetsItem/amountText: (Datsun|Lancia|Muscle) [A-Z][a-z]+", screens[7]);
         Assert.Contains("menu: CAR_BUILD", screens[8]);
         Assert.Contains("garage/header/carName: Lancia", screens[9]);
         Assert.Contains("garage/normalRoot/UpgradeButton [button]", screens[9]);

@@ -74,8 +74,8 @@ public class MessageTests
         Assert.Contains("topBar/Coins/currencyText: 5300", screens[4]);
         Assert.DoesNotContain("normal_Button", screens[4]);
         Assert.Contains("menu: MAINMENU", screens[5]);
-        Assert.Contains("UIPayActivity/rewardParent/cloneItem(Clone)/name1Text: COINS", screens[5]);
-        Assert.Contains("UIPayActivity/rewardParent/cloneItem(Clone)/name1Text: DIAMONDS", screens[5]);
+        Assert.Contains("UIPayActivity/rewardParent/cloneItem(Clone)/name1Text: Coins", screens[5]);
+        Assert.Contains("UIPayActivity/rewardParent/cloneItem(Clone)/name1Text: Diamonds", screens[5]);
         Assert.Equal(2, first.Split("ERROR: Purchase failed: PurchasingUnavailable").Length - 1);
         Assert.Contains("topBar/Coins/currencyText: 5300", screens[6]);
         Assert.Contains("topBar/Diamonds/currencyText: 100", screens[6]);

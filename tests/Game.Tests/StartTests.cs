@@ -19,7 +19,7 @@ public class StartTests
         Assert.Contains("SplashMenuController Awake", output);
         Assert.Contains("AsyncSceneManager UNLOAD init finished", output);
         Assert.Contains("BundleManager state CheckForceUpdate", output);
-        Assert.Contains("SplashMenu/loadTitle: RESOURCE_CHECKING", output);
+        Assert.Contains("SplashMenu/loadTitle: Checking for updates...", output);
     }
 
     [Fact]
@@ -50,16 +50,16 @@ public class StartTests
     [Fact]
     public void AnOptionalUpdateCanBeSkippedAndTheResourceCheckGoesOn()
     {
-        string output = PlayerRun.Play(WithServerVersion("2.0", "1.0"), "until SKIP 30\nwait 2\nscreen\nclick NoButton\nwait 10\nquit\n");
-        Assert.Contains("PopupController/NoButton/Label: SKIP", output);
+        string output = PlayerRun.Play(WithServerVersion("2.0", "1.0"), "until Skip 30\nwait 2\nscreen\nclick NoButton\nwait 10\nquit\n");
+        Assert.Contains("PopupController/NoButton/Label: Skip", output);
         Assert.Contains("BundleManager state LoadBundleFiles -> Finished", output);
     }
 
     [Fact]
     public void AForcedUpdateKeepsTheUpdatePopupAndGoesNoFurther()
     {
-        string output = PlayerRun.Play(WithServerVersion("2.0", "2.0"), "until NEW_VERSION_AVAILABLE 30\nclick YesButton\nwait 3\nscreen\nquit\n");
-        Assert.Contains("PopupController/popupHeader: NEW_VERSION_AVAILABLE", output);
+        string output = PlayerRun.Play(WithServerVersion("2.0", "2.0"), "until New version available 30\nclick YesButton\nwait 3\nscreen\nquit\n");
+        Assert.Contains("PopupController/popupHeader: New version available", output);
         Assert.DoesNotContain("PopupController/NoButton [button]", output);
         Assert.DoesNotContain("BundleManager state CheckForceUpdate -> Decompress", output);
         Assert.DoesNotContain("playButton [button]", output);
