@@ -77,7 +77,11 @@ namespace GamePlayer
                 duplicate.SetActive(false);
                 AddButton(duplicate.transform, "ConvertButton", chest.OnConvertButton);
                 var item = card.AddComponent<ChestItemDisplayController>();
-                Under(content.transform, item.titleText, item.amountText, item.titlePartText);
+                // The title is on the card's normal background and the part's title on the part background: ShowPart and
+                // ShowCurrency switch the two backgrounds, so a part shows no title left from a currency.
+                Under(content.transform, item.NormalBGRoot.transform, item.PartBGRoot.transform, item.amountText);
+                Under(item.NormalBGRoot.transform, item.titleText);
+                Under(item.PartBGRoot.transform, item.titlePartText);
                 Wire(item, "skinItem", "SkinItemController").gameObject.SetActive(false);
                 var preview = item.partRoot.AddComponent<CarPreviewController>();
                 preview.ShowSelectedCar = false;

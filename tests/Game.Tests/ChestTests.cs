@@ -100,8 +100,8 @@ public class ChestTests
         Assert.Contains("rewards/levelRoot/ClaimButton [button]", screens[5]);
         Assert.Contains("ChestOpen/titleText: Level up reward", screens[6]);
         // The level-up chest (gold tier) drew 300-500 coins, 2-5 diamonds and three parts from the tables.
-        Assert.Contains("Item1/DisplayRoot/ChetsItem/titleText: Coins", screens[7]);
-        Assert.Contains("Item2/DisplayRoot/ChetsItem/titleText: Diamonds", screens[7]);
+        Assert.Contains("Item1/DisplayRoot/ChetsItem/NormalBGRoot/titleText: Coins", screens[7]);
+        Assert.Contains("Item2/DisplayRoot/ChetsItem/NormalBGRoot/titleText: Diamonds", screens[7]);
         Assert.Matches("Item3/DisplayRoot/ChetsItem/amountText: (Datsun|Lancia|Muscle) [A-Z][a-z]+", screens[7]);
         Assert.Contains("menu: CAR_BUILD", screens[8]);
         Assert.Contains("garage/header/carName: Lancia", screens[9]);
