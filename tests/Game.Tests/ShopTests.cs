@@ -44,6 +44,16 @@ public class ShopTests
     }
 
     [Fact]
+    public void TheSpecialOfferShowsItsRewardsAndInTurnAPartOfItsChest()
+    {
+        // The offer's chest (ChestTable 1) shows a part drawn from any slot of its pool, every 0.8 s in turn with the chest.
+        string output = PlayerRun.Play(GarageTests.Device(5000, 100, "2.Datsun"), ToMenu + "click topBar/Diamonds\nwait 1\nclick SPECIALOFFER/button\nwait 8\nscreen\nquit\n");
+        Assert.Contains("SPECIALOFFER/titleText: Arctic Arena special offer", output);
+        Assert.Contains("SPECIALOFFER/rewardText3: Mystery chest", output);
+        Assert.DoesNotContain("at ShopSpecialOfferController", output);
+    }
+
+    [Fact]
     public void TheFreeDiamondsVideoAnswersThatNoVideoIsThereAndGrantsNothing()
     {
         string output = PlayerRun.Play(GarageTests.Device(5000, 100, "2.Datsun"), ToMenu + "click topBar/Diamonds\nwait 0.3\nclick FreeDiamonds\nwait 2\nscreen\nquit\n");
