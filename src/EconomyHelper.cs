@@ -1,4 +1,4 @@
-// Client side of the player economy: sends economy commands (answered locally by NetCheckCommand) and keeps the latest economy reply.
+// Client side of the player economy: sends economy commands (answered locally by NetCheckCommand, a purchase's receipt by the game server) and keeps the latest economy reply.
 using System;
 using System.Collections.Generic;
 using SimpleJson;
@@ -141,14 +141,10 @@ public class EconomyHelper
         return false;
     }
 
-    // Purchases are only granted after the game server verified the receipt; the local economy can not verify one, so it refuses.
+    // A purchase's receipt goes to the game server, which verifies it and answers with the economy that holds the purchase.
     public static void Inapp(string productId, string receipt, Action<Backend.JsonResponse> callback)
     {
-        JsonObject reply = new JsonObject { { "status", "error" }, { "error", "receipt not verified" }, { "product", productId } };
-        if (callback != null)
-        {
-            callback(new Backend.JsonResponse(reply, "/economy/inapp", 403));
-        }
+        Backend.Instance.Request("/economy/inapp", new JsonObject { { "product", productId }, { "receipt", receipt } }, callback);
     }
 
     public static void Refresh(Action<Backend.JsonResponse> callback)

@@ -225,6 +225,13 @@ namespace StandInServer
                     return MatchResult(path, me, req);
                 case "/match/stage":
                     return Reply.Json(Ok());
+                case "/economy/inapp":
+                    {
+                        // No store's signature can be checked here, so no receipt is taken as paid and nothing is granted.
+                        string store = null;
+                        try { store = (string)JsonNode.Parse((string)req["receipt"] ?? "")?["Store"]; } catch (Exception) { }
+                        return Reply.Error("receipt not verified: " + (store ?? "unknown store") + " receipt for " + (string)req["product"]);
+                    }
             }
             if (path.StartsWith("/clan/")) return Clan(path, me, req);
             if (path.StartsWith("/room/")) return Rooms(path, me, req);
