@@ -232,6 +232,8 @@ namespace GamePlayer
                 ((BaseMenuController)go.AddComponent(GameType(Menus[i, 1]))).menuTitle = Menus[i, 0].ToUpperInvariant();
             }
             foreach (var bar in new[] { "topBar", "bottomBar", "topBarWindow" }) ObjectOf(Field(menus, bar)).AddComponent<RectTransform>();
+            // The bars are hidden until a menu that shows them opens (OpenTopBar).
+            foreach (var bar in new[] { "topBar", "bottomBar" }) ObjectOf(Field(menus, bar)).SetActive(false);
             MakeGarage(menus);
             MakeClans(menus);
             MakeOptions(menus);
