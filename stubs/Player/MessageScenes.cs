@@ -132,7 +132,7 @@ namespace GamePlayer
             talk.gameObject.SetActive(false);
 
             var garageButton = AddButton(main.transform, "GarageButton", main.OnGarageButton);
-            var careerButton = AddButton(main.transform, "CareerButton", main.OnCareerButton);
+            var careerButton = main.transform.Find("CareerButton");
             var careerPage = Menu<CareerPageMenuController>(menus, "careerPage");
             var raceButton = AddButton(careerPage.transform, "RaceButton", careerPage.OnRaceButton);
 
