@@ -13,7 +13,12 @@ namespace GamePlayer
         static void MakeFriends(MenuStateController menus, Transform subMenus)
         {
             var tabs = (MenuTabController)Field(menus, "tabController");
-            Child(tabs.transform, "FRIEND").AddComponent<TabButton>().menuState = MenuState.FRIEND;
+            var tab = Child(tabs.transform, "FRIEND");
+            tab.AddComponent<TabButton>().menuState = MenuState.FRIEND;
+            // The tab's red dot: the shared config's red dot 1, a friend request waiting.
+            var dot = tab.AddComponent<RedDotTrigger>();
+            dot.id = 1;
+            RedDot(dot.redDotObject);
 
             var friend = Menu<FriendMenuController>(menus, "friend");
             Under(friend.searchObject.GetComponent<Transform>(), friend.searchInput, friend.searchCancleButton, friend.searchButton);

@@ -173,6 +173,38 @@ public class MessageTests
     }
 
     [Fact]
+    public void TheFriendsTabsRedDotShowsWhileAFriendRequestWaitsAndGoesOnceTheRequestsAreSeen()
+    {
+        UnityEngine.Application.persistentDataPath = PlayerRun.NewDataFolder();
+        // The shared config's red-dot table, as the backend hands it on.
+        var shared = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(GamePlayer.Game.RepoRoot, "stubs", "Server", "data", "shared.json")));
+        CloudPlayerPrefs.SharedInstance.SetString("RedDotConfig", shared["RedDotConfig"].ToJsonString());
+        var dots = Singleton<RedDotManager>.Instance;
+        dots.OnSingletonInit();
+        dots.ClearRedDotKeyMark(RedDotKey.FriendInvite);
+        var tab = new UnityEngine.GameObject("FRIEND");
+        tab.SetActive(false);
+        var trigger = tab.AddComponent<RedDotTrigger>();
+        trigger.id = 1;
+        tab.SetActive(true);
+        try
+        {
+            Assert.False(trigger.redDotObject.activeSelf);
+            // A friend request comes (SocialEvents), then the request list is opened (FriendScrollFriends).
+            dots.AddRedDotKeyMark(RedDotKey.FriendInvite);
+            Assert.True(trigger.redDotObject.activeSelf);
+            dots.AddRedDotKeyMark(RedDotKey.GarageDecorate);
+            dots.ClearRedDotKeyMark(RedDotKey.FriendInvite);
+            Assert.False(trigger.redDotObject.activeSelf);
+            dots.ClearRedDotKeyMark(RedDotKey.GarageDecorate);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(tab);
+        }
+    }
+
+    [Fact]
     public void TheMainMenuOpensAClaimableSignInDayFirstThenThePayEventAndTheCupOnceADayEachFromTheirLevel()
     {
         UnityEngine.Application.persistentDataPath = PlayerRun.NewDataFolder();
