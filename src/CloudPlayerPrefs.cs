@@ -135,6 +135,11 @@ public class CloudPlayerPrefs : MonoBehaviour
         if (_synced) Upload(null);
     }
 
+    // The Unity player's pause and quit keep the values set since the last save, as they keep PlayerPrefs.
+    void OnApplicationPause(bool paused) { if (paused) Save(); }
+
+    void OnApplicationQuit() { Save(); }
+
     public void SaveToBackend()
     {
         SaveToBackend(null);

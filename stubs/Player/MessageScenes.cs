@@ -150,6 +150,8 @@ namespace GamePlayer
             var upgrade = Menu<UpgradeMenuController>(menus, "upgrade").upgradeItems.First(u => u.upgradeType == CarUpgradeManager.UpgradeType.SPEED);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_01", Menu<CareerMenuController>(menus, "careerMenu").content.transform, true);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_01_2", raceButton.transform, false);
+            Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_13", Menu<CareerMenuController>(menus, "careerMenu").content.transform, true);
+            Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_13_2", raceButton.transform, false);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_02", garageButton.transform, true);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_02_2", garage.Find("UpgradeButton"), false);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_03", upgrade.buyButton.transform, true);

@@ -127,6 +127,23 @@ public class MessageTests
     }
 
     [Fact]
+    public void AMenuTutorialStepDoneIsKeptWhenThePlayerQuits()
+    {
+        // The first four career tracks cleared and the steps before them done: the career map tells of the reward car.
+        var cloud = new Dictionary<string, int> { { "TutorialKeyUnlockCar", 1 }, { "TutorialKeyCareer", 1 }, { "TutorialKeyCareerSecond", 1 },
+            { "TutorialKeyGarageUpgrade", 1 }, { "TutorialKeyMultiMatch", 1 } };
+        for (int i = 0; i < 4; i++) cloud["career_track" + i + "_stars"] = 1;
+        string data = Device(Economy(1000, 2), new Dictionary<string, string> { { "cloudprefs", JsonSerializer.Serialize(cloud) } }, new Dictionary<string, int> { { "finishTrainScene", 1 } });
+        const string career = ToMenu + "click CareerButton\nwait 3\nscreen\n";
+        string first = PlayerRun.Play(data, career + "click buttonFinish\nwait 1\nquit\n");
+        Assert.Contains("MenuTutorial/uiTalk/parent/text: Win the next tracks to get a new car!", first);
+
+        string second = PlayerRun.Play(data, career + "quit\n");
+        Assert.Contains("menu: CAREER", second);
+        Assert.DoesNotContain("uiTalk/parent/text", second);
+    }
+
+    [Fact]
     public void ARedDotShowsWhileItsKeysCountersAreAboveZeroJoinedByItsRule()
     {
         UnityEngine.Application.persistentDataPath = PlayerRun.NewDataFolder();
