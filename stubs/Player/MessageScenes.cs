@@ -39,9 +39,9 @@ namespace GamePlayer
             Object.DestroyImmediate(messages.messageItemPrefab);
             messages.messageItemPrefab = (GameObject)Resources.Load("MessageItem");
 
-            // The player's card on the main menu: name, level and the messages button with its red dot for unread news.
-            var card = Child(main.transform, "PlayerCard").AddComponent<ProfileData>();
-            Keep(card, "Username", "Level", "messageButton", "messageNew");
+            // The player's card on the main menu: name, level, XP bar and the messages button with its red dot for unread news.
+            var card = Child(main.transform, "PlayerCard").AddComponent<RectTransform>().gameObject.AddComponent<ProfileData>();
+            Keep(card, "Username", "Level", "XpBar", "messageButton", "messageNew");
             Wire(card, "carPreview", "CarPreviewController");
             Under(card.messageButton, RedDot(card.messageNew).transform);
 
