@@ -39,9 +39,9 @@ namespace GamePlayer
             Object.DestroyImmediate(messages.messageItemPrefab);
             messages.messageItemPrefab = (GameObject)Resources.Load("MessageItem");
 
-            // The player's card on the main menu: name, level and the messages button with its red dot for unread news.
-            var card = Child(main.transform, "PlayerCard").AddComponent<ProfileData>();
-            Keep(card, "Username", "Level", "messageButton", "messageNew");
+            // The player's card on the main menu: name, level, XP bar and the messages button with its red dot for unread news.
+            var card = Child(main.transform, "PlayerCard").AddComponent<RectTransform>().gameObject.AddComponent<ProfileData>();
+            Keep(card, "Username", "Level", "XpBar", "messageButton", "messageNew");
             Wire(card, "carPreview", "CarPreviewController");
             Under(card.messageButton, RedDot(card.messageNew).transform);
 
@@ -132,7 +132,7 @@ namespace GamePlayer
             talk.gameObject.SetActive(false);
 
             var garageButton = AddButton(main.transform, "GarageButton", main.OnGarageButton);
-            var careerButton = AddButton(main.transform, "CareerButton", main.OnCareerButton);
+            var careerButton = main.transform.Find("CareerButton");
             var careerPage = Menu<CareerPageMenuController>(menus, "careerPage");
             var raceButton = AddButton(careerPage.transform, "RaceButton", careerPage.OnRaceButton);
 
@@ -150,6 +150,8 @@ namespace GamePlayer
             var upgrade = Menu<UpgradeMenuController>(menus, "upgrade").upgradeItems.First(u => u.upgradeType == CarUpgradeManager.UpgradeType.SPEED);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_01", Menu<CareerMenuController>(menus, "careerMenu").content.transform, true);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_01_2", raceButton.transform, false);
+            Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_13", Menu<CareerMenuController>(menus, "careerMenu").content.transform, true);
+            Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_13_2", raceButton.transform, false);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_02", garageButton.transform, true);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_02_2", garage.Find("UpgradeButton"), false);
             Step(tutorial, "NEWHAND_FUNCTIONAL_DIALOGUE_03", upgrade.buyButton.transform, true);

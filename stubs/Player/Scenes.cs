@@ -235,6 +235,8 @@ namespace GamePlayer
             UnityEngine.Object.DestroyImmediate(menus.carUnlock);
             menus.carUnlock = menus.garage;
             foreach (var bar in new[] { "topBar", "bottomBar", "topBarWindow" }) ObjectOf(Field(menus, bar)).AddComponent<RectTransform>();
+            // The bars are hidden until a menu that shows them opens (OpenTopBar).
+            foreach (var bar in new[] { "topBar", "bottomBar" }) ObjectOf(Field(menus, bar)).SetActive(false);
             MakeGarage(menus);
             MakeClans(menus);
             MakeOptions(menus);

@@ -127,6 +127,23 @@ public class MessageTests
     }
 
     [Fact]
+    public void AMenuTutorialStepDoneIsKeptWhenThePlayerQuits()
+    {
+        // The first four career tracks cleared and the steps before them done: the career map tells of the reward car.
+        var cloud = new Dictionary<string, int> { { "TutorialKeyUnlockCar", 1 }, { "TutorialKeyCareer", 1 }, { "TutorialKeyCareerSecond", 1 },
+            { "TutorialKeyGarageUpgrade", 1 }, { "TutorialKeyMultiMatch", 1 } };
+        for (int i = 0; i < 4; i++) cloud["career_track" + i + "_stars"] = 1;
+        string data = Device(Economy(1000, 2), new Dictionary<string, string> { { "cloudprefs", JsonSerializer.Serialize(cloud) } }, new Dictionary<string, int> { { "finishTrainScene", 1 } });
+        const string career = ToMenu + "click CareerButton\nwait 3\nscreen\n";
+        string first = PlayerRun.Play(data, career + "click buttonFinish\nwait 1\nquit\n");
+        Assert.Contains("MenuTutorial/uiTalk/parent/text: Win the next tracks to get a new car!", first);
+
+        string second = PlayerRun.Play(data, career + "quit\n");
+        Assert.Contains("menu: CAREER", second);
+        Assert.DoesNotContain("uiTalk/parent/text", second);
+    }
+
+    [Fact]
     public void ARedDotShowsWhileItsKeysCountersAreAboveZeroJoinedByItsRule()
     {
         UnityEngine.Application.persistentDataPath = PlayerRun.NewDataFolder();
@@ -169,6 +186,38 @@ public class MessageTests
         finally
         {
             RedDotManager.OnUpdateRedDotKey -= record;
+        }
+    }
+
+    [Fact]
+    public void TheFriendsTabsRedDotShowsWhileAFriendRequestWaitsAndGoesOnceTheRequestsAreSeen()
+    {
+        UnityEngine.Application.persistentDataPath = PlayerRun.NewDataFolder();
+        // The shared config's red-dot table, as the backend hands it on.
+        var shared = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(GamePlayer.Game.RepoRoot, "stubs", "Server", "data", "shared.json")));
+        CloudPlayerPrefs.SharedInstance.SetString("RedDotConfig", shared["RedDotConfig"].ToJsonString());
+        var dots = Singleton<RedDotManager>.Instance;
+        dots.OnSingletonInit();
+        dots.ClearRedDotKeyMark(RedDotKey.FriendInvite);
+        var tab = new UnityEngine.GameObject("FRIEND");
+        tab.SetActive(false);
+        var trigger = tab.AddComponent<RedDotTrigger>();
+        trigger.id = 1;
+        tab.SetActive(true);
+        try
+        {
+            Assert.False(trigger.redDotObject.activeSelf);
+            // A friend request comes (SocialEvents), then the request list is opened (FriendScrollFriends).
+            dots.AddRedDotKeyMark(RedDotKey.FriendInvite);
+            Assert.True(trigger.redDotObject.activeSelf);
+            dots.AddRedDotKeyMark(RedDotKey.GarageDecorate);
+            dots.ClearRedDotKeyMark(RedDotKey.FriendInvite);
+            Assert.False(trigger.redDotObject.activeSelf);
+            dots.ClearRedDotKeyMark(RedDotKey.GarageDecorate);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(tab);
         }
     }
 
