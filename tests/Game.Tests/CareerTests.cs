@@ -227,6 +227,7 @@ public class CareerTests
         foreach (string key in new[] { "career_track0_stars", "career_track0_crowns", "career_track1_stars", "career_track4_stars" }) CloudPlayerPrefs.Instance.SetInt(key, 0);
         TrackDef second = levels.GetTrackByShowId(1), third = levels.GetTrackByShowId(2);
         Assert.True(levels.IsTrackLocked(second));
+        bool madeResults = ResultsHelper.Instance == null, madeRace = Race.Instance == null;
 
         // Third of three, beating the bronze ghost: one star, one crown, the track's chest and the first sack; the next track opens.
         FinishCareerRace(0, 60f, 50f, 55f);
@@ -257,6 +258,10 @@ public class CareerTests
         Assert.Equal(0, levels.GetTrackStars(4));
         FinishCareerRace(4, 200f, 250f, 260f);
         Assert.Equal(3, levels.GetTrackStars(4));
+        // What this test made goes: a results helper left behind would hear the next test's race start.
+        if (madeResults) UnityEngine.Object.DestroyImmediate(ResultsHelper.Instance.gameObject);
+        if (madeRace) UnityEngine.Object.DestroyImmediate(Race.Instance.gameObject);
+        UnityEngine.Object.DestroyImmediate(manager);
     }
 
     [Fact]
