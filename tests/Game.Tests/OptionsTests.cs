@@ -46,7 +46,7 @@ public class OptionsTests
         string data = Device();
         string first = PlayerRun.Play(data, ToOptions + "screen\nclick language/" + Option + "\nscreen\nquit\n");
         string[] screens = first.Split("> screen");
-        Assert.Contains("MenuState/topBarWindow/Title: MAIN MENU", screens[1]);
+        Assert.Contains("MenuState/mainMenu/Notice/NoticeButton/noticeBtnText: Notice", screens[1]);
         Assert.Contains("generalRoot/language/titleLabel: Language: English", screens[2]);
         Assert.Contains("topBar/GraphicsTab: Graphics", screens[2]);
         Assert.Contains("generalRoot/language/titleLabel: Langue: français", screens[3]);
@@ -55,7 +55,7 @@ public class OptionsTests
 
         string second = PlayerRun.Play(data, ToOptions + "screen\nclick language/" + Option + "\nscreen\nquit\n");
         screens = second.Split("> screen");
-        Assert.Contains("MenuState/topBarWindow/Title: MENU PRINCIPAL", screens[1]);
+        Assert.Contains("MenuState/mainMenu/Notice/NoticeButton/noticeBtnText: Annonce", screens[1]);
         Assert.Contains("generalRoot/language/titleLabel: Langue: français", screens[2]);
         Assert.Contains("generalRoot/language/titleLabel: Language: English", screens[3]);
         Assert.Contains("topBar/GraphicsTab: Graphics", screens[3]);
