@@ -641,10 +641,10 @@ public class AccountHelper : MonoBehaviour
                 HasUsedSocial = type == LoginType.SOCIAL;
             }
 
-            // The provider flags change only on success. A failed attempt therefore lands here
-            // only when no earlier provider flag is still set, and falls back to a guest backend
+            // The provider flags change only on success. A failed attempt lands here whatever
+            // earlier provider flag is still set, and falls back to a guest backend
             // login behind a failure popup.
-            if (CurrentLoginType == LoginType.GUEST)
+            if (!success || CurrentLoginType == LoginType.GUEST)
             {
                 PopupController.Instance.ShowPlainText(ScriptLocalization.Get("LOGIN_FAILED"), ScriptLocalization.Get("LOGIN_FAILED_CONTENT"), null, true, true);
                 Debug.LogError("Login straight to backend because not logged in to social/facebook");

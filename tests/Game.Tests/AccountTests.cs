@@ -64,6 +64,11 @@ public class AccountTests
         var users = Regex.Matches(output, @"Backend: logged in, user id (\d+)").Select(m => m.Groups[1].Value).ToList();
         Assert.True(users.Count >= 4, "logins: " + users.Count);
         Assert.Single(users.Distinct());
+
+        // A player who signed in with Facebook before, whose sign-in now fails, logs in as a guest and binds no account.
+        string returning = PlayerRun.Play(PlayerRun.NewDataFolder("{\"ints\":{\"facebook_used\":1}}"), "wait 15\nquit\n");
+        Assert.Contains("Login straight to backend because not logged in to social/facebook", returning);
+        Assert.DoesNotContain("/account/bind", returning);
     }
 
     [Fact]
