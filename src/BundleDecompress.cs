@@ -81,10 +81,23 @@ public class BundleDecompress : BundleBehaviorsBase
         }
 
         // The temporary .zip and .upk are each deleted once used, so they do not take up storage.
-        ZipUtils.DecompressFileLZMA(presistentDataZipPath, presistentDataUpkPath, new CodeProgress(OnDecompressFileProgress));
-        System.IO.File.Delete(presistentDataZipPath);
-        ZipUtils.UnPackFolder(presistentDataUpkPath, presistentDataUnPackPath, OnUnPackFolderProgress);
-        System.IO.File.Delete(presistentDataUpkPath);
+        try
+        {
+            ZipUtils.DecompressFileLZMA(presistentDataZipPath, presistentDataUpkPath, new CodeProgress(OnDecompressFileProgress));
+            System.IO.File.Delete(presistentDataZipPath);
+            ZipUtils.UnPackFolder(presistentDataUpkPath, presistentDataUnPackPath, OnUnPackFolderProgress);
+            System.IO.File.Delete(presistentDataUpkPath);
+        }
+        catch (Exception e)
+        {
+            UnityThreadDispatcher.RunOnMainThread(()=>
+            {
+                Debugger.LogFormatColor("red", "Decompress failed: {0}", e.ToString());
+                // On failure it goes back into Decompress, which clears the folder and tries again.
+                ChangeState(BundleState.Decompress);
+            });
+            return;
+        }
 
         UnityThreadDispatcher.RunOnMainThread(()=>
         {
