@@ -48,7 +48,7 @@ public class BundleLoadLocalConfig : BundleBehaviorsBase
             U2.Debugger.LogFormatColor("red", "加载本地bundle配置文件 LocalBundleVersion = {0}", _owner.LocalBundleVersion);
             success = true;
         }
-        catch (IOException ex)
+        catch (System.Exception ex)
         {
             U2.Debugger.LogFormatColor("red", "e = {0}", ex);
             success = false;

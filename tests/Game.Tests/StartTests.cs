@@ -56,6 +56,17 @@ public class StartTests
     }
 
     [Fact]
+    public void ASavedBundleConfigCutShortIsUnpackedAgainAndTheStartGoesOn()
+    {
+        string data = PlayerRun.NewDataFolder("{\"ints\":{\"first_launchv2\":0},\"strings\":{\"launch_version\":\"1.0.0\"}}");
+        Directory.CreateDirectory(Path.Combine(data, "Android"));
+        File.WriteAllText(Path.Combine(data, "Android", "BundleConfig.txt"), "{\"bundleVersion\":\"1.0.");
+        string output = PlayerRun.Play(data, "wait 20\nscreen\nquit\n");
+        Assert.Contains("BundleManager state LoadLocalConfig -> Decompress", output);
+        Assert.Contains("SplashMenu/contentWindow/playButton [button]", output);
+    }
+
+    [Fact]
     public void AForcedUpdateKeepsTheUpdatePopupAndGoesNoFurther()
     {
         string output = PlayerRun.Play(WithServerVersion("2.0", "2.0"), "until New version available 30\nclick YesButton\nwait 3\nscreen\nquit\n");
