@@ -636,6 +636,10 @@ public class CarManager : MonoBehaviour
         if (CheckCarConfigs())
         {
             List<string> cars = _carConfigs.GetLockedCarNamesByLevel(ExperienceManager.Instance.GetExperienceLevel().currentLevel);
+            if (cars.Count == 0)
+            {
+                return null;
+            }
             return new CarPartDef(cars[UnityEngine.Random.Range(0, 999) % cars.Count], (CarPart)(UnityEngine.Random.Range(0, 5)));
         }
         return null;

@@ -99,14 +99,15 @@ public class NetOparateChestCommand : Singleton<NetOparateChestCommand>
         }
         chestinfo chest = NewChest("bonus");
         string pick = picks.Count > 0 ? picks[UnityEngine.Random.Range(0, picks.Count)] : "coins";
+        // With no car locked at the player's level there is no part to give, and coins are given.
+        CarManager.CarPartDef part = pick == "part" ? CarManager.Instance.GetRandomPart() : null;
         if (pick == "diamonds")
         {
             JsonObject d = values.GetJson("diamonds");
             chest.diamonds = Roll(d, d, "min", "max");
         }
-        else if (pick == "part")
+        else if (part != null)
         {
-            CarManager.CarPartDef part = CarManager.Instance.GetRandomPart();
             AddPart(chest, part.car, (int)part.part);
         }
         else

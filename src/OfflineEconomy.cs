@@ -136,6 +136,7 @@ public class OfflineEconomy : MonoBehaviour
 		string selectedBonus = teases[UnityEngine.Random.Range(0, 9999) % (int)teases.Count];
 
 		SimpleJson.JsonObject boostChest = new JsonObject();
+		CarManager.CarPartDef partReward = selectedBonus == "part" ? CarManager.Instance.GetRandomPart() : null;
 		if (selectedBonus == "coins")
 		{
 			// Gold
@@ -155,9 +156,8 @@ public class OfflineEconomy : MonoBehaviour
 			SimpleJson.JsonObject diamondSettings = chestValues.GetJson("diamonds");
 			boostChest["diamonds"] = UnityEngine.Random.Range(diamondSettings.GetInt("min", 0), diamondSettings.GetInt("max", 0)+1);
 		}
-		else if (selectedBonus == "part")
+		else if (partReward != null)
 		{
-			CarManager.CarPartDef partReward = CarManager.Instance.GetRandomPart();
 			SimpleJson.JsonObject part = partReward.ToJson();
 			SimpleJson.JsonArray parts = new JsonArray();
 			parts.Add(part);
