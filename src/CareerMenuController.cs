@@ -138,9 +138,10 @@ public class CareerMenuController : BaseMenuController
                 }
                 else
                 {
-                    // No button is created here, so go stays null and the SetParent below is
-                    // reached with it.
+                    // A coming-soon tile holds this slot so the button order still matches show ids.
                     Debug.LogError("error track show id = " + i);
+                    go = Instantiate(comingSoonPrefab);
+                    go.GetComponent<CareerButton>().SetInfo(null, true);
                 }
             }
             go.transform.SetParent(seasonButtons.transform, false);
