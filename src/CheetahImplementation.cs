@@ -70,7 +70,7 @@ public class CheetahImplementation : MonoBehaviour {
         this.tcpPingCallbackTimer = -1f;
         this.udpPingCallbackTimer = -1f;
 		this.hasRecvMesFlag.Clear();
-        if (Instance == null) {
+        if (Instance == null || Instance == this) {
 			Instance = this;
 			
 			MultiplayerHelper.DisconnectFunc += Disconnect;
@@ -426,9 +426,9 @@ public class CheetahImplementation : MonoBehaviour {
                             // If more than StartDelay has passed since the server start, this
                             // client is joining late, and the overrun is handed to the race so its
                             // clock catches up.
-                            if (((float) MultiplayerHelper.ServerTime) - reconnectStartTime / 1000.0f > Race.Instance.StartDelay) {
+                            if (MultiplayerHelper.ServerTime - (decimal)reconnectStartTime / 1000 > (decimal)Race.Instance.StartDelay) {
                                 InfocCheckGameDelay._gameState = 2;
-                                Race.Instance.addPlayerTimeFromNet(((float)MultiplayerHelper.ServerTime) - reconnectStartTime / 1000.0f - Race.Instance.StartDelay);
+                                Race.Instance.addPlayerTimeFromNet((float)(MultiplayerHelper.ServerTime - (decimal)reconnectStartTime / 1000 - (decimal)Race.Instance.StartDelay));
                                 debugMsg += "  serverDiffTime =" + (serverCurrentTime - reconnectStartTime) / 1000.0f;
                                 debugMsg += "  pingTime =" + MultiplayerHelper.PingShow / 1000.0f;
                             }
