@@ -860,6 +860,10 @@ public class ChestOpenController : ActionBehaviour
                     x2Picture[displayIndex].SetActive(true);
                 }
             }
+            else
+            {
+                currentItem++;
+            }
         }
 
         NormalButtonRoot.SetActive(false);
