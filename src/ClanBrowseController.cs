@@ -90,6 +90,7 @@ public class ClanBrowseController : MonoBehaviour
         if (string.Compare(searchInput.text, string.Empty) != 0)
         {
             scroll.ScrollData.Clear();
+            startRank = 0;
             ClanHelper.SearchClan(searchInput.text, startRank, count, HandleResponse);
         }
         else
