@@ -187,10 +187,11 @@ public class CustomRacePlayerItem : MonoBehaviour {
         // the button was shown.
         if(MyPlayer.Me.IsMaster && currentPlayer != MyPlayer.Me && CustomRaceHelper.Instance.StartGameTimer <= 0) {
             U2.Debugger.LogFormatColor("green", "踢人成功.");
+             MyPlayer kickTarget = currentPlayer;
              PopupController.Instance.ConfirmationPopup(ScriptLocalization.Get("KICKING_PLAYER"), string.Format(ScriptLocalization.Get("ROOM_KICK_CONTENT"), playerName.text), ok => {
                 if(ok) {
-                    // currentPlayer is read when the popup confirms, not when it opened.
-                    MultiplayerHelper.roomKickPlayer(GameRoom.CurrentRoom.ID, currentPlayer.ID);
+                    // The player is taken when the popup opens, not when it confirms.
+                    MultiplayerHelper.roomKickPlayer(GameRoom.CurrentRoom.ID, kickTarget.ID);
                 }
             }, true);
         }
