@@ -290,11 +290,12 @@ public class CustomScroll:MonoBehaviour, IBeginDragHandler,IDragHandler,IEndDrag
         float _rawY = (eventData.position.y - eventData.pressPosition.y) / canvas.scaleFactor;
         // Past either end the pull moves at half speed, and content may go at most half a screen
         // beyond.
+        pos.y = startPos.y + _rawY;
         if(pos.y < 0 || pos.y > maxHeight) {
             //resistance
-            _rawY *= 0.5f;
+            float edge = pos.y < 0 ? 0 : maxHeight;
+            pos.y = edge + (pos.y - edge) * 0.5f;
         }
-        pos.y = startPos.y + _rawY;
         pos.y = Mathf.Clamp(pos.y, minY, maxY);
 
         content.localPosition = pos;
