@@ -208,8 +208,8 @@ public class CustomScroll:MonoBehaviour, IBeginDragHandler,IDragHandler,IEndDrag
             UpdateData(false);
         }
         // Reduces to currentIndex > currentStart, i.e. the view has moved down past the buffer's
-        // first row.
-        if(currentIndex + itemCount - 1 >= currentStart + itemCount && ScrollData.ContainsKey(currentIndex + itemCount - 1)) { //显示内容下边缘，开始范围外，对换数据
+        // first row. A jump of several rows refreshes them all, even past the data's end.
+        if(currentIndex + itemCount - 1 >= currentStart + itemCount && (currentIndex - currentStart > 1 || ScrollData.ContainsKey(currentIndex + itemCount - 1))) { //显示内容下边缘，开始范围外，对换数据
             UpdateData(false);
         }
 

@@ -131,8 +131,9 @@ public abstract class CustomScrollBase : MonoBehaviour, IBeginDragHandler, IEndD
         if(_currentIndex < _currentStart && IsContentData(_currentIndex)) { //当前显示内容开始，小于viewItems开始，对换数据
             UpdateData(false);
         }
-        // Like CustomScroll, this reduces to _currentIndex > _currentStart.
-        if(_currentIndex + _itemCount - 1 >= _currentStart + _itemCount && IsContentData(_currentIndex + _itemCount - 1)) { //显示内容下边缘，开始范围外，对换数据
+        // Like CustomScroll, this reduces to _currentIndex > _currentStart. A one-row step swaps in
+        // the next row only while it is data; a jump of several rows refreshes them all.
+        if(_currentIndex + _itemCount - 1 >= _currentStart + _itemCount && (_currentIndex - _currentStart > 1 || IsContentData(_currentIndex + _itemCount - 1))) { //显示内容下边缘，开始范围外，对换数据
             UpdateData(false);
         }
 

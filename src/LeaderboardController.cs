@@ -348,10 +348,10 @@ public class LeaderboardController : BaseMenuController
             }
         }
         // The constant 7 is one less than the 8-row pool; the pool shifts when the last visible
-        // row passes its end.
+        // row passes its end, and a jump of several rows refreshes them all.
         if (currentIndex + 7 >= currentStart + itemCount)
         {
-            if (dataList.ContainsKey(currentIndex + 7))
+            if (currentIndex - currentStart > 1 || dataList.ContainsKey(currentIndex + 7))
             {
                 UpdateData(0, false);
             }
