@@ -33,9 +33,9 @@ public class DailyChallengeMenuController : BaseMenuController {
 
     void UpdateMenu() {
         var span = TimeSpan.FromSeconds(DailyChallengeHelper.Instance.TargetTime);
-        // Uses the parts of the TimeSpan, so hours are dropped and Milliseconds (0-999) prints up
-        // to three digits. Example: 83.5 s gives "1:23.500".
-        string spanTime = string.Format("{0:0}:{1:00}.{2:00}", span.Minutes, span.Seconds, span.Milliseconds);
+        // Uses the parts of the TimeSpan, so hours are dropped, and Milliseconds (0-999) is padded
+        // to three digits. Example: 83.05 s gives "1:23.050".
+        string spanTime = string.Format("{0:0}:{1:00}.{2:000}", span.Minutes, span.Seconds, span.Milliseconds);
         targetTime.text = spanTime;
         levelButton.SetContent(LevelManager.Instance.GetSceneConfig(DailyChallengeHelper.Instance.LevelName));
         carPreview.InstantiateCar(DailyChallengeHelper.Instance.CarName, 0, false);

@@ -160,7 +160,7 @@ public class CareerTests
     }
 
     /// <summary>The day's challenge from the shared table (a row a day, by days since 2000), as DAILY_CHALLENGE shows it.</summary>
-    static readonly string[][] Challenges = { new[] { "Harbour", "1:30.00" }, new[] { "Canyon", "2:20.00" }, new[] { "Snowfield", "1:45.00" } };
+    static readonly string[][] Challenges = { new[] { "Harbour", "1:30.000" }, new[] { "Canyon", "2:20.000" }, new[] { "Snowfield", "1:45.000" } };
 
     [Fact]
     public void TheDailyChallengeShowsTodaysTrackAndTimeLeftAndFinishingItInTimeGivesItsChestAndXpAndMarksItDone()
