@@ -58,14 +58,14 @@ public class InfocManager : Singleton<InfocManager>
     public void InfocUpLoad(InfocType type, params object[] args)
     {
         InfocBase infoc = null;
-        // A type missing from the mapping is dropped silently rather than throwing.
-        if (_infocMapping.TryGetValue(type, out infoc))
+        // A type missing from the mapping is dropped silently rather than throwing, and so is every
+        // report while the native helper does not exist (SetInfocDatas reads its network type), as
+        // in the interstitial ads path.
+        if (InfocNativeUtil.Instance != null && _infocMapping.TryGetValue(type, out infoc))
         {
             // Arguments must match the table's key order, since the table object pairs them by
             // position.
             infoc.SetInfocDatas(args);
-            // This assumes the native helper already exists; unlike the interstitial ads path
-            // there is no null check on Instance here.
             InfocNativeUtil.Instance.uploadInfoCData(
                 infoc.TableName,
                 string.Join("&", infoc.GetInfocDatas()));
