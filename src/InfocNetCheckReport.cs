@@ -139,9 +139,10 @@ public class NetCheckData
 		if ( Race.Instance.RaceState != Race.State.STARTED )
 			return;
 
-		// Adds the receive count only while it exceeds the total so far.
+		// Keeps the most packets received in one frame (CheetahImplementation.Update resets
+		// _nRecvCount each frame).
 		if (NetCheckData._frame_amount < NetCheckData._nRecvCount) {
-			NetCheckData._frame_amount += NetCheckData._nRecvCount;
+			NetCheckData._frame_amount = NetCheckData._nRecvCount;
 		}
 
 	}
