@@ -60,6 +60,7 @@ public class LeaderboardController : BaseMenuController
     int currentIndex;
     bool maxReached = true;
     private bool updateOnRequest;
+    int requestGeneration;
     int currentStart;
 
     int itemCount = 8;
@@ -149,10 +150,12 @@ public class LeaderboardController : BaseMenuController
     void UpdateLeaderboards()
     {
         bool friends = countryFilter == "friends";
+        int generation = requestGeneration;
         GetScores(friends, (list) =>
         {
-            // Results that arrive after the player has left the leaderboard are dropped.
-            if (!MenuStateController.Instance.IsMenu(MenuState.LEADERBOARDS))
+            // Results of a request that a later refresh superseded, or that arrive after the player
+            // has left the leaderboard, are dropped.
+            if (generation != requestGeneration || !MenuStateController.Instance.IsMenu(MenuState.LEADERBOARDS))
             {
                 return;
             }
@@ -411,6 +414,7 @@ public class LeaderboardController : BaseMenuController
         }
         dataList.Clear();
         updateOnRequest = true;
+        requestGeneration++;
         UpdateLeaderboards();
     }
 
