@@ -21,7 +21,7 @@ public class LoadBalancer : MonoBehaviour
             this.host = host;
             this.port = port;
             rooms.Add(room);
-            allServers.Add(this);
+            lock (allServers) allServers.Add(this);
 
             Debug.Log("Created chat server " + ToString());
         }
@@ -30,7 +30,7 @@ public class LoadBalancer : MonoBehaviour
         {
             connection.CloseConnection();
 
-            allServers.Remove(this);
+            lock (allServers) allServers.Remove(this);
         }
 
         public override string ToString()
@@ -59,8 +59,10 @@ public class LoadBalancer : MonoBehaviour
 
         public static void UpdateConnections()
         {
-            for (int i = 0; i < allServers.Count; i++)
-                allServers[i].connection.Update();
+            Server[] servers;
+            lock (allServers) servers = allServers.ToArray();
+            for (int i = 0; i < servers.Length; i++)
+                servers[i].connection.Update();
         }
 
 
@@ -68,7 +70,7 @@ public class LoadBalancer : MonoBehaviour
         {
             get
             {
-#if !UNITY_WEBGL || !UNITY_EDITOR
+#if !UNITY_WEBGL || UNITY_EDITOR
                 return SystemInfo.processorCount > 1;
 #else
                 return false;
@@ -106,9 +108,12 @@ public class LoadBalancer : MonoBehaviour
         {
             fakeThreadActive = false;
 
-            for (int i = 0; i < allServers.Count; i++)
-                allServers[i].connection.CloseConnection();
-            allServers.Clear();
+            lock (allServers)
+            {
+                for (int i = 0; i < allServers.Count; i++)
+                    allServers[i].connection.CloseConnection();
+                allServers.Clear();
+            }
 
             if (isThreadingEnabled)
             {
@@ -135,7 +140,7 @@ public class LoadBalancer : MonoBehaviour
                 server.rooms.Remove(room);
                 if (server.rooms.Count == 0)
                 {
-                    allServers.Remove(server);
+                    lock (allServers) allServers.Remove(server);
                     server.connection.CloseConnection();
                     Debug.Log("Removed server because no rooms");
                 }
