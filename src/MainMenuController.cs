@@ -119,7 +119,10 @@ public class MainMenuController : BaseMenuController
                             SubMenuStateController.Instance.OpenSubMenu(SubMenuState.FOOTBALL_WORLDCUP);
                             break;
                         case ActivityType.None:
-                            MenuTutorialController.Instance.CheckTutorialMenuTabButton();
+                            if (null != MenuTutorialController.Instance)
+                            {
+                                MenuTutorialController.Instance.CheckTutorialMenuTabButton();
+                            }
                             ActivityManager.Instance.OnSendActivityDatasRequest(0);
                             break;
                     }
