@@ -47,14 +47,20 @@ public class MatchMakingAnimationPoint : MonoBehaviour
     }
 
     /// <summary>
-    /// Pointer busy flags are cleared because coroutines stop when the object is disabled, which
-    /// can leave a pointer marked busy.
+    /// Pointer and point busy flags are cleared and the red markers hidden, because coroutines stop
+    /// when the object is disabled, which can leave them busy or shown.
     /// </summary>
     void OnEnable()
     {
         for (int i = 0; i < _isPlayingPointerList.Count; i++)
         {
             _isPlayingPointerList[i] = false;
+        }
+        for (int i = 0; i < _isPlayingList.Length; i++)
+        {
+            _isPlayingList[i] = false;
+            if (_redList[i] != null)
+                _redList[i].SetActive(false);
         }
         StartCoroutine(AnimationPoint());
         RandomSelectedPoint();
