@@ -219,6 +219,8 @@ public class MatchmakingHelper : MonoBehaviour
 		// search.
 		if (MatchFound)	//Don't stop the matchmaking if a match was already found. This fixes non local server racing.
 			return;
+		if (!IsMatchmaking)
+			return;
 		
 		if (!response.success)
 		{
