@@ -31,7 +31,10 @@ public class MenuTabController : TabController
     {
         base.OnEnable();
 
-        shopTipsButton.gameObject.SetActive(SingletonMono<ActivityManager>.Instance.IsSpecialOfferTips());
+        if (null != shopTipsButton)
+        {
+            shopTipsButton.gameObject.SetActive(SingletonMono<ActivityManager>.Instance.IsSpecialOfferTips());
+        }
 
         _isFriendNewShow = Singleton<MenuOpenNoticeManager>.Instance.IsShowMenuOpenNotice(MenuState.FRIEND);
         if (_isFriendNewShow)
