@@ -29,13 +29,15 @@ public class Minimap : MonoBehaviour {
 	private Vector3[] linePoints = new Vector3[40];
 
 	/// <summary>
-	/// The window can wrap past 1: start 0.9 with length 0.3 gives end 0.2.
+	/// On a closed spline the window can wrap past 1: start 0.9 with length 0.3 gives end 0.2. On
+	/// an open one it stops at 1.
 	/// </summary>
 	public float end{
 		get{
 			float end = start + length;
 			if(end > 1){
-				end --;
+				if(spline.closedSpline) end --;
+				else end = 1;
 			}
 			return end;
 		}
@@ -237,8 +239,8 @@ public class Minimap : MonoBehaviour {
 		float canvasAlpha = canvasGroup.gameObject.activeInHierarchy?canvasGroup.alpha:0;
 		SetMinimapColor(new Color(color.r, color.g, color.b, canvasAlpha * baseAlpha));
 
-		// Picks 40 evenly spaced points from start across the window. Indices wrap once, so length
-		// must stay at or below 1.
+		// Picks 40 evenly spaced points from start across the window. On a closed spline indices
+		// wrap once, so length must stay at or below 1; on an open one they stop at the last vertex.
 		int initialVertexCountInverse = (int)(start * (midVertices.Count-1));
 
 		int stepVertexCountInverse = (int)(midVertices.Count * length) / step;
@@ -252,7 +254,8 @@ public class Minimap : MonoBehaviour {
 		for(int i = 0; i < lineCount; i ++){
 			initialPointIndex = initialVertexCountInverse + i * deltaCount;
 			if(initialPointIndex >= midVertices.Count){
-				initialPointIndex -= midVertices.Count;
+				if(spline.closedSpline) initialPointIndex -= midVertices.Count;
+				else initialPointIndex = midVertices.Count - 1;
 			}
 			linePoints[i] = midVertices[initialPointIndex];
 		}
