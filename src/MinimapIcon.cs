@@ -29,9 +29,9 @@ public class MinimapIcon : MonoBehaviour {
 			
 			transform.SetParent(minimapInstance.transform, false);
 			
-			// The player icon, or in ghost view mode this icon, is drawn on top and becomes the
-			// one the minimap keeps centred.
-			if(car.IsPlayer() || GameManager.Instance.Settings.GhostViewMode)
+			// The player icon, or in ghost view mode the icon of the ghost the minimap follows, is
+			// drawn on top and becomes the one the minimap keeps centred.
+			if(GameManager.Instance.Settings.GhostViewMode ? car == GameManager.Instance.GetGhost() : car.IsPlayer())
 			{
 				transform.SetAsLastSibling();
 				minimapInstance.PlayerIcon = transform;
