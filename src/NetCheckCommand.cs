@@ -137,6 +137,16 @@ public class NetCheckCommand :Singleton<NetCheckCommand>
                         }
                     }
 
+                    JsonObject postObj = new JsonObject();
+                    JsonObject econjsonobj = Singleton<NetCacheDataManager>.Instance.getEconomyJsonObject();
+                    postObj.Add("economy", econjsonobj);
+
+                    string value2 = postObj.ToString();
+                    JsonObject objectInfo_2 = SimpleJson.SimpleJson.DeserializeObject<JsonObject>(value2);
+                    objectInfo_2.Add("status", "ok");
+
+                    callback(new JsonResponse(objectInfo_2, command, 200));
+
                     Singleton<NetCacheDataManager>.Instance.writeJson(false, "bonusChest");
                 }
                 break;
