@@ -360,7 +360,7 @@ public class NetOparatePurchaseCommand  : Singleton<NetOparatePurchaseCommand> {
 
 		// 都从 0 开始计数
 		level = Math.Min( Math.Max(level - 2,0), expandedMaxLevel - 1);
-		return listExperience[level];
+		return listExperience != null ? (int)listExperience[level] : 100;
 	}
 
 	public void parseXP(int m_xp, int maxLevelP, System.Collections.Generic.Dictionary<string, object> xp)
