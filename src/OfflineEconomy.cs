@@ -226,6 +226,19 @@ public class OfflineEconomy : MonoBehaviour
 			if (price <= EconomyHelper.LatestResponse.GetInt("coins", 0))
 			{
 				ChangeInt("coins", -price);
+
+				SimpleJson.JsonObject cars = EconomyHelper.LatestResponse.GetJson("cars");
+				SimpleJson.JsonObject carData = cars.GetJson(car);
+				// Kept as a JsonArray, which GetUpgradeCount reads; a car with no upgrades yet has none.
+				SimpleJson.JsonArray upgrades = carData.GetArray("upgrades");
+				while (upgrades.Count <= (int)slot)
+				{
+					upgrades.Add(0);
+				}
+				upgrades[(int)slot] = myUpgrade + 1;
+				carData["upgrades"] = upgrades;
+				cars[car] = carData;
+				EconomyHelper.LatestResponse["cars"] = cars;
 			}
 		}
 	}
