@@ -12,13 +12,15 @@ public class PageIndicator : MonoBehaviour
 	{
 		ClearItems();
 
+		List<Image> newImages = new List<Image>();
 		for (int i = 0; i < itemCount; i++)
 		{
 			GameObject go = Object.Instantiate<GameObject>(refImage);
 			go.transform.SetParent(transform, false);
+			newImages.AddRange(go.GetComponentsInChildren<Image>());
 		}
 
-		images = transform.GetComponentsInChildren<Image>();
+		images = newImages.ToArray();
 
 		// Highlights the first page after rebuilding.
 		OnPageChanged(0);
