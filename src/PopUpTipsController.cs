@@ -71,14 +71,23 @@ public class PopUpTipsController : BaseMenuController
     } 
 
     /// <summary>
-    /// Only one close timer runs at a time; re-enabling while it is pending keeps the original
-    /// timer.
+    /// Only one close timer runs at a time; disabling cancels a pending timer so the next enable
+    /// starts a fresh one.
     /// </summary>
     private void OnEnable()
     {
         if (_autoClose != null)
             return;
         _autoClose = StartCoroutine(AutoClose());
+    }
+
+    private void OnDisable()
+    {
+        if (_autoClose != null)
+        {
+            StopCoroutine(_autoClose);
+            _autoClose = null;
+        }
     }
 
     private IEnumerator AutoClose()
