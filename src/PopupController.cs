@@ -607,12 +607,8 @@ public class PopupController : MonoBehaviour
 
     public void OnYesButton()
     {
-        // Read before Hide, so the callback can read LastInput. The name field is used only when
-        // the plain input field is empty.
-        LastInput = inputField.text;
-        if(string.IsNullOrEmpty(inputField.text)) {
-            LastInput = inputFieldName.text;
-        }
+        // Read before Hide, so the callback can read LastInput: the text of the input shown.
+        LastInput = inputNameRoot.activeSelf ? inputFieldName.text : inputField.text;
         // Hide runs before the callback, so a popup the callback opens is not closed by this Hide.
         // If ForceKeepOpen is set, the popup stays up but the callback still fires.
         Hide();
