@@ -69,9 +69,10 @@ public class PromotionUtil : SingletonMono<PromotionUtil>
         if (setLanguage != null)
         {
             string current = setLanguage.GetValue();
-            // TryGetValue sets language to null for an unlisted code, replacing the default, so
-            // only the native default argument covers it.
-            m_dicLanguages.TryGetValue(current, out language);
+            // TryGetValue sets language to null for an unlisted code, so the default is restored
+            // in that case.
+            if (!m_dicLanguages.TryGetValue(current, out language))
+                language = DEFAULT_LANGUAGE;
         }
 
         return language;
@@ -105,7 +106,8 @@ public class PromotionUtil : SingletonMono<PromotionUtil>
         string language = DEFAULT_LANGUAGE;
         if (m_dicLanguages != null)
         {
-            m_dicLanguages.TryGetValue(currentLanguage, out language);
+            if (!m_dicLanguages.TryGetValue(currentLanguage, out language))
+                language = DEFAULT_LANGUAGE;
         } 
 
         changeLanguage(language, DEFAULT_LANGUAGE);
