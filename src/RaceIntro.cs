@@ -221,9 +221,11 @@ public class RaceIntro : MonoBehaviour
 		{
 			this.tutorialController.ShowTutorial(2);
 		}
-		// This line assumes TutorialManagerInFight.Instance exists, while the check above tests it
-		// for null.
-		TutorialManagerInFight.Instance.CheckWaitTrigger();
+		// The wait trigger is checked only when TutorialManagerInFight.Instance exists.
+		if (TutorialManagerInFight.Instance != null)
+		{
+			TutorialManagerInFight.Instance.CheckWaitTrigger();
+		}
 	}
 
 	public void RaceFinishedAnimation()
@@ -243,6 +245,7 @@ public class RaceIntro : MonoBehaviour
 		if (GameManager.Instance.Settings.IsMultiplayer)
 		{
 			UI.Instance.ResultsMulti.AnimationFinish();
+			this.finishAnimationFinished = true;
 		}
 		else
 		{
