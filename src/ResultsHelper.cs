@@ -132,12 +132,10 @@ public class ResultsHelper : MonoBehaviour
             IsMe = player.IsMe;
             this.player = player;
 
-            // The icon callback may fire later; it sets Icon only when Icon is already non-null
-            // and a sprite arrived.
+            // The icon callback may fire later; it sets Icon only when a sprite arrived.
             Profile.GetProfilePic(player.Facebook, player.Social, sprite => {
-                //Icon could be set to null by Race.ResetResults
 				//sprite could be null if image data are missing
-                if (Icon != null && sprite != null)
+                if (sprite != null)
                 {
                     Icon = sprite;
                 }           
