@@ -150,6 +150,7 @@ public class ScreenshotHelper : MonoBehaviour {
 		RenderTexture.active = null ;
 
 		byte[] bytes = ss.EncodeToPNG() ;
+		Destroy(ss) ;
 
 		// Fixed file name, so each capture replaces the last.
 		string path = Application.persistentDataPath +"/testScreenshot.png";
