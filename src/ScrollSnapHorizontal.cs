@@ -86,7 +86,7 @@ public class ScrollSnapHorizontal : MonoBehaviour, IBeginDragHandler, IEndDragHa
         _scrollRectRect.GetWorldCorners(worldCornersA);
         rect.GetWorldCorners(worldCornersB);
 
-        if ((worldCornersB[1].x > worldCornersA[0].x) && (worldCornersB[0].x < worldCornersA[1].x))
+        if ((worldCornersB[2].x > worldCornersA[0].x) && (worldCornersB[0].x < worldCornersA[2].x))
         {
             return true;
         }
