@@ -22,13 +22,13 @@ public class Server {
         // host is static, so the resolved address replaces the name for every later Server.
         host = Backend.GetIPFromDns(host);
         rooms.Add(room);
-        allServers.Add(this);
+        lock (allServers) { allServers.Add(this); }
         Debug.Log("Created chat server " + ToString());
     }
 
     ~Server() {
         connection.CloseConnection();
-        allServers.Remove(this);
+        lock (allServers) { allServers.Remove(this); }
     }
 
     public override string ToString() {
@@ -45,8 +45,12 @@ public class Server {
     }
 
     public static void UpdateConnections() {
-        for (int i = 0; i < allServers.Count; ++i) {
-            allServers[i].connection.Update();
+        Server[] servers;
+        lock (allServers) {
+            servers = allServers.ToArray();
+        }
+        for (int i = 0; i < servers.Length; ++i) {
+            servers[i].connection.Update();
         }
     }
 
@@ -87,10 +91,12 @@ public class Server {
     public static void StopThread() {
         fakeThreadActive = false;
 
-        for (int i = 0; i < allServers.Count; ++i) {
-            allServers[i].connection.CloseConnection();
+        lock (allServers) {
+            for (int i = 0; i < allServers.Count; ++i) {
+                allServers[i].connection.CloseConnection();
+            }
+            allServers.Clear();
         }
-        allServers.Clear();
         if (isThreadingEnabled) {
             if (socketThread != null) {
                 socketThread.Abort();
@@ -110,7 +116,7 @@ public class Server {
 
             // A server with no rooms left is dropped and its connection closed.
             if (server.rooms.Count == 0) {
-                allServers.Remove(server);
+                lock (allServers) { allServers.Remove(server); }
                 server.connection.CloseConnection();
                 Debug.Log("Removed server because no rooms");
             }
