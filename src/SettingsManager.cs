@@ -51,7 +51,7 @@ public class SettingsManager : UnityEngine.MonoBehaviour
 		public float GetFloat()
 		{
 			float val = 0;
-			float.TryParse(GetValue().Replace(",", "."), out val);
+			float.TryParse(GetValue().Replace(",", "."), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val);
 			return val;
 		}
 	}
