@@ -165,7 +165,7 @@ public class ShopSpecialOfferController : MonoBehaviour
 
     private void OnShowChestInfo()
     {
-        if (_showChestInfo)
+        if (_showChestInfo && _specialOfferPartsPoolInfo != null)
         {
             chest.gameObject.SetActive(false);
             carPreviewController.gameObject.SetActive(true);
