@@ -107,6 +107,7 @@ public class SkinAtlasRenderer : MonoBehaviour
 			UpdateTexture(textureSize);
 			DoRender();
 			atlasDirty = false;
+			uvDirty = true;
 			foreach (KeyValuePair<string, AtlasCarDef> car in cars)
 			{
 				car.Value.uvDirty = true;
@@ -245,8 +246,7 @@ public class SkinAtlasRenderer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Callers must set uvDirty; Pack alone marks cars dirty but not this flag, so a re-pack with
-	/// no new car skips the UV pass.
+	/// Runs only when uvDirty is set; AddCar and a re-pack in Pack both set it.
 	/// </summary>
 	public void UpdateUVs()
 	{
