@@ -29,6 +29,8 @@ public class SkinItemController: MonoBehaviour{
 		OnSelectCallBack = null;
 		if( null!=selectButton)
 			selectButton.onClick.RemoveListener(OnSelectSkilItem);
+		if( null!=MenuTutorialController.Instance)
+			MenuTutorialController.Instance.garageSkinItemShowCallBack -= ShowTutorialClick;
 	}
 
 	/// <summary>
