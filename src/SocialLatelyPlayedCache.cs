@@ -69,6 +69,12 @@ public class SocialLatelyPlayedCache
 					}
 				}
 			}
+			JsonObject compacted = new JsonObject();
+			foreach (KeyValuePair<string, object> pair in _latelyPlayedCaches)
+			{
+				compacted.Add(pair.Key, pair.Value);
+			}
+			_latelyPlayedCaches = compacted;
 			Debugger.LogFormatColor("green", "添加玩家 id:{0}", playerId);
 			_latelyPlayedCaches.Add(playerId.ToString(), playerId);
 		}
