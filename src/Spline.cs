@@ -103,7 +103,7 @@ public class Spline : MonoBehaviour
 	{
 		Vector3 ap = p - a;
 		Vector3 ab = b - a;
-		float result = Vector3.Dot(ap, ab) / ab.magnitude;
+		float result = Vector3.Dot(ap, ab) / ab.sqrMagnitude;
 		if (result <= 0f) return a;
 		if (result >= 1f) return b;
 		return a + (ab * result);
@@ -113,7 +113,7 @@ public class Spline : MonoBehaviour
 	{
 		Vector3 ap = p - a;
 		Vector3 ab = b - a;
-		distance = Vector3.Dot(ap, ab) / ab.magnitude;
+		distance = Vector3.Dot(ap, ab) / ab.sqrMagnitude;
 		if (distance <= 0f) return a;
 		if (distance >= 1f) return b;
 		return a + (ab * distance);
@@ -339,8 +339,7 @@ public class Spline : MonoBehaviour
 
         if (bIsRevorce)
         {
-            counter = Mathf.Clamp(counter-limit, 1, listCount);
-            for (int i = startIndex; i > counter; --i)
+            for (int i = startIndex; counter > 0; i = (i > 0 ? i : listCount) - 1, --counter)
             {
             
                 if (i >= listCount) i = 0;
