@@ -222,12 +222,12 @@ public class TireMarkGenerator : MonoBehaviour {
             mesh.indices.Add(l - 1);
             mesh.trianglesDirty = true;
 
-            // From the third pair on, the previous pair is re-placed width either side of the
-            // newest recorded point, across the horizontal direction from vertex l-5 to l-1.
+            // From the third pair on, the previous pair is re-placed width either side of its own
+            // recorded point, across the horizontal direction from vertex l-5 to l-1.
             if (mesh.vertices.Count >= 6) {
                 Vector3 dir = Vector3.Cross((mesh.vertices[l - 1] - mesh.vertices[l - 5]).normalized, Vector3.up) * width;
-                mesh.vertices[l - 3] = vertexPositions[vertexPositions.Count - 1] - dir;
-                mesh.vertices[l - 4] = vertexPositions[vertexPositions.Count - 1] + dir;
+                mesh.vertices[l - 3] = vertexPositions[vertexPositions.Count - 2] - dir;
+                mesh.vertices[l - 4] = vertexPositions[vertexPositions.Count - 2] + dir;
             }
         }
         

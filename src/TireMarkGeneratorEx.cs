@@ -194,8 +194,8 @@ public class TireMarkGeneratorEx : MonoBehaviour
 				Vector3 dir = (mesh.vertices[vertProgress - 1] - mesh.vertices[vertProgress - 5]).normalized;
 				Vector3 right = Vector3.Cross(dir, Vector3.up) * tireWidth;
 
-				mesh.vertices[vertProgress - 3] = vertexPositions[vertexPositions.Count - 1] - right;
-				mesh.vertices[vertProgress - 4] = vertexPositions[vertexPositions.Count - 1] + right;
+				mesh.vertices[vertProgress - 3] = vertexPositions[vertexPositions.Count - 2] - right;
+				mesh.vertices[vertProgress - 4] = vertexPositions[vertexPositions.Count - 2] + right;
 			}
 		}
 	}
