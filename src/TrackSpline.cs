@@ -58,15 +58,11 @@ public class TrackSpline : MonoBehaviour
 
 		if (Mathf.Abs(denom) > 0.001f)
 		{
-			float m1 = S1.y / S1.x;
-			float m2 = S2.y / S2.x;
+			float u = Vector2.Dot(P, A1 - B1) / denom;
 
-			float n1 = A1.y - (m1 * A1.x);
-			float n2 = B1.y - (m2 * B1.x);
+			float x = B1.x + (S2.x * u);
 
-			float x = (n1 + n2) / (m1 + m2);
-
-			float y = (m1 * x) + n1;
+			float y = B1.y + (S2.y * u);
 
 			Vector2 i = new Vector2(x, y);
 
