@@ -56,6 +56,7 @@ public class TutorialManagerInFight : MonoBehaviour {
   private float _pauseFadeCameraEndValue = 0f;
   private bool _operateFailure;
   public float _operateFailureTime;
+  private float _operateFailureTimer;
   // ReadyGo
   private bool _readyGoContinueTime;
   private float _timeUpdateTimerReadyGo;
@@ -141,15 +142,15 @@ public class TutorialManagerInFight : MonoBehaviour {
         }
         if (_setTimeScaleOne) {
           Time.timeScale = 1f;
+          _setTimeScaleOne = false;
         }
       }
     }
     // OperateFailure
     if (_operateFailure) {
-      // This shares _timeUpdateTimer with the pause-time countdown above. Whichever one starts
-      // last resets it, so both countdowns run from that reset.
-      _timeUpdateTimer += Time.unscaledDeltaTime;
-      if (_timeUpdateTimer >= _operateFailureTime) {
+      // This uses its own timer, so it runs independently of the pause-time countdown above.
+      _operateFailureTimer += Time.unscaledDeltaTime;
+      if (_operateFailureTimer >= _operateFailureTime) {
         _operateFailure = false;
         // Input was disabled in ActiveTutorial for operateFailureTime seconds of real time. This
         // gives the car back to the player.
@@ -263,18 +264,14 @@ public class TutorialManagerInFight : MonoBehaviour {
           if (!TutorialIsFinish(tutorial.preId)) {              // The tutorial before has not finished
             _waitTriggerList.Add(tutorial);
           } else {
-            if (!tutorialDictionary.ContainsKey(tutorial.Id)) {
-              // The Id is marked Active before ActiveTutorial runs. ReceiveFinishTutorialEvent
-              // only acts on Active entries, so a finish callback fired during activation still
-              // counts.
-              tutorialDictionary.Add(tutorial.Id, EnumTutorialAction.Active);
-            }
+            // The Id is marked Active before ActiveTutorial runs. ReceiveFinishTutorialEvent
+            // only acts on Active entries, so a finish callback fired during activation still
+            // counts.
+            tutorialDictionary[tutorial.Id] = EnumTutorialAction.Active;
             ActiveTutorial(tutorial);
           }
         } else {
-          if (!tutorialDictionary.ContainsKey(tutorial.Id)) {
-            tutorialDictionary.Add(tutorial.Id, EnumTutorialAction.Active);
-          }
+          tutorialDictionary[tutorial.Id] = EnumTutorialAction.Active;
           ActiveTutorial(tutorial);
         }
       }
@@ -353,7 +350,7 @@ public class TutorialManagerInFight : MonoBehaviour {
       _pauseFadeCameraEndValue = CameraController.Instance.camera.fieldOfView + pauseItem.cameraViewOffset; // EndValue
       // soft operate 
       if(pauseItem.operateFailureTime != 0) {
-        _timeUpdateTimer = 0;
+        _operateFailureTimer = 0;
         _operateFailure = true;
         _operateFailureTime = pauseItem.operateFailureTime;
         GameManager.Instance.PlayerCar.GetComponent<CarInputController>().enabled = false;
@@ -546,6 +543,7 @@ public class TutorialManagerInFight : MonoBehaviour {
       InfocUploadTutorial(tutorial.infocKey);
     }
     _pauseTimeUpdateContinue = false;
+    _setTimeScaleOne = false;
     switch (tutorial.tutorialType) {
       case EnumTutorialType.Talk:
         blackLine.gameObject.SetActive(false);
