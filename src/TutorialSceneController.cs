@@ -135,9 +135,7 @@ public class TutorialSceneController : ActionBehaviour
         interpolate.ResetPosition();
         interpolate.ResetRotation();
 
-        Vector3 targetPos = Vector3.zero;
-        // targetPos stays at zero, so the camera is lerped toward the world origin rather than
-        // toward endPos.
+        Vector3 targetPos = endPos;
         actionHandler.Func(camera.gameObject, null, (go, t) => 
         {
             go.transform.position = Vector3.Lerp(startPos, targetPos, t);
