@@ -52,14 +52,15 @@ public class UITalk : MonoBehaviour
                 ShowTextAnimation();
             }
         }
-        // _timeUpdateTimer only advances while _bgAnmation is set, so once the text is shown this
-        // auto-close check has no running timer.
+        // Once the text is shown, _timeUpdateTimer counts toward the auto-close time, which closes
+        // the box as its continue button does.
         if (_pause && _finishTime > 0)
         {
+            _timeUpdateTimer += Time.unscaledDeltaTime;
             if (_timeUpdateTimer >= _finishTime)
             {
                 _pause = false;
-                OnClickSkip();
+                OnClickFinish();
             }
         }
     }
@@ -214,11 +215,15 @@ public class UITalk : MonoBehaviour
         buttonFinish.gameObject.SetActive(false);
         _fadeOut = true;
         CanvasGroup canvasGroup = parent.GetComponent<CanvasGroup>();
-        // Without a CanvasGroup, _fadeOut stays true and the callback never runs.
+        // Without a CanvasGroup, the box closes at once.
         if (canvasGroup != null)
         {
             canvasGroup.alpha = 1;
             canvasGroup.DOFade(0, 0.5f).OnStepComplete(FadeOutFinish).SetUpdate(UpdateType.Normal, true);
+        }
+        else
+        {
+            FadeOutFinish();
         }
     }
 
