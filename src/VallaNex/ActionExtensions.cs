@@ -340,9 +340,9 @@ namespace VallaNex
 			}
 			else if (sprite != null)
 			{
-                Color c = sprite.material.color;
+                Color c = sprite.color;
                 c.a = a;
-                sprite.material.color = c;
+                sprite.color = c;
 			}			
 			else if (uiGraphic != null)
 			{
