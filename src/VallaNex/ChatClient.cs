@@ -130,6 +130,7 @@ namespace VallaNex {
 
             SendChatMessage(ChatMessage.CreateCommand(room, "LVE"));
             Server.RemoveRoom(room);
+            connections.Remove(room);
         }
 
         /// <summary>
@@ -154,9 +155,12 @@ namespace VallaNex {
         }
 
         void OnDataReceived(TcpConnection conn, byte[] data) {
-            // overflow carries a trailing partial frame into the next call, where it is prepended
-            // to the new bytes.
-            var msgs = ChatMessage.ParseMessages(data, ref overflow);
+            // Each connection's overflow carries a trailing partial frame into that connection's
+            // next call, where it is prepended to the new bytes.
+            byte[] connOverflow;
+            overflows.TryGetValue(conn, out connOverflow);
+            var msgs = ChatMessage.ParseMessages(data, ref connOverflow);
+            overflows[conn] = connOverflow;
             foreach (var msg in msgs) {
                 var json = msg.MessageJson;
                 string cmd = json != null ? json.GetString("command", string.Empty) : string.Empty;
@@ -230,7 +234,7 @@ namespace VallaNex {
         }
 
         public int messageLimit = 50;
-        byte[] overflow; // Actually a cut message..
+        Dictionary<TcpConnection, byte[]> overflows = new Dictionary<TcpConnection, byte[]>(); // Actually a cut message per connection..
     }
 
 }
