@@ -281,12 +281,13 @@ namespace ZalreTra
         }
 
         /// <summary>
-        /// First removes the player from the other independent types, each removal raising its own
-        /// events, then inserts or replaces by playerId so no duplicates occur.
+        /// For an independent type, first removes the player from the other independent types, each
+        /// removal raising its own events, then inserts or replaces by playerId so no duplicates
+        /// occur.
         /// </summary>
         public void AddFriend(ZalreTra.FriendType type, BasePlayer player)
         {
-            List<ZalreTra.FriendType> list = this._independentFriendType.FindAll((ZalreTra.FriendType t) => t != type);
+            List<ZalreTra.FriendType> list = this._independentFriendType.Contains(type) ? this._independentFriendType.FindAll((ZalreTra.FriendType t) => t != type) : new List<ZalreTra.FriendType>();
             for (int i = 0; i < list.Count; i++)
             {
                 this.DeleteFriend(list[i], player.playerId);
