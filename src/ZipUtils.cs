@@ -35,7 +35,7 @@ public class ZipUtils
         //存储一个包内每个文件的信息
         Dictionary<int, OneFileInfor> packFileInfoDic = new Dictionary<int, OneFileInfor>();
         //获取父目录
-        string parentPath = inpath.Substring(0, inpath.LastIndexOf('/'));
+        string parentPath = Path.GetFullPath(inpath.Substring(0, inpath.LastIndexOf('/'))).Replace("\\", "/").TrimEnd('/');
         DirectoryInfo folder = new DirectoryInfo(inpath);
         //遍历所有文件 , 生成的文件路径是以父目录为基础的
         foreach (FileInfo file in folder.GetFiles("*.*", SearchOption.AllDirectories))
@@ -45,7 +45,7 @@ public class ZipUtils
                 continue;
             string filePath = file.FullName.Replace("\\", "/");
             //获取文件的相对路径
-            filePath = filePath.Replace(parentPath + "/", string.Empty);
+            filePath = filePath.Substring(parentPath.Length + 1);
 
             //文件字节数组长度 等同于文件大小
             int fileSize = (int)file.Length;
