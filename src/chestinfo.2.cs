@@ -59,6 +59,9 @@ public class chestinfo
         }
         // Stored under "startcount"; the key must stay the same in both read and write.
         starCount = obj.GetInt("startcount", 0);
+        JsonArray skins = obj.GetArray("skins");
+        if (skins != null)
+            chestskins = skins;
     }
 
     public void writeToJson(JsonObject obj)
@@ -79,8 +82,7 @@ public class chestinfo
             array.Add(temp);
         }
         obj.Add("parts", array);
-        // chestskins is never filled from "skins" when read, so a round trip writes an empty
-        // array.
+        // chestskins is filled from "skins" when read, so a round trip keeps the skins.
         obj.Add("skins", chestskins);
         obj.Add("roomid", roomID);
     }
