@@ -80,11 +80,9 @@
          _platform = obj.GetInt("platform", 0);
          _gamesPlayed = obj.GetInt("gamesPlayed", 0);
          _rank = obj.GetInt("rank", 0);
-         // Read as int, though servertime, id and clanId are long; values beyond int range won't
-         // load intact.
-         _servertime = obj.GetInt("servertime", 0);
-         _id = obj.GetInt("id", 0);
-         _clanId = obj.GetInt("clanId", 0);
+         _servertime = obj.GetLong("servertime", 0);
+         _id = obj.GetLong("id", 0);
+         _clanId = obj.GetLong("clanId", 0);
          _wins = obj.GetInt("wins", 0);
          _social = obj.GetString("social", string.Empty);
          _created = obj.GetString("created", string.Empty);
