@@ -208,8 +208,8 @@ public class CustomScroll:MonoBehaviour, IBeginDragHandler,IDragHandler,IEndDrag
             UpdateData(false);
         }
         // Reduces to currentIndex > currentStart, i.e. the view has moved down past the buffer's
-        // first row.
-        if(currentIndex + itemCount - 1 >= currentStart + itemCount && ScrollData.ContainsKey(currentIndex + itemCount - 1)) { //显示内容下边缘，开始范围外，对换数据
+        // first row. A jump of several rows refreshes them all, even past the data's end.
+        if(currentIndex + itemCount - 1 >= currentStart + itemCount && (currentIndex - currentStart > 1 || ScrollData.ContainsKey(currentIndex + itemCount - 1))) { //显示内容下边缘，开始范围外，对换数据
             UpdateData(false);
         }
 
@@ -290,11 +290,12 @@ public class CustomScroll:MonoBehaviour, IBeginDragHandler,IDragHandler,IEndDrag
         float _rawY = (eventData.position.y - eventData.pressPosition.y) / canvas.scaleFactor;
         // Past either end the pull moves at half speed, and content may go at most half a screen
         // beyond.
+        pos.y = startPos.y + _rawY;
         if(pos.y < 0 || pos.y > maxHeight) {
             //resistance
-            _rawY *= 0.5f;
+            float edge = pos.y < 0 ? 0 : maxHeight;
+            pos.y = edge + (pos.y - edge) * 0.5f;
         }
-        pos.y = startPos.y + _rawY;
         pos.y = Mathf.Clamp(pos.y, minY, maxY);
 
         content.localPosition = pos;

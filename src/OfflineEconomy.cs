@@ -136,6 +136,7 @@ public class OfflineEconomy : MonoBehaviour
 		string selectedBonus = teases[UnityEngine.Random.Range(0, 9999) % (int)teases.Count];
 
 		SimpleJson.JsonObject boostChest = new JsonObject();
+		CarManager.CarPartDef partReward = selectedBonus == "part" ? CarManager.Instance.GetRandomPart() : null;
 		if (selectedBonus == "coins")
 		{
 			// Gold
@@ -155,9 +156,8 @@ public class OfflineEconomy : MonoBehaviour
 			SimpleJson.JsonObject diamondSettings = chestValues.GetJson("diamonds");
 			boostChest["diamonds"] = UnityEngine.Random.Range(diamondSettings.GetInt("min", 0), diamondSettings.GetInt("max", 0)+1);
 		}
-		else if (selectedBonus == "part")
+		else if (partReward != null)
 		{
-			CarManager.CarPartDef partReward = CarManager.Instance.GetRandomPart();
 			SimpleJson.JsonObject part = partReward.ToJson();
 			SimpleJson.JsonArray parts = new JsonArray();
 			parts.Add(part);
@@ -226,6 +226,19 @@ public class OfflineEconomy : MonoBehaviour
 			if (price <= EconomyHelper.LatestResponse.GetInt("coins", 0))
 			{
 				ChangeInt("coins", -price);
+
+				SimpleJson.JsonObject cars = EconomyHelper.LatestResponse.GetJson("cars");
+				SimpleJson.JsonObject carData = cars.GetJson(car);
+				// Kept as a JsonArray, which GetUpgradeCount reads; a car with no upgrades yet has none.
+				SimpleJson.JsonArray upgrades = carData.GetArray("upgrades");
+				while (upgrades.Count <= (int)slot)
+				{
+					upgrades.Add(0);
+				}
+				upgrades[(int)slot] = myUpgrade + 1;
+				carData["upgrades"] = upgrades;
+				cars[car] = carData;
+				EconomyHelper.LatestResponse["cars"] = cars;
 			}
 		}
 	}
