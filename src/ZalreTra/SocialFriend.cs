@@ -66,11 +66,11 @@ namespace ZalreTra
             this._autoListener = new Dictionary<int, SocialClient.EventHandler>
             {
                 {
-                    1048577,
+                    SocialConfig.StatusChange,
                     this.StatusChange
                 },
                 {
-                    2097153,
+                    SocialConfig.FriendMsg_S,
                     this.FriendsMsg
                 }
             };
@@ -135,12 +135,12 @@ namespace ZalreTra
         /// <param name="tagUserId"></param>
         public bool AddFriend(int tagUserId)
         {
-            return SingletonMono<SocialClient>.Instance.Send(2097152, BitConverter.GetBytes(tagUserId), false);
+            return SingletonMono<SocialClient>.Instance.Send(SocialConfig.AddFriend_C, BitConverter.GetBytes(tagUserId), false);
         }
 
         public bool AddFriend(int tagUserId, byte[] content)
         {
-            return SingletonMono<SocialClient>.Instance.Send(2097152, CyvaVik.BytesUtil.ToBytes(new object[]
+            return SingletonMono<SocialClient>.Instance.Send(SocialConfig.AddFriend_C, CyvaVik.BytesUtil.ToBytes(new object[]
 				{
 					tagUserId,
 					content
@@ -153,7 +153,7 @@ namespace ZalreTra
         /// <param name="tagUserId"></param>
         public bool AddFriendOK(int tagUserId)
         {
-            return SingletonMono<SocialClient>.Instance.Send(2097154, BitConverter.GetBytes(tagUserId), false);
+            return SingletonMono<SocialClient>.Instance.Send(SocialConfig.AddFriendOK_C, BitConverter.GetBytes(tagUserId), false);
         }
         /// <summary>
         /// 拒绝加好友
@@ -161,12 +161,12 @@ namespace ZalreTra
         /// <param name="tagUserIds"></param>
         public bool AddFriendNO(params int[] tagUserIds)
         {
-            return SingletonMono<SocialClient>.Instance.Send(2097156, tagUserIds.ToBytes(0, int.MaxValue), false);
+            return SingletonMono<SocialClient>.Instance.Send(SocialConfig.AddFriendNO_C, tagUserIds.ToBytes(0, int.MaxValue), false);
         }
 
         public bool DelFriend(int tagUserId)
         {
-            return SingletonMono<SocialClient>.Instance.Send(2097158, BitConverter.GetBytes(tagUserId), false);
+            return SingletonMono<SocialClient>.Instance.Send(SocialConfig.DelFriend_C, BitConverter.GetBytes(tagUserId), false);
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace ZalreTra
         /// <param name="tagUserIds"></param>
         public bool ConcernPlayers(params int[] tagUserIds)
         {
-            return SingletonMono<SocialClient>.Instance.Send(1048578, tagUserIds.ToBytes(0, int.MaxValue), false);
+            return SingletonMono<SocialClient>.Instance.Send(SocialConfig.Concern_C, tagUserIds.ToBytes(0, int.MaxValue), false);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace ZalreTra
         /// <param name="tagUserIds"></param>
         public bool UnConcernPlayers(params int[] tagUserIds)
         {
-            return SingletonMono<SocialClient>.Instance.Send(1048580, tagUserIds.ToBytes(0, int.MaxValue), false);
+            return SingletonMono<SocialClient>.Instance.Send(SocialConfig.UnConcern_C, tagUserIds.ToBytes(0, int.MaxValue), false);
         }
         /// <summary>
         /// 邀请进房
