@@ -57,7 +57,7 @@ namespace ZalreTra
 					SocialState.GetStateDesc(state)
 				});
 
-            SingletonMono<SocialClient>.Instance.Send(1048576, BytesUtil.ToBytes(new object[]
+            SingletonMono<SocialClient>.Instance.Send(SocialConfig.Activity_C, BytesUtil.ToBytes(new object[]
                 {
                     tagUserId,
                     state
@@ -70,7 +70,7 @@ namespace ZalreTra
         }
         public bool RcvFriendsState(int state)
         {
-            return SingletonMono<SocialClient>.Instance.Send(2097160, BitConverter.GetBytes(state), false);
+            return SingletonMono<SocialClient>.Instance.Send(SocialConfig.NewState_C, BitConverter.GetBytes(state), false);
         }
     }
 }
