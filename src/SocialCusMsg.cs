@@ -60,7 +60,7 @@ public static class SocialCusMsg
 
 	public static void OnInit()
 	{
-		SingletonMono<SocialClient>.Instance.AddListener(1048579, CustomMsgParse);
+		SingletonMono<SocialClient>.Instance.AddListener(SocialConfig.Custom_S, CustomMsgParse);
 	}
 
 	/// <summary>
@@ -84,6 +84,6 @@ public static class SocialCusMsg
 		list.AddRange(BitConverter.GetBytes(bytes3.Length));
 		list.AddRange(bytes3);
 		list.AddRange(data);
-		return SingletonMono<SocialClient>.Instance.Send(1048582, list.ToArray(), false);
+		return SingletonMono<SocialClient>.Instance.Send(SocialConfig.Custom_C, list.ToArray(), false);
 	}
 }
