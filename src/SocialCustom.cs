@@ -24,7 +24,7 @@ public abstract class SocialCustom
     }
     public static void OnInit()
     {
-        SocialClient.Instance.AddListener(0x100003,
+        SocialClient.Instance.AddListener(SocialConfig.Custom_S,
               SocialCustom.CustomMsg);
     }
 
@@ -77,6 +77,6 @@ public abstract class SocialCustom
         send.AddRange(BitConverter.GetBytes(className.Length));        
         send.AddRange(className);
         send.AddRange(data);
-        return SocialClient.Instance.Send(0x100006, send.ToArray());
+        return SocialClient.Instance.Send(SocialConfig.Custom_C, send.ToArray());
     }
 }
