@@ -173,7 +173,7 @@ public class Race : MonoBehaviour {
 			RaceStartedAt = startAt;
 			OnCountdownStart?.Invoke(TimeLeft());
 			Debug.Log("Start race @ "+startAt);
-			if(MultiplayerHelper.JoinRoomType == 1) {
+			if(MultiplayerHelper.JoinRoomType == MultiplayerHelper.MultiplayerMenuType.USER_SELECT) {
 				Backend.Instance.reportMatchCurrentStage(MatchmakingHelper.Instance.GameId, 3);
 			}
 		}
