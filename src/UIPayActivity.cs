@@ -112,7 +112,7 @@ public class UIPayActivity : BaseMenuController
         }
 
         // Page-show analytics event, sent on every successful enable.
-        Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(_payActivityInfo.id, 101));
+        Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(_payActivityInfo.id, InfocPayActivity.ActivityPageAction_PageDisplay));
     }
     UIRewardItem OnCloneItem()
     {
@@ -136,7 +136,7 @@ public class UIPayActivity : BaseMenuController
 
     void OnClose()
     {
-        Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(_payActivityInfo.id, 103));
+        Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(_payActivityInfo.id, InfocPayActivity.ActivityPageAction_ButtonLater));
         SubMenuStateController.Instance.CloseSubMenu(SubMenuState.PAY_ACTIVITY, null);
     }
 
@@ -147,7 +147,7 @@ public class UIPayActivity : BaseMenuController
 			// The popup closes and the buy event is logged before the purchase starts. Nothing
 			// happens without an InappItemHelper on the pay button.
 			SubMenuStateController.Instance.CloseSubMenu(SubMenuState.PAY_ACTIVITY, null);
-            Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(_payActivityInfo.id, 105));
+            Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(_payActivityInfo.id, InfocPayActivity.ActivityPageAction_ButtonPay));
 			_inappItemHelperPay.TryPurchase( );
 		}
     }
