@@ -191,7 +191,7 @@ public class CarPaintController : BaseMenuController {
                 // active pay event.
                 if (this._payActivityInfo != null)
                 {
-                    InfocManager.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetEntranceInfocDatas(_payActivityInfo.id, 103, 1));
+                    InfocManager.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetEntranceInfocDatas(_payActivityInfo.id, InfocPayActivity.Entrance_GarageView, InfocActivity.EntranceAction_Show));
                 }
             }
             else if (skin.category == GameDefine.SaleCategory.FOOTBALL)
@@ -373,7 +373,7 @@ public class CarPaintController : BaseMenuController {
         {
             SubMenuStateController.Instance.OpenSubMenu(SubMenuState.PAY_ACTIVITY);
 
-            InfocManager.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetEntranceInfocDatas(_payActivityInfo.id, 103, 2));
+            InfocManager.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetEntranceInfocDatas(_payActivityInfo.id, InfocPayActivity.Entrance_GarageView, InfocActivity.EntranceAction_Click));
         }
     }
     
