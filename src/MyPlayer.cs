@@ -481,7 +481,7 @@ public class MyPlayer : MultiplayerMetadata, IComparable<MyPlayer>
 
         Buffer.BlockCopy(headerBytes, 0, serializeData, 0, headerBytes.Length);
         Buffer.BlockCopy(carBytes, 0, serializeData, headerBytes.Length, carBytes.Length);
-        Buffer.BlockCopy(BitConverter.GetBytes((double)MultiplayerHelper.ServerTime), 0, serializeData, headerBytes.Length + carBytes.Length, 8);
+        Buffer.BlockCopy(BitConverter.GetBytes((double)MultiplayerHelper.ServerTime), 0, serializeData, headerBytes.Length + carBytes.Length, timestampByteCount);
 
         for (int i = 0; i < IncludePlayersInData.Count; i++)
         {
