@@ -617,7 +617,7 @@ public class CarManager : MonoBehaviour
     {
         if (CheckCarConfigs())
         {
-            return _carConfigs.GetIndexByCarName((string)CloudPlayerPrefs.Instance.GetString("previous_car", startingCar));
+            return _carConfigs.GetIndexByCarName(CloudPlayerPrefs.Instance.GetString("previous_car", startingCar));
         }
         return 0;
     }

@@ -38,7 +38,7 @@ public class ClanMenuController : BaseMenuController
     /// </summary>
     void OnEnable()
     {
-        int price = (int)CloudPlayerPrefs.SharedInstance.GetInt("newClanDiamonds", 100);
+        int price = CloudPlayerPrefs.SharedInstance.GetInt("newClanDiamonds", 100);
         priceController.UpdatePrice(CurrencyManager.CurrencyType.HARD, price);
         ClanHelper.Refresh(HandleResponse);
         OnTabButton(previousTab);
@@ -170,7 +170,7 @@ public class ClanMenuController : BaseMenuController
                     Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.Economy
                         , InfocEconomy.GetEconomyInfocDatas(
                             2
-                            , (int)CloudPlayerPrefs.SharedInstance.GetInt("newClanDiamonds", 0)
+                            , CloudPlayerPrefs.SharedInstance.GetInt("newClanDiamonds", 0)
                             , string.Empty
                             , 0
                             , string.Empty

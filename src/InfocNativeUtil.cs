@@ -148,7 +148,7 @@ public class InfocNativeUtil : MonoBehaviour
 
             if (GameManager.currentCupTrack != null)
             {
-                int playNum = (int)CloudPlayerPrefs.Instance.GetInt("career_play_num_" + GameManager.currentCupTrack.trackID, 0);
+                int playNum = CloudPlayerPrefs.Instance.GetInt("career_play_num_" + GameManager.currentCupTrack.trackID, 0);
 
                 if (GameManager.Instance._bIsFirstPassCareer)
                 {

@@ -26,7 +26,7 @@ public class LeaderboardController : BaseMenuController
     {
         get
         {
-            string result = (string)CloudPlayerPrefs.Instance.GetString("timeTrialFilter", "GLOBAL");
+            string result = CloudPlayerPrefs.Instance.GetString("timeTrialFilter", "GLOBAL");
             result = result.ToLower();
             if (result == "local")
             {
@@ -77,7 +77,7 @@ public class LeaderboardController : BaseMenuController
     {
         CreateItems(itemCount);
 
-        var filter = (string)CloudPlayerPrefs.Instance.GetString("timeTrialFilter", "GLOBAL");
+        var filter = CloudPlayerPrefs.Instance.GetString("timeTrialFilter", "GLOBAL");
         dropDownFilter.CreateItems(new string[] {
             "GLOBAL",
             "LOCAL",

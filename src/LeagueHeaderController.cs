@@ -149,7 +149,7 @@ public class LeagueHeaderController : MonoBehaviour
             // The value is read as a Unix-style second count and compared with the server clock. A
             // past timestamp gives a negative span and negative days, which hides the timer unless
             // the rank rule applies.
-            int seasonNextStartTime = (int)CloudPlayerPrefs.SharedInstance.GetInt("nextSeasonTimestamp", 0);
+            int seasonNextStartTime = CloudPlayerPrefs.SharedInstance.GetInt("nextSeasonTimestamp", 0);
             int remainingSeconds = seasonNextStartTime - Backend.Instance.ServerTimeStamp;
             TimeSpan timespan = new TimeSpan(0, 0, remainingSeconds);
             int days2End = timespan.Days;

@@ -41,7 +41,7 @@ public class MainMenuFootBallWorldCup : MonoBehaviour
         bool isShow = false;
         _footBallActivity = ActivityManager.Instance.GetActivityInfoByType<FootBallWorldCupActivity>(ActivityType.FootBallWorldCup);
         if (_footBallActivity != null &&
-            playerLevel >= (int) CloudPlayerPrefs.SharedInstance.GetInt(ActivityUtils.Key_ActivityOpeningLevel_FootBall, 3))
+            playerLevel >= CloudPlayerPrefs.SharedInstance.GetInt(ActivityUtils.Key_ActivityOpeningLevel_FootBall, 3))
         {
             if (_footBallActivity.status == ActivityStatus.NotReceive)
             {

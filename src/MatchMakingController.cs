@@ -95,7 +95,7 @@ public class MatchMakingController : BaseMenuController
         {
             // The last league reads its own remote key; both fall back to 60 seconds of searching.
             string killSwitchPref = LeagueManager.Instance.IsLastLeague() ? "matchmakingKillSwitchEndGame" : "matchmakingKillSwitch";
-            return (int)CloudPlayerPrefs.SharedInstance.GetInt(killSwitchPref, 60);
+            return CloudPlayerPrefs.SharedInstance.GetInt(killSwitchPref, 60);
         }
     }
 
@@ -104,7 +104,7 @@ public class MatchMakingController : BaseMenuController
     {
         get
         {
-            return (int)CloudPlayerPrefs.SharedInstance.GetInt("forceStartAfterSeconds", 20);
+            return CloudPlayerPrefs.SharedInstance.GetInt("forceStartAfterSeconds", 20);
         }
     }
 

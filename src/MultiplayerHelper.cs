@@ -190,7 +190,7 @@ public static class MultiplayerHelper
     public static void CreateRoom(int maxPlayers)
     {
         JoinRoomType = MultiplayerMenuType.USER_SELECT;
-        string password = CloudPlayerPrefs.Instance.GetInt("useRoomPassword", 0) > 0 ? (string)CloudPlayerPrefs.Instance.GetString("roomPassword", string.Empty) : string.Empty;
+        string password = CloudPlayerPrefs.Instance.GetInt("useRoomPassword", 0) > 0 ? CloudPlayerPrefs.Instance.GetString("roomPassword", string.Empty) : string.Empty;
         string id = MyPlayer.Me.ID + "_" + U2.TimeUtils.GetTimeStamp();
         GameRoom room = EnterRoom(id, maxPlayers);
         room.MasterClient = MyPlayer.Me;

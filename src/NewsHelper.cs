@@ -24,7 +24,7 @@ public class NewsHelper : UnityEngine.MonoBehaviour {
 	{
 		get
 		{
-			return (int)CloudPlayerPrefs.Instance.GetInt("NoticelatestNewsId", 0);
+			return CloudPlayerPrefs.Instance.GetInt("NoticelatestNewsId", 0);
 
 		}
 
@@ -40,7 +40,7 @@ public class NewsHelper : UnityEngine.MonoBehaviour {
 	{
 		get
 		{
-			return (int)CloudPlayerPrefs.Instance.GetInt("latestNewsId", 0);
+			return CloudPlayerPrefs.Instance.GetInt("latestNewsId", 0);
 		}
 
 		private set

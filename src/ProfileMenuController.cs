@@ -122,7 +122,7 @@ public class ProfileMenuController : BaseMenuController
 	public void UpdatePriceButton()
 	{
 		bool flag = EconomyHelper.LatestResponse.GetInt("freeNameChanges", 0) > 0;
-		int @int = (int)CloudPlayerPrefs.SharedInstance.GetInt("nameChangePrice", 0);
+		int @int = CloudPlayerPrefs.SharedInstance.GetInt("nameChangePrice", 0);
 		this.namePrice.text = @int.ToString();
 		this.priceIcon.SetActive(!flag);
 		if (flag)

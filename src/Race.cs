@@ -81,7 +81,7 @@ public class Race : MonoBehaviour {
 					if((LeagueManager.Instance.GetCurrentLeague().leagueNumber > 1) 
                         && (EconomyHelper.GetFreeDisconnects().getValue() <= 0)) {
 						// The default penalty of -30 applies when no shared value is stored.
-						int matchmakingPenalty = (int)CloudPlayerPrefs.SharedInstance.GetInt("matchmakingPenalty", -30);
+						int matchmakingPenalty = CloudPlayerPrefs.SharedInstance.GetInt("matchmakingPenalty", -30);
 						
 						// don't make it negative and add penalty to rank
 						Profile profile = Profile.GetProfile();
@@ -393,7 +393,7 @@ public class Race : MonoBehaviour {
 			if (nTrackTotalStar == 0 && nTrackCurStar > 0) {
 				GameManager.Instance._bIsFirstPassCareer = true;
 			}
-			int playNum = (int)CloudPlayerPrefs.Instance.GetInt("career_play_num_" + GameManager.currentCupTrack.trackID, 0) + 1;
+			int playNum = CloudPlayerPrefs.Instance.GetInt("career_play_num_" + GameManager.currentCupTrack.trackID, 0) + 1;
 			CloudPlayerPrefs.Instance.SetInt("career_play_num_" + GameManager.currentCupTrack.trackID, playNum);
 			// Tracks with showId 4 ignore ghost stars. A win records 3 stars and sets the play
 			// count to 6; any other result records placement 4 with 0 stars and resets the play

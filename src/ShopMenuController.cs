@@ -37,7 +37,7 @@ public class ShopMenuController : BaseMenuController {
     {
         // The logged reward defaults to 5 here, while the label below defaults to 0 when the key
         // is missing.
-        int value = (int)CloudPlayerPrefs.SharedInstance.GetInt("videoReward", 5);
+        int value = CloudPlayerPrefs.SharedInstance.GetInt("videoReward", 5);
         Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.Economy, InfocEconomy.GetEconomyInfocDatas(2, value, string.Empty, 0, "freeDiamonds", 8));
         UpdateRemaining();
     }

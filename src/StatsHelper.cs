@@ -70,7 +70,7 @@ public class StatsHelper : MonoBehaviour
 
 	public static float GetCarTime(string car)
 	{
-		return (float)CloudPlayerPrefs.Instance.GetFloat("stats_car_time_" + car);
+		return CloudPlayerPrefs.Instance.GetFloat("stats_car_time_" + car);
 	}
 
 	/// <summary>
@@ -83,6 +83,6 @@ public class StatsHelper : MonoBehaviour
 
 	public static int GetCarWins(string car)
 	{
-		return (int)CloudPlayerPrefs.Instance.GetInt("stats_car_wins_" + car);
+		return CloudPlayerPrefs.Instance.GetInt("stats_car_wins_" + car);
 	}
 }

@@ -25,7 +25,7 @@ public class VideoHelper : MonoBehaviour {
 
 		// The reward amount is read from cloud prefs and falls back to 5 when the key is missing;
 		// it is used only for the economy upload.
-		int videoReward = (int)CloudPlayerPrefs.SharedInstance.GetInt("videoReward", 5);
+		int videoReward = CloudPlayerPrefs.SharedInstance.GetInt("videoReward", 5);
 
 		Singleton<InfocManager>.Instance.InfocUpLoad(
 			InfocType.Economy,

@@ -210,7 +210,7 @@ public class WhatsNewController : MonoBehaviour {
 
 		//get player level
 		int level = ExperienceManager.Instance.GetExperienceLevel().currentLevel;
-		string json = (string)CloudPlayerPrefs.SharedInstance.GetString("contentUnlock", string.Empty);
+		string json = CloudPlayerPrefs.SharedInstance.GetString("contentUnlock", string.Empty);
 		if(!string.IsNullOrEmpty(json)){
 			JsonObject jsonObject = SimpleJson.SimpleJson.DeserializeObject<JsonObject>(json);
 
