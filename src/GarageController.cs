@@ -239,12 +239,12 @@ public class GarageController : BaseMenuController {
         // after the popup is queued, whatever the player answers.
         if (LevelManager.Instance.m_bShowRateFlag)
         {
-            Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(InfocActivityType.RatingContinue, (int)InfocActivityId.RatingPage));
+            Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(InfocActivityType.RatingContinue, InfocActivityId.RatingPage));
             PopupController.Instance.ShowRate((bool ok) =>
             {
                 if (ok)
                 {
-                    Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(InfocActivityType.RatingContinue, (int)InfocActivityId.RatingPageYes));
+                    Singleton<InfocManager>.Instance.InfocUpLoad(InfocType.PayActivity, InfocActivity.GetPageActionInfocDatas(InfocActivityType.RatingContinue, InfocActivityId.RatingPageYes));
                     // Opens the store page for this app's own bundle identifier.
                     Application.OpenURL("market://details?id=" + Application.bundleIdentifier);
                 }
@@ -276,7 +276,7 @@ public class GarageController : BaseMenuController {
         // check cannot guard this call.
         if (MenuTutorialController.Instance.isNeedToOpenGarage() && MenuTutorialController.Instance != null && MenuTutorialController.Instance.uiTalk != null)
         {
-            MenuTutorialController.Instance.InfocUploadTutorial((int)InfocActivityActionId.NewHandGarageTalk);
+            MenuTutorialController.Instance.InfocUploadTutorial(InfocActivityActionId.NewHandGarageTalk);
             MenuTutorialController.Instance.uiTalk.ShowTalk(ScriptLocalization.Get("NEWHAND_FUNCTIONAL_DIALOGUE_05"), 0f, () =>
             {
                 // The tutorial key is stored only from the dialogue's completion callback, so
