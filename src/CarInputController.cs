@@ -159,13 +159,13 @@ public class CarInputController : MonoBehaviour
                     bool keyDown = touch.phase == TouchPhase.Began;
                     bool keyUp = touch.phase == TouchPhase.Ended;
                     bool isSteering;
-                    if (!isSwappedButtons && touch.position.y <= (float)UI.Instance.buttonBorder)
+                    if (!isSwappedButtons && touch.position.y <= UI.Instance.buttonBorder)
                     {
                         isSteering = true;
                     }
                     else
                     {
-                        isSteering = isSwappedButtons && touch.position.y >= (float)UI.Instance.buttonBorder;
+                        isSteering = isSwappedButtons && touch.position.y >= UI.Instance.buttonBorder;
                     }
                     if (isSteering)
                     {
