@@ -315,7 +315,7 @@ public class CarEffectsController : MonoBehaviour
                 float num = Random.Range(0.15f, 0.35f);
                 float a = Random.Range(0.4f, 0.9f);
                 particleParams.position = fireLeft.position;
-                particleParams.velocity = ((Component)car).transform.right * Random.Range(-5f, 5f);
+                particleParams.velocity = car.transform.right * Random.Range(-5f, 5f);
                 particleParams.startLifetime = Random.Range(0.2f, 0.35f);
                 particleParams.startSize = Random.Range(2f, 2.5f);
                 particleParams.rotation = Random.Range(0f, 360f);
@@ -323,7 +323,7 @@ public class CarEffectsController : MonoBehaviour
                 particleParams.startColor = ColorAlpha(new Color(num, num, num, a));
                 ParticleManager.ptr.SmokeParticles(particleParams, 1);
                 particleParams.position = fireRight.position;
-                particleParams.velocity = ((Component)car).transform.right * Random.Range(-5f, 5f);
+                particleParams.velocity = car.transform.right * Random.Range(-5f, 5f);
                 particleParams.startLifetime = Random.Range(0.2f, 0.35f);
                 particleParams.startSize = Random.Range(2f, 2.5f);
                 particleParams.rotation = Random.Range(0f, 360f);
