@@ -133,7 +133,7 @@ public class OfflineEconomy : MonoBehaviour
 			}
 		}
 
-		string selectedBonus = teases[UnityEngine.Random.Range(0, 9999) % (int)teases.Count];
+		string selectedBonus = teases[UnityEngine.Random.Range(0, 9999) % teases.Count];
 
 		SimpleJson.JsonObject boostChest = new JsonObject();
 		CarManager.CarPartDef partReward = selectedBonus == "part" ? CarManager.Instance.GetRandomPart() : null;
