@@ -219,11 +219,9 @@ public class ProfileMenuController : BaseMenuController
 			JsonObject latestResponse = EconomyHelper.LatestResponse;
 			int @int = jsonResponse.json.GetInt("diamonds", 0);
 			int int2 = jsonResponse.json.GetInt("freeNameChanges", 0);
-			int int3 = latestResponse.GetInt("diamonds", 0);
 			latestResponse["diamonds"] = @int;
 			latestResponse["freeNameChanges"] = int2;
 			EconomyHelper.LatestResponse = latestResponse;
-			int value = int3 - @int;
 			Singleton<NetCacheDataManager>.Instance.setDiamond(@int);
 			economy economy = Singleton<NetCacheDataManager>.Instance.getEconomy();
 			economy.freeNameChanges = int2;
