@@ -11,8 +11,7 @@ public class LoginCheck : MonoBehaviour
     #region Common
     public static string GetMarketURL()
     {
-        string marketURL = string.Empty;
-        marketURL = "market://details?id=" + Application.bundleIdentifier;
+        string marketURL = "market://details?id=" + Application.bundleIdentifier;
         return marketURL;
     }
     #endregion // Common

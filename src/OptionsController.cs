@@ -212,8 +212,7 @@ public class OptionsController : BaseMenuController
 	//删除用户的数据
     public void OnDeleteMyData()
     {
-		string pkgName = "";
-		pkgName = "com.example.racinggame";
+		string pkgName = "com.example.racinggame";
 
 		string deldatalink = "http://www.publisher.example/en-us/opt-out/index.html?pkg="+pkgName;
 		Application.OpenURL(deldatalink);

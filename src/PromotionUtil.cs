@@ -152,8 +152,7 @@ public class PromotionUtil : SingletonMono<PromotionUtil>
     {
         U2.Debugger.LogFormatColor("red", "Application.dataPath = {0}", Application.dataPath);
 
-        long _canMem = 0;
-        _canMem = m_AndroidObject.CallStatic<long>("getPathMemory", "/data/data/");
+        long _canMem = m_AndroidObject.CallStatic<long>("getPathMemory", "/data/data/");
         return _canMem;
     }
 

@@ -212,8 +212,7 @@ public class RaceRewardsController : SingletonMono<RaceRewardsController>
 				}, ErrorHandler, ChestHelper.BonusChests);
 				return;
 			}
-			bool flag3 = false;
-			flag3 = IronSourceHelper.Instance.IsVideoAvailable();
+			bool flag3 = IronSourceHelper.Instance.IsVideoAvailable();
 			// If the ad network has no video, the promotional video is tried as a fallback; with
 			// neither, the bonus chest is skipped.
 			if (!flag3)
