@@ -143,10 +143,10 @@ public class CarInputController : MonoBehaviour
     public void UpdateInput()
     {
         input.Clear();
-        bool flag = false;
-        bool flag2 = false;
-        bool flag3 = false;
-        bool flag4 = false;
+        bool leftPressed = false;
+        bool rightPressed = false;
+        bool leftBoostPressed = false;
+        bool rightBoostPressed = false;
         if (controlType == ControlType.Touch && Input.touchCount > 0)
         {
             for (int i = 0; i < Input.touchCount; i++)
@@ -172,12 +172,12 @@ public class CarInputController : MonoBehaviour
                         if (touch.position.x < Screen.width / 2f)
                         {
                             input.Add(new MyInput(InputType.Left, keyDown, keyUp));
-                            flag = true;
+                            leftPressed = true;
                         }
                         else
                         {
                             input.Add(new MyInput(InputType.Right, keyDown, keyUp));
-                            flag2 = true;
+                            rightPressed = true;
                         }
                     }
                     else if (canControllerBoost)
@@ -185,11 +185,11 @@ public class CarInputController : MonoBehaviour
                         input.Add(new MyInput(InputType.Boost, keyDown, keyUp));
                         if (touch.position.x < Screen.width / 2f)
                         {
-                            flag3 = true;
+                            leftBoostPressed = true;
                         }
                         else
                         {
-                            flag4 = true;
+                            rightBoostPressed = true;
                         }
                     }
                 }
@@ -202,14 +202,14 @@ public class CarInputController : MonoBehaviour
                 bool keyDown2 = Input.GetKeyDown(keyLeft);
                 bool keyUp2 = Input.GetKeyUp(keyLeft);
                 input.Add(new MyInput(InputType.Left, keyDown2, keyUp2));
-                flag = true;
+                leftPressed = true;
             }
             if (Input.GetKey(keyRight) || Input.GetKeyUp(keyRight))
             {
                 bool keyDown3 = Input.GetKeyDown(keyRight);
                 bool keyUp3 = Input.GetKeyUp(keyRight);
                 input.Add(new MyInput(InputType.Right, keyDown3, keyUp3));
-                flag2 = true;
+                rightPressed = true;
             }
             // Keyboard boost fires only on the press or release frame, not while the key is held;
             // both boost UI flags light up.
@@ -218,13 +218,13 @@ public class CarInputController : MonoBehaviour
                 bool keyDown4 = Input.GetKeyDown(boostKey);
                 bool keyUp4 = Input.GetKeyUp(boostKey);
                 input.Add(new MyInput(InputType.Boost, keyDown4, keyUp4));
-                flag3 = true;
-                flag4 = true;
+                leftBoostPressed = true;
+                rightBoostPressed = true;
             }
         }
         if (carController.IsPlayer())
         {
-            UI.Instance.SetButtons(flag, flag2, flag3, flag4);
+            UI.Instance.SetButtons(leftPressed, rightPressed, leftBoostPressed, rightBoostPressed);
         }
     }
 
@@ -279,14 +279,14 @@ public class CarInputController : MonoBehaviour
                         carController.steeringInput = 1f;
                     }
                 }
-                bool flag = true;
+                bool boostAllowed = true;
                 // Boost is blocked before the race reaches STARTED; with no Race instance it is
                 // always allowed.
                 if (null != Race.Instance && Race.Instance.RaceState < Race.State.STARTED)
                 {
-                    flag = false;
+                    boostAllowed = false;
                 }
-                if (flag && input[i].inputType == InputType.Boost)
+                if (boostAllowed && input[i].inputType == InputType.Boost)
                 {
                     carController.StartBoost();
                 }
