@@ -144,63 +144,63 @@ public class SkinAtlasRenderer : MonoBehaviour
 	public int GetTextureSize()
 	{
 		int count = skins.Count;
-		int num = 2;
-		int num2 = 1;
-		int num3 = 256;
+		int divisor = 2;
+		int gridSize = 1;
+		int textureSize = 256;
 		// The divisor drops to 1 in the garage or for a garage render, so grids above one skin get
 		// twice the resolution there; the 256 and 1024 bases apply only to a single skin.
 		if (MenuStateController.Instance != null && MenuStateController.Instance.IsGarage())
 		{
-			num = 1;
-			num3 = 1024;
+			divisor = 1;
+			textureSize = 1024;
 		}
 		if (garageRender)
 		{
-			num = 1;
-			num3 = 1024;
+			divisor = 1;
+			textureSize = 1024;
 		}
 		if (count > 1)
 		{
-			num2 = 2;
-			num3 = 512 / num;
+			gridSize = 2;
+			textureSize = 512 / divisor;
 		}
 		if (count > 4)
 		{
-			num2 = 3;
-			num3 = 1024 / num;
+			gridSize = 3;
+			textureSize = 1024 / divisor;
 		}
 		if (count > 9)
 		{
-			num2 = 4;
-			num3 = 1024 / num;
+			gridSize = 4;
+			textureSize = 1024 / divisor;
 		}
 		if (count > 16)
 		{
-			num2 = 6;
-			num3 = 2048 / num;
+			gridSize = 6;
+			textureSize = 2048 / divisor;
 		}
-		int num4 = 0;
-		float num5 = 1f / (float)num2;
-		float num6 = 0.1f;
+		int index = 0;
+		float cellSize = 1f / (float)gridSize;
+		float skinScale = 0.1f;
 		Dictionary<string, AtlasSkin>.Enumerator enumerator = skins.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			enumerator.Current.Value.skinInstance.gameObject.SetActive(true);
 			// Fills rows left to right, then upward. Example with a 3x3 grid: skin index 4 gets
 			// pos (1/3, 1/3).
-			enumerator.Current.Value.pos = new Vector2((float)(num4 % num2) * num5, (float)(num4 / num2) * num5);
-			enumerator.Current.Value.size = new Vector2(num5, num5);
-			Vector2 vector = enumerator.Current.Value.pos / num5;
-			float x = vector.x - (float)num2 * 0.5f;
-			float y = vector.y - (float)num2 * 0.5f;
-			enumerator.Current.Value.skinInstance.transform.localScale = Vector3.one * num5 * num6;
+			enumerator.Current.Value.pos = new Vector2((float)(index % gridSize) * cellSize, (float)(index / gridSize) * cellSize);
+			enumerator.Current.Value.size = new Vector2(cellSize, cellSize);
+			Vector2 vector = enumerator.Current.Value.pos / cellSize;
+			float x = vector.x - (float)gridSize * 0.5f;
+			float y = vector.y - (float)gridSize * 0.5f;
+			enumerator.Current.Value.skinInstance.transform.localScale = Vector3.one * cellSize * skinScale;
 			// Centres each skin in its cell in camera space, which assumes the camera frames a
 			// square half a unit to each side of this object. Example with 2x2: index 0 sits at
 			// (-0.25, -0.25).
-			enumerator.Current.Value.skinInstance.transform.localPosition = new Vector3(x * num5 + num5 * 0.5f, y * num5 + num5 * 0.5f, 5f);
-			num4++;
+			enumerator.Current.Value.skinInstance.transform.localPosition = new Vector3(x * cellSize + cellSize * 0.5f, y * cellSize + cellSize * 0.5f, 5f);
+			index++;
 		}
-		return num3;
+		return textureSize;
 	}
 
 	private void UpdateTexture(int textureSize)
@@ -266,7 +266,7 @@ public class SkinAtlasRenderer : MonoBehaviour
 
 	private void UpdateUV(AtlasCarDef atlasCar)
 	{
-		bool flag = !(SceneManager.GetActiveScene().name == Singleton.mainmenuScene);
+		bool inGame = !(SceneManager.GetActiveScene().name == Singleton.mainmenuScene);
 		Material material = null;
 		if (atlasCar.ghost)
 		{
@@ -312,7 +312,7 @@ public class SkinAtlasRenderer : MonoBehaviour
 								{
 									renderers[i].material = material;
 								}
-								else if (flag)
+								else if (inGame)
 								{
 									renderers[i].material = combinedMaterialInGame;
 								}
