@@ -68,33 +68,33 @@ public class ClanProfileMenuController : BaseMenuController
 	/// </summary>
 	public ClanStatus GetClanStatus()
 	{
-		int @int = clanJson.GetInt("clanId", 0);
-		int int2 = ClanHelper.LatestResponse.GetInt("clanId", 0);
-		bool @bool = ClanHelper.LatestResponse.GetBool("isPlayerInClan", false);
-		int num = 0;
-		if (@bool)
+		int viewedClanId = clanJson.GetInt("clanId", 0);
+		int ownClanId = ClanHelper.LatestResponse.GetInt("clanId", 0);
+		bool isPlayerInClan = ClanHelper.LatestResponse.GetBool("isPlayerInClan", false);
+		int permissions = 0;
+		if (isPlayerInClan)
 		{
 			SimpleJson.JsonArray array = ClanHelper.LatestResponse.GetArray("members");
 			for (int i = 0; i < array.Count; i++)
 			{
 				SimpleJson.JsonObject jsonObject = (SimpleJson.JsonObject)array[i];
-				int int3 = jsonObject.GetInt("player", 0);
-				int int4 = Profile.GetProfile().root.GetInt("id", 0);
+				int memberId = jsonObject.GetInt("player", 0);
+				int myId = Profile.GetProfile().root.GetInt("id", 0);
 				// Both ids must be positive so two missing ids, each read as 0, never match.
-				if (int3 > 0 && int4 > 0 && int3 == int4)
+				if (memberId > 0 && myId > 0 && memberId == myId)
 				{
-					num = jsonObject.GetInt("permissions", 0);
+					permissions = jsonObject.GetInt("permissions", 0);
 					break;
 				}
 			}
 		}
 		// MY_OWN_CLAN needs matching positive clan ids plus membership; a member of a different
 		// clan gets ALREADY_IN_CLAN instead.
-		if (@bool && @int > 0 && int2 > 0 && @int == int2 && num > 0)
+		if (isPlayerInClan && viewedClanId > 0 && ownClanId > 0 && viewedClanId == ownClanId && permissions > 0)
 		{
 			return ClanStatus.MY_OWN_CLAN;
 		}
-		if (@bool && num > 0)
+		if (isPlayerInClan && permissions > 0)
 		{
 			return ClanStatus.ALREADY_IN_CLAN;
 		}
