@@ -24,7 +24,7 @@ public class ProfileMenuController : BaseMenuController
 
 	public GameObject kickRoot;
 
-	private Profile p;
+	private Profile profile;
 
 	private bool myProfile;
 
@@ -38,17 +38,17 @@ public class ProfileMenuController : BaseMenuController
 	{
 		ProfileData component = base.GetComponent<ProfileData>();
 		// A null ProfileToShow means the screen shows the local player's own profile.
-		this.p = ProfileData.ProfileToShow;
+		this.profile = ProfileData.ProfileToShow;
 		this.myProfile = false;
-		if (this.p == null)
+		if (this.profile == null)
 		{
 			this.myProfile = true;
-			this.p = Profile.GetProfile();
+			this.profile = Profile.GetProfile();
 		}
 		int playerPermission = ClanHelper.GetPlayerPermission();
 		// The kick option appears only for another player in the same clan, and only when the
 		// local permission level is 10.
-		if (ClanHelper.IsPlayerInClan() && !this.myProfile && playerPermission == 10 && ClanHelper.IsPlayerInMyClan(this.p.root.GetInt("id", 0)))
+		if (ClanHelper.IsPlayerInClan() && !this.myProfile && playerPermission == 10 && ClanHelper.IsPlayerInMyClan(this.profile.root.GetInt("id", 0)))
 		{
 			this.kickRoot.SetActive(true);
 		}
@@ -75,10 +75,10 @@ public class ProfileMenuController : BaseMenuController
 
 	public void OnKickButton()
 	{
-		ClanHelper.KickPlayer(this.p.root.GetInt("id", 0), BackendHelper.Create(BackendHelper.PopupSettings.LOADING_WITH_CANCEL, delegate(JsonObject json)
+		ClanHelper.KickPlayer(this.profile.root.GetInt("id", 0), BackendHelper.Create(BackendHelper.PopupSettings.LOADING_WITH_CANCEL, delegate(JsonObject json)
 		{
 			// The member is removed from the clan list only after the server confirms the kick.
-			ClanProfileMenuController.RemovePlayer(this.p.root.GetInt("id", 0));
+			ClanProfileMenuController.RemovePlayer(this.profile.root.GetInt("id", 0));
 			this.OnBackButton();
 		}, ScriptLocalization.Get("KICKING_PLAYER"), "WAITING_FOR_SERVER", null));
 	}
@@ -121,11 +121,11 @@ public class ProfileMenuController : BaseMenuController
 	/// </summary>
 	public void UpdatePriceButton()
 	{
-		bool flag = EconomyHelper.LatestResponse.GetInt("freeNameChanges", 0) > 0;
-		int @int = CloudPlayerPrefs.SharedInstance.GetInt("nameChangePrice", 0);
-		this.namePrice.text = @int.ToString();
-		this.priceIcon.SetActive(!flag);
-		if (flag)
+		bool hasFreeNameChange = EconomyHelper.LatestResponse.GetInt("freeNameChanges", 0) > 0;
+		int nameChangePrice = CloudPlayerPrefs.SharedInstance.GetInt("nameChangePrice", 0);
+		this.namePrice.text = nameChangePrice.ToString();
+		this.priceIcon.SetActive(!hasFreeNameChange);
+		if (hasFreeNameChange)
 		{
 			this.namePrice.text = ScriptLocalization.Get("FREE");
 		}
