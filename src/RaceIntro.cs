@@ -269,14 +269,14 @@ public class RaceIntro : MonoBehaviour
 		float totalTime = MyPlayer.Me.TotalTime;
 		// For time trials this counts as a personal best when the time is at or below the stored
 		// best for this scene.
-		bool flag = GameManager.Instance.Settings.raceType == GameManager.RaceType.TIMETRIAL && totalTime <= HighscoreHelper.GetBestTime(SceneManager.GetActiveScene().name);
-		bool flag2 = DailyChallengeHelper.Instance.IsTimelimitExceeded(GameManager.Instance.PlayerCar);
+		bool isPersonalBest = GameManager.Instance.Settings.raceType == GameManager.RaceType.TIMETRIAL && totalTime <= HighscoreHelper.GetBestTime(SceneManager.GetActiveScene().name);
+		bool dailyChallengeFailed = DailyChallengeHelper.Instance.IsTimelimitExceeded(GameManager.Instance.PlayerCar);
 		this.titleText.text = ScriptLocalization.Get("YOUR_TIME");
 		this.placementText.text = Utils.HumanTime(totalTime, true, false);
 		this.placementText.fontSize = 50;
 		// Priority order: daily challenge failed, then world record, then local record, then
 		// personal best.
-		if (flag2)
+		if (dailyChallengeFailed)
 		{
 			this.titleText.text = ScriptLocalization.Get("DAILY_CHALLENGE_FAILED");
 			this.placementText.gameObject.SetActive(false);
@@ -292,7 +292,7 @@ public class RaceIntro : MonoBehaviour
 			this.personalBest.text = ScriptLocalization.Get("NEW_LOCAL_RECORD");
 			this.personalBest.gameObject.SetActive(true);
 		}
-		else if (flag)
+		else if (isPersonalBest)
 		{
 			this.personalBest.text = ScriptLocalization.Get("PERSONAL_BEST");
 			this.personalBest.gameObject.SetActive(true);
@@ -399,13 +399,13 @@ public class RaceIntro : MonoBehaviour
 			this.placementController.trophyBG.GetComponent<CanvasGroup>().alpha = 0f;
 			// The trophy background gets larger for better places: 1st gives 0.65 + 3 × 0.05 =
 			// 0.80, and 4th gives 0.65.
-			float num = 0.65f + (float)(4 - placement) * 0.05f;
-			// The background starts at 1.5 times its final size and shrinks to num over 0.4 s.
-			this.placementController.trophyBG.localScale = Vector3.one * num * 1.5f;
+			float trophyScale = 0.65f + (float)(4 - placement) * 0.05f;
+			// The background starts at 1.5 times its final size and shrinks to trophyScale over 0.4 s.
+			this.placementController.trophyBG.localScale = Vector3.one * trophyScale * 1.5f;
 			this.handler.Delay(0.7f).FadeTo(this.trophyRenderImage, 0f, 1f, 0.4f, Easing.EasingType.SINE_OUT);
 			this.handler.Delay(0.7f).ScaleTo(this.trophyRenderImage, Vector3.one * 1.25f, Vector3.one, 0.4f, Easing.EasingType.SINE_OUT);
 			this.handler.Delay(0.7f).FadeTo(this.placementController.trophyBG.gameObject, 0f, 1f, 0.4f, Easing.EasingType.SINE_OUT);
-			this.handler.Delay(0.7f).ScaleTo(this.placementController.trophyBG.gameObject, Vector3.one * num, 0.4f, Easing.EasingType.SINE_OUT);
+			this.handler.Delay(0.7f).ScaleTo(this.placementController.trophyBG.gameObject, Vector3.one * trophyScale, 0.4f, Easing.EasingType.SINE_OUT);
 			this.handler.Delay(1f).Func(base.gameObject, delegate(GameObject go)
 			{
 				SoundManager.Instance.PlaySound("CHEST_OPEN");
@@ -445,21 +445,21 @@ public class RaceIntro : MonoBehaviour
 	{
 		if (Race.Instance.RaceState == Race.State.STARTING)
 		{
-			float num = Race.Instance.TimeLeft();
-			int num2 = Race.Instance.StartDelay;
+			float timeLeft = Race.Instance.TimeLeft();
+			int steps = Race.Instance.StartDelay;
 			if (TutorialManagerInFight.Instance != null && TutorialManagerInFight.Instance.isTutorial())
 			{
 				// A tutorial uses a single step, which calls only LevelStart and no numbered
 				// countdown.
-				num2 = 1;
+				steps = 1;
 			}
-			for (int i = num2; i > 0; i--)
+			for (int i = steps; i > 0; i--)
 			{
-				// Index num2 - i maps the highest step to slot 0. For example, with StartDelay 3,
+				// Index steps - i maps the highest step to slot 0. For example, with StartDelay 3,
 				// i = 3 → slot 0 (LevelStart), 2 → slot 1, 1 → slot 2.
-				if (num <= (float)i && !this.introCounters[num2 - i])
+				if (timeLeft <= (float)i && !this.introCounters[steps - i])
 				{
-					if (i == num2)
+					if (i == steps)
 					{
 						this.LevelStart();
 					}
@@ -467,7 +467,7 @@ public class RaceIntro : MonoBehaviour
 					{
 						this.Countdown(i);
 					}
-					this.introCounters[num2 - i] = true;
+					this.introCounters[steps - i] = true;
 				}
 			}
 		}
