@@ -168,16 +168,16 @@ public class RaceRewardsController : SingletonMono<RaceRewardsController>
 	private void CheckChest()
 	{
 		int trackCount = LevelManager.Instance.GetTrackCount();
-		int num = PriviFenSDKUtils.Instance.getShowBonusInCareerIndex();
+		int bonusTrackIndex = PriviFenSDKUtils.Instance.getShowBonusInCareerIndex();
 		// Clamps the index to the track range: a negative value becomes 2, and a value at or past
 		// the count becomes the last track. With 10 tracks, 15 gives 9.
-		num = ((num >= 0) ? ((num < trackCount) ? num : (trackCount - 1)) : 2);
+		bonusTrackIndex = ((bonusTrackIndex >= 0) ? ((bonusTrackIndex < trackCount) ? bonusTrackIndex : (trackCount - 1)) : 2);
 		// The bonus chest is held back while that track has no stars, or while the early
 		// first-pass flag is set.
-		bool flag = LevelManager.Instance.GetTrackStarsByShowId(num) <= 0;
+		bool holdBonusChest = LevelManager.Instance.GetTrackStarsByShowId(bonusTrackIndex) <= 0;
 		if (LevelManager.Instance.bIsFirstPassEarlyBouns)
 		{
-			flag = true;
+			holdBonusChest = true;
 		}
 		ChestHelper chestHelper = new ChestHelper(ErrorHandler);
 		if (ChestHelper.HasChest(ChestHelper.AfterRaceChests))
@@ -197,13 +197,13 @@ public class RaceRewardsController : SingletonMono<RaceRewardsController>
 				}
 			}, ErrorHandler, ChestHelper.AfterRaceChests);
 		}
-		else if (!CustomRaceHelper.Instance.IsCustomRace && ChestHelper.HasChest(ChestHelper.BonusChests) && !flag)
+		else if (!CustomRaceHelper.Instance.IsCustomRace && ChestHelper.HasChest(ChestHelper.BonusChests) && !holdBonusChest)
 		{
-			bool flag2 = PriviFenSDKUtils.Instance.isShowBonusByVideoReady();
-			Debug.Log("mingyu : 云端下发 是否检查视频广告填充情况 " + flag2);
+			bool checkVideoFill = PriviFenSDKUtils.Instance.isShowBonusByVideoReady();
+			Debug.Log("mingyu : 云端下发 是否检查视频广告填充情况 " + checkVideoFill);
 			// When the remote flag says the video fill need not be checked, the bonus chest opens
 			// at once.
-			if (!flag2)
+			if (!checkVideoFill)
 			{
 				chestController.OpenChest(delegate(bool ok)
 				{
@@ -212,16 +212,16 @@ public class RaceRewardsController : SingletonMono<RaceRewardsController>
 				}, ErrorHandler, ChestHelper.BonusChests);
 				return;
 			}
-			bool flag3 = IronSourceHelper.Instance.IsVideoAvailable();
+			bool videoReady = IronSourceHelper.Instance.IsVideoAvailable();
 			// If the ad network has no video, the promotional video is tried as a fallback; with
 			// neither, the bonus chest is skipped.
-			if (!flag3)
+			if (!videoReady)
 			{
 				Debug.Log("mingyu : 准备弹出神秘礼盒，但是商业广告未准备好，检查内推视频");
-				flag3 = PromotionUtil.Instance.canShowRewardedVideo(1, false);
-				Debug.Log("mingyu : 内推视频是否准备好 + " + flag3);
+				videoReady = PromotionUtil.Instance.canShowRewardedVideo(1, false);
+				Debug.Log("mingyu : 内推视频是否准备好 + " + videoReady);
 			}
-			if (flag3)
+			if (videoReady)
 			{
 				chestController.OpenChest(delegate(bool ok)
 				{
@@ -467,20 +467,20 @@ public class RaceRewardsController : SingletonMono<RaceRewardsController>
 
 	private void CheckAdditionalPopups(Action callback)
 	{
-		bool flag = false;
+		bool loginPopupShown = false;
 		if (levelUp)
 		{
-			string @string = CloudPlayerPrefs.SharedInstance.GetString("contentUnlock", string.Empty);
-			SimpleJson.JsonObject json = SimpleJson.SimpleJson.DeserializeObject<SimpleJson.JsonObject>(@string);
+			string contentUnlockJson = CloudPlayerPrefs.SharedInstance.GetString("contentUnlock", string.Empty);
+			SimpleJson.JsonObject json = SimpleJson.SimpleJson.DeserializeObject<SimpleJson.JsonObject>(contentUnlockJson);
 			// The login reminder appears only for players who have used neither Facebook nor
 			// another social login, and only at the level stored in the contentUnlock key.
 			if (!AccountHelper.HasUsedFacebook && !AccountHelper.HasUsedSocial && MyExtensions.GetInt(MyExtensions.GetJson(json, "loginRemind"), "level", 0) == ExperienceManager.Instance.GetExperienceLevel().currentLevel)
 			{
-				flag = true;
+				loginPopupShown = true;
 				ShowLoginPopup(callback);
 			}
 		}
-		if (!flag)
+		if (!loginPopupShown)
 		{
 			callback();
 		}
