@@ -42,9 +42,9 @@ public class RequestMenuController : BaseMenuController
 		for (int i = 0; i < jsonArray.Count; i++)
 		{
 			JsonObject jsonObject = (JsonObject)jsonArray[i];
-			int @int = jsonObject.GetInt("permissions", 0);
+			int permissions = jsonObject.GetInt("permissions", 0);
 			// Members with permissions 0 are pending join requests; everyone else is left out.
-			if (@int == 0)
+			if (permissions == 0)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate(requestItemPrefab);
 				gameObject.transform.SetParent(contentRoot, false);
