@@ -23,12 +23,12 @@ public class SocialLatelyPlayedCache
 			List<int> list = new List<int>();
 			foreach (string key in _latelyPlayedCaches.Keys)
 			{
-				int @int = _latelyPlayedCaches.GetInt(key);
+				int playerId = _latelyPlayedCaches.GetInt(key);
 				if (list.Count < SocialUtils.LatelyPlayeds)
 				{
-					list.Add(@int);
+					list.Add(playerId);
 				}
-				Debugger.LogFormatColor("green", "显示玩过的玩家 id:{0}", @int);
+				Debugger.LogFormatColor("green", "显示玩过的玩家 id:{0}", playerId);
 			}
 			// Reversed so the most recently added player comes first, assuming keys iterate in
 			// insertion order.
@@ -55,15 +55,15 @@ public class SocialLatelyPlayedCache
 			}
 			if (_latelyPlayedCaches.Keys.Count >= SocialUtils.LatelyPlayeds)
 			{
-				int num = 0;
+				int removed = 0;
 				foreach (string key in _latelyPlayedCaches.Keys)
 				{
 					Debugger.LogFormatColor("red", "超过上限移除最早的 id:{0}", playerId);
 					_latelyPlayedCaches.Remove(key);
-					num++;
+					removed++;
 					// Removes from the oldest end until one entry below the cap, making room for
 					// the add below.
-					if (num > _latelyPlayedCaches.Keys.Count - SocialUtils.LatelyPlayeds)
+					if (removed > _latelyPlayedCaches.Keys.Count - SocialUtils.LatelyPlayeds)
 					{
 						break;
 					}
