@@ -117,7 +117,7 @@ public class CustomRaceController : BaseMenuController
 
 	private void RefreshCountDown()
 	{
-		bool flag = isStarting;
+		bool wasStarting = isStarting;
 		isStarting = false;
 
 		if (MultiplayerHelper.IsJoiningRoom)
@@ -147,7 +147,7 @@ public class CustomRaceController : BaseMenuController
 			}
 			infoText.text = GameRoom.CurrentRoom.FriendlyName + val;
 		}
-		if (flag != isStarting && OnRoomStart != null)
+		if (wasStarting != isStarting && OnRoomStart != null)
 		{
 			OnRoomStart(isStarting);
 		}
