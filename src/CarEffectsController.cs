@@ -312,7 +312,7 @@ public class CarEffectsController : MonoBehaviour
             // advance the shared cursor.
             if (frameCount % 2 == 1)
             {
-                float num = Random.Range(0.15f, 0.35f);
+                float shade = Random.Range(0.15f, 0.35f);
                 float a = Random.Range(0.4f, 0.9f);
                 particleParams.position = fireLeft.position;
                 particleParams.velocity = car.transform.right * Random.Range(-5f, 5f);
@@ -320,7 +320,7 @@ public class CarEffectsController : MonoBehaviour
                 particleParams.startSize = Random.Range(2f, 2.5f);
                 particleParams.rotation = Random.Range(0f, 360f);
                 particleParams.angularVelocity = Random.Range(0f, 180f);
-                particleParams.startColor = ColorAlpha(new Color(num, num, num, a));
+                particleParams.startColor = ColorAlpha(new Color(shade, shade, shade, a));
                 ParticleManager.ptr.SmokeParticles(particleParams, 1);
                 particleParams.position = fireRight.position;
                 particleParams.velocity = car.transform.right * Random.Range(-5f, 5f);
@@ -328,9 +328,9 @@ public class CarEffectsController : MonoBehaviour
                 particleParams.startSize = Random.Range(2f, 2.5f);
                 particleParams.rotation = Random.Range(0f, 360f);
                 particleParams.angularVelocity = Random.Range(0f, 180f);
-                num = Random.Range(0.15f, 0.35f);
+                shade = Random.Range(0.15f, 0.35f);
                 a = Random.Range(0.4f, 0.9f);
-                particleParams.startColor = ColorAlpha(new Color(num, num, num, a));
+                particleParams.startColor = ColorAlpha(new Color(shade, shade, shade, a));
                 ParticleManager.ptr.SmokeParticles(particleParams, 1);
             }
             if (!isNitroLocal)
@@ -382,24 +382,24 @@ public class CarEffectsController : MonoBehaviour
         {
             // Only the first contact decides layer, position and normal for the whole collision.
             int layer = col.contacts[0].otherCollider.gameObject.layer;
-            float num = col.impulse.magnitude;
-            float num2 = 15f;
+            float impulse = col.impulse.magnitude;
+            float minImpulse = 15f;
             // Impulses of 15 or less make no sound or sparks, filtering scrapes and small bumps.
-            if (num > num2)
+            if (impulse > minImpulse)
             {
                 if (layer == LayerHelper.playerLayer)
                 {
                     // Volume is impulse scaled against max speed. Example: impulse 30, max speed
                     // 40 gives 30 * 0.6 / 40 = 0.45; ground hits use 0.8 and other layers 0.4.
-                    car.carSounds.PlayCarHit(Mathf.Clamp01(num * 0.6f / car.GetMaxSpeed()));
+                    car.carSounds.PlayCarHit(Mathf.Clamp01(impulse * 0.6f / car.GetMaxSpeed()));
                 }
                 else if (layer == LayerHelper.groundLayer)
                 {
-                    car.carSounds.PlayWorldHit(Mathf.Clamp01(num * 0.8f / car.GetMaxSpeed()));
+                    car.carSounds.PlayWorldHit(Mathf.Clamp01(impulse * 0.8f / car.GetMaxSpeed()));
                 }
                 else
                 {
-                    car.carSounds.PlayWorldHit(Mathf.Clamp01(num * 0.4f / car.GetMaxSpeed()));
+                    car.carSounds.PlayWorldHit(Mathf.Clamp01(impulse * 0.4f / car.GetMaxSpeed()));
                 }
                 Vector3 pointVelocity = car.carRigidBody.GetPointVelocity(col.contacts[0].point);
                 // Sparks mostly follow the surface normal, leaning 20% opposite the car's motion
