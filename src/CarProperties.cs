@@ -41,19 +41,19 @@ public class CarProperties : MonoBehaviour
         /// </summary>
         public static byte[] Serialize(object values)
         {
-            Values values2 = (Values)values;
+            Values carValues = (Values)values;
             List<float> list = new List<float>
             {
-                values2.acceleration, values2.normalMaxSpeed, values2.boostMaxSpeed, values2.turnSpeed, values2.normalfriction, values2.driftFriction, values2.boostPerSecond, values2.offroad
+                carValues.acceleration, carValues.normalMaxSpeed, carValues.boostMaxSpeed, carValues.turnSpeed, carValues.normalfriction, carValues.driftFriction, carValues.boostPerSecond, carValues.offroad
             };
             byte[] array = new byte[4 * list.Count];
-            int num = 0;
+            int offset = 0;
             byte[] bytes;
             foreach (float item in list)
             {
                 bytes = BitConverter.GetBytes(item);
-                Buffer.BlockCopy(bytes, 0, array, num, bytes.Length);
-                num += bytes.Length;
+                Buffer.BlockCopy(bytes, 0, array, offset, bytes.Length);
+                offset += bytes.Length;
             }
             return array;
         }
@@ -64,23 +64,23 @@ public class CarProperties : MonoBehaviour
         public static Values DeSerialize(byte[] bytes)
         {
             Values values = new Values();
-            int num = 0;
-            values.acceleration = BitConverter.ToSingle(bytes, num);
-            num += 4;
-            values.normalMaxSpeed = BitConverter.ToSingle(bytes, num);
-            num += 4;
-            values.boostMaxSpeed = BitConverter.ToSingle(bytes, num);
-            num += 4;
-            values.turnSpeed = BitConverter.ToSingle(bytes, num);
-            num += 4;
-            values.normalfriction = BitConverter.ToSingle(bytes, num);
-            num += 4;
-            values.driftFriction = BitConverter.ToSingle(bytes, num);
-            num += 4;
-            values.boostPerSecond = BitConverter.ToSingle(bytes, num);
-            num += 4;
-            values.offroad = BitConverter.ToSingle(bytes, num);
-            num += 4;
+            int offset = 0;
+            values.acceleration = BitConverter.ToSingle(bytes, offset);
+            offset += 4;
+            values.normalMaxSpeed = BitConverter.ToSingle(bytes, offset);
+            offset += 4;
+            values.boostMaxSpeed = BitConverter.ToSingle(bytes, offset);
+            offset += 4;
+            values.turnSpeed = BitConverter.ToSingle(bytes, offset);
+            offset += 4;
+            values.normalfriction = BitConverter.ToSingle(bytes, offset);
+            offset += 4;
+            values.driftFriction = BitConverter.ToSingle(bytes, offset);
+            offset += 4;
+            values.boostPerSecond = BitConverter.ToSingle(bytes, offset);
+            offset += 4;
+            values.offroad = BitConverter.ToSingle(bytes, offset);
+            offset += 4;
             return values;
         }
 
