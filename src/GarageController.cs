@@ -150,7 +150,7 @@ public class GarageController : BaseMenuController {
         // The reward car is the one configured for track 4; it is the only car whose unlock this
         // method checks.
         string _carName = CareerPartRewardConfig.Instance.getUnlockPartByTrack(4).carName;
-        economy _dr = Singleton<NetCacheDataManager>.Instance.getEconomy();
+        economy econ = Singleton<NetCacheDataManager>.Instance.getEconomy();
         //检测去掉零赛段的实际赛段
 
         int nContinueTrail = 0;
@@ -171,11 +171,11 @@ public class GarageController : BaseMenuController {
         for (int i = 0; i < trailIDs.Count; i++)
         {
             // Stops before indexing past careerLevelInfo, so a short career list caps the count.
-            if (_dr.careerLevelInfo.Count<= trailIDs[i])
+            if (econ.careerLevelInfo.Count<= trailIDs[i])
                 break;
 
             //0测试赛段未通关 //非0测试赛段未通关
-            if (_dr.careerLevelInfo[trailIDs[i]] <= 0 && i != 0)
+            if (econ.careerLevelInfo[trailIDs[i]] <= 0 && i != 0)
                 break;
 
             nContinueTrail++;
@@ -186,7 +186,7 @@ public class GarageController : BaseMenuController {
             TrackDef tempTrail = LevelManager.Instance.GetTrackByShowId(5);
             // The whole car unlocks only when more than five tracks are cleared in a row and the
             // slot 5 track itself is cleared. The trackID check keeps the index non-negative.
-            if (null != tempTrail && nContinueTrail > 5 && tempTrail.trackID >= 0 && _dr.careerLevelInfo[tempTrail.trackID] > 0)
+            if (null != tempTrail && nContinueTrail > 5 && tempTrail.trackID >= 0 && econ.careerLevelInfo[tempTrail.trackID] > 0)
             {
                 NetCacheDataManager.Instance.unlockCarByName(_carName);
             }
