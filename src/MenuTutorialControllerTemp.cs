@@ -221,15 +221,15 @@ public class MenuTutorialControllerTemp : MonoBehaviour
 			float xMax = worldCoordinates.xMax;
 			float yMax = worldCoordinates.yMax;
 			float yMin = worldCoordinates.yMin;
-			Vector2 vector = RectTransformUtility.WorldToScreenPoint(uiCamera, new Vector3(xMin, yMax, 0f));
-			Vector2 vector2 = RectTransformUtility.WorldToScreenPoint(uiCamera, new Vector3(xMax, yMin, 0f));
+			Vector2 topLeft = RectTransformUtility.WorldToScreenPoint(uiCamera, new Vector3(xMin, yMax, 0f));
+			Vector2 bottomRight = RectTransformUtility.WorldToScreenPoint(uiCamera, new Vector3(xMax, yMin, 0f));
 			// Screen pixels become 0..1 anchors, enlarged by margin pixels on each side.
-			xMin = (vector.x - margin) / (float)Screen.width;
-			xMax = (vector2.x + margin) / (float)Screen.width;
-			yMax = (vector.y + margin) / (float)Screen.height;
-			yMin = (vector2.y - margin) / (float)Screen.height;
+			xMin = (topLeft.x - margin) / (float)Screen.width;
+			xMax = (bottomRight.x + margin) / (float)Screen.width;
+			yMax = (topLeft.y + margin) / (float)Screen.height;
+			yMin = (bottomRight.y - margin) / (float)Screen.height;
 			// The pointer offset is given in fractions of the target's on-screen size.
-			pointer.anchoredPosition = ( pointer.parent.InverseTransformPoint(target.position) + new Vector3(Mathf.Abs(vector.x - vector2.x) * currentItem.pointer.x, Mathf.Abs(vector.y - vector2.y) * currentItem.pointer.y, 0f) );
+			pointer.anchoredPosition = ( pointer.parent.InverseTransformPoint(target.position) + new Vector3(Mathf.Abs(topLeft.x - bottomRight.x) * currentItem.pointer.x, Mathf.Abs(topLeft.y - bottomRight.y) * currentItem.pointer.y, 0f) );
 			// The four panels cover the screen outside the rect, and the frame matches the rect
 			// itself.
 			left.anchorMin = new Vector2(0f, 0f);
@@ -257,14 +257,14 @@ public class MenuTutorialControllerTemp : MonoBehaviour
 		float xMax = worldCoordinates.xMax;
 		float yMax = worldCoordinates.yMax;
 		float yMin = worldCoordinates.yMin;
-		Vector2 vector = RectTransformUtility.WorldToScreenPoint(uiCamera, new Vector3(xMin, yMax, 0f));
-		Vector2 vector2 = RectTransformUtility.WorldToScreenPoint(uiCamera, new Vector3(xMax, yMin, 0f));
-		xMin = (vector.x - margin) / (float)Screen.width;
-		xMax = (vector2.x + margin) / (float)Screen.width;
-		yMax = (vector.y + margin) / (float)Screen.height;
-		yMin = (vector2.y - margin) / (float)Screen.height;
+		Vector2 topLeft = RectTransformUtility.WorldToScreenPoint(uiCamera, new Vector3(xMin, yMax, 0f));
+		Vector2 bottomRight = RectTransformUtility.WorldToScreenPoint(uiCamera, new Vector3(xMax, yMin, 0f));
+		xMin = (topLeft.x - margin) / (float)Screen.width;
+		xMax = (bottomRight.x + margin) / (float)Screen.width;
+		yMax = (topLeft.y + margin) / (float)Screen.height;
+		yMin = (bottomRight.y - margin) / (float)Screen.height;
 		// Both multipliers are 0, so the pointer sits right on the target.
-		pointItem.anchoredPosition = ( pointItem.parent.InverseTransformPoint(targetItem.position) + new Vector3(Mathf.Abs(vector.x - vector2.x) * 0f, Mathf.Abs(vector.y - vector2.y) * 0f, 0f) );
+		pointItem.anchoredPosition = ( pointItem.parent.InverseTransformPoint(targetItem.position) + new Vector3(Mathf.Abs(topLeft.x - bottomRight.x) * 0f, Mathf.Abs(topLeft.y - bottomRight.y) * 0f, 0f) );
 		left.anchorMin = new Vector2(0f, 0f);
 		left.anchorMax = new Vector2(xMin, 1f);
 		right.anchorMin = new Vector2(xMax, 0f);
