@@ -5,7 +5,7 @@ using System;
 
 public class CarAIController : MonoBehaviour {
     public AnimationCurve steeringCurve;
-    private static int k = 0;
+    private static int onlineBotCounter = 0;
 
     ArcadeCarController carController;
     CarInputController carInput;
@@ -454,10 +454,10 @@ public class CarAIController : MonoBehaviour {
             Highscore.Metadata CharInfo1 = new Highscore.Metadata(myGetObject);
             // Each online bot takes a unique number from the static counter, which names its
             // replay spline object.
-            ming = k;
+            ming = onlineBotCounter;
             LoadDataToSpin(CharInfo1.ghost, CharInfo1.fixedFrameTime);
             bIsOnlineMode = true;
-            k++;
+            onlineBotCounter++;
         }
     }
 
