@@ -160,7 +160,8 @@ namespace VallaNex {
             byte[] connOverflow;
             overflows.TryGetValue(conn, out connOverflow);
             var msgs = ChatMessage.ParseMessages(data, ref connOverflow);
-            overflows[conn] = connOverflow;
+            // A connection with no cut frame left is dropped from the table rather than kept with null.
+            if (connOverflow == null) overflows.Remove(conn); else overflows[conn] = connOverflow;
             foreach (var msg in msgs) {
                 var json = msg.MessageJson;
                 string cmd = json != null ? json.GetString("command", string.Empty) : string.Empty;
