@@ -8,6 +8,6 @@ namespace RaycastPrecalc
         public Vector3 point;
         public Vector3 normal;
         public float distance;
-        public short triangleID;
+        public int triangleID;
     }
 }

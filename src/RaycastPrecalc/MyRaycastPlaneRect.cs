@@ -117,10 +117,7 @@ namespace RaycastPrecalc
     public class Triangle {
 
         public Vector3 normal;
-        /// <summary>
-        /// Triangles refer to each other by short index, which limits a list to 32767 entries.
-        /// </summary>
-        public short index;
+        public int index;
 
 
         [SerializeField]
@@ -136,7 +133,7 @@ namespace RaycastPrecalc
 
 
         [SerializeField]
-        public List<short> connectedTriangles = new List<short>();
+        public List<int> connectedTriangles = new List<int>();
 
     }
 
@@ -147,7 +144,7 @@ namespace RaycastPrecalc
         [SerializeField]
         public bool hasTrackProperty = false;
         [SerializeField]
-        public short[] triangles;
+        public int[] triangles;
 
     }
 

@@ -92,8 +92,7 @@ public class RaycastPrecalculate : MonoBehaviour {
         for (int i = 0; i < meshTriangles.Length; i += 3)
         {
             Triangle t = new Triangle();
-            // Stored as short, so meshes with more than 32767 triangles wrap to negative indices.
-            t.index = (short)(i / 3);
+            t.index = i / 3;
             Vector3 a = meshVertices[meshTriangles[i]];
             Vector3 b = meshVertices[meshTriangles[i+1]];
             Vector3 c = meshVertices[meshTriangles[i+2]];
@@ -140,7 +139,7 @@ public class RaycastPrecalculate : MonoBehaviour {
                 // alone does not count.
                 if (count >= 2) //this is a surrounding triangle
                 {
-                    t.connectedTriangles.Add((short)(t2i / 3));
+                    t.connectedTriangles.Add(t2i / 3);
                 }
             }
 
@@ -188,7 +187,7 @@ public class RaycastPrecalculate : MonoBehaviour {
                 // Cells are stored row-major by z: index = z * gridWidth + x, the same formula
                 // HasProperty and RaycastFast use.
                 gridData[c * gridWidth + i] = new TriangleList();
-                List<short> t = new List<short>();
+                List<int> t = new List<int>();
 
                 //real grid rect
                 float gx = i * rectWidth; float gz = c * rectHeight;
@@ -216,7 +215,7 @@ public class RaycastPrecalculate : MonoBehaviour {
                     
                     if (gridRect.Intersect(triRect))
                     {
-                        t.Add((short)tri);
+                        t.Add(tri);
                         ++sumC;
                         ++sumProperty;
                     }
@@ -375,7 +374,7 @@ public class RaycastPrecalculate : MonoBehaviour {
 	        
 			// Neighbours of the cached triangle are tried next, as a ray usually moves onto an
 			// adjacent triangle.
-			List<short> connections = t.connectedTriangles;
+			List<int> connections = t.connectedTriangles;
 			for (int i=0;i<connections.Count;++i) {
 				t = triangleData[connections[i]];
 				triRect = t.rect;
@@ -433,7 +432,7 @@ public class RaycastPrecalculate : MonoBehaviour {
         int cellZ = (int)((rayZ - startZ) / rectHeight);
         if (cellX < 0 || cellZ < 0 || cellX >= gridWidth || cellZ >= gridHeight)
             return false;
-        short[] tList = gridData[cellZ * gridWidth + cellX].triangles;
+        int[] tList = gridData[cellZ * gridWidth + cellX].triangles;
 
         bool found = false;
         for (int i = 0; i < tList.Length; ++i)
